@@ -1,0 +1,480 @@
+using MeltaVo.Core.Contracts.Repositories;
+using MeltaVo.Core.Model.Messages;
+using MeltaVo.Core.Model.Messages.Home;
+using MeltaVo.Core.Model.Messages.Internal;
+using MeltaVo.Core.ViewModels;
+using MeltaVo.Droid.Source.Controls.DynamicRecycler;
+using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.Helpers;
+using MeltaVo.Droid.Source.Fragments.Home.ViewHolders;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Views.Animations;
+using AndroidX.RecyclerView.Widget;
+using MeltaVo.Droid.Source.Fragments.Home.Broadcasts;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MeltaVo.Droid.Source.Fragments.Home
+{
+    /// <summary>
+    /// Shows one list in three bands: internal messages first, then one shortcuts row, then home
+    /// messages. Every position calculation in this class assumes that order.
+    /// </summary>
+    public class HomeRecyclerAdapter : RecyclerView.Adapter
+    {
+        private const int viewTypeTour = 1;
+        private const int viewTypeSinterklaas = 3;
+        private const int viewTypeChristmas = 4;
+        private const int viewTypeAnnouncement = 5;
+        private const int viewTypeHealth = 6;
+        private const int viewTypeCreateAccount = 7;
+        private const int viewTypeGoVideo = 8;
+        private const int viewTypeGoRegistration = 9;
+        private const int viewTypeShortcuts = 10;
+        private const int viewTypeExtraShifts = 11;
+        private const int viewTypeGo = 12;
+        private const int viewTypeGoLastMinute = 13;
+        private const int viewTypeSchedule = 14;
+        private const int viewTypeUserVerification = 15;
+        private const int viewTypeOnboarding = 16;
+
+        private Shortcuts _shortcuts;
+        private InternalMessageType _currentInternalMessageType;
+        private const int ItemAnimationDuration = 300;
+
+        private Context _context;
+        private Activity _activity;
+        private Action<string> _requestHideHomeMessageAction;
+        private Action<string> _requestHideInternalMessageAction;
+        private List<HomeMessage> _homeMessages = new List<HomeMessage>();
+        private List<InternalMessage> _internalMessages = new List<InternalMessage>();
+        /// <summary>
+        /// Rows at or below this position bind without the slide-in animation, so the first four
+        /// rows (positions 0 to 3) appear without sliding in. It only ever grows, so scrolling back
+        /// up never animates again.
+        /// </summary>
+        private int mLastShownPosition = 3;
+        private LinearInterpolator mInterpolator = new LinearInterpolator();
+
+        public HomeRecyclerAdapter(Action<string> requestHideHomeMessageAction, Action<string> requestHideInternalMessageAction, Context context, Activity activity)
+        {
+            _requestHideHomeMessageAction = requestHideHomeMessageAction;
+            _requestHideInternalMessageAction = requestHideInternalMessageAction;
+
+            _context = context;
+            _activity = activity;
+        }
+
+        public List<InternalMessage> InternalMessages
+        {
+            get => _internalMessages;
+            set
+            {
+                _internalMessages = value;
+                NotifyDataSetChanged();
+            }
+        }
+
+        public Shortcuts Shortcuts
+        {
+            get => _shortcuts;
+            set
+            {
+                _shortcuts = value;
+                NotifyDataSetChanged();
+            }
+        }
+
+        public List<HomeMessage> HomeMessages
+        {
+            get => _homeMessages;
+            set
+            {
+                _homeMessages = value;
+                NotifyDataSetChanged();
+            }
+        }
+
+        public event EventHandler OnFragmentPause;
+        public event EventHandler OnFragmentResume;
+
+        /// <summary>
+        /// Example: 2 internal messages, shortcuts set and 3 home messages give 6 rows. With
+        /// shortcuts null the count drops by one.
+        /// </summary>
+        public override int ItemCount => InternalMessages.Count + (Shortcuts == null ? 0 : 1) + HomeMessages.Count;
+
+        public override int GetItemViewType(int position)
+        {
+            if (position < InternalMessages.Count)
+            {
+                return GetViewTypeForInternalMessage(position);
+            }
+
+            position -= InternalMessages.Count;
+
+            // After taking away the internal messages, position 0 is the shortcuts slot. This is
+            // so even when Shortcuts is null, in which case the first home message is mapped here
+            // instead.
+            if (position < 1)
+            {
+                return viewTypeShortcuts;
+            }
+
+            // Skips the shortcuts row. Example: with 2 internal messages, position 3 becomes home
+            // message index 0.
+            position--;
+
+            return GetViewTypeForHomeMessage(position);
+        }
+
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            switch (viewType)
+            {
+                case viewTypeTour:
+                    var tourView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_tour, parent, false);
+                    return new TourViewHolder(tourView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeSinterklaas:
+                    var sinterklaasView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_sinterklaas, parent, false);
+                    return new SinterklaasViewHolder(sinterklaasView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeChristmas:
+                    var christmasView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_christmas, parent, false);
+                    return new ChristmasViewHolder(christmasView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeAnnouncement:
+                    var announceView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_announcement, parent, false);
+                    return new AnnouncementViewHolder(announceView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeHealth:
+
+                    var healthView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_health, parent, false);
+                    return new HealthViewHolder(healthView, _context, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeCreateAccount:
+                    var createAccountView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_create_account, parent, false);
+                    return new AnonymousViewHolder(createAccountView);
+
+                case viewTypeGoVideo:
+                    var goVideoView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_go_video, parent, false);
+                    return new GoVideoViewHolder(goVideoView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeGoRegistration:
+                    var goRegistrationView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_internal_message_go_registration, parent, false);
+                    return new GoRegistrationFlowViewHolder(_activity, goRegistrationView, BroadcastRemoveInternalMessageFromList);
+
+                case viewTypeShortcuts:
+                    var shortcutsView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_shortcuts, parent, false);
+                    return new ShortcutsViewHolder(shortcutsView);
+
+                case viewTypeExtraShifts:
+                    var extraShiftsView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_extra_shifts, parent, false);
+                    return new ExtraShiftsViewHolder(extraShiftsView, _context, BroadcastRemoveHomeMessageFromList);
+
+                case viewTypeGo:
+                    var goJobView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_job, parent, false);
+                    return new GoJobViewHolder(goJobView, _context, BroadcastRemoveHomeMessageFromList);
+
+                case viewTypeGoLastMinute:
+                    var goJobUrgentView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_job_urgent, parent, false);
+                    return new GoJobUrgentViewHolder(goJobUrgentView, _context, BroadcastRemoveHomeMessageFromList);
+
+                case viewTypeSchedule:
+                    var scheduleView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_schedule, parent, false);
+                    return new ScheduleViewHolder(scheduleView);
+
+                case viewTypeUserVerification:
+                    var userVerificationView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_user_verification, parent, false);
+                    return new UserVerificationViewHolder(userVerificationView);
+
+                case viewTypeOnboarding:
+                    var onboardingView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.row_go_onboarding, parent, false);
+                    var onboardingViewHolder = new OnboardingViewHolder(onboardingView);
+                    // Styling follows the internal message type last read by
+                    // GetViewTypeForInternalMessage, not necessarily the message this holder will
+                    // later bind.
+                    onboardingViewHolder.SetStyling(_currentInternalMessageType);
+                    return onboardingViewHolder;
+
+                default:
+                    // Unknown view types (-1 from the type lookups) produce no holder.
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// Hide buttons only report the id upward. The row leaves the list when the owner calls
+        /// RemoveInternalMessageFromList.
+        /// </summary>
+        private void BroadcastRemoveInternalMessageFromList(string messageId)
+        {
+            _requestHideInternalMessageAction.Invoke(messageId);
+        }
+
+        public void RemoveInternalMessageFromList(string messageId)
+        {
+            // If the id is not found, index is -1 and Remove is given null, so the list stays
+            // unchanged while the notifications still run with -1.
+            var index = InternalMessages.FindIndex(x => x.MessageId == messageId);
+            var itemToRemove = InternalMessages.FirstOrDefault(x => x.MessageId == messageId);
+
+            _internalMessages.Remove(itemToRemove);
+
+            NotifyItemRemoved(index);
+            // Rebinds the rows after the removed one so their positions and bound messages line up
+            // again.
+            if (ItemCount > index + 1)
+            {
+                NotifyItemRangeChanged(index, ItemCount - 1 - index);
+            }
+        }
+
+        private void BroadcastRemoveHomeMessageFromList(string messageId)
+        {
+            _requestHideHomeMessageAction.Invoke(messageId);
+        }
+
+        public void RemoveHomeMessageFromList(string messageId)
+        {
+            var index = HomeMessages.FindIndex(x => x.MessageId == messageId);
+            // Turns the home message index into an adapter position by skipping the internal
+            // messages and the shortcuts row, if there is one.
+            index += InternalMessages.Count + (Shortcuts == null ? 0 : 1);
+            var itemToRemove = HomeMessages.FirstOrDefault(x => x.MessageId == messageId);
+
+            _homeMessages.Remove(itemToRemove);
+
+            NotifyItemRemoved(index);
+            if (ItemCount > index + 1)
+            {
+                NotifyItemRangeChanged(index, ItemCount - 1 - index);
+            }
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        {
+            var viewType = GetItemViewType(position);
+
+            HomeMessage homeMessage = null;
+            InternalMessage internalMessage = null;
+
+            if (position < InternalMessages.Count)
+            {
+                internalMessage = InternalMessages[position];
+            }
+
+            // Strictly greater, so the shortcuts position (equal to the count) gets neither
+            // message.
+            if (position > InternalMessages.Count)
+            {
+                // substract internal messages
+                position -= InternalMessages.Count;
+
+                // substract shortcuts count
+                position--;
+
+                homeMessage = HomeMessages[position];
+            }
+
+            switch (viewType)
+            {
+                case viewTypeTour:
+                case viewTypeSinterklaas:
+                case viewTypeChristmas:
+                case viewTypeAnnouncement:
+                case viewTypeHealth:
+                case viewTypeCreateAccount:
+                case viewTypeGoVideo:
+                case viewTypeGoRegistration:
+                case viewTypeSchedule:
+                case viewTypeUserVerification:
+                    var internalMessageHolder = holder as InternalMessageViewHolder;
+                    internalMessageHolder.SetInternalMessage(internalMessage);
+                    break;
+                case viewTypeShortcuts:
+                    var shortcutsHolder = holder as ShortcutsViewHolder;
+                    shortcutsHolder.ShortcutsCard.Title = Shortcuts.Title;
+                    shortcutsHolder.ShortcutsCard.ShortcutNavigations = Shortcuts.ShortcutNavigations;
+                    break;
+                case viewTypeExtraShifts:
+                case viewTypeGo:
+                case viewTypeGoLastMinute:
+                    var homeMessageHolder = holder as HomeMessageViewHolder;
+                    homeMessageHolder.SetHomeMessage(homeMessage);
+                    break;
+                case viewTypeOnboarding:
+                    var onboardingHolder = holder as InternalMessageViewHolder;
+                    onboardingHolder.SetInternalMessage(internalMessage);
+                    break;
+            }
+
+            // Unsubscribing before subscribing keeps a recycled holder from getting the pause and
+            // resume events more than once.
+            if (viewType == viewTypeGoRegistration)
+            {
+                var goRegistrationFlowViewHolder = holder as GoRegistrationFlowViewHolder;
+                OnFragmentPause -= goRegistrationFlowViewHolder.OnFragmentPause;
+                OnFragmentPause += goRegistrationFlowViewHolder.OnFragmentPause;
+                OnFragmentResume -= goRegistrationFlowViewHolder.OnFragmentResume;
+                OnFragmentResume += goRegistrationFlowViewHolder.OnFragmentResume;
+            }
+
+            // Animate only rows that have not been reached before. Already-seen rows have their
+            // view properties reset instead, so a recycled view does not keep a half-finished
+            // translation.
+            if (position > mLastShownPosition)
+            {
+                //enable or disable animation for views
+                foreach (var anim in getAdapterAnimations(holder.ItemView, DynamicRecyclerAdapterAnimationType.SlideInBottom))
+                {
+                    anim.SetDuration(ItemAnimationDuration);
+                    anim.SetInterpolator(mInterpolator);
+                    anim.Start();
+                }
+                mLastShownPosition = position;
+            }
+            else
+            {
+                ViewHelper.Clear(holder.ItemView);
+            }
+        }
+
+        /// <summary>
+        /// Returns null for an unknown type, so callers that loop over the result need a handled
+        /// type. The animators are created but not started here.
+        /// </summary>
+        protected Android.Animation.Animator[] getAdapterAnimations(Android.Views.View view, DynamicRecyclerAdapterAnimationType animationType)
+        {
+            switch (animationType)
+            {
+                case DynamicRecyclerAdapterAnimationType.AlphaIn:
+                    var animatorScaleX = Android.Animation.ObjectAnimator.OfFloat(view, "scaleX", 0.5f, 1f);
+                    var animatorScaleY = Android.Animation.ObjectAnimator.OfFloat(view, "scaleY", 0.5f, 1f);
+                    Android.Animation.Animator[] scalex = { animatorScaleX, animatorScaleY };
+                    return scalex;
+                case DynamicRecyclerAdapterAnimationType.ScaleIn:
+                    var animatorScale = Android.Animation.ObjectAnimator.OfFloat(view, "alpha", 0.5f, 1f);
+                    Android.Animation.Animator[] scale = { animatorScale };
+                    return scale;
+                case DynamicRecyclerAdapterAnimationType.SlideInBottom:
+                    // Starts one row height below the final place. This is 0 if the view has not
+                    // been measured yet.
+                    var animatorSlieInBottom = Android.Animation.ObjectAnimator.OfFloat(view, "translationY", view.MeasuredHeight, 0);
+                    Android.Animation.Animator[] slideInBottom = { animatorSlieInBottom };
+                    return slideInBottom;
+                case DynamicRecyclerAdapterAnimationType.SlideInLeft:
+                    var animatorSlieInLeft = Android.Animation.ObjectAnimator.OfFloat(view, "translationX", -view.RootView.Width, 0);
+                    Android.Animation.Animator[] slideInLeft = { animatorSlieInLeft };
+                    return slideInLeft;
+                case DynamicRecyclerAdapterAnimationType.SlideInRight:
+                    var animatorSlideInRight = Android.Animation.ObjectAnimator.OfFloat(view, "translationX", view.RootView.Width, 0);
+                    Android.Animation.Animator[] slideInRight = { animatorSlideInRight };
+                    return slideInRight;
+                default:
+                    return null;
+            }
+        }
+
+        public override void OnViewAttachedToWindow(Java.Lang.Object holder)
+        {
+            base.OnViewAttachedToWindow(holder);
+
+            // An exact type check: subclasses of GoRegistrationFlowViewHolder would not start or
+            // stop the timer.
+            if (holder.GetType() == typeof(GoRegistrationFlowViewHolder))
+            {
+                var goRegistrationFlowViewHolder = holder as GoRegistrationFlowViewHolder;
+                goRegistrationFlowViewHolder.StartTimer();
+            }
+        }
+
+        public override void OnViewDetachedFromWindow(Java.Lang.Object holder)
+        {
+            base.OnViewDetachedFromWindow(holder);
+
+            if (holder.GetType() == typeof(GoRegistrationFlowViewHolder))
+            {
+                var goRegistrationFlowViewHolder = holder as GoRegistrationFlowViewHolder;
+                goRegistrationFlowViewHolder.StopTimer();
+            }
+        }
+
+        public void OnPause()
+        {
+            OnFragmentPause?.Invoke(this, null);
+        }
+
+        public void OnResume()
+        {
+            OnFragmentResume?.Invoke(this, null);
+        }
+
+        private int GetViewTypeForInternalMessage(int position)
+        {
+            var internalMessage = InternalMessages[position];
+            // Records the type as a side effect so OnCreateViewHolder can style onboarding rows.
+            // It relies on RecyclerView calling GetItemViewType just before creating the holder.
+            _currentInternalMessageType = internalMessage.MessageType;
+
+            switch (internalMessage.MessageType)
+            {
+                case InternalMessageType.DEFAULT:
+                case InternalMessageType.ACTION:
+                    return viewTypeTour;
+                case InternalMessageType.SINTERKLAAS:
+                    return viewTypeSinterklaas;
+                case InternalMessageType.SNOWFLAKES:
+                    return viewTypeChristmas;
+                case InternalMessageType.ANNOUNCEMENT:
+                    return viewTypeAnnouncement;
+                case InternalMessageType.HEALTH:
+                case InternalMessageType.BOOSTER:
+                    return viewTypeHealth;
+                case InternalMessageType.CREATE_ACCOUNT:
+                    return viewTypeCreateAccount;
+                case InternalMessageType.VIDEO:
+                    return viewTypeGoVideo;
+                case InternalMessageType.REGISTRATION_FLOW:
+                case InternalMessageType.REGISTRATION_HR_PORTAL:
+                case InternalMessageType.REGISTRATION_CONSENT_FLOW:
+                    return viewTypeGoRegistration;
+                case InternalMessageType.SCHEDULE:
+                    return viewTypeSchedule;
+                case InternalMessageType.ONBOARDING_LOGOUT:
+                    return viewTypeOnboarding;
+                case InternalMessageType.ONBOARDING_LOGIN:
+                    return viewTypeOnboarding;
+                case InternalMessageType.USER_VERIFICATION:
+                    // USER_VERIFICATION shares the onboarding layout, so viewTypeUserVerification
+                    // is never produced by this mapping.
+                    return viewTypeOnboarding;
+                default:
+                    return -1;
+            }
+        }
+
+        private int GetViewTypeForHomeMessage(int position)
+        {
+            var internalMessage = HomeMessages[position];
+
+            switch (internalMessage.MessageType)
+            {
+                case HomeMessageType.DEFAULT:
+                case HomeMessageType.NEW:
+                case HomeMessageType.UPDATE_NEW_DATE_SHIFT:
+                case HomeMessageType.RECOMMENDED:
+                    return viewTypeGo;
+                case HomeMessageType.URGENT:
+                    return viewTypeGoLastMinute;
+                case HomeMessageType.EXTRA:
+                    return viewTypeExtraShifts;
+                default:
+                    return -1;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Android.Graphics;
+using Java.Lang;
+
+namespace MeltaVo.Droid.Source.Views.Tour.GeneralTour
+{
+    public class TourItemVisualPositionInfo : Object
+    {
+        /// <summary>
+        /// Index of the tour item in the adapter.
+        /// </summary>
+        public int AdapterPosition { get; set; }
+
+        /// <summary>
+        /// Where the item's view sits within its parent.
+        /// </summary>
+        public Point ViewPositionInParent { get; set; }
+    }
+}

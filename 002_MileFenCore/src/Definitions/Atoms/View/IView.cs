@@ -1,0 +1,9 @@
+using MileFen.Core.Colors;
+
+namespace MileFen.Core.Definitions.Atoms.View
+{
+    public interface IView
+    {
+        bool IsHidden { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using MileFen.Core.Colors;
+
+namespace MileFen.Core.Definitions.Molecules.Badges
+{
+    public interface IBaseBadge
+    {   
+        LanvevexColor BackgroundColor { get; set; }
+        float CornerRadius { get; set; }
+        float Diameter { get; set; }
+        bool IsVisible { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MileFen.Core.Definitions.Molecules.Common
+{
+    public interface IDepthOverlay
+    {
+        int Depth { get; }
+    }
+}

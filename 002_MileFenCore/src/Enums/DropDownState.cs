@@ -1,0 +1,10 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// Idle is the default value.
+/// </summary>
+public enum DropDownState
+{
+    Idle, 
+    Active
+}

@@ -1,0 +1,17 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// MiddleCenter is listed first and is the default value.
+/// </summary>
+public enum ImagePosition
+{
+    MiddleCenter,
+    MiddleLeft,
+    MiddleRight,
+    TopLeft,
+    TopCenter,
+    TopRight,
+    BottomLeft,
+    BottomCenter,
+    BottomRight
+}

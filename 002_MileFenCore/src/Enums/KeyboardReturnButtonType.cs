@@ -1,0 +1,12 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// Return is the default value.
+/// </summary>
+public enum KeyboardReturnButtonType
+{
+    Return,
+    Done,
+    Search,
+    Next
+}

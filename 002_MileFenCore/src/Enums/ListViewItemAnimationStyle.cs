@@ -1,0 +1,11 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// None is the default value and means no animation.
+/// </summary>
+public enum ListViewItemAnimationStyle
+{
+    None,
+    ScaleSlideTopLeft,
+    SlideInBottomSlideOutLeft
+}

@@ -1,0 +1,11 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// Mirrors InputFieldInteractionState for the multi-line field.
+/// </summary>
+public enum MultiLineInputFieldInteractionState
+{
+    Idle,
+    Active,
+    ReadOnly,
+}

@@ -1,0 +1,10 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// Normal is the default value.
+/// </summary>
+public enum PincodeFieldContentState
+{
+    Normal,
+    Error
+}

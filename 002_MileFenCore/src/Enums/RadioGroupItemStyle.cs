@@ -1,0 +1,10 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// RadioButton is the default value.
+/// </summary>
+public enum RadioGroupItemStyle
+{
+    RadioButton,
+    CheckMark
+}

@@ -1,0 +1,10 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// Vertical is the default value.
+/// </summary>
+public enum ViewOrientation
+{
+    Vertical,
+    Horizontal
+}

@@ -1,0 +1,10 @@
+namespace MileFen.Core.Enums;
+
+/// <summary>
+/// PriorityImage is the default value.
+/// </summary>
+public enum WhatsNewModalViewImageSizeMode
+{
+    PriorityImage,
+    PriorityContent
+}

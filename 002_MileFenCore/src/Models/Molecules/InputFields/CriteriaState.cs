@@ -1,0 +1,11 @@
+namespace MileFen.Core.Models.Molecules.InputFields;
+
+/// <summary>
+/// Idle is the default value and comes before validation.
+/// </summary>
+public enum CriteriaState
+{
+    Idle,
+    Valid,
+    Error
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Threading.Tasks;
+using MvvmCross.Commands;
+
+namespace MileFen.Core.Utils;
+
+public static class MvxUtils
+{
+    /// <summary>
+    /// A null action gives a command that completes without doing anything.
+    /// </summary>
+    public static IMvxAsyncCommand CreateAsyncCommand(Action? action)
+    {
+        return new MvxAsyncCommand(async () => await Wrapper(action));
+    }
+
+    /// <summary>
+    /// Runs the action synchronously, so any exception it throws surfaces from the command.
+    /// </summary>
+    private static Task Wrapper(Action? action)
+    {
+        action?.Invoke();
+        return Task.CompletedTask;
+    }
+}

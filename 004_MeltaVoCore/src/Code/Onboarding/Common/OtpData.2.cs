@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace MeltaVo.Core.Code.Onboarding.Common
+{
+    /// <summary>
+    /// The phone number used for the one-time password.
+    /// </summary>
+    public class OtpData
+    {
+        [JsonProperty("phoneNumber")]
+        public string PhoneNumber { get; set; }
+    }
+}

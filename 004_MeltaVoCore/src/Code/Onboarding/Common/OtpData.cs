@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.Code.Onboarding.Common
+{
+    /// <summary>
+    /// Holds the contact phone number and the number that receives one-time codes.
+    /// </summary>
+    public class OtpData
+    {
+        public string ContactPhoneNumber { get; set; }
+        public string OtpPhoneNumber { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.Code.Onboarding.Online.Common;
+
+/// <summary>
+/// One field-level validation error, pairing the address field with its error code.
+/// </summary>
+public class AdminAddressValidation
+{
+    public AdminAddressFieldName FieldName { get; set; }
+
+    public AdminAddressErrorCode ErrorCode { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace MeltaVo.Core.Code.Onboarding.Online.Common;
+
+/// <summary>
+/// Bank details hold only the account number as entered, with no format check here.
+/// </summary>
+public class AdminBank
+{
+    public string BankAccountNumber { get; set; }
+}

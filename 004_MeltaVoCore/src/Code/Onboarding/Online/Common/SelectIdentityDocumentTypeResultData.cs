@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace MeltaVo.Core.Code.Onboarding.Online.Common;
+
+public class SelectIdentityDocumentTypeResultData
+{
+    public SelectIdentityDocumentTypeResult SelectIdentityDocumentTypeResult { get; set; }
+
+    public List<IdentificationFileRequirement> FileRequirements { get; set; }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace MeltaVo.Core.Code.Vacancies.Common;
+/// <summary>
+/// Unknown has no description, so it never matches an incoming item type.
+/// </summary>
+public enum VacancyContentItemType
+{
+    [Display (Description = "BULLET")]  Bullet,
+    [Display(Description = "IMAGE")] Image,
+    Unknown
+}

@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.Model.Entities.Messages;
+/// <summary>
+/// Local change state of an inbox message.
+/// </summary>
+public enum DBInboxMessageChangedDataStatus
+{
+    IsRead,
+    IsUnread,
+    IsDeleted,
+    Unknown
+}

@@ -1,0 +1,56 @@
+namespace MeltaVo.Core.Model.Messages;
+
+/// <summary>
+/// There are no explicit numbers, so inserting a member shifts every later value; append new ones
+/// at the end when the integer values are stored.
+/// </summary>
+public enum NotificationMessageType
+{
+    NetworkConnect,
+    UserMessage,
+    AppTourInformation,
+    Shortcuts,
+    WhatsNew,
+    Announcement,
+    CreateAccount,
+    HealthSick,
+    HealthMaternity,
+    Go,
+    GoWait,
+    GoRegistrationApprovedHome,
+    GoRegistrationRejectedHome,
+    WhatsNewNotificationSettings,
+    Sinterklaas,
+    Christmas,
+    StudentRequestApproved,
+    StudentRequestRejected,
+    StudentJobsAvailable,
+    StudentLastMinuteJob,
+    GoRegistrationApproved,
+    GoRegistrationRejected,
+    PaymentMessage,
+    AvailDeviatedNotAvailableApproved,
+    AvailabilityRequestForCapacityCheck,
+    AvailDeviatedNotAvailableRejected,
+    EmployeeAvailabilityRequest,
+    EmployeeChangedStartTime,
+    EmployeeChangedEndTime,
+    EmployeeInfoSharingPolicyChanged,
+    EmployeeNewRosterReady,
+    EmployeeRosterChanged,
+    EmployeeRecoveryTooLateCalled,
+    GoMessage,
+    FreeMessage,
+    OnboardingStart,
+    OnboardingReminder,
+    OnboardingInvalidID,
+    OnboardingValidID,
+    OnboardingSigningExpired,
+    OnboardingFinalizeDelay,
+    OnboardingMatchingInvalid,
+    OnboardingFinished,
+    OnboardingExpired,
+    OnboardingRevoked,
+    OnboardingFailed,
+    CallUpNotification
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace MeltaVo.Core.Model.Support
+{
+    public class SupportAppReply : SupportBaseReply
+    {
+        public List<SupportUserReply> UserReplies { get; set; }
+    }
+}

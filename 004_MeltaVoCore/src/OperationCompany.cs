@@ -1,0 +1,12 @@
+namespace MeltaVo.Core
+{
+    /// <summary>
+    /// Operating company the account belongs to; YACHT is used mostly for debugging.
+    /// </summary>
+    public enum OperationCompany
+    {
+        DALDAREN,
+        TALDEVEX,
+        YACHT //for debugging mostly (to activate yacht-related features)
+    }
+}

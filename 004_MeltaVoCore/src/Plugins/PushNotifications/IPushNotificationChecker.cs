@@ -1,0 +1,7 @@
+namespace MeltaVo.Core.Plugins.PushNotifications
+{
+    public interface IPushNotificationChecker
+    {
+        bool IsPushNotificationEnabled();
+    }
+}

@@ -1,0 +1,48 @@
+using MvvmCross.ViewModels;
+
+namespace MeltaVo.Core.Plugins.ScreenTracking
+{
+    using System;
+    using MeltaVo.Core.ViewModels;
+    using Code.Common;
+
+    /// <summary>
+    /// Follows which view model is on screen and gives its analytics component name.
+    /// </summary>
+    public interface IScreenTracker
+    {
+        event EventHandler ScreenChanged;
+
+        void ScreenAppeared(AbstractBaseViewModel viewModel);
+
+        void ScreenAppeared(BaseViewModel viewModel);
+
+        void ModalDisappeared();
+
+        void WizardPageAppeared(AbstractBaseViewModel wizardViewModel, AbstractBaseViewModel wizardSubViewModel);
+
+        string CurrentViewModelAnalyticsComponentName();
+
+        string CurrentSubViewModelAnalyticsComponentName();
+
+        /// <summary>
+        /// With ignoreModalViewModels set, modal view models are skipped.
+        /// </summary>
+        string CurrentMostDetailedViewModelAnalyticsComponentName(bool ignoreModalViewModels = false);
+
+        string PreviousViewModelAnalyticsComponentName();
+
+        string PreviousMostDetailedViewModelAnalyticsComponentName();
+
+        bool IsSubViewModel(Type viewModel);
+
+        void ClearCurrentAnalyticsComponentName();
+
+        /// <summary>
+        /// The name suggests a null result when no view model is current.
+        /// </summary>
+        IMvxViewModel TryGetCurrentViewModel();
+
+        string GetCurrentClassName();
+    }
+}

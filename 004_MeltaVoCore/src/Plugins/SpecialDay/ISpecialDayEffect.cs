@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.Plugins.SpecialDay
+{
+    /// <summary>
+    /// Seasonal visual effects.
+    /// </summary>
+    public interface ISpecialDayEffect
+    {
+        void SinterklaasEffect();
+        void ChristmasEffect();
+    }
+}

@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.Services
+{
+    /// <summary>
+    /// App variant the shared core is built into.
+    /// </summary>
+    public enum AppType
+    {
+        Daldaren,
+        TaldeVex
+    }
+}

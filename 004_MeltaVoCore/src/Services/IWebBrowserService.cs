@@ -1,0 +1,12 @@
+using MeltaVo.Core.ViewModels.Sniplets.Favorites;
+
+namespace MeltaVo.Core.Services
+{
+    /// <summary>
+    /// Opens a web page from a URL string.
+    /// </summary>
+    public interface IWebBrowserService
+    {
+        void ShowWebPage(string url);
+    }
+}

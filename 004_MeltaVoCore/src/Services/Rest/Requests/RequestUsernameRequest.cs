@@ -1,0 +1,5 @@
+namespace MeltaVo.Core.Services.Rest.Requests {
+    public class RequestUsernameRequest {
+        public string email { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace MeltaVo.Core.Services.Rest.Requests {
+    public class ResetPasswordRequest {
+        public string username { get; set; }
+    }
+}

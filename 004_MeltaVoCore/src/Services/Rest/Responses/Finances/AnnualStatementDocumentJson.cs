@@ -1,0 +1,10 @@
+namespace MeltaVo.Core.Services.Rest.Responses.Finances
+{
+    /// <summary>
+    /// Content kept as a string; it is not turned into bytes here.
+    /// </summary>
+    public class AnnualStatementDocumentJson
+    {
+        public string data { get; set; }
+    }
+}

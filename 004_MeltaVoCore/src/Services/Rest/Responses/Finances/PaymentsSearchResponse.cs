@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+using Newtonsoft.Json;
+
+namespace MeltaVo.Core.Services.Rest.Responses.Finances {
+    /// <summary>
+    /// Total counts all matches, while items hold only this page.
+    /// </summary>
+    public class PaymentsSearchResponse : BaseResponse {
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public long total { get; set; }
+        public List<PaymentItemJson> items { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using MeltaVo.Core.Services.Rest.Model.Go;
+
+namespace MeltaVo.Core.Services.Rest.Responses.Go
+{
+    /// <summary>
+    /// Wraps the registration metadata.
+    /// </summary>
+    public class GoRegistrationMetadataResponse : BaseResponse
+    {
+        public GoRegistrationMetadataJson metadata { get; set; }
+    }
+}
