@@ -8,4 +8,12 @@ public enum AnimationViewState
     Stop,
     Start,
     Pause,
+    // Names used by callers for the values above
+    Play = Start,
+    Playing = Start,
+    Moving = Start,
+    ShowingAnimationLoop = Start,
+    Stopped = Stop,
+    NoAnimation = Stop,
+    Hidden = Stop,
 }

@@ -7,4 +7,5 @@ public enum CarouselItemAnimationStyle
 {
     FadeSlideLeft,
     None,
+    SnapCenter,
 }

@@ -8,4 +8,9 @@ public enum DatePickerContentState
     None,
     Success,
     Error,
+    // Names used by callers for the values above
+    Default = None,
+    AllRight = None,
+    Unfocused = None,
+    ContentError = Error,
 }

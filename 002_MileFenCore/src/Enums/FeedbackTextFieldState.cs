@@ -8,5 +8,8 @@ public enum FeedbackTextFieldState
     Idle,
     Success,
     Error,
-    Strikethrough
+    Strikethrough,
+    // Names used by callers for the values above
+    Default = Idle,
+    NegativeTint = Error
 }

@@ -10,5 +10,6 @@ public enum FontStyle
     RegularV2,
     Bold,
     SemiBold,
-    Light
+    Light,
+    Medium
 }

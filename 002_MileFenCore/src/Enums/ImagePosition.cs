@@ -13,5 +13,7 @@ public enum ImagePosition
     TopRight,
     BottomLeft,
     BottomCenter,
-    BottomRight
+    BottomRight,
+    // Names used by callers for the values above
+    Bottom = BottomCenter
 }

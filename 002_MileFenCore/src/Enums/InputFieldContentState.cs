@@ -8,4 +8,12 @@ public enum InputFieldContentState
     None,
     Success,
     Error,
+    Populated,
+    // Names used by callers for the values above
+    Default = None,
+    Normal = None,
+    Regular = None,
+    Invalid = Error,
+    HintMessageNegative = Error,
+    Valid = Success,
 }

@@ -11,4 +11,11 @@ public enum InputFieldInputType
     NewPassword,
     EmailAddress,
     NumberOnly,
+    Phone,
+    Username,
+    // Names used by callers for the values above
+    Email = EmailAddress,
+    Number = NumberOnly,
+    Numeric = NumberOnly,
+    PhoneNumber = Phone,
 }

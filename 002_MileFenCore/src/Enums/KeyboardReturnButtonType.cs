@@ -8,5 +8,8 @@ public enum KeyboardReturnButtonType
     Return,
     Done,
     Search,
-    Next
+    Next,
+    Go,
+    // Names used by callers for the values above
+    ActionNext = Next
 }

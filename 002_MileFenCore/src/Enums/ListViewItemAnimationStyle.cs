@@ -7,5 +7,8 @@ public enum ListViewItemAnimationStyle
 {
     None,
     ScaleSlideTopLeft,
-    SlideInBottomSlideOutLeft
+    SlideInBottomSlideOutLeft,
+    FadeAndSlideToTop,
+    // Names used by callers for the values above
+    Default = None
 }

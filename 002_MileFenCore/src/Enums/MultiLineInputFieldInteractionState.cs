@@ -8,4 +8,7 @@ public enum MultiLineInputFieldInteractionState
     Idle,
     Active,
     ReadOnly,
+    // Names used by callers for the values above
+    Default = Idle,
+    Normal = Idle,
 }

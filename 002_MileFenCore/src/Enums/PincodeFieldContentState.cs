@@ -6,5 +6,7 @@ namespace MileFen.Core.Enums;
 public enum PincodeFieldContentState
 {
     Normal,
-    Error
+    Error,
+    // Names used by callers for the values above
+    ErrorAll = Error
 }

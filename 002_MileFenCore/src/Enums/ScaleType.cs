@@ -9,5 +9,8 @@ public enum ScaleType
     AspectFill,
     AspectFitXY,
     AspectFitX,
-    AspectFitY
+    AspectFitY,
+    // Names used by callers for the values above
+    CenterCrop = AspectFill,
+    None = Undefined
 }

@@ -6,5 +6,6 @@ namespace MileFen.Core.Enums;
 public enum SelectorTextPosition
 {
     Left,
-    Right
+    Right,
+    Bottom
 }

@@ -8,4 +8,7 @@ public enum TextAlignment
     Start,
     Center,
     End,
+    // Names used by callers for the values above
+    Left = Start,
+    Topleft = Start,
 }

@@ -8,4 +8,8 @@ public enum TimePickerContentState
     None,
     Success,
     Error,
+    // Names used by callers for the values above
+    AllRight = None,
+    Unfocused = None,
+    ContentError = Error,
 }

@@ -6,5 +6,10 @@ namespace MileFen.Core.Enums;
 public enum ToastDuration 
 {
     Short,
-    Long
+    Long,
+    Medium,
+    // Names used by callers for the values above
+    MEDIUM = Medium,
+    Default = Long,
+    LengthShort = Short
 }

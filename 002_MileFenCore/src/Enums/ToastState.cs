@@ -7,5 +7,16 @@ public enum ToastState
 {
     Neutral,
     Positive,
-    Negative
+    Negative,
+    // Names used by callers for the values above
+    Success = Positive,
+    Error = Negative,
+    Failure = Negative,
+    Red = Negative,
+    ErrorInformation = Negative,
+    Warning = Negative,
+    Info = Neutral,
+    Information = Neutral,
+    Normal = Neutral,
+    Gray = Neutral
 }

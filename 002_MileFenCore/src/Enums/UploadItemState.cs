@@ -9,5 +9,12 @@ public enum UploadItemState
     Processing,
     ErrorRetry,
     ErrorNoRetry,
-    Success
+    Success,
+    Idle,
+    Canceling,
+    // Names used by callers for the values above
+    Failed = ErrorNoRetry,
+    Error = ErrorRetry,
+    Done = Success,
+    Uploaded = Success
 }

@@ -6,5 +6,8 @@ namespace MileFen.Core.Enums;
 public enum ViewOrientation
 {
     Vertical,
-    Horizontal
+    Horizontal,
+    // Names used by callers for the values above
+    VERTICAL = Vertical,
+    HORIZONTAL = Horizontal
 }

@@ -6,5 +6,8 @@ namespace MileFen.Core.Enums;
 public enum WhatsNewModalViewImageSizeMode
 {
     PriorityImage,
-    PriorityContent
+    PriorityContent,
+    ExpandedWithContent,
+    ExpandedWithFixedBottomItem,
+    AspectFit
 }

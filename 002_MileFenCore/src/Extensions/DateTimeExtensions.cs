@@ -12,7 +12,7 @@ namespace MileFen.Core.Extensions
 		/// </summary>
 		public static CultureInfo DutchCultureInfo = new CultureInfo("nl");
 
-		public static DateTime Convert(string dateTime)
+		public static DateTime Convert(this string dateTime)
 		{
 			return Convert(dateTime, null!);
 		}
@@ -21,7 +21,7 @@ namespace MileFen.Core.Extensions
 		/// Returns MinValue for empty input or for input that fails to parse, so callers must check
 		/// for MinValue rather than catch an exception.
 		/// </summary>
-		public static DateTime Convert(string dateTime, string format)
+		public static DateTime Convert(this string dateTime, string format)
 		{
 			if (string.IsNullOrEmpty (dateTime))
 				return DateTime.MinValue;
@@ -101,7 +101,7 @@ namespace MileFen.Core.Extensions
 		/// Rebuilds the same date from its ISO year, week and weekday, so for valid input it
 		/// returns the date unchanged.
 		/// </summary>
-		public static DateTime GetWeekDateTime(DateTime date)
+		public static DateTime GetWeekDateTime(this DateTime date)
 		{
 			var week = GetWeekOfYear(date);
 			var year = GetYearOfWeek(date);

@@ -97,8 +97,8 @@ public static class OpcoColors
         /// Each gradient runs between the Shade10 and Shade20 colors defined just below, at an
         /// angle of 180; keep both in step if either shade changes.
         /// </summary>
-        public static readonly LanvevexGradientColor BrandPrimaryGradient1 = new(Color.FromArgb(68, 200, 245), Color.FromArgb(0, 151, 200), 180);
-        public static readonly LanvevexGradientColor BrandPrimaryGradient2 = new(Color.FromArgb(255, 244, 80), Color.FromArgb(255, 204, 0), 180);
+        public static readonly RgnGradientColor BrandPrimaryGradient1 = new(Color.FromArgb(68, 200, 245), Color.FromArgb(0, 151, 200), 180);
+        public static readonly RgnGradientColor BrandPrimaryGradient2 = new(Color.FromArgb(255, 244, 80), Color.FromArgb(255, 204, 0), 180);
         public static readonly Color BrandPrimary1Shade10 = Color.FromArgb(68, 200, 245);
         public static readonly Color BrandPrimary1Shade20 = Color.FromArgb(0, 151, 200);
         public static readonly Color BrandPrimary1Shade30 = Color.FromArgb(0, 111, 158);
@@ -190,28 +190,28 @@ public static class OpcoColors
         /// DarkTop variants use angle 135 and start from the darker brand color;
         /// BrandPrimaryGradient4LightTop keeps the same colors but reverses direction with 315.
         /// </summary>
-        public static readonly LanvevexGradientColor BrandPrimaryGradient1DarkTop = new(BrandPrimary1, BrandPrimary1Shade10, 135);
-        public static readonly LanvevexGradientColor BrandPrimaryGradient2DarkTop = new(BrandPrimary2, BrandPrimary2Shade10, 135);
-        public static readonly LanvevexGradientColor BrandPrimaryGradient3DarkTop = new(BrandPrimary3, BrandPrimary3Shade20, 135);
-        public static readonly LanvevexGradientColor BrandPrimaryGradient4DarkTop = new(BrandPrimary4, BrandPrimary4Shade20, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient1DarkTop = new(BrandPrimary1, BrandPrimary1Shade10, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient2DarkTop = new(BrandPrimary2, BrandPrimary2Shade10, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient3DarkTop = new(BrandPrimary3, BrandPrimary3Shade20, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient4DarkTop = new(BrandPrimary4, BrandPrimary4Shade20, 135);
         
-        public static readonly LanvevexGradientColor BrandPrimaryGradient4LightTop = new(BrandPrimary4, BrandPrimary4Shade20, 315);
+        public static readonly RgnGradientColor BrandPrimaryGradient4LightTop = new(BrandPrimary4, BrandPrimary4Shade20, 315);
 
-        public static readonly LanvevexGradientColor BrandPrimaryGradient4ShadeDarkTop = new(BrandPrimary4Shade30, BrandPrimary4Shade10, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient4ShadeDarkTop = new(BrandPrimary4Shade30, BrandPrimary4Shade10, 135);
         /// <summary>
         /// This light-top variant gets its direction by swapping the start and end colors while
         /// keeping angle 135, unlike BrandPrimaryGradient4LightTop, which changes the angle.
         /// </summary>
-        public static readonly LanvevexGradientColor BrandPrimaryGradient4ShadeLightTop = new(BrandPrimary4Shade10, BrandPrimary4Shade30, 135);
+        public static readonly RgnGradientColor BrandPrimaryGradient4ShadeLightTop = new(BrandPrimary4Shade10, BrandPrimary4Shade30, 135);
         
         /// <summary>
         /// All four radials share the center 0.5, 0.5 and the radius 0.7182, and only the colors
         /// differ.
         /// </summary>
-        public static readonly LanvevexRadialGradientColor BrandPrimaryGradient1Radial = new(BrandPrimary1Shade20, BrandPrimary1, true, 0.5, 0.5, 0.7182);
-        public static readonly LanvevexRadialGradientColor BrandPrimaryGradient2Radial = new(BrandPrimary2Shade10, BrandPrimary2, true, 0.5, 0.5, 0.7182);
-        public static readonly LanvevexRadialGradientColor BrandPrimaryGradient3Radial = new(BrandPrimary3Shade20, BrandPrimary3, true, 0.5, 0.5, 0.7182);
-        public static readonly LanvevexRadialGradientColor BrandPrimaryGradient4Radial = new(BrandPrimary4Shade30, BrandPrimary4, true, 0.5, 0.5, 0.7182);
+        public static readonly RgnRadialGradientColor BrandPrimaryGradient1Radial = new(BrandPrimary1Shade20, BrandPrimary1, true, 0.5, 0.5, 0.7182);
+        public static readonly RgnRadialGradientColor BrandPrimaryGradient2Radial = new(BrandPrimary2Shade10, BrandPrimary2, true, 0.5, 0.5, 0.7182);
+        public static readonly RgnRadialGradientColor BrandPrimaryGradient3Radial = new(BrandPrimary3Shade20, BrandPrimary3, true, 0.5, 0.5, 0.7182);
+        public static readonly RgnRadialGradientColor BrandPrimaryGradient4Radial = new(BrandPrimary4Shade30, BrandPrimary4, true, 0.5, 0.5, 0.7182);
         
         
         public static readonly Color Grey10 = Color.FromArgb(248, 248, 248);
@@ -224,7 +224,7 @@ public static class OpcoColors
         public static readonly Color Grey80 = Color.FromArgb(37, 37, 36);
         public static readonly Color Grey90 = Color.FromArgb(18, 18, 18);
         
-        public static readonly LanvevexGradientColor GreyGradient20DarkTop = new(Grey10, Grey30, 315);
+        public static readonly RgnGradientColor GreyGradient20DarkTop = new(Grey10, Grey30, 315);
 
         public static readonly Color UIWhite = Color.FromArgb(255, 255, 255);
 

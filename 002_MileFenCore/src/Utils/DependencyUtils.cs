@@ -4,13 +4,13 @@ using MvvmCross.Exceptions;
 
 namespace MileFen.Core.Utils;
 
-internal static class DependencyUtils
+public static class DependencyUtils
 {
     /// <summary>
     /// Returns null instead of throwing when the container is not set up, cannot resolve T, or
     /// fails while resolving.
     /// </summary>
-    internal static T? Resolve<T>()
+    public static T? Resolve<T>()
         where T : class
     {
         if (Mvx.IoCProvider == null || !Mvx.IoCProvider.CanResolve<T>())
@@ -28,10 +28,16 @@ internal static class DependencyUtils
         }
     }
 
+    public static T IoCConstruct<T>()
+        where T : class
+    {
+        return Mvx.IoCProvider.IoCConstruct<T>();
+    }
+
     /// <summary>
     /// Same as Resolve&lt;T&gt;, but for a type known only at run time.
     /// </summary>
-    internal static object? Resolve(Type type)
+    public static object? Resolve(Type type)
     {
         if (Mvx.IoCProvider == null || !Mvx.IoCProvider.CanResolve(type))
         {

@@ -15,6 +15,14 @@ public static class MvxUtils
     }
 
     /// <summary>
+    /// A null function gives a command that completes without doing anything.
+    /// </summary>
+    public static IMvxAsyncCommand CreateAsyncCommand(Func<Task>? execute)
+    {
+        return new MvxAsyncCommand(() => execute?.Invoke() ?? Task.CompletedTask);
+    }
+
+    /// <summary>
     /// Runs the action synchronously, so any exception it throws surfaces from the command.
     /// </summary>
     private static Task Wrapper(Action? action)

@@ -135,7 +135,7 @@ namespace MileFen.Core.Common.Models
         /// <summary>
         /// Gets the value dependent upon the API Opco in the request
         /// </summary>
-        public LanvevexGradientColor Value { get; }
+        public RgnGradientColor Value { get; }
 
         /// <summary>
         /// Instantiate an <see cref="T:MileFen.Core.Common.Models.OpcoOverrideGradientColor" /> instance using the provided override values.
@@ -143,22 +143,22 @@ namespace MileFen.Core.Common.Models
         /// <param name="valueDaldaren">The value to return when Daldaren opco is the API request Opco.</param>
         /// <param name="valueTaldeVex">The value to return when TaldeVex opco is the API request Opco.</param>
         /// <param name="valueYacht">The value to return when Yacht opco is the API request Opco.</param>
-        public OpcoOverrideGradientColor(LanvevexGradientColor valueDaldaren, LanvevexGradientColor valueTaldeVex, LanvevexGradientColor valueYacht)
+        public OpcoOverrideGradientColor(RgnGradientColor valueDaldaren, RgnGradientColor valueTaldeVex, RgnGradientColor valueYacht)
         {
             Value = valueDaldaren;
         }
 
         #region Cast Overloads
 
-        public static implicit operator LanvevexGradientColor(OpcoOverrideGradientColor opcoOverrideColor)
+        public static implicit operator RgnGradientColor(OpcoOverrideGradientColor opcoOverrideColor)
         {
             // A null override converts to null instead of throwing.
             return opcoOverrideColor?.Value;
         }
 
-        public static implicit operator OpcoOverrideGradientColor(LanvevexGradientColor LanvevexGradientColor)
+        public static implicit operator OpcoOverrideGradientColor(RgnGradientColor RgnGradientColor)
         {
-            return new OpcoOverrideGradientColor(LanvevexGradientColor, LanvevexGradientColor, LanvevexGradientColor);
+            return new OpcoOverrideGradientColor(RgnGradientColor, RgnGradientColor, RgnGradientColor);
         }
 
         #endregion
@@ -170,7 +170,7 @@ namespace MileFen.Core.Common.Models
     /// </summary>
     public class OpcoOverrideColor
     {
-        public LanvevexColor Value { get; }
+        public RgnColor Value { get; }
 
         /// <summary>
         /// Instantiate an <see cref="T:MileFen.Core.Common.Models.OpcoOverrideColor" /> instance using the provided override values.
@@ -178,7 +178,7 @@ namespace MileFen.Core.Common.Models
         /// <param name="valueDaldaren">The value to return when Daldaren opco is the API request Opco.</param>
         /// <param name="valueTaldeVex">The value to return when TaldeVex opco is the API request Opco.</param>
         /// <param name="valueYacht">The value to return when Yacht opco is the API request Opco.</param>
-        public OpcoOverrideColor(LanvevexColor valueDaldaren, LanvevexColor valueTaldeVex, LanvevexColor valueYacht)
+        public OpcoOverrideColor(RgnColor valueDaldaren, RgnColor valueTaldeVex, RgnColor valueYacht)
         {
             // Only valueDaldaren is stored; the other two arguments are ignored.
             Value = valueDaldaren;
@@ -187,17 +187,17 @@ namespace MileFen.Core.Common.Models
 
         #region Cast Overloads
 
-        public static implicit operator LanvevexColor(OpcoOverrideColor opcoOverrideColor)
+        public static implicit operator RgnColor(OpcoOverrideColor opcoOverrideColor)
         {
-            // This always wraps the value in a new LanvevexColor, so a gradient subclass in Value
+            // This always wraps the value in a new RgnColor, so a gradient subclass in Value
             // loses its secondary color and angle. A null override or null value gives
             // Color.Empty.
-            return new LanvevexColor(opcoOverrideColor?.Value ?? System.Drawing.Color.Empty);
+            return new RgnColor(opcoOverrideColor?.Value ?? System.Drawing.Color.Empty);
         }
 
         public static implicit operator System.Drawing.Color(OpcoOverrideColor opcoOverrideColor)
         {
-            // Value goes through LanvevexColor's implicit cast to Color, which maps null to
+            // Value goes through RgnColor's implicit cast to Color, which maps null to
             // Color.Empty.
             return opcoOverrideColor?.Value ?? System.Drawing.Color.Empty;
         }

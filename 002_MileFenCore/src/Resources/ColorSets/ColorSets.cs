@@ -1,4 +1,4 @@
-using OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 using Color = System.Drawing.Color;
 

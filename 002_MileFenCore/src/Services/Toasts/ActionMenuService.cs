@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using MileFen.Core.Definitions.Molecules.ActionMenus;
 using MileFen.Core.Models.Molecules.ActionMenus;
 using MileFen.Core.Resources.Styles.Dialogs;
+using MileFen.Core.Services.ActionMenus;
 using MileFen.Core.Services.NativeViewCreation;
 using MileFen.Core.Utils;
 using Xamarin.Essentials;
@@ -142,6 +143,21 @@ namespace MileFen.Core.Services.Toasts
                 await FadeAwayPreviousVisibleDialogs();
             });
 
+        }
+
+        public async Task HideVisibleActionMenus()
+        {
+            if (_visibleActionMenu == null || _visibleActionMenu?.Count == 0 || _currentVisibleActionMenu == null)
+                return;
+
+            await ThreadHelper.InvokeOnMainThreadAsync(async () =>
+            {
+                for (int i = _visibleActionMenu.Count - 1; i >= 0; i--)
+                {
+                    await _visibleActionMenu[i].Hide();
+                    _visibleActionMenu.RemoveAt(i);
+                }
+            });
         }
 
         async Task FadeAwayPreviousVisibleDialogs()

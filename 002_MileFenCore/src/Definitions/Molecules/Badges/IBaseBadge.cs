@@ -4,7 +4,7 @@ namespace MileFen.Core.Definitions.Molecules.Badges
 {
     public interface IBaseBadge
     {   
-        LanvevexColor BackgroundColor { get; set; }
+        RgnColor BackgroundColor { get; set; }
         float CornerRadius { get; set; }
         float Diameter { get; set; }
         bool IsVisible { get; set; }

@@ -7,7 +7,7 @@ namespace MileFen.Core.Definitions.Molecules.Containers
     public interface IContainer : IView
     {
         ViewOrientation ViewOrientation { get; set; }
-        LanvevexColor BackgroundColor { get; set; }
+        RgnColor BackgroundColor { get; set; }
         float Spacing { get; set; }
         float Padding { get; set; }
         float PaddingTop { get; set; }
@@ -17,7 +17,7 @@ namespace MileFen.Core.Definitions.Molecules.Containers
         float CornerRadius { get; set; }
         float CurveHeight { get; set; }
         bool HasMask { get; set; }
-        LanvevexColor BorderColor { get; set; }
+        RgnColor BorderColor { get; set; }
         float BorderWidth { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace MileFen.Core.Definitions.Molecules.FlyoutMenus
         IContainer ContentContainer { get; }
         IList<object> Items { get; set; }
 
-        LanvevexColor BackgroundColor { get; set; }
+        RgnColor BackgroundColor { get; set; }
         Color OverlayBackgroundColor { get; set; }
 
         bool IsVisible { get; set; }

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using MvvmCross.Commands;
 using MileFen.Core.Definitions.Atoms.ImageViews;

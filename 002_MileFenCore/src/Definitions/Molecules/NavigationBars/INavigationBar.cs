@@ -26,9 +26,9 @@ public interface INavigationBar: IView
     float DividerPaddingRight { get; set; }
     float DividerHeight { get; set; }
     /// <summary>
-    /// Uses LanvevexColor, whereas the tint and divider colors use System.Drawing.Color.
+    /// Uses RgnColor, whereas the tint and divider colors use System.Drawing.Color.
     /// </summary>
-    LanvevexColor BackgroundColor { get; set; }
+    RgnColor BackgroundColor { get; set; }
     Color TextAndButtonTintColor { get; set; }
     Color DividerBackgroundColor { get; set; }
     /// <summary>

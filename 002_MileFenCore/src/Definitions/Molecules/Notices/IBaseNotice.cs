@@ -15,9 +15,9 @@ public interface IBaseNotice
     bool ShowIcon { get; set; }
     float CornerRadius { get; set; }
     /// <summary>
-    /// Background and border use LanvevexColor; the image tint uses System.Drawing.Color.
+    /// Background and border use RgnColor; the image tint uses System.Drawing.Color.
     /// </summary>
-    LanvevexColor BackgroundColor { get; set; }
+    RgnColor BackgroundColor { get; set; }
     float BorderWidth { get; set; }
-    LanvevexColor BorderColor { get; set; }
+    RgnColor BorderColor { get; set; }
 }

@@ -12,7 +12,7 @@ public interface ITabBar
 {
     float PaddingLeft { get; set; }
     float PaddingRight { get; set; }
-    LanvevexColor BackgroundColor { get; set; }
+    RgnColor BackgroundColor { get; set; }
     /// <summary>
     /// Get-only, so the list is replaced only through SetToggleButtons.
     /// </summary>

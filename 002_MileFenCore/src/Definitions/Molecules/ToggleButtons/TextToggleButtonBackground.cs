@@ -5,7 +5,7 @@ namespace MileFen.Core.Definitions.Molecules.ToggleButtons
 {
     /// <summary>
     /// Groups the border and background settings for each state of a text toggle button. Borders
-    /// use plain colors, while backgrounds use LanvevexColor, so a background can also be set to a
+    /// use plain colors, while backgrounds use RgnColor, so a background can also be set to a
     /// gradient or radial gradient subclass.
     /// </summary>
     public class TextToggleButtonBackground
@@ -48,16 +48,16 @@ namespace MileFen.Core.Definitions.Molecules.ToggleButtons
 		/// <summary>
 		/// The background color in unchecked state.
 		/// </summary>
-		public LanvevexColor BackgroundColorUnchecked { get; set; }
+		public RgnColor BackgroundColorUnchecked { get; set; }
 
 		/// <summary>
 		/// The background color in checked state.
 		/// </summary>
-		public LanvevexColor BackgroundColorChecked { get; set; }
+		public RgnColor BackgroundColorChecked { get; set; }
 
 		/// <summary>
 		/// The background color in disabled state.
 		/// </summary>
-		public LanvevexColor BackgroundColorDisabled { get; set; }
+		public RgnColor BackgroundColorDisabled { get; set; }
 	}
 }

@@ -7,5 +7,8 @@ public enum CriteriaState
 {
     Idle,
     Valid,
-    Error
+    Error,
+    // Names used by callers for the values above
+    Neutral = Idle,
+    Confirmed = Valid
 }

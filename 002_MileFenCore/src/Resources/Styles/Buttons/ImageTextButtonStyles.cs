@@ -1,7 +1,7 @@
-using OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.Styles.Titles;
-using static OpcoColors.SolneriaColors;
+using static MileFen.Core.Resources.OpcoColors.SolneriaColors;
 
 namespace MileFen.Core.Resources.Styles.Buttons
 {

@@ -1,7 +1,7 @@
-using OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Enums;
 using System.Drawing;
-using static OpcoColors.SolneriaColors;
+using static MileFen.Core.Resources.OpcoColors.SolneriaColors;
 using FontStyle = MileFen.Core.Enums.FontStyle;
 
 namespace MileFen.Core.Resources.Styles.Buttons

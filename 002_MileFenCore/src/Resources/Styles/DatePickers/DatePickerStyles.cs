@@ -1,5 +1,4 @@
-using OpcoColors;
-using MileFen.Core.Environments;
+using static MileFen.Core.Resources.OpcoColors;
 
 
 using Color = System.Drawing.Color;

@@ -1,6 +1,6 @@
 using MileFen.Core.Resources.Styles.Dividers;
 
-using OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 using Color = System.Drawing.Color;
 

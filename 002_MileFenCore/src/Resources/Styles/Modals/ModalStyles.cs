@@ -1,4 +1,4 @@
-using OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MileFen.Core.Resources.Styles.Modals
 {

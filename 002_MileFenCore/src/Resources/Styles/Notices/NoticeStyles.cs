@@ -26,7 +26,7 @@ public static class NoticeStyles
         /// Unlike the other notice members, this one has no summary. It is the text colour shared
         /// by all notice states.
         /// </summary>
-        public static LanvevexColor TextColor => OpcoColors.SolneriaColors.BrandSecondary;
+        public static RgnColor TextColor => OpcoColors.SolneriaColors.BrandSecondary;
 
         
         /// <summary>
@@ -47,12 +47,12 @@ public static class NoticeStyles
             /// <summary>
             /// Background color of the notice
             /// </summary>
-            public static LanvevexColor BackgroundColor => OpcoColors.SolneriaColors.UIPrimaryTint7;
+            public static RgnColor BackgroundColor => OpcoColors.SolneriaColors.UIPrimaryTint7;
             
             /// <summary>
             /// Border color of the notice
             /// </summary>
-            public static LanvevexColor BorderColor => OpcoColors.SolneriaColors.BrandPrimary;
+            public static RgnColor BorderColor => OpcoColors.SolneriaColors.BrandPrimary;
             
             /// <summary>
             /// Image resource where an optional image inside the notice should be taken from
@@ -62,7 +62,7 @@ public static class NoticeStyles
             /// <summary>
             /// Tint color for an optional image inside the notice
             /// </summary>
-            public static LanvevexColor ImageTintColor => OpcoColors.SolneriaColors.BrandPrimary;
+            public static RgnColor ImageTintColor => OpcoColors.SolneriaColors.BrandPrimary;
         }
         
         /// <summary>
@@ -83,12 +83,12 @@ public static class NoticeStyles
             /// <summary>
             /// Background color of the notice
             /// </summary>
-            public static LanvevexColor BackgroundColor => OpcoColors.SolneriaColors.UIWarning10;
+            public static RgnColor BackgroundColor => OpcoColors.SolneriaColors.UIWarning10;
             
             /// <summary>
             /// Border color of the notice
             /// </summary>
-            public static LanvevexColor BorderColor => OpcoColors.SolneriaColors.UIWarning;
+            public static RgnColor BorderColor => OpcoColors.SolneriaColors.UIWarning;
             
             /// <summary>
             /// Image resource where an optional image inside the notice should be taken from
@@ -98,7 +98,7 @@ public static class NoticeStyles
             /// <summary>
             /// Tint color for an optional image inside the notice
             /// </summary>
-            public static LanvevexColor ImageTintColor => OpcoColors.SolneriaColors.UIWarning;
+            public static RgnColor ImageTintColor => OpcoColors.SolneriaColors.UIWarning;
         }
         
         /// <summary>
@@ -117,10 +117,10 @@ public static class NoticeStyles
             /// getter-only property, so in this state the value can be reassigned at runtime.
             /// </summary>
             public static float BorderWidth = 1f;
-            public static LanvevexColor BackgroundColor => OpcoColors.SolneriaColors.UINegative5;
-            public static LanvevexColor BorderColor => OpcoColors.SolneriaColors.UINegative;
+            public static RgnColor BackgroundColor => OpcoColors.SolneriaColors.UINegative5;
+            public static RgnColor BorderColor => OpcoColors.SolneriaColors.UINegative;
             public static string ImageResource => "basic_warning";
-            public static LanvevexColor ImageTintColor => OpcoColors.SolneriaColors.UINegative;
+            public static RgnColor ImageTintColor => OpcoColors.SolneriaColors.UINegative;
         }
         
         /// <summary>
@@ -138,10 +138,10 @@ public static class NoticeStyles
             /// value can be changed at runtime.
             /// </summary>
             public static float BorderWidth = 1f;
-            public static LanvevexColor BackgroundColor => OpcoColors.SolneriaColors.UIPositive5;
-            public static LanvevexColor BorderColor => OpcoColors.SolneriaColors.UIPositive;
+            public static RgnColor BackgroundColor => OpcoColors.SolneriaColors.UIPositive5;
+            public static RgnColor BorderColor => OpcoColors.SolneriaColors.UIPositive;
             public static string ImageResource => "basic_check";
-            public static LanvevexColor ImageTintColor => OpcoColors.SolneriaColors.UIPositive;
+            public static RgnColor ImageTintColor => OpcoColors.SolneriaColors.UIPositive;
         }
     }
 }

@@ -3,7 +3,7 @@ using MileFen.Core.Colors;
 namespace MileFen.Core.Resources.Styles.TabBars;
 
 /// <summary>
-/// Tab bar style rules. The safe area uses LanvevexColor, not System.Drawing.Color, even though it
+/// Tab bar style rules. The safe area uses RgnColor, not System.Drawing.Color, even though it
 /// takes the same brand tertiary value as the bar background.
 /// </summary>
 public static class TabBarStyles
@@ -21,7 +21,7 @@ public static class TabBarStyles
         /// <summary>
         /// Background Color for the safe area at the bottom
         /// </summary>
-        public static readonly LanvevexColor SafeAreaBackgroundColor = OpcoColors.SolneriaColors.BrandTertiary;
+        public static readonly RgnColor SafeAreaBackgroundColor = OpcoColors.SolneriaColors.BrandTertiary;
 
         /// <summary>
         /// Left padding before the tab bar items (they might have their own padding for spacing)

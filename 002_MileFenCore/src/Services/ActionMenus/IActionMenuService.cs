@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 
-namespace MileFen.Core.Services.Toasts
+namespace MileFen.Core.Services.ActionMenus
 {
     public interface IActionMenuService
     {
@@ -14,5 +14,10 @@ namespace MileFen.Core.Services.Toasts
         /// menu's close is clicked.
         /// </summary>
         Task ShowActionMenu(System.Drawing.Rectangle coordinatesAndSizeTriggeringView, List<ActionMenuItem> actionMenuItems, Func<Task> closeAction = null, ActionMenuDrawingDirection drawingDirection = ActionMenuDrawingDirection.AutomaticallyCalculated);
+
+        /// <summary>
+        /// Hides every action menu that is still visible.
+        /// </summary>
+        Task HideVisibleActionMenus();
     }
 }

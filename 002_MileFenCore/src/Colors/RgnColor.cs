@@ -7,11 +7,11 @@ namespace MileFen.Core.Colors
     /// Wraps System.Drawing.Color so that gradient subclasses can be used wherever a color is
     /// expected. The channel and HSB members pass through to the wrapped color.
     /// </summary>
-    public class LanvevexColor
+    public class RgnColor
     {
         internal readonly Color _color;
 
-        public LanvevexColor(Color color)
+        public RgnColor(Color color)
         {
             _color = color;
         }
@@ -57,12 +57,12 @@ namespace MileFen.Core.Colors
 
         #region Cast Overloads
 
-        public static implicit operator LanvevexColor(Color systemColor)
+        public static implicit operator RgnColor(Color systemColor)
         {
-            return new LanvevexColor(systemColor);
+            return new RgnColor(systemColor);
         }
 
-        public static implicit operator Color(LanvevexColor lanvevexColor)
+        public static implicit operator Color(RgnColor lanvevexColor)
         {
             // A null wrapper converts to Color.Empty instead of throwing.
             return lanvevexColor?._color ?? Color.Empty;
@@ -71,13 +71,13 @@ namespace MileFen.Core.Colors
         #endregion
     }
 
-    public class LanvevexGradientColor : LanvevexColor
+    public class RgnGradientColor : RgnColor
     {
         /// <summary>
         /// The primary color is the base color, so the base members and casts to Color see only the
         /// primary. The default angle is 180.
         /// </summary>
-        public LanvevexGradientColor(Color primaryColor, Color secondaryColor, double angle = 180) : base(primaryColor)
+        public RgnGradientColor(Color primaryColor, Color secondaryColor, double angle = 180) : base(primaryColor)
         {
             SecondaryColor = secondaryColor;
             Angle = angle;
@@ -94,17 +94,17 @@ namespace MileFen.Core.Colors
         public override string Name => $"{base.Name} + {SecondaryColor.Name} with angle {Angle}";
     }
     
-    public class LanvevexRadialGradientColor : LanvevexColor
+    public class RgnRadialGradientColor : RgnColor
     {
         /// <summary>
         /// Passing Color.Empty as the center color makes HasCenterColor false.
         /// </summary>
-        public LanvevexRadialGradientColor(Color startColor, Color endColor, bool useMax, double centerX, double centerY, double radius) 
+        public RgnRadialGradientColor(Color startColor, Color endColor, bool useMax, double centerX, double centerY, double radius) 
             : this(startColor, Color.Empty, endColor, useMax, centerX, centerY, radius)
         {
         }
         
-        public LanvevexRadialGradientColor(Color startColor, Color centerColor, Color endColor, bool useMax, double centerX, double centerY, double radius) : base(startColor)
+        public RgnRadialGradientColor(Color startColor, Color centerColor, Color endColor, bool useMax, double centerX, double centerY, double radius) : base(startColor)
         {
             CenterColor = centerColor;
             EndColor = endColor;

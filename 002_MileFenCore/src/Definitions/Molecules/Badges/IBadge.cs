@@ -1,0 +1,6 @@
+namespace MileFen.Core.Definitions.Molecules.Badges
+{
+    public interface IBadge : IBaseBadge
+    {
+    }
+}

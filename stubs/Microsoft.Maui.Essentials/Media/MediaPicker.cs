@@ -1,0 +1,36 @@
+// Stands in for Microsoft.Maui.Media.MediaPicker (Microsoft.Maui.Essentials): no camera or gallery here; capture and
+// pick return the file a test names in NextPhoto, else nothing (as when the user cancels).
+using System.Threading.Tasks;
+using Microsoft.Maui.Storage;
+
+namespace Microsoft.Maui.Media
+{
+    public class MediaPickerOptions
+    {
+        public string Title { get; set; }
+    }
+
+    public static class MediaPicker
+    {
+        public static bool IsCaptureSupported { get; set; } = true;
+
+        /// <summary>Path of the photo the next capture/pick returns (then cleared). Null: cancelled.</summary>
+        public static string NextPhoto { get; set; }
+
+        private static Task<FileResult> Take(string what)
+        {
+            var path = NextPhoto;
+            NextPhoto = null;
+            DeviceLog.Write("MediaPicker", path == null ? what + ": nothing chosen" : what + " " + path);
+            return Task.FromResult(path == null ? null : new FileResult(path));
+        }
+
+        public static Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null) => Take("capture photo");
+
+        public static Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null) => Take("pick photo");
+
+        public static Task<FileResult> CaptureVideoAsync(MediaPickerOptions options = null) => Take("capture video");
+
+        public static Task<FileResult> PickVideoAsync(MediaPickerOptions options = null) => Take("pick video");
+    }
+}
