@@ -4,6 +4,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Base;
+using MvvmCross.Logging;
 
 namespace MvvmCross.Commands
 {
@@ -122,8 +123,10 @@ namespace MvvmCross.Commands
 
         public void Execute(object parameter)
         {
-            // Fire and forget, as an ICommand is executed by a view; failures surface on the awaited path.
-            _ = ExecuteAsync(parameter, true);
+            // Fire and forget, as an ICommand is executed by a view; a failure is logged, not lost.
+            ExecuteAsync(parameter, true).ContinueWith(
+                t => MvxLog.Error("Unhandled exception in command: " + t.Exception?.GetBaseException()),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void Execute() => Execute(null);

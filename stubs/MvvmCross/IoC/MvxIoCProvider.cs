@@ -31,12 +31,18 @@ namespace MvvmCross.IoC
             }
         }
 
-        /// <summary>Creates the app-wide container with the given options (replaces any earlier one).</summary>
+        /// <summary>
+        /// Sets up the app-wide container with the given options. A container already made on first
+        /// use keeps its registrations and takes the options; ClearAllSingletons starts afresh.
+        /// </summary>
         public static IMvxIoCProvider Initialize(IMvxIocOptions options = null)
         {
             lock (_instanceLock)
             {
-                _instance = new MvxIoCProvider(options);
+                if (_instance is MvxIoCProvider existing)
+                    existing._options = options ?? new MvxIocOptions();
+                else
+                    _instance = new MvxIoCProvider(options);
                 return _instance;
             }
         }
@@ -106,7 +112,7 @@ namespace MvvmCross.IoC
         private readonly Dictionary<Type, List<Action>> _waiters = new Dictionary<Type, List<Action>>();
         private readonly object _lock = new object();
         private readonly MvxIoCProvider _parent;
-        private readonly IMvxIocOptions _options;
+        private IMvxIocOptions _options;
         [ThreadStatic] private static HashSet<Type> _dynamicUnderConstruction;
 
         public MvxIoCProvider(IMvxIocOptions options = null) : this(options, null)
@@ -419,25 +425,37 @@ namespace MvvmCross.IoC
         /// <summary>Fills interface-typed properties as the options ask (only [MvxInject] ones by default setup).</summary>
         protected virtual void InjectProperties(object instance)
         {
-            var options = _options.PropertyInjectorOptions;
-            if (options == null || options.InjectIntoProperties == MvxPropertyInjection.None)
+            new MvxPropertyInjector().Inject(instance, _options.PropertyInjectorOptions, this, _options.CheckDisposeIfPropertyInjectionFails);
+        }
+    }
+}
+
+namespace MvvmCross.IoC
+{
+    /// <summary>Sets public interface-typed properties from the container ([MvxInject] ones, or all, as the options say).</summary>
+    public class MvxPropertyInjector
+    {
+        public virtual void Inject(object target, IMvxPropertyInjectorOptions options, IMvxIoCProvider ioc = null, bool disposeIfFails = true)
+        {
+            if (target == null || options == null || options.InjectIntoProperties == MvxPropertyInjection.None)
                 return;
-            var properties = instance.GetType()
+            ioc ??= Mvx.IoCProvider;
+            var properties = target.GetType()
                 .GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy)
                 .Where(p => p.PropertyType.IsInterface && p.CanWrite && p.SetMethod != null && p.SetMethod.IsPublic && p.GetIndexParameters().Length == 0);
             if (options.InjectIntoProperties == MvxPropertyInjection.MvxInjectInterfaceProperties)
                 properties = properties.Where(p => p.GetCustomAttributes(typeof(MvxInjectAttribute), true).Any());
             foreach (var property in properties)
             {
-                if (TryFindResolver(property.PropertyType, out var resolver))
+                if (ioc.TryResolve(property.PropertyType, out var value))
                 {
-                    property.SetValue(instance, resolver.Resolve());
+                    property.SetValue(target, value);
                 }
                 else if (options.ThrowIfPropertyInjectionFails)
                 {
-                    if (_options.CheckDisposeIfPropertyInjectionFails && instance is IDisposable disposable)
+                    if (disposeIfFails && target is IDisposable disposable)
                         disposable.Dispose();
-                    throw new MvxIoCResolveException("Failed to inject property {0} of {1}", property.Name, instance.GetType().FullName);
+                    throw new MvxIoCResolveException("Failed to inject property {0} of {1}", property.Name, target.GetType().FullName);
                 }
             }
         }

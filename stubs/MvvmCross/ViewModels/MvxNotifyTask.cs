@@ -103,9 +103,6 @@ namespace MvvmCross.ViewModels
         public static MvxNotifyTask<TResult> Create<TResult>(Func<Task<TResult>> asyncAction, TResult defaultResult = default, Action<Exception> onException = null)
             => new MvxNotifyTask<TResult>(RunSafely(asyncAction), defaultResult, onException);
 
-        public static MvxNotifyTask Create(Task task, bool useSynchronizationContext, Action<Exception> onException = null)
-            => Create(task, onException);
-
         // A delegate that throws before its first await yields a faulted task, not a thrown exception.
         private static Task RunSafely(Func<Task> asyncAction)
         {
