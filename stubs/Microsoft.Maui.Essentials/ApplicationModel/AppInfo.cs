@@ -1,5 +1,5 @@
-// Stands in for Microsoft.Maui.ApplicationModel.AppInfo (Microsoft.Maui.Essentials). The host (Android stand-in,
-// from the manifest) or a test sets the values; by default they come from the entry assembly.
+// Stands in for Microsoft.Maui.ApplicationModel.AppInfo (Microsoft.Maui.Essentials). The values come from the Android
+// stand-in's manifest when it is loaded, else from the entry assembly; a test may set them.
 using System;
 using System.Reflection;
 
@@ -9,17 +9,33 @@ namespace Microsoft.Maui.ApplicationModel
     {
         private static readonly AssemblyName _entry = (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName();
 
-        public static string PackageName { get; set; } = _entry.Name;
+        private static string _packageName, _name, _versionString, _buildString;
 
-        public static string Name { get; set; } = _entry.Name;
+        public static string PackageName
+        {
+            get => _packageName ?? HostInfo.Manifest("Package") as string ?? _entry.Name;
+            set => _packageName = value;
+        }
 
-        public static string VersionString { get; set; } =
-            _entry.Version == null ? "1.0.0" : _entry.Version.ToString(3);
+        public static string Name
+        {
+            get => _name ?? HostInfo.Manifest("ApplicationLabel") as string ?? _entry.Name;
+            set => _name = value;
+        }
+
+        public static string VersionString
+        {
+            get => _versionString ?? HostInfo.Manifest("VersionName") as string ?? (_entry.Version == null ? "1.0.0" : _entry.Version.ToString(3));
+            set => _versionString = value;
+        }
 
         public static Version Version => Version.TryParse(VersionString, out var v) ? v : new Version(0, 0);
 
-        public static string BuildString { get; set; } =
-            _entry.Version == null ? "1" : _entry.Version.Revision.ToString();
+        public static string BuildString
+        {
+            get => _buildString ?? HostInfo.Manifest("VersionCode")?.ToString() ?? (_entry.Version == null ? "1" : _entry.Version.Revision.ToString());
+            set => _buildString = value;
+        }
 
         public static void ShowSettingsUI()
         {

@@ -1,5 +1,5 @@
-// Stands in for Microsoft.Maui.Devices.DeviceDisplay (Microsoft.Maui.Essentials): a fixed phone-sized display
-// (there is no screen here); a test may set MainDisplayInfo.
+// Stands in for Microsoft.Maui.Devices.DeviceDisplay (Microsoft.Maui.Essentials): there is no screen here; the display
+// is the Android stand-in's configured screen when it is loaded, else a phone-sized one; a test may set MainDisplayInfo.
 namespace Microsoft.Maui.Devices
 {
     public enum DisplayOrientation { Unknown = 0, Portrait = 1, Landscape = 2 }
@@ -28,8 +28,20 @@ namespace Microsoft.Maui.Devices
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo { get; set; } =
-            new DisplayInfo(1080, 2340, 2.75, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+        private static DisplayInfo? _mainDisplayInfo;
+
+        public static DisplayInfo MainDisplayInfo
+        {
+            get
+            {
+                if (_mainDisplayInfo.HasValue) return _mainDisplayInfo.Value;
+                var width = HostInfo.Screen("ScreenWidthPixels") is int w ? w : 1080;
+                var height = HostInfo.Screen("ScreenHeightPixels") is int h ? h : 2340;
+                var density = HostInfo.Screen("Density") is float d ? d : 2.75;
+                return new DisplayInfo(width, height, density, height >= width ? DisplayOrientation.Portrait : DisplayOrientation.Landscape, DisplayRotation.Rotation0);
+            }
+            set => _mainDisplayInfo = value;
+        }
 
         public static bool KeepScreenOn { get; set; }
     }

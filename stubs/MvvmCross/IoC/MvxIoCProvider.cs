@@ -142,7 +142,7 @@ namespace MvvmCross.IoC
             resolver = FindResolver(type);
             if (resolver != null)
                 return true;
-            // IEnumerable-free open generics: a closed generic is resolvable when its open definition is registered as a type.
+            // A closed generic is resolvable when its open definition was registered with RegisterType(open, openImpl).
             if (type.IsGenericType)
             {
                 var open = FindResolver(type.GetGenericTypeDefinition());

@@ -29,6 +29,7 @@ namespace MvvmCross.Navigation
         Task<TResult> Navigate<TParameter, TResult>(IMvxViewModel<TParameter, TResult> viewModel, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default);
 
         Task<bool> Navigate(Type viewModelType, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default);
+        Task<bool> Navigate(Type viewModelType, IMvxBundle presentationBundle);
         Task<bool> Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default);
 
         Task<bool> Navigate(string path, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default);
@@ -186,6 +187,10 @@ namespace MvvmCross.Navigation
             request.ViewModelInstance = viewModel;
             return Navigate(request, viewModel, presentationBundle, cancellationToken);
         }
+
+        /// <summary>Exact (type, bundle) form, so such a call is not ambiguous with Navigate&lt;TParameter&gt;(Type, TParameter).</summary>
+        public Task<bool> Navigate(Type viewModelType, IMvxBundle presentationBundle)
+            => Navigate(viewModelType, presentationBundle, default(CancellationToken));
 
         public virtual Task<bool> Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
         {

@@ -111,8 +111,19 @@ namespace MvvmCross.Presenters
         {
             if (viewType == null || !typeof(IMvxOverridePresentationAttribute).IsAssignableFrom(viewType))
                 return null;
-            var instance = (request as MvxViewModelInstanceRequest)?.ViewModelInstance as IMvxOverridePresentationAttribute;
+            // The view itself decides: a throw-away instance of it is asked for the attribute.
+            IMvxOverridePresentationAttribute instance = null;
+            try
+            {
+                if (viewType.GetConstructor(Type.EmptyTypes) != null)
+                    instance = Activator.CreateInstance(viewType) as IMvxOverridePresentationAttribute;
+            }
+            catch (Exception)
+            {
+                instance = null;
+            }
             var attribute = instance?.PresentationAttribute(request);
+            (instance as IDisposable)?.Dispose();
             if (attribute != null)
             {
                 attribute.ViewType ??= viewType;

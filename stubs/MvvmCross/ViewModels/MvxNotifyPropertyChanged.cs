@@ -67,14 +67,6 @@ namespace MvvmCross.ViewModels
             return true;
         }
 
-        /// <summary>Sets the value and then calls afterAction with whether it changed.</summary>
-        protected virtual bool SetProperty<T>(ref T storage, T value, Action<bool> afterAction, [CallerMemberName] string propertyName = null)
-        {
-            var changed = SetProperty(ref storage, value, propertyName);
-            afterAction?.Invoke(changed);
-            return changed;
-        }
-
         /// <summary>Sets the value and calls afterAction when it changed.</summary>
         protected virtual bool SetProperty<T>(ref T storage, T value, Action afterAction, [CallerMemberName] string propertyName = null)
         {

@@ -152,7 +152,11 @@ namespace MvvmCross.Views
                 if (viewType.IsAbstract || viewType.IsInterface || viewType.ContainsGenericParameters || !typeof(IMvxView).IsAssignableFrom(viewType))
                     continue;
                 var vm = FindViewModelType(viewType, viewModelTypes);
-                if (vm != null && !result.ContainsKey(vm))
+                if (vm == null)
+                    continue;
+                if (result.TryGetValue(vm, out var earlier))
+                    Logging.MvxLog.Warn($"views: {vm.Name} has more than one view ({earlier.FullName}, {viewType.FullName}); using the first");
+                else
                     result[vm] = viewType;
             }
             return result;
