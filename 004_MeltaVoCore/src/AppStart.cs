@@ -13,6 +13,8 @@ using MeltaVo.Core.Managers;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.Code.Home;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
 
 namespace MeltaVo.Core
 {

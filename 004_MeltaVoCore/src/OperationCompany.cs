@@ -7,6 +7,22 @@ namespace MeltaVo.Core
     {
         DALDAREN,
         TALDEVEX,
-        YACHT //for debugging mostly (to activate yacht-related features)
+        YACHT, //for debugging mostly (to activate yacht-related features)
+        PRITEREL,
+        Daldaren = DALDAREN,
+        TaldeVex = TALDEVEX,
+        Yacht = YACHT,
+        iCIMS,
+        Prinora,
+        _aldaRia,
+        Arbeidsbureau,
+        Evratec,
+        Pellano,
+        RALRENOR,
+        SOLNERIA,
+        NEDERLAND,
+        Montreal,
+        ENTEGA,
+        SwissCare
     }
 }

@@ -54,5 +54,12 @@ public enum AppScreen
     OnboardingPreboarding,
     OnboardingOverview,
     LeaveDORVIMEX,
-    IKBBMC
+    IKBBMC,
+    Network,
+    NetworkSettings,
+    NetworkTour,
+    NetworkNotSignedIn,
+    ExpensesOverview,
+    AccountSettings,
+    LanguageSettings
 }

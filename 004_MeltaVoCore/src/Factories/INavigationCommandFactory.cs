@@ -5,9 +5,6 @@ using MeltaVo.Core.Code.Expenses.Common;
 using MeltaVo.Core.Code.Expenses.Common.ExpensesService;
 using MeltaVo.Core.Commands.NavigateCommands;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Analytics;
-using MeltaVo.Core.ViewModels.Vacancies;
-using MeltaVo.Core.ViewModels.Viruscheck;
 
 namespace MeltaVo.Core.Factories
 {

@@ -47,6 +47,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel;
+using InternalMessage = MeltaVo.Core.Model.Messages.Internal.InternalMessage;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using IHealthService = MeltaVo.Core.Code.Health.Common.HealthService.IHealthService;
+using AnalyticsEvents = MeltaVo.Core.Code.Home.AnalyticsEvents;
 
 namespace MeltaVo.Core.Factories;
 
@@ -262,7 +267,7 @@ public class InternalMessageFactory : IInternalMessageFactory
             {
                 Type = typeof(ScheduleOverviewViewModel)
             },
-            analyticsParameters: new Dictionary<string, object>
+            navigationParameters: new Dictionary<string, object>
             {
                 { Code.Common.AnalyticsEvents.parameter_nav_item_type, Code.Common.AnalyticsEvents.value_nav_item_type_button },
                 { Code.Common.AnalyticsEvents.parameter_nav_item_text, actionText },
@@ -377,8 +382,8 @@ public class InternalMessageFactory : IInternalMessageFactory
                 new MvxAsyncCommand(async () =>
                 {
                     await NavigationCommandUtils.CreateNavigationCommand<CreateAccountFormViewModel>(
-                        analyticsEvent: AnalyticsEvents.event_tap_home_message_cta,
-                        analyticsParameters: new Dictionary<string, object>
+                        eventName: AnalyticsEvents.event_tap_home_message_cta,
+                        navigationParameters: new Dictionary<string, object>
                         {
                             { AnalyticsEvents.parameter_home_message_title, Messages.Messages.home_message_createaccount_title },
                             { AnalyticsEvents.parameter_home_message_type, InternalMessageType.CreateAccount.ToString() },

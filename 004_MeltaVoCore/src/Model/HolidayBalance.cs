@@ -88,7 +88,7 @@ namespace MeltaVo.Core.Model
                 // default value.
                 if (HolidayBalanceType != default(HolidayBalanceType))
                 {
-                    info.Append(_textService.Get("holidaybalance.card.moreinfo.explanation.amount.message", NamePaymentAdministration, HourTariffText));
+                    info.Append(_textService.Get("holidaybalance.card.moreinfo.explanation.amount.message", Code.Common.Services.Text.TextType.Default, NamePaymentAdministration, HourTariffText));
                 }
                 return info.ToString();
             }

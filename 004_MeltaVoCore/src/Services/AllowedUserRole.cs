@@ -14,5 +14,13 @@ namespace MeltaVo.Core.Services
 		{
 			Role = role;
 		}
+
+		/// <summary>
+		/// Takes the role as the current screens name it (Code.Common.Models.UserRole, same names).
+		/// </summary>
+		public AllowedUserRole(MeltaVo.Core.Code.Common.Models.UserRole role)
+			: this((UserRole)Enum.Parse(typeof(UserRole), role.ToString()))
+		{
+		}
 	}
 }

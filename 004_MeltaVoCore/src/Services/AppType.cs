@@ -6,6 +6,7 @@ namespace MeltaVo.Core.Services
     public enum AppType
     {
         Daldaren,
-        TaldeVex
+        TaldeVex,
+        DaldarenGo
     }
 }

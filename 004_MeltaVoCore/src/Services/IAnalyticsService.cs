@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MeltaVo.Core.Code.Common.Services.Navigation.AppLinks;
+using MeltaVo.Core.Model.Analytics;
 
 namespace MeltaVo.Core.Services
 {
@@ -8,7 +9,7 @@ namespace MeltaVo.Core.Services
     /// </summary>
     public interface IAnalyticsService
     {
-        void SendEvent(string eventName, Dictionary<string, object> parameters);
+        void SendEvent(string eventName, Dictionary<string, object> parameters = null);
 
         void SendScreenView(string screenName);
 
@@ -17,5 +18,11 @@ namespace MeltaVo.Core.Services
         Dictionary<string, string> GetUtmTags();
 
         void SetUserLevelCustomDimensions(Dictionary<string, string> customDimensions);
+
+        void SetUtmTags(Dictionary<string, string> utmTags);
+
+        void Send(string key, AnalyticsOverrideDictionary overrideDictionary = null);
+
+        Task SendAsync(string key, AnalyticsOverrideDictionary overrideDictionary = null);
     }
 }

@@ -5,6 +5,7 @@ using MeltaVo.Core.Model;
 using MeltaVo.Core.Model.Entities.Health;
 using MeltaVo.Core.Model.Health;
 using MeltaVo.Core.Model.Health.Enums;
+using HealthMessage = MeltaVo.Core.Code.Health.Common.Entities.HealthMessage;
 
 namespace MeltaVo.Core.Services
 {

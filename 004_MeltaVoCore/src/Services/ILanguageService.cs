@@ -8,7 +8,14 @@ namespace MeltaVo.Core.Services
     /// </summary>
     public interface ILanguageService : ICurrentLanguageCodeService
     {
+        event System.EventHandler<LanguageChangedEventArgs> LanguageChanged;
+
         Task<LanguageType> CurrentLanguageAsync();
+
+        /// <summary>
+        /// The language chosen or restored so far, null before any is known.
+        /// </summary>
+        LanguageType? CurrentLanguage();
 
         /// <summary>
         /// Success or failure is reported through the callbacks.

@@ -13,7 +13,7 @@ namespace MeltaVo.Core.Services
     public interface INavigationService
     {
         Task<bool> IsUserAllowedAsync(Type viewModelType);
-        bool IsUserAllowed(Type viewModelType, List<UserRole> userRoles);
+        bool IsUserAllowed(Type viewModelType, List<MeltaVo.Core.Code.Common.Models.UserRole> userRoles);
         Task<IMvxCommand> CreateNavigateCommand(PushNotificationLaunchInfo launchInfo);
         /// <summary>
         /// Resolves the URL for a navigation type and reports it through the callbacks.

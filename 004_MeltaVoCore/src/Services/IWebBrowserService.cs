@@ -1,4 +1,3 @@
-using MeltaVo.Core.ViewModels.Sniplets.Favorites;
 
 namespace MeltaVo.Core.Services
 {

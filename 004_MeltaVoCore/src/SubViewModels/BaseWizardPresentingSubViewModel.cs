@@ -1,7 +1,4 @@
-using MeltaVo.Core.Models.Base;
-using MeltaVo.Core.Requests;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Translation;
 
 namespace MeltaVo.Core.SubViewModels
 {

@@ -6,7 +6,7 @@ namespace MeltaVo.Core.Utils
     /// </summary>
     public static class NumberUtils
     {
-        public static int ParseInt(string value)
+        public static int ParseInt(this string value)
         {
             if (string.IsNullOrEmpty(value))
             {

@@ -22,6 +22,9 @@ using MeltaVo.Core.Plugins.TutorialOverlay;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.SubViewModels;
 using MeltaVo.Core.Utils;
+using IAccountService = MeltaVo.Core.Services.IAccountService;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 
 namespace MeltaVo.Core.ViewModels
@@ -83,9 +86,24 @@ namespace MeltaVo.Core.ViewModels
 
         [MvxInject]
         public IAppToastService AppToastService { get; set; }
+
+        /// <summary>
+        /// The platform's loading overlay when one is registered, otherwise one that shows nothing.
+        /// </summary>
+        public MeltaVo.Core.Plugins.Loading.ILoadingManager LoadingManager
+        {
+            get => _loadingManager ??= DependencyUtils.Resolve<MeltaVo.Core.Plugins.Loading.ILoadingManager>() ?? new MeltaVo.Core.Plugins.Loading.LoadingManager();
+            set => _loadingManager = value;
+        }
+
+        /// <summary>
+        /// The app's navigation service under its MvvmCross interface.
+        /// </summary>
+        public MvvmCross.Navigation.IMvxNavigationService MvxNavigationService => NavigationService;
         #endregion
 
         #region Fields
+        private MeltaVo.Core.Plugins.Loading.ILoadingManager _loadingManager;
         private IMvxAsyncCommand _backCommand;
         private IMvxAsyncCommand _reloadCommand;
         bool mIsListeningForRoleChanges = false;
@@ -170,6 +188,20 @@ namespace MeltaVo.Core.ViewModels
         /// </summary>
         /// <returns>The analytics component name.</returns>
         public abstract string GetAnalyticsComponentName();
+
+        /// <summary>
+        /// Set while the token-expired prompt is shown, so it is not shown twice.
+        /// </summary>
+        public static bool IsTokenExpiredVisible { get; set; }
+
+        /// <summary>
+        /// Reports that loading the page's data failed, with the failure status as label.
+        /// </summary>
+        protected void SendAnalyticsForReloadError(ServiceStatus status)
+        {
+            AnalyticsService?.Send(GetAnalyticsComponentName() + "_reload_error",
+                new MeltaVo.Core.Model.Analytics.AnalyticsOverrideDictionary { { "override.label", status.ToString() } });
+        }
 
         public override void ViewCreated()
         {

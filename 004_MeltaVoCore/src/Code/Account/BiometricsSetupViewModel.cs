@@ -2,7 +2,7 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
@@ -15,6 +15,8 @@ using System.Drawing;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using static MvvmCross.ViewModels.MvxNotifyTask;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Account
 {
@@ -129,13 +131,13 @@ namespace MeltaVo.Core.Code.Account
                 Subtitle = TextService.Format(Messages.Messages.biometrics_setup_faceid_body, TextType.Body);
                 EnableButtonText = TextService.Format(Messages.Messages.biometrics_setup_faceid_activate_button_action, TextType.Action);
                 // Both companies listed here share the same asset name for the illustration.
-                ImageResourceIllustration = (string)new OpcoOverrideString("ic_faceid_tour", "ic_faceid_tour");
+                ImageResourceIllustration = (string)new OpcoOverrideString("ic_faceid_tour", "ic_faceid_tour", "ic_faceid_tour");
             }
             else // assumes fingerprint
             {
                 Subtitle = TextService.Format(Messages.Messages.biometrics_setup_fingerprint_body, TextType.Body);
                 EnableButtonText = TextService.Format(Messages.Messages.biometrics_setup_fingerprint_activate_button_action, TextType.Action);
-                ImageResourceIllustration = (string)new OpcoOverrideString("illFingerprint", "illFingerprint");
+                ImageResourceIllustration = (string)new OpcoOverrideString("illFingerprint", "illFingerprint", "illFingerprint");
             }
 
             // The texts are set before the base initialisation runs, so they are already in place

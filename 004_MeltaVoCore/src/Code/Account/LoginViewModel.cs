@@ -3,7 +3,7 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Account.CreateAccount;
 using MeltaVo.Core.Code.Common;
@@ -20,7 +20,8 @@ using System.Drawing;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using static MvvmCross.ViewModels.MvxNotifyTask;
-using WideEvent = MeltaVo.Core.Services.WideEvent;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Account
 {
@@ -64,7 +65,7 @@ namespace MeltaVo.Core.Code.Account
         /// Only the second company gets a real gradient. The others get two empty colours at an
         /// angle of 180.
         /// </summary>
-        public LanvevexGradientColor GradientContainerColor => (LanvevexGradientColor)new OpcoOverrideGradientColor(new LanvevexGradientColor(Color.Empty, Color.Empty,180), OpcoColors.RalrenorColors.BrandPrimaryGradient2, new LanvevexGradientColor(Color.Empty, Color.Empty, 180));
+        public RgnGradientColor GradientContainerColor => (RgnGradientColor)new OpcoOverrideGradientColor(new RgnGradientColor(Color.Empty, Color.Empty,180), OpcoColors.RalrenorColors.BrandPrimaryGradient2, new RgnGradientColor(Color.Empty, Color.Empty, 180));
         public string Title => TextService.Format(Messages.Messages.login_title, TextType.Label);
         public string UsernameHint => TextService.Format(Messages.Messages.login_inputfield_username_hint_label, TextType.Label);
         public string PasswordHint => TextService.Format(Messages.Messages.login_inputfield_password_hint_label, TextType.Label);

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using MileFen.Core.BottomDrawer.Delegates;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
@@ -17,11 +16,11 @@ using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Common.Services.Text.Attributes;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.RequestLoginInformation;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
 
 namespace MeltaVo.Core.Code.Account
 {
@@ -105,7 +104,7 @@ namespace MeltaVo.Core.Code.Account
         public IMvxAsyncCommand LoginCommand => new MvxAsyncCommand(() => { CreateLoaderTask(ProceedAsync()); return LoaderTask.Task; }
                                                                    , () => AllowToProceed);
         public IMvxAsyncCommand ForgotLoginCommand => new MvxAsyncCommand(NavigateToForgotAsync);
-        public IMvxAsyncCommand ToggleShowPasswordCommand => this.CreateAsyncCommand(ToggleHidePassword);
+        public IMvxAsyncCommand ToggleShowPasswordCommand => MvxUtils.CreateAsyncCommand(ToggleHidePassword);
         public IMvxAsyncCommand ChangeAccountCommand => new MvxAsyncCommand(() => { CreateLoaderTask(ChangeAccountAsync()); return LoaderTask.Task; });
 
         public PasswordVerificationViewModel(IAccountService accountService,
@@ -377,7 +376,7 @@ namespace MeltaVo.Core.Code.Account
         private async Task OnUnregisterUserError(ServiceStatus status)
         {
             ToggleLoadingState(false);
-            await _serviceErrorHandlingService.HandleErrorServiceResponse(status, nameof(_accountService.UnregisterUserAsync));
+            await _serviceErrorHandlingService.HandleErrorServiceResponse(status, nameof(_userService.UnregisterUserAsync));
         }
         
         private void CreateLoaderTask(Task asyncTask)

@@ -11,12 +11,11 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Common.Services.Text.Attributes;
 using MeltaVo.Core.Code.Common.Syncing.Interfaces;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Home;
@@ -85,10 +84,10 @@ namespace MeltaVo.Core.Code.Account
             }
         }
 
-        public LanvevexGradientColor BackgroundColor => (LanvevexGradientColor)new OpcoOverrideGradientColor(
-            new LanvevexGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180),
+        public RgnGradientColor BackgroundColor => (RgnGradientColor)new OpcoOverrideGradientColor(
+            new RgnGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180),
             RalrenorColors.BrandPrimaryGradient2,
-            new LanvevexGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180));
+            new RgnGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180));
 
         public Color BodyTextColor => (Color)new OpcoOverrideColor(
             SolneriaColors.BrandSecondary,
@@ -120,7 +119,7 @@ namespace MeltaVo.Core.Code.Account
         public Func<Task> StartAnimationPincodesAreInvalid { get; set; }
         public Func<Task> StartAnimationFirstPincodeCompleted { get; set; }
         
-        public IMvxAsyncCommand PincodeCompleteCommand => this.CreateAsyncCommand(ExecutePincodeCompleteCommand);
+        public IMvxAsyncCommand PincodeCompleteCommand => MvxUtils.CreateAsyncCommand(ExecutePincodeCompleteCommand);
         #endregion
 
         private bool _isUserFullyRegistered;

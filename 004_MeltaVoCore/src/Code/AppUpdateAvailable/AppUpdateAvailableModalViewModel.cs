@@ -15,6 +15,7 @@ using System.Drawing;
 using System.Threading.Tasks;
 using AnalyticsEvents = MeltaVo.Core.Code.Home.AnalyticsEvents;
 using Messages = MeltaVo.Core.Messages.Messages;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.AppUpdateAvailable;
 
@@ -91,13 +92,13 @@ public class AppUpdateAvailableModalViewModel : BaseViewModel<AppUpdateAvailable
     /// <summary>
     /// Text for the <code>Download Now</code> button.
     /// </summary>
-    public string PositiveButtonText => TextService.Format(Messages.appupdateavailable_proceed_button_action,
+    public string PositiveButtonText => TextService.Format(Messages.Messages.appupdateavailable_proceed_button_action,
         TextType.Action);
     /// <summary>
     /// Text for the <code>Not now</code> button.
     /// </summary>
     public string NegativeButtonText => TextService.Format(
-        Messages.appupdateavailable_dismiss_button_action,
+        Messages.Messages.appupdateavailable_dismiss_button_action,
         TextType.Action);
     /// <summary>
     /// Determines whether to show or hide the <code>Not now</code> button. 
@@ -110,7 +111,7 @@ public class AppUpdateAvailableModalViewModel : BaseViewModel<AppUpdateAvailable
     /// <summary>
     /// An overridable getter to determine whether to show the curve. 
     /// </summary>
-    public bool HasCurve => new OpcoOverrideBool(false, true);
+    public bool HasCurve => new OpcoOverrideBool(false, true, false);
 
     /// <summary>
     /// A event command to handle event logic for the negative button action.
@@ -169,16 +170,16 @@ public class AppUpdateAvailableModalViewModel : BaseViewModel<AppUpdateAvailable
         // Prepare runs before Initialize, so the forced or optional texts follow HideCancelButton.
         if (HideCancelButton)
         {
-            TitleText = TextService.Format(Messages.appupdateavailable_required_title_message_title,
+            TitleText = TextService.Format(Messages.Messages.appupdateavailable_required_title_message_title,
                 TextType.Title);
-            BodyText = TextService.Format(Messages.appupdateavailable_required_description_message_body,
+            BodyText = TextService.Format(Messages.Messages.appupdateavailable_required_description_message_body,
                 TextType.Body);
         }
         else
         {
-            TitleText = TextService.Format(Messages.appupdateavailable_title_message_title,
+            TitleText = TextService.Format(Messages.Messages.appupdateavailable_title_message_title,
                 TextType.Title);
-            BodyText = TextService.Format(Messages.appupdateavailable_description_message_body,
+            BodyText = TextService.Format(Messages.Messages.appupdateavailable_description_message_body,
                 TextType.Body);
         }
     }

@@ -34,7 +34,7 @@ namespace MeltaVo.Core.Code.Availability
         /// The Page Title.
         /// </summary>
         public string ScreenTitle => TextService.Format(
-            Messages.availabilityextraexplanation_screentitle_title,
+            Messages.Messages.availabilityextraexplanation_screentitle_title,
             TextType.Title);
 
         /// <summary>
@@ -51,28 +51,28 @@ namespace MeltaVo.Core.Code.Availability
         /// The first title.
         /// </summary>
         public string TitleTextFirst => TextService.Format(
-            Messages.availabilityextraexplanation_first_explanation_title,
+            Messages.Messages.availabilityextraexplanation_first_explanation_title,
             TextType.Title);
 
         /// <summary>
         /// The first body.
         /// </summary>
         public string BodyTextFirst => TextService.Format(
-            Messages.availabilityextraexplanation_first_explanation_body,
+            Messages.Messages.availabilityextraexplanation_first_explanation_body,
             TextType.Body);
 
         /// <summary>
         /// The second title.
         /// </summary>
         public string TitleTextSecond => TextService.Format(
-            Messages.availabilityextraexplanation_second_explanation_title,
+            Messages.Messages.availabilityextraexplanation_second_explanation_title,
             TextType.Title);
 
         /// <summary>
         /// The second body.
         /// </summary>
         public string BodyTextSecond => TextService.Format(
-            Messages.availabilityextraexplanation_second_explanation_body,
+            Messages.Messages.availabilityextraexplanation_second_explanation_body,
             TextType.Body);
     }
 }

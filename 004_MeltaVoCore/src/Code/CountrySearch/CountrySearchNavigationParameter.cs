@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
-using MeltaVo.Core.Constants; 
 using MeltaVo.Core.Services;
 
 namespace MeltaVo.Core.Code.CountrySearch

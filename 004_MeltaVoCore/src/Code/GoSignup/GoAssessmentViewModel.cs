@@ -1,7 +1,7 @@
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Headers;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
@@ -11,7 +11,6 @@ using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Messages;
 using static MeltaVo.Core.Code.Common.ScreenAnalytics;
 using Color = System.Drawing.Color;
-using static MeltaVo.Core.Assets.Colors;
 using static MeltaVo.Core.Messages.Messages;
 using static MeltaVo.Core.Code.Common.Services.Text.TextType;
 using System.Threading.Tasks;
@@ -35,7 +34,7 @@ namespace MeltaVo.Core.Code.GoSignup
 
         public string Body => TextService.Format(go_registration_completed_body, TextType.Body);
 
-        public string HomeButtonTitle => TextService.Format(go_registration_completed_home_action, Action);
+        public string HomeButtonTitle => TextService.Format(go_registration_completed_home_action, TextType.Action);
 
         public IMvxAsyncCommand HomeCommand => new MvxAsyncCommand(NavigateToHome);
 

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using static MeltaVo.Core.Messages.Messages;
 using static MeltaVo.Core.Code.Common.Services.Text.TextType;
 using static MeltaVo.Core.Code.Common.ScreenAnalytics;
-using static MeltaVo.Core.Assets.Colors;
-using static MeltaVo.Core.Assets.Images;
 using MvvmCross.Commands;
 using MeltaVo.Core.Code.Account.CreateAccount;
 using MeltaVo.Core.Code.Common;
@@ -14,7 +12,7 @@ using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Core.Services;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Account;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Headers;
 using MileFen.Core.Common.Models;
 using System.Collections.Generic;
@@ -44,7 +42,7 @@ namespace MeltaVo.Core.Code.GoSignup
 
         public string Title => TextService.Format(go_registration_steps_title, TextType.Title);
 
-        public Color StepTitleColor => new OpcoOverrideColor(SolneriaColors.BrandPrimary, RalrenorColors.BrandPrimary1);
+        public Color StepTitleColor => new OpcoOverrideColor(SolneriaColors.BrandPrimary, RalrenorColors.BrandPrimary1, SolneriaColors.BrandPrimary);
 
         public Color HeaderBackGroundColor => PageBackgroundColor;
 
@@ -90,12 +88,12 @@ namespace MeltaVo.Core.Code.GoSignup
             if (!isUserLoggedIn)
             {
                 ShowBottomButton = true;
-                ButtonTopTitle = TextService.Format(go_registration_steps_haveAccount_action, Action);
+                ButtonTopTitle = TextService.Format(go_registration_steps_haveAccount_action, TextType.Action);
             }
             else
             {
                 ShowBottomButton = false;
-                ButtonTopTitle = TextService.Format(go_registration_general_buttons_next_action, Action);
+                ButtonTopTitle = TextService.Format(go_registration_general_buttons_next_action, TextType.Action);
             }
         }
 

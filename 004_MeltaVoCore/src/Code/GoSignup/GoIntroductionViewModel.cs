@@ -4,9 +4,8 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
-using MeltaVo.Core.Assets;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Go.Common;
@@ -49,13 +48,13 @@ namespace MeltaVo.Core.Code.GoSignup
         /// <summary>
         /// The movie button is shown under one brand override and hidden under the other.
         /// </summary>
-        public bool ShowMovieButton => new OpcoOverride<bool>(true, false);
+        public bool ShowMovieButton => new OpcoOverride<bool>(true, false, true);
         public bool IsAlternative => true;
         public bool HideDivider => true;
         public Color HeaderColor => Color.Transparent;
 
-        public Color HeaderTintButtonColor => new OpcoOverrideColor(SolneriaColors.UIWhite, RalrenorColors.UIWhite);
-        public Color TextTintColor => new OpcoOverrideColor(SolneriaColors.UIWhite, RalrenorColors.UIWhite);
+        public Color HeaderTintButtonColor => new OpcoOverrideColor(SolneriaColors.UIWhite, RalrenorColors.UIWhite, SolneriaColors.UIWhite);
+        public Color TextTintColor => new OpcoOverrideColor(SolneriaColors.UIWhite, RalrenorColors.UIWhite, SolneriaColors.UIWhite);
 
         public MvxNotifyTask LoaderTask
         {

@@ -1,4 +1,3 @@
-using MileFen.Core.Controls;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Common;

@@ -5,7 +5,7 @@ using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.Styles.NavigationBars;
-using MileFen.Core.Resources.Styles.NavigationBars.NavigationBarStyles;
+using static MileFen.Core.Resources.Styles.NavigationBars.NavigationBarStyles;
 using System;
 using System.Drawing;
 using System.Threading.Tasks;
@@ -14,8 +14,7 @@ using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
-using MeltaVo.Core.Common;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Headers;
 
 namespace MeltaVo.Core.Code.GoSignup

@@ -5,26 +5,25 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.AppUpdateAvailable;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
-using MeltaVo.Core.Code.Country.Services;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Go.Common.GoService;
 using MeltaVo.Core.Code.Health.Common.MvxMessages;
 using MeltaVo.Core.Code.Home.Models;
 using MeltaVo.Core.Code.LanguageSelection;
-using MeltaVo.Core.Code.Location.Services;
 using MeltaVo.Core.Code.Main.Messages;
 using MeltaVo.Core.Code.Schedule.ScheduleTabBar;
-using MeltaVo.Core.Code.Support.Services;
 using MeltaVo.Core.Code.WhatsNew;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.Code.PrivacyStatement;
 using MeltaVo.Core.Code.Account.Services;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Home
 {
@@ -42,7 +41,7 @@ namespace MeltaVo.Core.Code.Home
 
         private static readonly Color _defaultHeaderTextAndButtonTintColor = (Color)new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.Grey80);
 
-        private string _headerTitle => TextService.Format(Messages.Messages.main_tabitem_home_action, Code.Common.Services.Text.TextType.Title);
+        private string _headerTitle => TextService.Format(Core.Messages.Messages.main_tabitem_home_action, Code.Common.Services.Text.TextType.Title);
 
         public MvxObservableCollection<object> Items { get; } = new MvxObservableCollection<object>();
 

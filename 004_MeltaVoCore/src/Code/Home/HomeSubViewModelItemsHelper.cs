@@ -1,7 +1,7 @@
 using MvvmCross.Commands;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Code.Home.Models;
@@ -13,6 +13,7 @@ using MeltaVo.Core.Utils;
 using PrinoraColors = MileFen.Core.Resources.OpcoColors.PrinoraColors;
 using HomeMessage = MeltaVo.Core.Code.Home.Models.HomeMessage;
 using LegacyHomeMessage = MeltaVo.Core.Model.Messages.Home.HomeMessage;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Home;
 

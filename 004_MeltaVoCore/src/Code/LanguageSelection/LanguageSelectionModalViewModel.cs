@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Modals;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;

@@ -11,6 +11,7 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Common;
+using NavigationType = MeltaVo.Core.Code.Common.Utils.ExternalNavigation.NavigationType;
 
 namespace MeltaVo.Core.Code.LeaveDORVIMEX
 {

@@ -32,7 +32,7 @@ namespace MeltaVo.Core.Code.Main
 
         public IMvxAsyncCommand LoginButtonCommand { get; private set; }
 
-        public FlyoutMenuHeaderModel(string title, string body, string createAccountButtonText, string loginButtonText, bool isAlternative, Color contentColor, Color subTitleTextColor, IMvxAsyncCommand createAccountButtonCommand, IMvxAsyncCommand loginButtonCommand)
+        public FlyoutMenuHeaderModel(string title, string body, string createAccountButtonText, string loginButtonText, bool isAlternative, Color contentColor, Color subTitleTextColor, IMvxAsyncCommand createAccountButtonCommand = null, IMvxAsyncCommand loginButtonCommand = null)
         {
             this.Title = title;
             this.Body = body;

@@ -2,7 +2,7 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Models;
 using MeltaVo.Core.Code.Common.Services.Environment;
@@ -25,7 +25,6 @@ using MeltaVo.Core.Code.Schedule.ScheduleTabs;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate;
 using MeltaVo.Core.Code.Settings.SettingsGo.Common;
 using MeltaVo.Core.Code.Settings.SettingsOverview;
-using MeltaVo.Core.Code.TimeSheet.TimeSheetOverview;
 using MeltaVo.Core.Code.Unlock;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
@@ -42,6 +41,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using MileFen.Core.Models.Molecules.FlyoutMenus;
+using AnalyticsEvents = MeltaVo.Core.Code.Common.AnalyticsEvents;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.Main
 {
@@ -124,10 +126,10 @@ namespace MeltaVo.Core.Code.Main
             // are both null for that brand, and the header switches to its alternative layout.
             var isYacht = CompanyUtils.Current == OperationCompany.YACHT;
 
-            var title2 = _textService.Format(Messages.Messages.main_flyoutmenu_anonymous_title, TextType.Title);
-            var body = _textService.Format(Messages.Messages.main_flyoutmenu_anonymous_body, TextType.Body);
-            var createAccountButtonText = isYacht ? null : _textService.Format(Messages.Messages.main_flyoutmenu_anonymous_accountcreation_action, TextType.Action);
-            var loginButtonText = _textService.Format(Messages.Messages.main_flyoutmenu_anonymous_login_action, TextType.Action);
+            var title2 = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_title, TextType.Title);
+            var body = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_body, TextType.Body);
+            var createAccountButtonText = isYacht ? null : _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_accountcreation_action, TextType.Action);
+            var loginButtonText = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_login_action, TextType.Action);
             var isAlternative = isYacht;
 
             // The create-account command is dropped for YACHT together with its text, so the
@@ -146,10 +148,10 @@ namespace MeltaVo.Core.Code.Main
 
             var result = new List<object>();
 
-            // The order of the calls below is the order of the sections in the menu. RNLI and
+            // The order of the calls below is the order of the sections in the menu. DALDAREN and
             // TALDEVEX share one layout. YACHT groups items under "my work" and HR instead. Any
             // other brand gets only the footer.
-            if (CompanyUtils.Current is OperationCompany.RNLI or OperationCompany.TALDEVEX)
+            if (CompanyUtils.Current is OperationCompany.DALDAREN or OperationCompany.TALDEVEX)
             {
                 var categoryVacancies = await CreateVacanciesCategory(userRoles);
                 // A builder returns null when its feature flag or the user's roles rule the
@@ -239,11 +241,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_searchjobs_message, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_searchjobs_message, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_searchjobs_vacancies_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_searchjobs_vacancies_message, TextType.Title),
                     LeftImageResource = "docs_document_search",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<VacanciesTabBarSubViewModel>(
@@ -252,7 +254,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_searchjobs_vacancies_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_searchjobs_vacancies_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(VacanciesResultSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -278,7 +280,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             Title =
                                 _textService.Format(
-                                    Messages.Messages.navigation_gojobalert_activatejobs_message,
+                                    Core.Messages.Messages.navigation_gojobalert_activatejobs_message,
                                     TextType.Title),
                             LeftImageResource = "logo_go",
                             RightImageResource = "arrows_chevron_right",
@@ -290,7 +292,7 @@ namespace MeltaVo.Core.Code.Main
                                 {
                                     { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                     { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                    { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_gojobalert_activatejobs_message },
+                                    { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_gojobalert_activatejobs_message },
                                     { AnalyticsEvents.parameter_nav_item_destination, nameof(SettingsGoMainModalViewModel) },
                                     { AnalyticsEvents.parameter_nav_level, "0" }
                                 })
@@ -308,7 +310,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 Title =
                                     _textService.Format(
-                                        Messages.Messages.go_joboverview_navigation_title,
+                                        Core.Messages.Messages.go_joboverview_navigation_title,
                                         TextType.Title),
                                 LeftImageResource = "logo_go",
                                 RightImageResource = "arrows_chevron_right",
@@ -318,7 +320,7 @@ namespace MeltaVo.Core.Code.Main
                                     {
                                         { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                         { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                        { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.go_joboverview_navigation_title },
+                                        { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.go_joboverview_navigation_title },
                                         { AnalyticsEvents.parameter_nav_item_destination, nameof(GoJobOverviewSubViewModel) },
                                         { AnalyticsEvents.parameter_nav_level, "0" }
                                     })
@@ -329,7 +331,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 Title =
                                     _textService.Format(
-                                        Messages.Messages.go_myjobs_navigation_title,
+                                        Core.Messages.Messages.go_myjobs_navigation_title,
                                         TextType.Title),
                                 LeftImageResource = "logo_go_myjobs",
                                 RightImageResource = "arrows_chevron_right",
@@ -341,7 +343,7 @@ namespace MeltaVo.Core.Code.Main
                                     {
                                         { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                         { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                        { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.go_myjobs_navigation_title },
+                                        { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.go_myjobs_navigation_title },
                                         { AnalyticsEvents.parameter_nav_item_destination, nameof(GoMyJobsSubViewModel) },
                                         { AnalyticsEvents.parameter_nav_level, "0" }
                                     })
@@ -380,7 +382,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 Title =
                                     _textService.Format(
-                                        Messages.Messages.navigation_gojobalert_applyjobs_message,
+                                        Core.Messages.Messages.navigation_gojobalert_applyjobs_message,
                                         TextType.Title),
                                 LeftImageResource = "logo_go",
                                 RightImageResource = "arrows_chevron_right",
@@ -408,11 +410,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_planning_message, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_planning_message, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_planning_schedule_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_planning_schedule_message, TextType.Title),
                     LeftImageResource = "basic_calendar",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<ScheduleTabsNavigationParameter>(
@@ -426,7 +428,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_planning_schedule_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_planning_schedule_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(ScheduleOverviewViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -441,7 +443,7 @@ namespace MeltaVo.Core.Code.Main
                 navigationItems.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_planning_extrashifts_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_planning_extrashifts_message, TextType.Title),
                         LeftImageResource = "basic_megaphone",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<ScheduleTabsNavigationParameter>(
@@ -455,7 +457,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_planning_extrashifts_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_planning_extrashifts_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(ScheduleExtraShiftsSubViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -467,7 +469,7 @@ namespace MeltaVo.Core.Code.Main
             navigationItems.Add(
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_planning_availability_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_planning_availability_message, TextType.Title),
                     LeftImageResource = "basic_account_check",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<AvailabilitySubViewModel>(
@@ -476,7 +478,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_planning_availability_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_planning_availability_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(AvailabilitySubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -501,11 +503,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_timesheet_message, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_timesheet_message, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_timesheet_overview_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_timesheet_overview_message, TextType.Title),
                     LeftImageResource = "basic_clock",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<TimeSheetOverviewSubViewModel>(
@@ -514,14 +516,14 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_timesheet_overview_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_timesheet_overview_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(TimeSheetOverviewSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_timesheet_holidaybalance_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_timesheet_holidaybalance_message, TextType.Title),
                     LeftImageResource = "basic_vacation",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<HolidayBalanceViewModel>(
@@ -530,7 +532,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_timesheet_holidaybalance_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_timesheet_holidaybalance_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(HolidayBalanceViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -552,11 +554,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_agreements_title, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_agreements_title, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.myagreementsoverview_menu_item_title, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.myagreementsoverview_menu_item_title, TextType.Title),
                     LeftImageResource = "docs_document",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<MyAgreementsSubViewModel>(
@@ -565,7 +567,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.myagreementsoverview_menu_item_title },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.myagreementsoverview_menu_item_title },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(MyAgreementsSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -587,11 +589,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_health_message, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_health_message, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_health_sickness_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_health_sickness_message, TextType.Title),
                     LeftImageResource = "basic_medical",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<HealthOverviewSubViewModel>(
@@ -600,7 +602,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_health_sickness_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_health_sickness_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(HealthOverviewSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -622,11 +624,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_finance_message, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_finance_message, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_finance_payments_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_finance_payments_message, TextType.Title),
                     LeftImageResource = "currency_euro",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<FinancesTabsNavigationParameter>(
@@ -640,14 +642,14 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_finance_payments_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_finance_payments_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(PaymentsSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_finance_payslips_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_finance_payslips_message, TextType.Title),
                     LeftImageResource = "docs_document",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<FinancesTabsNavigationParameter>(
@@ -661,14 +663,14 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_finance_payslips_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_finance_payslips_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(PayslipsSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_finance_annuals_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_finance_annuals_message, TextType.Title),
                     LeftImageResource = "docs_document_check",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<FinancesTabsNavigationParameter>(
@@ -682,7 +684,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_finance_annuals_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_finance_annuals_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(AnnualStatementsSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -702,7 +704,7 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_mywork_title, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_mywork_title, TextType.Title)
                 }
             };
 
@@ -713,7 +715,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_timesheet_overview_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_timesheet_overview_message, TextType.Title),
                         LeftImageResource = "basic_clock",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<TimeSheetOverviewSubViewModel>(
@@ -722,7 +724,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_timesheet_overview_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_timesheet_overview_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(TimeSheetOverviewSubViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -734,7 +736,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_health_sickness_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_health_sickness_message, TextType.Title),
                         LeftImageResource = "basic_medical",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<HealthOverviewSubViewModel>(
@@ -743,7 +745,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_health_sickness_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_health_sickness_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(HealthOverviewSubViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -757,7 +759,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_category_finance_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_category_finance_message, TextType.Title),
                         LeftImageResource = "currency_euro",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<FinancesTabsNavigationParameter>(
@@ -768,7 +770,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_category_finance_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_category_finance_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(PaymentsSubViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -782,7 +784,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_timesheet_holidaybalance_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_timesheet_holidaybalance_message, TextType.Title),
                         LeftImageResource = "basic_vacation",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<HolidayBalanceViewModel>(
@@ -791,7 +793,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_timesheet_holidaybalance_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_timesheet_holidaybalance_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(HolidayBalanceViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -803,7 +805,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_timesheet_leave_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_timesheet_leave_message, TextType.Title),
                         LeftImageResource = "basic_vacation",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<LeaveDORVIMEXViewModel>(
@@ -812,7 +814,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_timesheet_leave_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_timesheet_leave_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(LeaveDORVIMEXViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -825,7 +827,7 @@ namespace MeltaVo.Core.Code.Main
                 categories.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_finance_ikbbmc_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_finance_ikbbmc_message, TextType.Title),
                         LeftImageResource = "basic_salary",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = CreateNavigationCommand<IKBBMCViewModel>(
@@ -834,7 +836,7 @@ namespace MeltaVo.Core.Code.Main
                             {
                                 { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                                 { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                                { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_finance_ikbbmc_message },
+                                { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_finance_ikbbmc_message },
                                 { AnalyticsEvents.parameter_nav_item_destination, nameof(IKBBMCViewModel) },
                                 { AnalyticsEvents.parameter_nav_level, "0" }
                             })
@@ -858,11 +860,11 @@ namespace MeltaVo.Core.Code.Main
             {
                 new NavigationCategory
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_hrrelated_title, TextType.Title)
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_hrrelated_title, TextType.Title)
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_category_agreements_title, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_category_agreements_title, TextType.Title),
                     LeftImageResource = "docs_document_check",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<MyAgreementsSubViewModel>(
@@ -871,7 +873,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_category_agreements_title },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_category_agreements_title },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(MyAgreementsSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -892,7 +894,7 @@ namespace MeltaVo.Core.Code.Main
                 new NavigationCategory {Title = string.Empty},
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_general_settings_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_general_settings_message, TextType.Title),
                     LeftImageResource = "basic_settings",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<SettingsOverviewSubViewModel>(
@@ -901,14 +903,14 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_general_settings_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_general_settings_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(SettingsOverviewSubViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
                 },
                 new NavigationItem
                 {
-                    Title = _textService.Format(Messages.Messages.navigation_general_support_message, TextType.Title),
+                    Title = _textService.Format(Core.Messages.Messages.navigation_general_support_message, TextType.Title),
                     LeftImageResource = "basic_help",
                     RightImageResource = "arrows_chevron_right",
                     ClickCommand = CreateNavigationCommand<SupportViewModel>(
@@ -917,7 +919,7 @@ namespace MeltaVo.Core.Code.Main
                         {
                             { AnalyticsEvents.parameter_nav_item_type, AnalyticsEvents.value_nav_item_type_text },
                             { AnalyticsEvents.parameter_nav_type, AnalyticsEvents.value_nav_type_flyout_menu },
-                            { AnalyticsEvents.parameter_nav_item_text, Messages.Messages.navigation_general_support_message },
+                            { AnalyticsEvents.parameter_nav_item_text, Core.Messages.Messages.navigation_general_support_message },
                             { AnalyticsEvents.parameter_nav_item_destination, nameof(SupportViewModel) },
                             { AnalyticsEvents.parameter_nav_level, "0" }
                         })
@@ -933,7 +935,7 @@ namespace MeltaVo.Core.Code.Main
                 navigationItems.Add(
                     new NavigationItem
                     {
-                        Title = _textService.Format(Messages.Messages.navigation_security_logout_message, TextType.Title),
+                        Title = _textService.Format(Core.Messages.Messages.navigation_security_logout_message, TextType.Title),
                         LeftImageResource = "security_lock",
                         RightImageResource = "arrows_chevron_right",
                         ClickCommand = new MvxAsyncCommand(async () =>

@@ -15,6 +15,9 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.Styles.Modals;
 using MvvmCross.ViewModels;
 using Microsoft.Maui.ApplicationModel;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using AnalyticsEvents = MeltaVo.Core.Code.Home.AnalyticsEvents;
 
 namespace MeltaVo.Core.Code.PrivacyStatement
 {

@@ -4,23 +4,20 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Account.Services;
-using MeltaVo.Core.Code.Account.ViewModels;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Enums;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Home;
 using static MeltaVo.Core.Messages.Messages;
-using MeltaVo.Core.Code.Media.ViewModels;
-using MeltaVo.Core.Code.Receipt;
 using MeltaVo.Core.Model.Account.Enums;
 using MeltaVo.Core.Services;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Model.Entities;
 using RequestUsernameResult = MeltaVo.Core.Model.Account.Enums.RequestUsernameResult;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
 
 namespace MeltaVo.Core.Code.RequestLoginInformation
 {

@@ -12,13 +12,14 @@ using MeltaVo.Core.Code.Settings;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Common.Models;
 using MeltaVo.Core.Code.Common.Services.Text;
 
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
-using MeltaVo.Core.Code.Common.Services.AnalyticsHelper;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Unlock
 {
@@ -109,7 +110,7 @@ namespace MeltaVo.Core.Code.Unlock
             // init title
             var userProfile = await _userProfileService.CurrentUserProfileAsync();
             // A null profile gives a null name, which is still passed into the title format.
-            string userName = userProfile?.GetDisplayName(capitalized: true);
+            string userName = userProfile?.GetDisplayName(true);
             TitleText = TextService.Format(Messages.Messages.pincode_login_title_label_message, TextType.Title, userName);
 
             // init button's text
@@ -502,9 +503,20 @@ namespace MeltaVo.Core.Code.Unlock
     {
         public bool DontTriggerFocusOrFingerprint { get; private set; }
 
+        /// <summary>
+        /// The target to open after unlocking, as AppOpenedNavigatorService hands it over; the
+        /// running app replays its target through CustomNavigationService instead.
+        /// </summary>
+        public IMvxAsyncCommand NavigationCommand { get; private set; }
+
         public UnlockViewModelNavigationParameter(bool dontTriggerFocusOrFingerprint = false)
         {
             DontTriggerFocusOrFingerprint = dontTriggerFocusOrFingerprint;
+        }
+
+        public UnlockViewModelNavigationParameter(IMvxAsyncCommand navigationCommand, bool dontTriggerFocusOrFingerprint) : this(dontTriggerFocusOrFingerprint)
+        {
+            NavigationCommand = navigationCommand;
         }
     }
 }

@@ -2,7 +2,7 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Molecules.ModalViews;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Modals;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Models;
@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using Color = System.Drawing.Color;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.WhatsNew;
 
@@ -104,9 +105,9 @@ public class WhatsNewViewModel : BaseViewModel
                 ImageResource = "whatsnew",
                 ImageSizeMode=MileFen.Core.Enums.WhatsNewModalViewImageSizeMode.AspectFit,
                 ImageBackgroundColor = new OpcoOverrideColor(
-                    OpcoSpecific: SolneriaColors.BrandSenary,
-                    All: Color.Transparent,
-                    Teltavel: Color.Transparent
+                    SolneriaColors.BrandSenary,
+                    Color.Transparent,
+                    Color.Transparent
                 )
             },
         };

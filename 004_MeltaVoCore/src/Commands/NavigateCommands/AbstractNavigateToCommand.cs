@@ -5,7 +5,6 @@ using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using MvvmCross.Views;
-using MeltaVo.Core.Commands.NavigateCommands.Interfaces;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;

@@ -5,8 +5,6 @@ using MeltaVo.Core.Base;
 using MeltaVo.Core.Base.MvxMessages;
 using MeltaVo.Core.Code.Expenses;
 using MeltaVo.Core.Code.Expenses.ExpensesSubmit;
-using MeltaVo.Core.Services.Analytics;
-using MeltaVo.Core.ViewModels.Viruscheck;
 
 namespace MeltaVo.Core.Commands.NavigateCommands
 {

@@ -1,11 +1,9 @@
 using System;
 using MvvmCross;
 using MeltaVo.Core.Factories;
-using MeltaVo.Core.Navigation;
 using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Account.AccountSettings;
-using MeltaVo.Core.ViewModels.Account.ForgotPassword;
 
 namespace MeltaVo.Core.Commands.NavigateCommands
 {

@@ -1,12 +1,10 @@
 using System;
 using MvvmCross;
 using MeltaVo.Core.Factories;
-using MeltaVo.Core.Navigation;
 using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.Services.Rest.Responses.Go;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Account.AccountSettings;
-using MeltaVo.Core.ViewModels.Account.ForgotPassword;
 using MeltaVo.Core.ViewModels.Go;
 
 namespace MeltaVo.Core.Commands.NavigateCommands

@@ -17,8 +17,8 @@ namespace MeltaVo.Core.Model.AppSettings
             string name,
             bool enabled,
             bool onStatus,
-            IMvxAsyncCommand navigateCommand = null,
-            IMvxAsyncCommand controlClickedCommand = null,
+            IMvxCommand navigateCommand = null,
+            IMvxCommand controlClickedCommand = null,
             string leftIconName = null,
             string subtitleText = null,
             string explanationText = null, 
@@ -48,9 +48,9 @@ namespace MeltaVo.Core.Model.AppSettings
 
         public string LeftIconName { get; private set; }
 
-        public IMvxAsyncCommand NavigateCommand { get; private set; }
+        public IMvxCommand NavigateCommand { get; private set; }
 
-        public IMvxAsyncCommand ControlClickedCommand { get; private set; }
+        public IMvxCommand ControlClickedCommand { get; private set; }
 
         public bool ItemEnabled { get; private set; }
 

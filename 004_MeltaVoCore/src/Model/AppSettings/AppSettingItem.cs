@@ -12,7 +12,7 @@ namespace MeltaVo.Core.Model.AppSettings
         /// <summary>
         /// The param argument becomes InfoParam; first and showInfo default to false.
         /// </summary>
-        public AppSettingItem(string name, string param, IMvxAsyncCommand clickCommand, bool enabled, bool onStatus, AppSettingItemType appSettingItemType, bool first = false, bool showInfo = false)
+        public AppSettingItem(string name, string param, IMvxCommand clickCommand, bool enabled, bool onStatus, AppSettingItemType appSettingItemType, bool first = false, bool showInfo = false)
         {
             Name = name;
             
@@ -37,7 +37,7 @@ namespace MeltaVo.Core.Model.AppSettings
             }
         }
 
-        public IMvxAsyncCommand ClickCommand { get; private set; }
+        public IMvxCommand ClickCommand { get; private set; }
 
         private bool mItemEnabled;
         public bool ItemEnabled

@@ -21,6 +21,11 @@ namespace MeltaVo.Core.Model.Entities
         public string Telephone { get; set; }
 
         /// <summary>
+        /// Profile picture, base64-encoded.
+        /// </summary>
+        public string ImageData { get; set; }
+
+        /// <summary>
         /// Uses FirstName, otherwise the first word of Name, otherwise an empty string.
         /// </summary>
         public string GetDisplayName(bool isTitle)

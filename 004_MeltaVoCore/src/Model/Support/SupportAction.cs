@@ -49,12 +49,12 @@ namespace MeltaVo.Core.Model.Support
                 {
                     case SupportActionType.Applicant:
                     case SupportActionType.Invoice:
-	                    return Text.Format(Messages.Messages.support_action_team_name);
+	                    return Text.Format(MeltaVo.Core.Messages.Messages.support_action_team_name);
                     case SupportActionType.Contact:
                         // An error takes precedence over completion.
                         if (_error)
                         {
-                            return Text.Format(Messages.Messages.support_contact_error_title);
+                            return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_error_title);
                         }
                         if (_completed)
                         {

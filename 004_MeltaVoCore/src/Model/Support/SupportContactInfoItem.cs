@@ -38,12 +38,17 @@ namespace MeltaVo.Core.Model.Support
 
         protected string OnlineSupportName
         {
-            get { return Text.Format(Messages.Messages.support_contact_online_name); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_online_name); }
         }
 
         protected string GoSupportName
         {
-            get { return Text.Format(Messages.Messages.support_contact_go_name); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_go_name); }
+        }
+
+        protected string ExpensesSupportName
+        {
+            get { return Text.Get("support.contact.expenses.name"); }
         }
 
         public abstract SupportContactType ContactType { get; }
@@ -66,59 +71,59 @@ namespace MeltaVo.Core.Model.Support
 
         public string CallButtonText
         {
-            get { return Text.Format(Messages.Messages.actions_call_message); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.actions_call_message); }
         }
 
         public string TwitterText
         {
-            get { return Text.Format(Messages.Messages.twitter_label); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.twitter_label); }
         }
 
         public string FacebookText
         {
-            get { return Text.Format(Messages.Messages.facebook_label); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.facebook_label); }
         }
 
         public string LinkedinText
         {
-            get { return Text.Format(Messages.Messages.linkedin_label); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.linkedin_label); }
         }
 
         public string ContactFormText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_label); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_label); }
         }
 
         public string ContactFormButtonText
         {
-            get { return Text.Format(Messages.Messages.actions_send_message); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.actions_send_message); }
         }
 
         public string ContactFormAskYourQuestionHintText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_ask_question_hint); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_ask_question_hint); }
         }
 
         public virtual bool HasSubjects { get; set; }
 
         public string ContactFormSubjectHintText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_subject_hint); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_subject_hint); }
         }
 
         public string ContactFormShortDescriptionHintText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_short_description_hint); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_short_description_hint); }
         }
 
         public string ContactFormEmailHintText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_email_hint); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_email_hint); }
         }
 
         public string ContactFormDetailedDescriptionHintText
         {
-            get { return Text.Format(Messages.Messages.support_contact_form_detailed_description_hint); }
+            get { return Text.Format(MeltaVo.Core.Messages.Messages.support_contact_form_detailed_description_hint); }
         }
 
         public string ShortDescription { get; set; }
@@ -168,9 +173,9 @@ namespace MeltaVo.Core.Model.Support
 
         public override SupportContactType ContactType => SupportContactType.Pool;
 
-        public override string SubTitle => Text.Format(Messages.Messages.support_contact_pool_subtitle);
+        public override string SubTitle => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_pool_subtitle);
 
-        public override string NoInfoText => Text.Format(Messages.Messages.support_contact_noinfo_pool_label);
+        public override string NoInfoText => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_noinfo_pool_label);
     }
 
     public class SupportPlacementInfo : SupportContactInfoItem
@@ -184,9 +189,9 @@ namespace MeltaVo.Core.Model.Support
         public override string Title => BranchName;
         public override SupportContactType ContactType => SupportContactType.Placement;
 
-        public override string SubTitle => Text.Format(Messages.Messages.support_contact_placement_subtitle);
+        public override string SubTitle => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_placement_subtitle);
 
-        public override string NoInfoText => Text.Format(Messages.Messages.support_contact_noinfo_placement_label);
+        public override string NoInfoText => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_noinfo_placement_label);
     }
 
     public class SupportOnlineInfo : SupportContactInfoItem
@@ -199,9 +204,9 @@ namespace MeltaVo.Core.Model.Support
         /// The localised subtitle is a format string whose {0} placeholder receives the online
         /// support name.
         /// </summary>
-        public override string SubTitle => string.Format(Text.Format(Messages.Messages.support_contact_online_subtitle), OnlineSupportName);
+        public override string SubTitle => string.Format(Text.Format(MeltaVo.Core.Messages.Messages.support_contact_online_subtitle), OnlineSupportName);
 
-        public override string NoInfoText => Text.Format(Messages.Messages.support_contact_noinfo_general_label);
+        public override string NoInfoText => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_noinfo_general_label);
     }
 
     public class SupportGoInfo : SupportContactInfoItem
@@ -213,9 +218,9 @@ namespace MeltaVo.Core.Model.Support
         /// <summary>
         /// The {0} placeholder receives the Go support name.
         /// </summary>
-        public override string SubTitle => string.Format(Text.Format(Messages.Messages.support_contact_go_subtitle), GoSupportName);
+        public override string SubTitle => string.Format(Text.Format(MeltaVo.Core.Messages.Messages.support_contact_go_subtitle), GoSupportName);
 
-        public override string NoInfoText => Text.Format(Messages.Messages.support_contact_noinfo_general_label);
+        public override string NoInfoText => Text.Format(MeltaVo.Core.Messages.Messages.support_contact_noinfo_general_label);
     }
 
     public class BugInfo : SupportContactInfoItem
@@ -237,11 +242,11 @@ namespace MeltaVo.Core.Model.Support
 
         public override string NoInfoText => string.Empty;
 
-        public override string SubTitle => Text.Format(Messages.Messages.support_action_bug_subtitle);
+        public override string SubTitle => Text.Format(MeltaVo.Core.Messages.Messages.support_action_bug_subtitle);
 
         /// <summary>
         /// Shares the team name title with the Applicant and Invoice actions.
         /// </summary>
-        public override string Title => Text.Format(Messages.Messages.support_action_team_name);
+        public override string Title => Text.Format(MeltaVo.Core.Messages.Messages.support_action_team_name);
     }
 }

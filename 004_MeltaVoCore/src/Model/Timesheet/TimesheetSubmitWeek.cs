@@ -40,10 +40,10 @@ namespace MeltaVo.Core.Model.Timesheet
 				// the error text.
 				if (IsFout)
 				{
-					return _textService.Format(Messages.Messages.timesheet_status_error_message);
+					return _textService.Format(MeltaVo.Core.Messages.Messages.timesheet_status_error_message);
 				}
                 // A final week yields an empty string rather than null.
-                return IsDraft ? _textService.Format(Messages.Messages.timesheet_status_draft_message) : string.Empty;
+                return IsDraft ? _textService.Format(MeltaVo.Core.Messages.Messages.timesheet_status_draft_message) : string.Empty;
 			}
 		}
 
@@ -57,10 +57,10 @@ namespace MeltaVo.Core.Model.Timesheet
 			{
 				if (IsFout)
 				{
-					return _textService.Format(Messages.Messages.timesheet_status_error_description_message);
+					return _textService.Format(MeltaVo.Core.Messages.Messages.timesheet_status_error_description_message);
 				}
 
-			    return IsDraft ? _textService.Format(Messages.Messages.timesheet_status_draft_description_message) : string.Empty;
+			    return IsDraft ? _textService.Format(MeltaVo.Core.Messages.Messages.timesheet_status_draft_description_message) : string.Empty;
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace MeltaVo.Core.Model.Timesheet
 		[JsonIgnore]
 		public string MoreInfoText
 		{
-			get { return _textService.Format(Messages.Messages.timesheet_moreinfo_message); }
+			get { return _textService.Format(MeltaVo.Core.Messages.Messages.timesheet_moreinfo_message); }
 		}
 
 		/// <summary>

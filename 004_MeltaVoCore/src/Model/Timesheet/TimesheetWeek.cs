@@ -61,7 +61,7 @@ namespace MeltaVo.Core.Model.Timesheet
 		{
 			// Produces a label such as "WK 12 | 3 Mar - 9 Mar", with a trailing space, where the
 			// separator comes from the localised date_fromto text.
-			return $"WK {Week} | {StartDate.Convert(DayDateFormat)} {_textService.Format(Messages.Messages.date_fromto)} {EndDate.Convert(DayDateFormat)} ";
+			return $"WK {Week} | {StartDate.Convert(DayDateFormat)} {_textService.Format(MeltaVo.Core.Messages.Messages.date_fromto)} {EndDate.Convert(DayDateFormat)} ";
 		}
 	}
 }

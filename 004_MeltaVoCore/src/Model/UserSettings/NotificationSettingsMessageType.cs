@@ -13,6 +13,7 @@ namespace MeltaVo.Core.Model.UserSettings
         GoJobsAvailable,
         GoLastMinuteJobAvailable,
         GoJobRequestApproved,
-        GoJobRequestRejected
+        GoJobRequestRejected,
+        TravelExpensesRejected
     }
 }

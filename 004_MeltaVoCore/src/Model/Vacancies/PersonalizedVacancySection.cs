@@ -72,6 +72,6 @@ namespace MeltaVo.Core.Model.Vacancies
         /// <summary>
         /// Formatted on every read, so it follows the current text service without being stored.
         /// </summary>
-        public string ViewMoreVacanciesText => _textService.Format(Messages.Messages.personalizedvacancyresult_button_viewall_action, TextType.Action);
+        public string ViewMoreVacanciesText => _textService.Format(MeltaVo.Core.Messages.Messages.personalizedvacancyresult_button_viewall_action, TextType.Action);
     }
 }

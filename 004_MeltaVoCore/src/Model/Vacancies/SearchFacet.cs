@@ -29,10 +29,10 @@ namespace MeltaVo.Core.Model.Vacancies
             {
                 if (Expanded)
                 {
-                    return textService.Format(Messages.Messages.vacancies_refinedsearch_lessoptions_button_text_action, TextType.Default);
+                    return textService.Format(MeltaVo.Core.Messages.Messages.vacancies_refinedsearch_lessoptions_button_text_action, TextType.Default);
                 }
                 else
-                    return textService.Format(Messages.Messages.vacancies_refinedsearch_extraoptions_button_text_action, TextType.Default);
+                    return textService.Format(MeltaVo.Core.Messages.Messages.vacancies_refinedsearch_extraoptions_button_text_action, TextType.Default);
             }
         }
         /// <summary>

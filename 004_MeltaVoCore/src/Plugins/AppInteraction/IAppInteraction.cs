@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using MeltaVo.Core.Code.Common.UserInteraction;
 
 namespace MeltaVo.Core.Plugins.AppInteraction
 {
@@ -20,16 +19,16 @@ namespace MeltaVo.Core.Plugins.AppInteraction
 
         void ShowMessageWithDuration(string title, string message, bool closable, int duration, Action onClosed);
 
-        void ShowMessage(string title, string message, Action onClosed);
+        void ShowMessage(string title, string message, Action onClosed = null);
 
         /// <summary>
         /// onIgnoreAction is a Func&lt;Task&gt;, so it can be awaited, unlike the Action callbacks.
         /// </summary>
         void ShowActionBox(string message, MessageOption positiveAction, Func<Task> onIgnoreAction);
 
-        void ShowActionBox(string title, string message, MessageOption positiveAction, Func<Task> onIgnoreAction);
+        void ShowActionBox(string title, string message, MessageOption positiveAction, Func<Task> onIgnoreAction = null);
 
-        void ShowActionBox(string title, string message, MessageOption positiveAction, MessageOption negativeAction, Func<Task> onIgnoreAction);
+        void ShowActionBox(string title, string message, MessageOption positiveAction, MessageOption negativeAction, Func<Task> onIgnoreAction = null);
 
         void ShowNotificationAlert(string iconName, string title, string message, Action action);
     }

@@ -7,7 +7,7 @@ namespace MeltaVo.Core.Plugins.AppInteraction
     /// </summary>
     public class MessageOption
     {
-        public MessageOption(string title, System.Func<Task> action)
+        public MessageOption(string title, System.Func<Task> action = null)
         {
             Title = title;
             Action = action;

@@ -5,6 +5,7 @@ namespace MeltaVo.Core.Plugins.ScreenTracking
     using System;
     using MeltaVo.Core.ViewModels;
     using Code.Common;
+    using BaseViewModel = MeltaVo.Core.Code.Common.BaseViewModel;
 
     /// <summary>
     /// Follows which view model is on screen and gives its analytics component name.
@@ -24,6 +25,17 @@ namespace MeltaVo.Core.Plugins.ScreenTracking
         string CurrentViewModelAnalyticsComponentName();
 
         string CurrentSubViewModelAnalyticsComponentName();
+
+        /// <summary>
+        /// Name of the most detailed sub view model on screen (a tab or wizard page), else of the
+        /// screen itself.
+        /// </summary>
+        string CurrentMostDetailedSubViewModelAnalyticsComponentName();
+
+        /// <summary>
+        /// True while the pincode (unlock) screen is the one shown.
+        /// </summary>
+        Task<bool> IsPincodeView();
 
         /// <summary>
         /// With ignoreModalViewModels set, modal view models are skipped.

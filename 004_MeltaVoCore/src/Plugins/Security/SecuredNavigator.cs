@@ -22,6 +22,10 @@ using MeltaVo.Core.ViewModels.Account;
 using MeltaVo.Core.ViewModels.TokenExpired;
 using MeltaVo.Core.Plugins.ScreenTracking;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
+using IGoRegistrationService = MeltaVo.Core.Code.Go.Common.GoService.IGoRegistrationService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
 
 namespace MeltaVo.Core.Plugins.Security
 {
@@ -512,7 +516,7 @@ namespace MeltaVo.Core.Plugins.Security
             {
                 GoRegistrationStatus gostatus = await goRegistrationService.GetRegistrationStatusAsync();
 
-                if (gostatus != null && gostatus.Status != GoStatusType.None)
+                if (gostatus != null && gostatus.Status != Code.Go.Common.RegistrationStatusEnum.NoOpenRegistration)
                 {
                     await goRegistrationService.Sync();
                 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MeltaVo.Core.Model.Entities.Calendar;
-using MeltaVo.Core.Model.Entities.News;
 using MeltaVo.Core.Model.Entities.Network;
 using MeltaVo.Core.Model.Network;
 using MeltaVo.Core.Utils;

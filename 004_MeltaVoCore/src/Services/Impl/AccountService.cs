@@ -7,7 +7,6 @@ using MeltaVo.Core.Model.Account.Enums;
 using MeltaVo.Core.Repositories;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests;
-using MeltaVo.Core.Services.Rest.Responses;
 using MeltaVo.Core.Services.Rest.Responses.Account;
 using MeltaVo.Core.Utils;
 using System.Text.RegularExpressions;

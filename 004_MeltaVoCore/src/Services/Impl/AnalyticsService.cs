@@ -4,6 +4,7 @@ using System.Linq;
 using MvvmCross.IoC;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.AppLinks;
+using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Plugins.ScreenTracking;
 using MeltaVo.Core.Utils;
 
@@ -106,6 +107,31 @@ namespace MeltaVo.Core.Services.Impl
         public void SetUserLevelCustomDimensions(Dictionary<string, string> customDimensions)
         {
             _googleAnalyticsService.SetFirebaseUserScopeDimensions(customDimensions);
+        }
+
+        /// <summary>
+        /// Keeps campaign tags handed over from elsewhere (e.g. a push message) like those of an
+        /// app link, for the same five minutes.
+        /// </summary>
+        public void SetUtmTags(Dictionary<string, string> utmTags)
+        {
+            _utmTags = utmTags == null ? new Dictionary<string, string>() : new Dictionary<string, string>(utmTags);
+            _sessionTimestamp = DateTime.UtcNow.Ticks;
+        }
+
+        /// <summary>
+        /// Legacy event: the key is the event name and the overrides ("override.label", ...) its
+        /// parameters.
+        /// </summary>
+        public void Send(string key, AnalyticsOverrideDictionary overrideDictionary = null)
+        {
+            SendEvent(key, overrideDictionary?.ToDictionary(x => x.Key, x => (object)x.Value));
+        }
+
+        public Task SendAsync(string key, AnalyticsOverrideDictionary overrideDictionary = null)
+        {
+            Send(key, overrideDictionary);
+            return Task.CompletedTask;
         }
 
         /// <summary>

@@ -21,6 +21,10 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+    using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+
     /// <summary>
     /// Syncs promotions from the backend into the local repository and localises them for display.
     /// </summary>
@@ -70,7 +74,7 @@ namespace MeltaVo.Core.Services.Impl
 
             var synced = true;
             // Anything other than exactly "iOS" is treated as Android.
-            var platformType = DeviceInfoService.Platform.Equals("iOS") ? SupportPlatformType.iOS : SupportPlatformType.Android;
+            var platformType = DeviceInfoService.Platform.Equals("iOS") ? SupportPlatformType.Ios : SupportPlatformType.Android;
             var request = new PromotionRequest
             {
                 platformType = platformType.GetDescriptionFromEnumValue(),

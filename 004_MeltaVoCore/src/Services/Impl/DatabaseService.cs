@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
     /// <summary>
     /// Owns one shared encrypted connection per process; every public call takes _asyncLock, so
     /// connection creation, table creation and the caller's action never overlap.

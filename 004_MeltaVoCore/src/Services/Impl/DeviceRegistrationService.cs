@@ -15,6 +15,8 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+    using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
     /// <summary>
     /// Registers the push token with the backend and records in user settings what was sent, so
     /// repeat calls skip the request unless something has changed.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MvvmCross.IoC;
-using MeltaVo.Core.Extensions;
+using MileFen.Core.Extensions;
 using MeltaVo.Core.Model;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests;
@@ -261,8 +261,8 @@ namespace MeltaVo.Core.Services.Impl
                     FiscalYear = payslipJson.fiscalYear,
                     Period = payslipJson.period,
                     PayslipStatus = PayslipStatusNew.Equals(payslipJson.payslipStatus)
-                        ? PayslipStatus.NEW
-                        : PayslipStatus.DEFAULT
+                        ? PayslipStatus.New
+                        : PayslipStatus.Update
                 };
 
                 // An unknown or null period type matches no case and leaves PeriodType at its

@@ -18,9 +18,23 @@ using MeltaVo.Core.Services.Rest.Responses;
 using MeltaVo.Core.Services.Rest.Responses.Go;
 using MeltaVo.Core.SubViewModels.GoJob.GoSettingsPopups;
 using MeltaVo.Core.Utils;
+using GoRegisterMissingDataEnum = MeltaVo.Core.Code.Go.Common.GoRegisterMissingDataEnum;
+using GoRegisterResultEnum = MeltaVo.Core.Code.Go.Common.GoRegisterResultEnum;
+using ValidateAvailabilityStatus = MeltaVo.Core.Code.Go.Common.ValidateAvailabilityStatus;
+using RegistrationStatusEnum = MeltaVo.Core.Code.Go.Common.RegistrationStatusEnum;
+using GoStatus = MeltaVo.Core.Code.Go.Common.GoStatus;
+using GoJobOptionJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobOptionJson;
+using GoRegistrationMetadataJson = MeltaVo.Core.Services.Rest.Model.Go.GoRegistrationMetadataJson;
+using GoJobCountryJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobCountryJson;
+using GoJobExperienceJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobExperienceJson;
+using GoJobEducationJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobEducationJson;
+using GoRegistrationEmployeeJson = MeltaVo.Core.Services.Rest.Model.Go.GoRegistrationEmployeeJson;
+using GoAddressJson = MeltaVo.Core.Services.Rest.Model.Go.GoAddressJson;
+using GoWorkExperienceJson = MeltaVo.Core.Services.Rest.Model.Go.GoWorkExperienceJson;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
     public class GoRegistrationService : IGoRegistrationService, IPullSyncable
     {
         /// <summary>
@@ -291,6 +305,7 @@ namespace MeltaVo.Core.Services.Impl
                 address = CreateAddress(registrationData),
                 jobOptions = CreateJobOptions(registrationData),
                 person = CreatePerson(registrationData),
+                contact = new Rest.Model.Go.GoContactDataJson { phone = registrationData.Phone },
                 workExperiences = CreateWorkExperiences(registrationData)
             };
 
@@ -495,17 +510,15 @@ namespace MeltaVo.Core.Services.Impl
             return address;
         }
 
-        private GoPersonDataJson CreatePerson(RegistrationData registrationData)
+        private Rest.Model.Go.GoPersonDataV2Json CreatePerson(RegistrationData registrationData)
         {
-            GoPersonDataJson person = new GoPersonDataJson
+            var person = new Rest.Model.Go.GoPersonDataV2Json
             {
                 dateOfBirth = ((DateTime)registrationData.DateOfBirth).Convert(dateFormat),
                 firstName = registrationData.FirstName,
-                gender = registrationData.Gender.GetDescriptionFromEnumValue(),
                 initials = registrationData.Initials,
                 insertion = registrationData.Insertion,
-                surname = registrationData.Surname,
-                phone = registrationData.Phone
+                surname = registrationData.Surname
             };
 
             return person;

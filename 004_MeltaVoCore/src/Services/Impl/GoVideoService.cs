@@ -1,5 +1,6 @@
 namespace MeltaVo.Core.Services.Impl
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
     using MeltaVo.Core.Code.Common.Services.Environment;
     using MvvmCross.IoC;
 

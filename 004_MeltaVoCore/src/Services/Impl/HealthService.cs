@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MvvmCross.IoC;
 using MeltaVo.Core.Code.Common.Services.BackgroundServiceControl;
-using MeltaVo.Core.Extensions;
+using MileFen.Core.Extensions;
 using MeltaVo.Core.Model.Entities.Health;
 using MeltaVo.Core.Model.Health;
 using MeltaVo.Core.Model.Health.Enums;
@@ -13,6 +13,7 @@ using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests;
 using MeltaVo.Core.Services.Rest.Responses;
 using MeltaVo.Core.Utils;
+using HealthMessage = MeltaVo.Core.Code.Health.Common.Entities.HealthMessage;
 
 namespace MeltaVo.Core.Services.Impl
 {
@@ -77,7 +78,7 @@ namespace MeltaVo.Core.Services.Impl
         private HealthMessage Create(HealthReport healthReport)
         {
             var message = new HealthMessage();
-            message.SetSicknessType(healthReport.SicknessType);
+            message.SetSicknessType((Code.Health.Common.SicknessType)healthReport.SicknessType);
             return message;
         }
 
@@ -172,7 +173,7 @@ namespace MeltaVo.Core.Services.Impl
                 if (status == ReportSickResult.Success)
                 {
                     var healthMessage = new HealthMessage();
-                    healthMessage.SetSicknessType(sickData.SicknessType);
+                    healthMessage.SetSicknessType((Code.Health.Common.SicknessType)sickData.SicknessType);
 
                     await HealthRepository.InsertNewAsync(healthMessage);
                 }

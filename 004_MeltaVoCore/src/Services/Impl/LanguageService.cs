@@ -141,7 +141,15 @@ namespace MeltaVo.Core.Services.Impl
             // new language.
             DependencyUtils.Resolve<IMvxMessenger>()
             ?.Publish(new LanguageChangedMessage(this, lType));
+            LanguageChanged?.Invoke(this, new LanguageChangedEventArgs(lType));
             await onSuccess();
+        }
+
+        public event EventHandler<LanguageChangedEventArgs> LanguageChanged;
+
+        public LanguageType? CurrentLanguage()
+        {
+            return _currentLanguageType;
         }
 
         public Task<LanguageType> CurrentLanguageAsync()
@@ -232,7 +240,7 @@ namespace MeltaVo.Core.Services.Impl
 
             var result = await MobileApiService.ExecutePostAsync<SetLanguageResponse>(_urlLanguagePreference, request);
 
-            if (result.Status != ServiceStatus.Ok)
+            if (result.Status != ServiceStatus.Success)
             {
                 const string Tag = nameof(LanguageService);
                 // This is a non blocking function
@@ -278,7 +286,7 @@ namespace MeltaVo.Core.Services.Impl
 
             // Sets only the calling thread's UI culture; other threads keep their own.
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(languageCode);
-            Messages.Messages.Culture = new CultureInfo(languageCode);
+            MeltaVo.Core.Messages.Messages.Culture = new CultureInfo(languageCode);
         }
     }
 }

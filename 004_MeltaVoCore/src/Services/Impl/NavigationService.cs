@@ -8,7 +8,6 @@ using MeltaVo.Core.Services.Messages;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests.Navigate;
 using MeltaVo.Core.Services.Rest.Responses.Navigate;
-using MeltaVo.Core.ViewModelInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +17,8 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+
     public class NavigationService : INavigationService
     {
         public const string TechnicalComponentName3DShortcuts = "3Dshortcuts";
@@ -147,9 +148,11 @@ namespace MeltaVo.Core.Services.Impl
 
             foreach (var attr in attributes)
             {
-                if (attr is AllowedUserRole allowedUserRole)
+                // Roles are matched by name; one the user's role set cannot hold (TravelExpenses)
+                // is left out.
+                if (attr is AllowedUserRole allowedUserRole && Enum.TryParse(allowedUserRole.Role.ToString(), out UserRole role))
                 {
-                    rolesForType.Add(allowedUserRole.Role);
+                    rolesForType.Add(role);
                 }
             }
             return rolesForType;

@@ -8,20 +8,13 @@ using MeltaVo.Core.Services.Rest.Responses.Network;
 using MeltaVo.Core.Model.Network;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.Model.Network.Enums;
-using MeltaVo.Core.Constants;
 using MvvmCross.Plugin.File;
 using MvvmCross.Commands;
 using Xamarin.Essentials;
 using Plugin.Calendars.Abstractions;
 using MeltaVo.Core.Code.Common.Services.BackgroundServiceControl;
-using MeltaVo.Core.Model.News;
-using MeltaVo.Core.Model.Banner;
-using MeltaVo.Core.Model.Settings;
 using MeltaVo.Core.Services.Rest.Requests.Network;
-using MeltaVo.Core.Model.Enums;
 using MeltaVo.Core.Repositories;
-using MeltaVo.Core.Services.Rest.Responses.Poll;
-using MeltaVo.Core.Model.Poll;
 using MeltaVo.Core.Factories;
 
 namespace MeltaVo.Core.Services.Impl

@@ -14,6 +14,7 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 	public class SupportService : ISupportService
 	{
 		private const string GetNextSupportStepResource = "chat/questions";
@@ -397,7 +398,7 @@ namespace MeltaVo.Core.Services.Impl
 				MessageText = string.Empty,
 				ActionType = SupportActionType.Unknown,
 				Url = string.Empty,
-				ActionText = TextService.Format(Messages.Messages.support_overflow_button_title, TextType.Default),
+				ActionText = TextService.Format(MeltaVo.Core.Messages.Messages.support_overflow_button_title, TextType.Default),
 				Overflow = true
 			};
 		}

@@ -225,18 +225,18 @@ namespace MeltaVo.Core.Services.Impl
                     if (result.placementErrorParams != null && result.placementErrorParams.Count > 0)
                     {
                         updateResult.ErrorMessage = TextService.Get(
-                            TimesheetValidationKeyPrefix + error.ToString() + "Saldo", param: result.placementErrorParams[0]);
+                            TimesheetValidationKeyPrefix + error.ToString() + "Saldo", TextType.Default, result.placementErrorParams[0]);
                     }
                     else
                     {
                         updateResult.ErrorMessage = TextService.Get(
-                            TimesheetValidationKeyPrefix + error.ToString(), param: companyName);
+                            TimesheetValidationKeyPrefix + error.ToString(), TextType.Default, companyName);
                     }
                     return;
 
                 case TimesheetUpdatePlacementError.ContractHoursNotEqualWithTotalhours:
                     updateResult.ErrorMessage = TextService.Get(
-                           TimesheetValidationKeyPrefix + error.ToString(), param: result.contractHours);
+                           TimesheetValidationKeyPrefix + error.ToString(), TextType.Default, result.contractHours);
                     // A contract-hours mismatch is marked as a warning in addition to HasError.
                     // The contract hours fill the message, not the company name.
                     updateResult.HasWarning = true;
@@ -258,7 +258,7 @@ namespace MeltaVo.Core.Services.Impl
             }
 
             updateResult.ErrorMessage = TextService.Get(
-                key, param: companyName);
+                key, TextType.Default, companyName);
         }
 
         private static string GetCompanyName(TimesheetData timesheet, string placementNumber)
@@ -950,14 +950,14 @@ namespace MeltaVo.Core.Services.Impl
         private MemoLineTemplate CreateMemoTemplate()
         {
             var memoLine = new MemoLineTemplate();
-            memoLine.Description = TextService.Format(Messages.Messages.timesheet_hoursline_memo_text);
+            memoLine.Description = TextService.Format(MeltaVo.Core.Messages.Messages.timesheet_hoursline_memo_text);
             return memoLine;
         }
 
         private OtherHoursLineTemplate CreateOtherHoursTemplate(List<PerformanceCodeJson> input)
         {
             var template = new OtherHoursLineTemplate();
-            template.Description = TextService.Format(Messages.Messages.timesheet_hoursline_other_text);
+            template.Description = TextService.Format(MeltaVo.Core.Messages.Messages.timesheet_hoursline_other_text);
 
             template.Templates = Create<HoursLineTemplate>(input, false);
 

@@ -15,12 +15,15 @@ using MeltaVo.Core.Code.Common.Services.Navigation;
 #pragma warning disable VSTHRD200 // Use "Async" suffix for async methods
 namespace MeltaVo.Core.Services.Impl
 {
+    using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
     /// <summary>
     /// Keeps the user profile in memory, backed by the local repository and refreshed from the
     /// backend during pull sync.
     /// </summary>
     public class UserProfileService : AbstractCacheable, IUserProfileService, IPullSyncable
     {
+        public event EventHandler OnProfilePictureUpdated;
+
         [MvxInject]
         public IMobileApiService MobileApiService { get; set; }
 

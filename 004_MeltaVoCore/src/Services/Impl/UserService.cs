@@ -4,16 +4,13 @@ using MvvmCross.Plugin.Messenger;
 using Plugin.PushNotification;
 using MeltaVo.Core.Code.Account.Services;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Entities;
 using MeltaVo.Core.Code.Common.Extensions;
-using MeltaVo.Core.Code.Common.Extensions.Times;
 using MeltaVo.Core.Code.Common.Models;
 using MeltaVo.Core.Code.Common.Services.AppSettings;
 using MeltaVo.Core.Code.Common.Services.BackgroundServiceControl;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Code.Common.Services.Environment;
 using MeltaVo.Core.Code.Common.Syncing.Interfaces;
-using MeltaVo.Core.Code.Go.Common.Extensions;
 using MeltaVo.Core.Code.Go.Common.GoService;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Managers;
@@ -25,7 +22,6 @@ using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests.Account;
 using MeltaVo.Core.Services.Rest.Responses;
-using MeltaVo.Core.Services.Rest.Responses.Account;
 using MeltaVo.Core.Utils;
 using MileFen.Core.Extensions;
 using System;
@@ -34,6 +30,12 @@ using System.Threading.Tasks;
 
 namespace MeltaVo.Core.Services.Impl
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+    using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
+    using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+    using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+
     public class UserService : AbstractCacheable, IUserService, IPullSyncable
     {
         const string LogTag = "UserService";

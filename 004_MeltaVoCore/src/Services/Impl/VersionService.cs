@@ -11,6 +11,7 @@ using MeltaVo.Core.Services.Rest.Responses;
 using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Impl;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 public class VersionService : IPullSyncable, IVersionService
 {
@@ -98,7 +99,7 @@ public class VersionService : IPullSyncable, IVersionService
         parameters.Add(platformParameter, DeviceInfoService.Platform);
         DataServiceResult<NewVersionAvailableResponse> result = await MobileApiService.ExecuteGetAsync<NewVersionAvailableResponse>(NewVersionAvailableResource, parameters);
 
-        if(result.Status == ServiceStatus.Ok && result.Data != null)
+        if(result.Status == ServiceStatus.Success && result.Data != null)
         {
             // Both values are stored together so the flag stays tied to the version it was checked
             // for.

@@ -574,6 +574,8 @@ namespace MeltaVo.Core.Services.Rest
 
 namespace MeltaVo.Core.Services.Rest
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+
     /// <summary>
     /// Binds the shared REST logic to the mobile API client factory and exposes it through
     /// IMobileApiService.

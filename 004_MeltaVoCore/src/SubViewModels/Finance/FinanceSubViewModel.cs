@@ -7,17 +7,16 @@ using MvvmCross.Base;
 using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
-using MeltaVo.Core.ErrorHandling;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels;
-using MeltaVo.Core.UIModel;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Support;
 using TextType = MeltaVo.Core.Code.Common.Services.Text.TextType;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.SubViewModels.Finance
 {

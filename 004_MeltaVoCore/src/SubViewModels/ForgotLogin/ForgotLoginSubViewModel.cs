@@ -1,6 +1,5 @@
 using MvvmCross.Commands;
 using MeltaVo.Core.Base.MvxWizards;
-using MeltaVo.Core.Code.Common.Services.Account;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Model.Account.Enums;
 using MeltaVo.Core.Model.Entities;

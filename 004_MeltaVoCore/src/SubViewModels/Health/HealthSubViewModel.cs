@@ -5,11 +5,9 @@ using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using MeltaVo.Core.Code.Common.Helper;
 using MeltaVo.Core.Model.Health;
 using MeltaVo.Core.Model.Health.Enums;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Analytics;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Health;
 

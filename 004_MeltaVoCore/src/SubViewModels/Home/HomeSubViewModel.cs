@@ -23,6 +23,8 @@ using Xamarin.Essentials;
 using MeltaVo.Core.Model.Messages.Internal;
 using MeltaVo.Core.Code.LanguageSelection;
 using MeltaVo.Core.SubViewModels.GoJob.GoSettingsPopups;
+using IGoRegistrationService = MeltaVo.Core.Code.Go.Common.GoService.IGoRegistrationService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.SubViewModels.Home
 {
@@ -354,7 +356,7 @@ namespace MeltaVo.Core.SubViewModels.Home
                     // name simply causes no navigation. The navigation task is not awaited.
                     if (Type.GetType(navigationObject.NavigateToModelType) == typeof(OnlineOnboardingOverviewViewModel))
                     {
-                        DependencyUtils.Resolve<IMvxNavigationService>()?.Navigate<OnlineOnboardingOverviewViewModel, bool>(true);
+                        DependencyUtils.Resolve<IMvxNavigationService>()?.Navigate<OnlineOnboardingOverviewViewModel>();
                     }
                 }
             }
@@ -414,7 +416,7 @@ namespace MeltaVo.Core.SubViewModels.Home
             if (userRoles.Contains(UserRole.Go))
             {
                 var gostatus = await DependencyUtils.Resolve<IGoRegistrationService>().GetRegistrationStatusAsync();
-                if (gostatus.Status != Model.GoRegistration.RegistrationStatusEnum.Deactivated)
+                if (gostatus.Status != Code.Go.Common.RegistrationStatusEnum.Deactivated)
                 {  // show all
                     return allHomeMessages;
                 }
@@ -474,7 +476,7 @@ namespace MeltaVo.Core.SubViewModels.Home
             OnHomeRefreshed?.Invoke(this, EventArgs.Empty);
         }
 
-        private IMvxCommand<string> HideMessageCommand
+        private IMvxAsyncCommand<string> HideMessageCommand
         {
             // Each message receives a new command instance. They all run the same handler, which
             // looks the message up by id.

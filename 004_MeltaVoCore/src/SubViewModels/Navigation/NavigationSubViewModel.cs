@@ -2,7 +2,6 @@ using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using MeltaVo.Core.Code.Common.Services.Settings;
 using MeltaVo.Core.Factories;
 using MeltaVo.Core.Model;
 using MeltaVo.Core.Model.Entities;
@@ -12,14 +11,13 @@ using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.SubViewModels.GoJob.GoSettingsPopups;
 using MeltaVo.Core.SubViewModels.Navigation.Model;
 using MeltaVo.Core.ViewModels.Pincode;
-using MeltaVo.Core.ViewModels.Profile;
-using MeltaVo.Core.ViewModels.Schedule.Model;
-using MeltaVo.Core.ViewModels.Vacancies;
-using MeltaVo.Core.ViewModels.Vacancies.Model;
 using MeltaVo.Core.Utils;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using IGoRegistrationService = MeltaVo.Core.Code.Go.Common.GoService.IGoRegistrationService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.SubViewModels.Navigation
 {
@@ -427,7 +425,7 @@ namespace MeltaVo.Core.SubViewModels.Navigation
 
             // A deactivated registration replaces the job entries with a single entry that opens
             // the Go settings popup.
-            if (gostatus.Status == GoRegistration.RegistrationStatusEnum.Deactivated)
+            if (gostatus.Status == Code.Go.Common.RegistrationStatusEnum.Deactivated)
             {
                 goJobAlert.Items.Add(new NavigationSimpleItem(Text.Get("navigation.gojobalert.activatejobs.message"),
                         NavigationCommandFactory.Create(AppScreen.GoSettingsPopup, AnalyticsComponentName), "ic_go", false));
@@ -452,7 +450,7 @@ namespace MeltaVo.Core.SubViewModels.Navigation
 
             // When not deactivated, the apply entry checks the registration status again at click
             // time, because the status may change after the menu was built.
-            if (gostatus.Status == GoRegistration.RegistrationStatusEnum.Deactivated)
+            if (gostatus.Status == Code.Go.Common.RegistrationStatusEnum.Deactivated)
             {
                 goJobAlert.Items.Add(new NavigationSimpleItem(Text.Get("navigation.gojobalert.activatejobs.message"),
                         NavigationCommandFactory.Create(AppScreen.GoSettingsPopup, AnalyticsComponentName), "ic_go", false));
@@ -538,7 +536,7 @@ namespace MeltaVo.Core.SubViewModels.Navigation
             // factory returns no command.
             switch (registrationStatus.Status)
             {
-                case GoRegistration.RegistrationStatusEnum.Wait:
+                case Code.Go.Common.RegistrationStatusEnum.Wait:
                     NavigationCommandFactory.Create(AppScreen.GoApplyWaiting, AnalyticsComponentName)?.Execute();
                     break;
 

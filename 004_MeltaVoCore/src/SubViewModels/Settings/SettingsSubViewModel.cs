@@ -10,8 +10,9 @@ using MeltaVo.Core.Services;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MeltaVo.Core.Services.Rest.Responses.Go;
-using MeltaVo.Core.ViewModels.Employee.Base;
 using MeltaVo.Core.ViewModels.Go;
+using IGoRegistrationService = MeltaVo.Core.Code.Go.Common.GoService.IGoRegistrationService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.SubViewModels.Settings
 {
@@ -139,7 +140,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 Text.Get("settings.main.account"), true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.AccountSettings, AnalyticsComponentName),
-                iconNameConventional: "ic_user"
+                leftIconName: "ic_user"
             ));
 
             if (isGo)
@@ -150,7 +151,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 Text.Get("go.settings.header.title"), true,
                 false,
                 GetGoDataCommand,
-                iconNameConventional: "ic_go"
+                leftIconName: "ic_go"
             ));
             }
 
@@ -161,7 +162,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                     true,
                     false,
                     NavigationCommandFactory.Create(AppScreen.NotificationSettings, AnalyticsComponentName),
-                    iconNameConventional: "ic_alert_new"
+                    leftIconName: "ic_alert_new"
                 ));
             }
 
@@ -169,14 +170,14 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 Text.Get("settings.main.security"), true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.SecuritySettings, AnalyticsComponentName),
-                iconNameConventional: "ic_eye"
+                leftIconName: "ic_eye"
             ));
 
             SettingsItems.Add(new AllAppSettingItem(
                 Text.Get("settings.main.language"), true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.LanguageSettings, AnalyticsComponentName),
-                iconNameConventional: "ic_flag"
+                leftIconName: "ic_flag"
             ));
 
             if (isIplan)
@@ -185,7 +186,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                     Text.Get("navigation.general.schedule.settings.message"), true,
                     false,
                     NavigationCommandFactory.Create(AppScreen.ScheduleSettings, AnalyticsComponentName),
-                    iconNameConventional: "ic_schedule"
+                    leftIconName: "ic_schedule"
                 ));
             }
 
@@ -197,7 +198,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                     Text.Get("navigation.network.network.message"), true,
                     false,
                     NavigationCommandFactory.Create(AppScreen.NetworkSettings, AnalyticsComponentName),
-                    iconNameConventional: "ic_network"
+                    leftIconName: "ic_network"
                 ));
             }
 
@@ -206,7 +207,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.Terms, AnalyticsComponentName),
-                iconNameConventional: "ic_info_new"
+                leftIconName: "ic_info_new"
             ));
         }
 
@@ -228,7 +229,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                         AllAppSettingItem goItem = new AllAppSettingItem(Text.Get("go.settings.header.title"), true,
                             false,
                             NavigationCommandFactory.Create(AppScreen.GoSettings, AnalyticsComponentName, new GoSettingsNavigationDataInfo() { NavigationInfo = goProfileResponse }),
-                            iconNameConventional: "ic_go");
+                            leftIconName: "ic_go");
                     
                         for(int i = 0; i < SettingsItems.Count; i++)
                         {
@@ -260,7 +261,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 Text.Get("settings.main.language"), true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.LanguageSettings, AnalyticsComponentName),
-                iconNameConventional: "ic_flag"
+                leftIconName: "ic_flag"
             ));
 
             SettingsItems.Add(new AllAppSettingItem(
@@ -268,7 +269,7 @@ namespace MeltaVo.Core.SubViewModels.Settings
                 true,
                 false,
                 NavigationCommandFactory.Create(AppScreen.Terms, AnalyticsComponentName),
-                iconNameConventional: "ic_info_new"
+                leftIconName: "ic_info_new"
             ));
         }
 

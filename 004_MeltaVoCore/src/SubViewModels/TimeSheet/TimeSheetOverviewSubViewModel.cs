@@ -6,13 +6,10 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Messages;
 using MeltaVo.Core.Code.Common.Models;
 using MeltaVo.Core.Code.Common.Services.Toast;
-using MeltaVo.Core.Code.Common.Services.Validation;
 using MeltaVo.Core.Code.Common.Utils.ExternalNavigation;
 using MeltaVo.Core.Code.Main.Messages;
-using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model;
 using MeltaVo.Core.Model.Support;
@@ -25,10 +22,11 @@ using MeltaVo.Core.ViewModels.TimeSheet;
 using MileFen.Core.Enums;
 using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.Fonts;
 using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Utils;
-using AppException = MeltaVo.Core.Code.Common.Models.AppException;
+using AnalyticsEvents = MeltaVo.Core.ViewModels.TimeSheet.AnalyticsEvents;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
+using NavigationType = MeltaVo.Core.Code.Common.Utils.ExternalNavigation.NavigationType;
 
 namespace MeltaVo.Core.SubViewModels.TimeSheet
 {
@@ -783,7 +781,7 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
                     BodyText = Text.Format(Messages.timesheet_weekselection_validationmessages_alreadysubmittedpopup_message, MeltaVo.Core.Code.Common.Services.Text.TextType.Body),
                     PositiveButtonText = Text.Format(Messages.timesheet_weekselection_validationmessages_alreadysubmittedpopup_showoverview_text, MeltaVo.Core.Code.Common.Services.Text.TextType.Action),
                     NegativeButtonText = Text.Format(Messages.actions_cancel_message, MeltaVo.Core.Code.Common.Services.Text.TextType.Action)
-                }, OnPositiveAppInteraction, OnCancelAppInteraction, OnCloseAppInteraction, showCheckbox: false);
+                }, OnPositiveAppInteraction, OnCancelAppInteraction, OnCloseAppInteraction);
             });
         }
 

@@ -376,7 +376,7 @@ namespace MeltaVo.Core.ViewModels.Account
             else if (AccountActivationState == AccountActivationState.AccountActivationConfirmation && !IsAccountActivated)
             {
                 SendAnalyticsForButtonClick(AnalyticsFunctionalityCancelActivation);
-                DependencyUtils.Resolve<ISecuredNavigator>().StartAppSecuredWithParameterValues<MainViewModel>();
+                DependencyUtils.Resolve<ISecuredNavigator>().StartAppSecured<MainViewModel>();
             }
             else
             {

@@ -1,4 +1,3 @@
-using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
@@ -9,8 +8,6 @@ using MeltaVo.Core.Code.Common.Services;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Entities.Availability;
 using MeltaVo.Core.Plugins.AppInteraction;
-using MeltaVo.Core.Routing;
-using MeltaVo.Core.Routing.Params;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Responses.Availability;

@@ -8,7 +8,8 @@ using MeltaVo.Core.Model.Entities;
 using MeltaVo.Core.Model.GoRegistration;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.SubViewModels.GoJob.GoJobSubViewModels;
-using MeltaVo.Core.ViewModels.GoWizardSubViewModels.AddressSubViewModels;
+using RegistrationStatusEnum = MeltaVo.Core.Code.Go.Common.RegistrationStatusEnum;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.ViewModels.Go
 {

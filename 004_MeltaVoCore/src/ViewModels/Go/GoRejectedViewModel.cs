@@ -125,11 +125,11 @@ namespace MeltaVo.Core.ViewModels.Go
                     TitleText = Text.Get("go.wizard.no.job.reminder.true.title.text");
                     // The job text is passed as a format argument, so the two no-jobs bodies can
                     // name the job.
-                    BodyText = Text.Get("go.wizard.no.job.reminder.true.body.text", unavailableJobText);
+                    BodyText = Text.Get("go.wizard.no.job.reminder.true.body.text", Code.Common.Services.Text.TextType.Default, unavailableJobText);
                     break;
                 case GoRegistrationExitFlowType.NoJobsNoEmailSubscription:
                     TitleText = Text.Get("go.wizard.no.job.reminder.false.title.text");
-                    BodyText = Text.Get("go.wizard.no.job.reminder.false.body.text", unavailableJobText);
+                    BodyText = Text.Get("go.wizard.no.job.reminder.false.body.text", Code.Common.Services.Text.TextType.Default, unavailableJobText);
                     break;
             }
         }

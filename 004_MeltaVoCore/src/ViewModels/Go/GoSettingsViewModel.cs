@@ -16,6 +16,7 @@ namespace MeltaVo.Core.ViewModels.Go
     using MvvmCross.Plugin.Messenger;
     using MvvmCross.ViewModels;
     using Utils;
+    using GoStatus = MeltaVo.Core.Code.Go.Common.GoStatus;
 
     #endregion
 
@@ -344,8 +345,8 @@ namespace MeltaVo.Core.ViewModels.Go
         {
             var items = new List<AllAppSettingItem>
             {
-                new AllAppSettingItem(TextToggleGoLabel, true, false, ToggleGoCommand, icon: ToggleIcon, toggleLabel: TextToggleGoTitle),
-                new AllAppSettingItem(TextStopGoLabel, true, false, StopGoCommand, icon: "ic_substract", toggleLabel: TextStopGoTitle),
+                new AllAppSettingItem(TextToggleGoLabel, true, false, ToggleGoCommand, leftIconName: ToggleIcon, subtitleText: TextToggleGoTitle),
+                new AllAppSettingItem(TextStopGoLabel, true, false, StopGoCommand, leftIconName: "ic_substract", subtitleText: TextStopGoTitle),
             };
             return items;
         }

@@ -81,7 +81,7 @@ namespace MeltaVo.Core.ViewModels.Go
             var analyticsFunctionalityAccount = string.Empty;
             // The user service is resolved here rather than through the inherited UserService
             // property.
-            var userRoles = await Utils.DependencyUtils.Resolve<Services.IUserService>().GetCurrentUserRolesAsync();
+            var userRoles = await DependencyUtils.Resolve<Services.IUserService>().GetCurrentUserRolesAsync();
             if (userRoles != null)
             {
                 // Anonymous is checked first, so an anonymous user is logged as noaccount even
@@ -213,7 +213,7 @@ namespace MeltaVo.Core.ViewModels.Go
         private async Task ExecuteNextClicked()
         {
             var analyticsFunctionalityAccount = string.Empty;
-            var userRoles = await Utils.DependencyUtils.Resolve<Services.IUserService>().GetCurrentUserRolesAsync();
+            var userRoles = await DependencyUtils.Resolve<Services.IUserService>().GetCurrentUserRolesAsync();
             // If the roles are null, nothing is logged, but navigation to the wizard still
             // happens.
             if (userRoles != null)

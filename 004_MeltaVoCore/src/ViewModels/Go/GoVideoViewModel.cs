@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Model.GoVideoDataModel;
 using MeltaVo.Core.Services;
 
 namespace MeltaVo.Core.ViewModels.Go

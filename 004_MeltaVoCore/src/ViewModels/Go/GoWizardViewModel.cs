@@ -1,9 +1,9 @@
+using MvvmCross.IoC;
 using MvvmCross.Base;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
 using MeltaVo.Core.Base.MvxWizards;
-using MeltaVo.Core.IoC;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Model.GoRegistration;
 using MeltaVo.Core.Services;
@@ -16,11 +16,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MeltaVo.Core.Code.Home;
-using MeltaVo.Core.Code.ViewModels.BottomBar;
-using MeltaVo.Core.Code.Common.Exceptions;
 using MeltaVo.Core.Code.Common.Services;
 using MeltaVo.Core.Code.Common.Extensions;
 using MeltaVo.Core.Code.Common.Models;
+using ValidateAvailabilityStatus = MeltaVo.Core.Code.Go.Common.ValidateAvailabilityStatus;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.ViewModels.Go
 {
@@ -315,7 +315,7 @@ namespace MeltaVo.Core.ViewModels.Go
         {
             // Shows a one-based step number. Example: index 0 with 6 steps passes 1 and 6. The
             // total is 0 before the list is built.
-            return Text.Get("go.wizard.steps.progress.text", Text.TextType.Default, index + 1, _subViewModels == null ? 0 : _subViewModels.Count);
+            return Text.Get("go.wizard.steps.progress.text", Code.Common.Services.Text.TextType.Default, index + 1, _subViewModels == null ? 0 : _subViewModels.Count);
         }
 
         private void OnFormDataChangedFromInSubViewModel(GoFormDataChangedMessage message)

@@ -10,7 +10,6 @@ using MeltaVo.Core.Model.Network;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.ViewModels.Inbox;
-using MeltaVo.Core.ViewModels.Login;
 using MeltaVo.Core.Utils;
 
 using MvvmCross.Commands;
@@ -386,7 +385,7 @@ namespace MeltaVo.Core.ViewModels.Inbox
         private void ExecuteUnselectContactCommand()
         {
             var analyticsKey = string.Join(".", AnalyticsComponentName, analyticsControlTypeLabel, analyticsTechnicalFunctionalityNameDeselect, analyticsActionType);
-            AnalyticsService.Send(analyticsKey, null, null);
+            AnalyticsService.Send(analyticsKey);
 
             // The identifier is cleared before the name. Each setter re-checks the button and the
             // name setter raises OnSelectedContactChanged, so listeners see the identifier already
@@ -401,7 +400,7 @@ namespace MeltaVo.Core.ViewModels.Inbox
         private async void ExecuteSelectContactCommand()
         {
             var analyticsKey = string.Join(".", AnalyticsComponentName, analyticsControlTypeButton, analyticsTechnicalFunctionalityNameSelect, analyticsActionType);
-            AnalyticsService.Send(analyticsKey, null, null);
+            AnalyticsService.Send(analyticsKey);
 
             await MvxNavigationService.Navigate<InboxSelectContactViewModel>();
         }
@@ -420,7 +419,7 @@ namespace MeltaVo.Core.ViewModels.Inbox
                 LoadingManager.ShowOverlayLoader(Text.Get(TranslationKeySendingMessageText));
 
                 var analyticsKey = string.Join(".", AnalyticsComponentName, analyticsControlTypeButton, analyticsTechnicalFunctionalityNameSend, analyticsActionType);
-                AnalyticsService.Send(analyticsKey, null, null);
+                AnalyticsService.Send(analyticsKey);
 
                 await InboxMessageService.SendMessage(AccountIdentifier, MessageText, OnSendMessageSuccess, OnSendMessageError);
             }
@@ -467,7 +466,7 @@ namespace MeltaVo.Core.ViewModels.Inbox
             var analyticsKey = string.Join(".", AnalyticsComponentName, analyticsControlTypeHeader, analyticsTechnicalFunctionalityNameBack, analyticsActionType);
             analyticsKey = $"{analyticsKey}.{hasSelectedContact}";
             
-            AnalyticsService.Send(analyticsKey, null, null);
+            AnalyticsService.Send(analyticsKey);
 
             await MvxNavigationService.Close(this);
         }

@@ -4,14 +4,12 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Base.MvxWizards;
-using MeltaVo.Core.Code.Utils;
 using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Model.AppSettings;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Plugins.AppInteraction;
 using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Version;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Main;
 using TextType = MeltaVo.Core.Code.Common.Services.Text.TextType;
@@ -220,11 +218,11 @@ namespace MeltaVo.Core.ViewModels.LanguageSettings
                         return Task.CompletedTask;
                     });
 
-                AppInteraction.ShowActionBox(messageTitle: Text.Get("language.selection.title"),
+                AppInteraction.ShowActionBox(title: Text.Get("language.selection.title"),
                     message: Text.Get("language.selection.message", TextType.Default, Text.Get(string.Format("language.{0}.text", lang.ToString()))),
-                    option1: changeLanguageOption,
-                    option2: cancelOption,
-                    dismissed: () => CloseSlidingAlert(lang));
+                    positiveAction: changeLanguageOption,
+                    negativeAction: cancelOption,
+                    onIgnoreAction: () => CloseSlidingAlert(lang));
             }
             else
             {

@@ -32,7 +32,6 @@ using MvvmCross.Navigation.EventArguments;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.MyAgreements.MyAgreementsOverview;
 using MeltaVo.Core.Code.Health.HealthOverview;
-using MeltaVo.Core.Code.Vacancies.VacanciesOverview;
 using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.ViewModels.Main
@@ -235,7 +234,7 @@ namespace MeltaVo.Core.ViewModels.Main
             }
             else if (_navigationObject != null && StartSubviewType == typeof(VacanciesDetailViewModel))
             {
-                await MvxNavigationService.Navigate<VacanciesTabBarSubViewModel, NavigationObject>(_navigationObject);
+                await MvxNavigationService.Navigate(typeof(VacanciesTabBarSubViewModel), _navigationObject);
             }
             else if (_navigationObject != null && StartSubviewType == typeof(InboxBaseViewModel))
             {

@@ -689,7 +689,7 @@ namespace MeltaVo.Core.ViewModels.Network
                 {"override.label", CreateAnalyticsContactOptionsLabel()}
             });
             // Without a loaded profile, a null number is passed on.
-            TryCall(NetworkProfile?.Mobile, "Network contact profile Call Contact error: ");
+            Code.Common.Utils.PhoneUtils.MakePhoneCall(NetworkProfile?.Mobile);
         }
 
         private async void ExecuteSendEmailCommand()

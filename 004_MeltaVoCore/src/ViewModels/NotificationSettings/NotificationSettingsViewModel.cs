@@ -9,6 +9,7 @@ using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Model.AppSettings;
 using MeltaVo.Core.Model.UserSettings;
 using MeltaVo.Core.Services;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.ViewModels.NotificationSettings
 {

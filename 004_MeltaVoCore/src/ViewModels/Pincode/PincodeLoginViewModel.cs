@@ -9,15 +9,14 @@ using MeltaVo.Core.Base;
 using MeltaVo.Core.Model.Entities;
 using MeltaVo.Core.Plugins.AppInteraction;
 using MeltaVo.Core.Plugins.Security;
-using MeltaVo.Core.Security.ServiceAccessors;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MileFen.Core.Utils;
-using MeltaVo.Core.Code.Common.Model.App;
 using MeltaVo.Core.Model.Analytics;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using MeltaVo.Core.Code.Common.Services.Text;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.ViewModels.Pincode
 {
@@ -432,7 +431,7 @@ namespace MeltaVo.Core.ViewModels.Pincode
                     // Only warn the user when the app is in the foreground
                     if (secureNavigator != null && secureNavigator.IsAppInForeground)
                     {
-                        appInteraction?.PopTextShort(textService.Get(TranslationKeyFingerprintLimitExceeded), attachBottom: false);
+                        appInteraction?.PopTextShort(textService.Get(TranslationKeyFingerprintLimitExceeded));
                     }
                 }
                 else

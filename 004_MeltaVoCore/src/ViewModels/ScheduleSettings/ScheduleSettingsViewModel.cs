@@ -54,7 +54,7 @@ namespace MeltaVo.Core.ViewModels.ScheduleSettings
                     false,
                     _navigationCommandFactory.Create(AppScreen.ExportScheduleSettings, AnalyticsComponentName),
                     null,
-                    iconName: "ic_schedule_export"
+                    leftIconName: "ic_schedule_export"
                 ),
                 new AllAppSettingItem(
                     Text.Get("navigation.general.scheduleweek.settings.message"),
@@ -62,7 +62,7 @@ namespace MeltaVo.Core.ViewModels.ScheduleSettings
                     false,
                     _navigationCommandFactory.Create(AppScreen.ScheduleWeekSettings, AnalyticsComponentName),
                     null,
-                    iconName: "ic_schedule"
+                    leftIconName: "ic_schedule"
                 )
             };
             // Assigned as a new list so the property setter raises a change notice for the view.

@@ -7,6 +7,7 @@ using MeltaVo.Core.Code.Common.Services;
 using MeltaVo.Core.Factories;
 using MeltaVo.Core.Model.AppSettings;
 using MeltaVo.Core.Services;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.ViewModels.SecuritySettings
 {
@@ -167,7 +168,7 @@ namespace MeltaVo.Core.ViewModels.SecuritySettings
                 // PIN change is always listed for signed-in users, after the biometric switch when
                 // that exists.
                 mSecurityItems.Add(new AllAppSettingItem(
-                    ChangePincodeText, true, false, navigationCommand: NavigationCommandFactory.Create(AppScreen.ChangePincode, AnalyticsComponentName)));
+                    ChangePincodeText, true, false, navigateCommand: NavigationCommandFactory.Create(AppScreen.ChangePincode, AnalyticsComponentName)));
             }
 
             // Raised for anonymous users too, so the view still hears that loading is done, with

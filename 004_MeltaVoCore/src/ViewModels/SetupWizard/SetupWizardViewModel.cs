@@ -15,6 +15,7 @@ using MeltaVo.Core.SubViewModels.Security.Setup;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Go;
 using MeltaVo.Core.ViewModels.Main;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 
 namespace MeltaVo.Core.ViewModels.SetupWizard

@@ -8,6 +8,7 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.ViewModels.Support
 {

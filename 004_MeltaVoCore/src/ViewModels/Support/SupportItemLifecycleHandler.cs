@@ -8,7 +8,6 @@ using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Plugins.AppInteraction;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
-using MeltaVo.Core.ViewModels.Dialogs;
 using MeltaVo.Core.ViewModels.Support.FiniteStateMachines;
 using System;
 using System.Collections.Generic;
@@ -315,7 +314,7 @@ namespace MeltaVo.Core.ViewModels.Support
         private void HandleServerMessageAnimationFinished(SupportMessage serverMessage)
         {
             SupportState state = serverMessage.State;
-            SupportState nextState = serverMessageFiniteStateMachine.GetNextState(fromState: state, onEvent: animationFinishedId);
+            SupportState nextState = serverMessageFiniteStateMachine.GetNextState(currentState: state, id: animationFinishedId);
             serverMessage.State = nextState;
 
             RaiseConversationItemsUpdated();
@@ -348,7 +347,7 @@ namespace MeltaVo.Core.ViewModels.Support
         private void HandleUserMessageAnimationFinished(SupportMessage userMessage)
         {
             SupportState currentState = userMessage.State;
-            SupportState nextState = userMessageFiniteStateMachine.GetNextState(fromState: currentState, onEvent: animationFinishedId);
+            SupportState nextState = userMessageFiniteStateMachine.GetNextState(currentState: currentState, id: animationFinishedId);
             userMessage.State = nextState;
 
             RaiseConversationItemsUpdated();
@@ -395,7 +394,7 @@ namespace MeltaVo.Core.ViewModels.Support
 
                 // Get the action's next state from the finite state machine that handles contact actions
                 // animationFinishedId triggers entering the next state after an animation finishes (state to state transition)
-                SupportState nextState = contactActionFiniteStateMachine.GetNextState(fromState: currentState, onEvent: animationFinishedId);
+                SupportState nextState = contactActionFiniteStateMachine.GetNextState(currentState: currentState, id: animationFinishedId);
                 action.State = nextState;
 
                 RaiseConversationItemsUpdated();
@@ -622,7 +621,7 @@ namespace MeltaVo.Core.ViewModels.Support
             // ResultStatus has to be set before GetNextState, because the machine uses it to
             // choose the state reached from actionCompletedId.
             contactActionFiniteStateMachine.ResultStatus = resultStatus;
-            SupportState nextState = contactActionFiniteStateMachine.GetNextState(fromState: action.State, onEvent: actionCompletedId);
+            SupportState nextState = contactActionFiniteStateMachine.GetNextState(currentState: action.State, id: actionCompletedId);
 
             if (nextState == SupportState.Finished)
             {
@@ -655,7 +654,7 @@ namespace MeltaVo.Core.ViewModels.Support
             }
             else
             {
-                timingHandler?.SetTimerForNextServerDisappear(userMessage.MessageText, descriptionOnly: true);
+                timingHandler?.SetTimerForNextServerDisappear(userMessage.MessageText, afterUserMessage: true);
             }
         }
 
@@ -774,7 +773,7 @@ namespace MeltaVo.Core.ViewModels.Support
             if (Buttons.Count == 0 && (Actions.Count == 0 || Actions.LastOrDefault()!.Completed))
             {
                 Task.Run(async () => await GetNextSupportStepAsync(0, null));
-                timingHandler?.SetTimerForNextServerDisappear(string.Empty, descriptionOnly: true);
+                timingHandler?.SetTimerForNextServerDisappear(string.Empty, afterUserMessage: true);
             }
         }
 
@@ -937,7 +936,7 @@ namespace MeltaVo.Core.ViewModels.Support
                 SupportMessage lastUserMessage = UserMessages.Last();
                 // Update the last message using the finite state machine that handles user messages
                 // buttonClickedId triggers the last message to disappear (unless it's the first message in which case it moves to hidden then normal)
-                SupportState nextMessageState = userMessageFiniteStateMachine.GetNextState(fromState: lastUserMessage.State, onEvent: buttonClickedId);
+                SupportState nextMessageState = userMessageFiniteStateMachine.GetNextState(currentState: lastUserMessage.State, id: buttonClickedId);
                 lastUserMessage.State = nextMessageState;
 
                 RaiseConversationItemsUpdated();
@@ -973,7 +972,7 @@ namespace MeltaVo.Core.ViewModels.Support
                     updatedItems.Remove(lastServerMessage);
 
                     // Transition from the current state (Dummy) to updating
-                    SupportState nextDummyMessageState = serverMessageFiniteStateMachine.GetNextState(fromState: lastServerMessage.State, onEvent: timerFinishedId);
+                    SupportState nextDummyMessageState = serverMessageFiniteStateMachine.GetNextState(currentState: lastServerMessage.State, id: timerFinishedId);
                     newServerMessage.State = nextDummyMessageState;
                     newServerMessage.Id = lastServerMessage.Id;
                 }
@@ -1031,7 +1030,7 @@ namespace MeltaVo.Core.ViewModels.Support
 
                     // Transition from the current state (Dummy) to updating but set the error using the finite state machine that handles contact actions
                     contactActionFiniteStateMachine.Error = newAction.Error;
-                    SupportState nextState = contactActionFiniteStateMachine.GetNextState(lastAction.State, onEvent: timerFinishedId);
+                    SupportState nextState = contactActionFiniteStateMachine.GetNextState(lastAction.State, id: timerFinishedId);
                     newAction.State = nextState;
                     newAction.Id = lastAction.Id;
                 } else
@@ -1150,7 +1149,7 @@ namespace MeltaVo.Core.ViewModels.Support
                 // timerFinishedId triggers the last message to disappear 
                 SupportMessage lastMessage = nonLastMessages.Last();
                 LogTrace.TaggedTrace("FSM-ish", $"getting next state for id {lastMessage.Id}");
-                SupportState nextMessageState = serverMessageFiniteStateMachine.GetNextState(fromState: lastMessage.State, onEvent: timerFinishedId);
+                SupportState nextMessageState = serverMessageFiniteStateMachine.GetNextState(currentState: lastMessage.State, id: timerFinishedId);
                 lastMessage.State = nextMessageState;
 
                 RaiseConversationItemsUpdated();
@@ -1372,7 +1371,7 @@ namespace MeltaVo.Core.ViewModels.Support
                 error = status == ServiceStatus.NoInternet ? 
                     _serverNoInternetErrorMessageText : 
                     _serverGenericErrorMessageText;
-                AppInteraction.PopTextShort(error, force: false);
+                AppInteraction.PopTextShort(error);
             });
 
             Actions.LastOrDefault()?.SetCompleteActionFailed();
@@ -1469,7 +1468,7 @@ namespace MeltaVo.Core.ViewModels.Support
         private void ShowEmailError()
         {
             IsLoaderVisible = false;
-            invokeOnMainThreadAction.Invoke(() => AppInteraction.PopTextShort(Text.Format(Messages.Messages.support_server_error_action_email), force: false));
+            invokeOnMainThreadAction.Invoke(() => AppInteraction.PopTextShort(Text.Format(Messages.Messages.support_server_error_action_email)));
         }
 
         public event EventHandler? ConversationItemsUpdated;

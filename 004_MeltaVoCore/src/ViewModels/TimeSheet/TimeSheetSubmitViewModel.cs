@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Enums;
-using MeltaVo.Core.Code.Common.ExtensionMethods;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Timesheet;

@@ -1,22 +1,17 @@
 using System;
 using System.Collections.Generic;
-using MeltaVo.Core.SubViewModels.Security.Authentication.Code;
 using MeltaVo.Core.SubViewModels.Security.Authentication.Account;
-using MeltaVo.Core.SubViewModels.Security.Authentication.Login;
 using MeltaVo.Core.Code.Common.Services.Text;
 using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Services;
 using MvvmCross.Plugin.Messenger;
-using MeltaVo.Core.SubViewModels.Security.Authentication.ResetPassword;
 using MeltaVo.Core.Base.MvxWizards;
-using MeltaVo.Core.RestApi.Models.Session;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Main;
 using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.SubViewModels;
-using MeltaVo.Core.Code.Common.Services.User;
 
 namespace MeltaVo.Core.ViewModels.TokenExpired
 {

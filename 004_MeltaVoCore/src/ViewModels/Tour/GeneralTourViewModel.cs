@@ -290,8 +290,8 @@ namespace MeltaVo.Core.ViewModels.Tour
 
         public TourPage()
         {
-            Text = MeltaVo.Core.Utils.DependencyUtils.Resolve<ITextService>();
-            EnvironmentService = MeltaVo.Core.Utils.DependencyUtils.Resolve<IEnvironmentService>();
+            Text = DependencyUtils.Resolve<ITextService>();
+            EnvironmentService = DependencyUtils.Resolve<IEnvironmentService>();
         }
 
         private string mWelcomeText;

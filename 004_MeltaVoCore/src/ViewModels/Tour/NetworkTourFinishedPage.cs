@@ -59,7 +59,7 @@ namespace MeltaVo.Core.ViewModels.Tour
             AcceptButtonText = Text.Get(TranslationKeySave);
             // The agree-terms text gets an extra colour argument, the only text here loaded with a
             // text type.
-            TranslatedAgreeTermsText = Text.Get(TranslationKeyAgreeTerms, textType: TextType.Default, "FFFFFF");
+            TranslatedAgreeTermsText = Text.Get(TranslationKeyAgreeTerms, type: TextType.Default, "FFFFFF");
             CancelButtonText = Text.Get(TranslationKeyCancelSave);
             TranslatedTermsNoteText = Text.Get(TranslationKeyTermsNote);
         }

@@ -11,7 +11,6 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.ViewModels.Main;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.SubViewModels.TourAction;
 using MeltaVo.Core.Model.Analytics;
 using MvvmCross.Plugin.Messenger;
 

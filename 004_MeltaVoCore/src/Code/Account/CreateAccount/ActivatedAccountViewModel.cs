@@ -18,6 +18,8 @@ using MeltaVo.Core.Utils;
 using MileFen.Core.Enums;
 using MileFen.Core.Common.Models;
 using System.Collections.Generic;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Account.CreateAccount
 {
@@ -230,9 +232,9 @@ namespace MeltaVo.Core.Code.Account.CreateAccount
         /// </summary>
         private async Task OnActivateAccountFailure(ServiceStatus status)
         {
-            SendAnalytics(AnalyticsEvents.event_error_login_after_failed, new Dictionary<string, object>()
+            SendAnalytics(MeltaVo.Core.Code.Common.AnalyticsEvents.event_error_login_after_failed, new Dictionary<string, object>()
             {
-                {AnalyticsEvents.parameter_error_type, AnalyticsEvents.value_error_type_failed_activation}
+                {AnalyticsEvents.parameter_error_type, MeltaVo.Core.Code.Common.AnalyticsEvents.value_error_type_failed_activation}
             });
             // Clears the loader before the error handler runs.
             LoaderTask = null;
@@ -251,7 +253,7 @@ namespace MeltaVo.Core.Code.Account.CreateAccount
                     break;
                 // Other result values are not handled here and leave _activationType as it was.
                 case ActivateAccountResultType.ActivationKeyInvalid:
-                    SendAnalytics(AnalyticsEvents.event_error_login_after_failed, new Dictionary<string, object>()
+                    SendAnalytics(MeltaVo.Core.Code.Common.AnalyticsEvents.event_error_login_after_failed, new Dictionary<string, object>()
                     {
                         {AnalyticsEvents.parameter_error_type, result.Result.ToString()}
                     });

@@ -24,6 +24,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.Account.CreateAccount
 {

@@ -1,10 +1,7 @@
-using MeltaVo.Core.Code.Common.Services.Logging;
 using MeltaVo.Core.Code.Go;
 using MeltaVo.Core.Code.Go.Common;
-using MeltaVo.Core.Code.Jobs;
 using MeltaVo.Core.Code.Vacancies;
 using MeltaVo.Core.Code.Vacancies.Common;
-using MeltaVo.Core.Code.Vacancies.Details;
 using System;
 using System.Collections.Generic;
 using CoreGoAnalyticsEvents = MeltaVo.Core.Code.Go.AnalyticsEvents;

@@ -1,5 +1,4 @@
 using MvvmCross.Commands;
-using MeltaVo.Core.Code.Auth;
 using System.Threading.Tasks;
 
 namespace MeltaVo.Core.Code.Common.Modals;

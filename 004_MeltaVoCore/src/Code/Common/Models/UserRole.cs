@@ -20,6 +20,7 @@ namespace MeltaVo.Core.Code.Common.Models
         Administrative,
         DORVIMEX,
         ExtraShifts,
-        ExternalPayroll
+        ExternalPayroll,
+        TravelExpenses
     }
 }

@@ -21,6 +21,20 @@ namespace MeltaVo.Core.Code.Common.Utils
         }
 
         /// <summary>
+        /// True only when the file exists and is larger than the limit; without a limit nothing is
+        /// too large.
+        /// </summary>
+        public static bool IsFileSizeTooLarge(string filePath, double? maxAllowedSizeInBytes)
+        {
+            if (maxAllowedSizeInBytes == null || string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
+            {
+                return false;
+            }
+
+            return new FileInfo(filePath).Length > maxAllowedSizeInBytes.Value;
+        }
+
+        /// <summary>
         /// Only images larger than the limit are recompressed; a null stream in the result means
         /// the original file is already small enough or no quality setting got under the limit.
         /// </summary>

@@ -46,9 +46,29 @@ namespace MeltaVo.Core.Code.Common.Utils
         navigationParameters,
         async () => { await _navigationService.Navigate(viewModelType, parameter); });
 
+    /// <summary>
+    /// Form used by AppOpenedNavigatorService: like the navigate commands, it reports the target
+    /// and how it was reached (link, notification, shortcut) under the navigate-command event.
+    /// </summary>
+    public static MvxAsyncCommand CreateNavigationCommand<TViewModel>(string analyticsNavigateToWhat, string analyticsNavigateWithWhat)
+      where TViewModel : IMvxViewModel
+      => CreateNavigationCommand<TViewModel>(NavigateCommandEventName, CreateNavigateParameters(analyticsNavigateToWhat, analyticsNavigateWithWhat));
+
+    public static MvxAsyncCommand CreateNavigationCommand<TParameter>(Type viewModelType, TParameter parameter, string analyticsNavigateToWhat, string analyticsNavigateWithWhat)
+      => CreateNavigationCommand(viewModelType, parameter, NavigateCommandEventName, CreateNavigateParameters(analyticsNavigateToWhat, analyticsNavigateWithWhat));
+
     #endregion
 
     #region Private Methods
+
+    private const string NavigateCommandEventName = "navigatecommand.command.navigate.execute";
+
+    private static Dictionary<string, object> CreateNavigateParameters(string analyticsNavigateToWhat, string analyticsNavigateWithWhat)
+      => new Dictionary<string, object>
+      {
+        { "componentname.action", analyticsNavigateToWhat },
+        { "componentname.label", analyticsNavigateWithWhat }
+      };
 
     private static void ResolveServicesIfNecessary()
     {

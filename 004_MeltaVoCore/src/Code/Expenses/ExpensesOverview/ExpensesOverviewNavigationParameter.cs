@@ -1,5 +1,3 @@
-using MeltaVo.Core.Code.TimeRegistration.Dtos;
-using MeltaVo.Core.Enums.LogAssignmentApi;
 
 namespace MeltaVo.Core.Code.Expenses.ExpensesOverview
 {

@@ -101,8 +101,7 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesSubmit
             // pass.
             if (mimeType.StartsWith("image/", StringComparison.OrdinalIgnoreCase))
             {
-                // Assumes MaxAllowedFileSize has a value; a null limit throws at .Value.
-                var imageResizeResult = FileSizeUtils.CompressImage(expensesAttachmentToUpload.FilePath, ExpensesMetadata.MaxAllowedFileSize.Value);
+                var imageResizeResult = FileSizeUtils.CompressImage(expensesAttachmentToUpload.FilePath, ExpensesMetadata.MaxAllowedFileSize);
                 if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.TooLargeToCompress)
                 {
                     expensesAttachmentToUpload.FeedbackErrorText = _fileTooLargeText;
@@ -113,7 +112,7 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesSubmit
 
                 // On success the upload reads the cached compressed copy, not the user's original
                 // file.
-                if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.Success && imageResizeResult.CompressedMemoryStream != null)
+                if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.SuccessfullyCompressedIfNeeded && imageResizeResult.CompressedMemoryStream != null)
                 {
                     // Temporarily cache the compressed file:
                     expensesAttachmentToUpload.FilePath = await ExpensesAttachmentCacheUtils.StoreFileInCacheAsync(imageResizeResult.CompressedMemoryStream.ToArray(), expensesAttachmentToUpload.FileName);

@@ -375,7 +375,7 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesSubmit
                     decimal amount = 0;
                     // A value that cannot be parsed is dropped silently, so the amount keeps its
                     // previous value.
-                    if (FinanceInputFieldUtils.TryConvertToDecimal(travelExpensesAmount, ref amount))
+                    if (FinanceInputFieldUtils.TryConvertToDecimal(travelExpensesAmount, out amount))
                     {
                         TravelExpensesAmount = amount;
                     }
@@ -501,7 +501,7 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesSubmit
                     PositiveButtonText = _goBackConfirmYesButtonText,
                     NegativeButtonText = _goBackConfirmNoButtonText
                 };
-                await _dialogService.ShowDoubleButtonDialog(dialogSettings, _goBackConfirmCommand);
+                await _dialogService.ShowDoubleButtonDialog(dialogSettings, _goBackConfirmCommand, _ => Task.CompletedTask);
             }
         }
         private async Task OnConfirmGoBack(bool isChecked)

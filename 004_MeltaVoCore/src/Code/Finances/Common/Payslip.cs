@@ -5,10 +5,9 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions; 
 using MileFen.Core.Resources.ColorSets; 
 using MeltaVo.Core.Code.Common.Services.Text;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;
-using Calendars.Plugin; 
 using System.Text;
 using DateTimeExtensions = MileFen.Core.Extensions.DateTimeExtensions;
 

@@ -115,8 +115,8 @@ namespace MeltaVo.Core.Code.Finances.FinanancesPreview
                 viewModel = PayslipsSubViewModel.AnalyticsComponentName;
             }
 
-            SendAnalytics(AnalyticsEvents.event_tap_to_open_file,
-                new Dictionary<string, object> { { AnalyticsEvents.parameter_file_name, ScreenTitle }, { AnalyticsEvents.parameter_file_category, viewModel ?? string.Empty }, { AnalyticsEvents.parameter_file_type, AnalyticsEvents.value_file_type_pdf } });
+            SendAnalytics(MeltaVo.Core.Code.Common.AnalyticsEvents.event_tap_to_open_file,
+                new Dictionary<string, object> { { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_file_name, ScreenTitle }, { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_file_category, viewModel ?? string.Empty }, { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_file_type, MeltaVo.Core.Code.Common.AnalyticsEvents.value_file_type_pdf } });
         }
 
         public override async Task Initialize()

@@ -25,6 +25,8 @@ using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Support;
+using NavigationType = MeltaVo.Core.Code.Common.Utils.ExternalNavigation.NavigationType;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.Finances.FinancesTabBar
 {

@@ -1,4 +1,3 @@
-using AppCenterAnalyticsComponentLibrary.Dtos;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
@@ -7,11 +6,9 @@ using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Common.ViewModels;
 using MeltaVo.Core.Code.Finances.Common;
 using MeltaVo.Core.Code.Finances.Common.FinanceService;
 using MeltaVo.Core.Code.Finances.FinanancesPreview;
-using MeltaVo.Core.Common.Handlers.Device.CacheUtils;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
@@ -19,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
+using IFinanceService = MeltaVo.Core.Code.Finances.Common.FinanceService.IFinanceService;
 
 namespace MeltaVo.Core.Code.Finances.FinancesTabs
 {
@@ -157,7 +155,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
             IsRefreshing = true;
             EmptyViewEnabled = false;
 
-            _ = await _financeService.GetAnnualStatementsAsync(GetAnnualStatementsSuccess, GetAnnualStatementsFailure);
+            await _financeService.GetAnnualStatementsAsync(GetAnnualStatementsSuccess, GetAnnualStatementsFailure);
         }
 
         private async Task GetAnnualStatementsSuccess(List<AnnualStatement> annualStatements)
@@ -183,7 +181,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
                 // On failure the old items are dropped, so stale statements are not shown next to
                 // the error.
                 Items.Clear();
-                _ = await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementsAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementsAsync));
             }, true);
         }
 
@@ -230,7 +228,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         {
             await InvokeOnMainThreadAsync(async () =>
             {
-                _ = await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementDocumentAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementDocumentAsync));
             }, true);
         }
 
@@ -306,7 +304,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
 
             await InvokeOnMainThreadAsync(async () =>
             {
-                _ = await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementDocumentAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(_financeService.GetAnnualStatementDocumentAsync));
             }, true);
         }
     }

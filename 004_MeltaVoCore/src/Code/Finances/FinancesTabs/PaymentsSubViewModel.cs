@@ -12,6 +12,7 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using System.Threading.Tasks;
+using IFinanceService = MeltaVo.Core.Code.Finances.Common.FinanceService.IFinanceService;
 
 namespace MeltaVo.Core.Code.Finances.FinancesTabs
 {

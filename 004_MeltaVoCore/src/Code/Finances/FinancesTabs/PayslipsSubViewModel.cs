@@ -13,6 +13,7 @@ using MeltaVo.Core.Code.Finances.FinanancesPreview;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using System.Threading.Tasks;
+using IFinanceService = MeltaVo.Core.Code.Finances.Common.FinanceService.IFinanceService;
 
 namespace MeltaVo.Core.Code.Finances.FinancesTabs
 {

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Go.Common
 {

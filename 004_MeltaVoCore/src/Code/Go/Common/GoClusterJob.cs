@@ -7,7 +7,7 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Extensions;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.TextFields;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Services;
@@ -207,17 +207,17 @@ namespace MeltaVo.Core.Code.Go.Common
                 // singular label; 0.5 falls to the hours branch.
                 if (numberOfDays > 1)
                 {
-                    _statusTitleText = _textService.Format(Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Days_label, TextType.Label, numberOfDays);
+                    _statusTitleText = _textService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Days_label, TextType.Label, numberOfDays);
                 }
                 else if (numberOfDays == 1)
                 {
-                    _statusTitleText = _textService.Format(Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Day_label, TextType.Label);
+                    _statusTitleText = _textService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Day_label, TextType.Label);
                 }
                 else
                 {
                     // The span is shown as hours and minutes in the current language culture, for
                     // example 5h30m shows as "05:30".
-                    _statusTitleText = _textService.Format(Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Hours_label, TextType.Label, difference.ToString(@"hh\:mm", new CultureInfo(_languageService.CurrentLanguageCode())));
+                    _statusTitleText = _textService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_jobEntry_closingSoon_Hours_label, TextType.Label, difference.ToString(@"hh\:mm", new CultureInfo(_languageService.CurrentLanguageCode())));
                 }
             }
             else

@@ -13,7 +13,7 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MileFen.Core.Resources.ColorSets;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Go.Common
 {
@@ -201,7 +201,7 @@ namespace MeltaVo.Core.Code.Go.Common
 		/// Gets the appropriate image resource status icon.
 		/// </summary>
 		[JsonIgnore]
-		public string ImageResourceStatus => GoJobType == GoJobType.Search ? "basic_pen_nib" : "basic_task_check";
+		public string ImageResourceStatus => GoJobType == GoJobType.JobOverview ? "basic_pen_nib" : "basic_task_check";
 
 		/// <summary>Gets the color of the status dot.</summary>
 		/// <value>
@@ -256,7 +256,7 @@ namespace MeltaVo.Core.Code.Go.Common
 				if (GoJobType == GoJobType.JobOverview)
 				{
 					return _textService.Format(
-                            Messages.Messages.go_timer_label,
+                            Core.Messages.Messages.go_timer_label,
                             TextType.Label
                         ) + " " + GetFormattedTimer();
 				}
@@ -265,17 +265,17 @@ namespace MeltaVo.Core.Code.Go.Common
 				{
 					case GoJobRequestStatus.Pending:
 						return _textService.Format(
-                            Messages.Messages.go_status_pending_label,
+                            Core.Messages.Messages.go_status_pending_label,
                             TextType.Label
                         );
 					case GoJobRequestStatus.Approved:
 						return _textService.Format(
-                            Messages.Messages.go_status_approved_label,
+                            Core.Messages.Messages.go_status_approved_label,
                             TextType.Label
                         );
 					case GoJobRequestStatus.Rejected:
 						return _textService.Format(
-                            Messages.Messages.go_status_rejected_label,
+                            Core.Messages.Messages.go_status_rejected_label,
                             TextType.Label
                         );
 				}
@@ -296,7 +296,7 @@ namespace MeltaVo.Core.Code.Go.Common
 				if (GoJobType == GoJobType.JobOverview)
 				{
 					return _textService.Format(
-                        Messages.Messages.go_timer_body,
+                        Core.Messages.Messages.go_timer_body,
                         TextType.Body
                     );
 				}
@@ -305,12 +305,12 @@ namespace MeltaVo.Core.Code.Go.Common
 				{
 					case GoJobRequestStatus.Pending:
 						return _textService.Format(
-                            Messages.Messages.go_status_pending_body,
+                            Core.Messages.Messages.go_status_pending_body,
                             TextType.Body
                         );
 					case GoJobRequestStatus.Approved:
 						return _textService.Format(
-                            Messages.Messages.go_status_approved_body,
+                            Core.Messages.Messages.go_status_approved_body,
                             TextType.Body
                         );
 					case GoJobRequestStatus.Rejected:
@@ -356,12 +356,12 @@ namespace MeltaVo.Core.Code.Go.Common
 				string timepartLabel = (int)timerValue.TotalDays > 1
 						? _textService
 						.Format(
-							Messages.Messages.go_timer_plural_label,
+							Core.Messages.Messages.go_timer_plural_label,
 							TextType.Label
 						)
 						: _textService
 						.Format(
-							Messages.Messages.go_timer_single_label,
+							Core.Messages.Messages.go_timer_single_label,
 							TextType.Label
 						);
 				timepartLabel = " " + timepartLabel;
@@ -499,7 +499,7 @@ namespace MeltaVo.Core.Code.Go.Common
 		{
 			get
 			{
-				var metersText = _textService.Format(Messages.Messages.go_distance_label, TextType.Default);
+				var metersText = _textService.Format(Core.Messages.Messages.go_distance_label, TextType.Default);
 				// The integer division truncates toward zero, so 1999 m reads as "1km" and
 				// anything under 1000 m reads as "0km".
 				return Location + " | " + (DistanceInMeters / 1000) + "km " + metersText;
@@ -655,7 +655,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string PillClusterCountTitle =>
             _textService.Format(
-                Messages.Messages.go_jobMetaData_tag_cluster_size_label,
+                Core.Messages.Messages.go_jobMetaData_tag_cluster_size_label,
                 TextType.Label,
                 ClusterJobCount
             );

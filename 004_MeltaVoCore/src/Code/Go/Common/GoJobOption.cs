@@ -79,7 +79,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string MotivationTooShortErrorText =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_input_error_invalid_label,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_input_error_invalid_label,
                 TextType.Label
             );
 
@@ -89,7 +89,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string MotivationRequirementsHintText =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_input_helper_label,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_input_helper_label,
                 TextType.Label
             );
 
@@ -100,7 +100,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string TitleDescription =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_title,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_title,
                 TextType.Title,
                 Description
             );
@@ -111,7 +111,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string ExperienceHintText =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_dropdown_placeholder_label,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_dropdown_placeholder_label,
                 TextType.Label
             );
 
@@ -122,7 +122,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string MotivationLabelText =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_dropdown_label,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_dropdown_label,
                 TextType.Label
             );
 
@@ -132,7 +132,7 @@ namespace MeltaVo.Core.Code.Go.Common
         [JsonIgnore]
         public string MotivationHintText =>
             _textService.Format(
-                Messages.Messages.go_registration_profileEnrichment_group_input_placeholder_label,
+                Core.Messages.Messages.go_registration_profileEnrichment_group_input_placeholder_label,
                 TextType.Label
             );
     }

@@ -13,7 +13,7 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Atoms.LocationMaps;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Extensions;
@@ -126,33 +126,33 @@ namespace MeltaVo.Core.Code.Go.GoDetail
         public MvxObservableCollection<object?> ClusterJobs { get; } = new();
 
 
-        private string _goJobNotAvailableText => TextService.Format(Messages.Messages.go_detail_notavailable_label, TextType.Label);
+        private string _goJobNotAvailableText => TextService.Format(Core.Messages.Messages.go_detail_notavailable_label, TextType.Label);
 
-        private string _dialogApplyTitleUrgentText => TextService.Format(Messages.Messages.go_detail_dialogapply_urgent_title, TextType.Title);
-        private string _dialogApplyDescriptionUrgentText => TextService.Format(Messages.Messages.go_detail_dialogapply_urgent_body, TextType.Body);
-        private string _dialogApplyConfirmUrgentText => TextService.Format(Messages.Messages.go_detail_dialogapply_urgent_button_positive_action, TextType.Action);
-        private string _dialogApplyCancelUrgentText => TextService.Format(Messages.Messages.go_detail_dialogapply_urgent_button_negative_action, TextType.Action);
-
-
-        private string _successApiResponseAlreadyFullFilledText => TextService.Format(Messages.Messages.gojob_joboverview_accepted_alreadyfullfilled_label, TextType.Label);
-        private string _successApiResponseInvalidText => TextService.Format(Messages.Messages.gojob_joboverview_accepted_invalid_label, TextType.Label);
-        private string _successApiResponseJobOverlapText => TextService.Format(Messages.Messages.gojob_joboverview_accepted_jobhasoverlap_label, TextType.Label);
-        private string _successApiResponseSuccessText => TextService.Format(Messages.Messages.gojob_joboverview_accepted_success_label, TextType.Label);
-        private string _successApiResponseErrorText => TextService.Format(Messages.Messages.gojob_joboverview_accepted_error_label, TextType.Label);
-
-        public string JobDescriptionTitle => TextService.Format(Messages.Messages.go_detail_jobdescription_title, TextType.Title);
-        public string LocationTitle => TextService.Format(Messages.Messages.go_detail_location_title, TextType.Title);
-        public string CallHelpDeskButtonText => TextService.Format(Messages.Messages.go_detail_callhelpdesk_button_action, TextType.Action);
-        public string SubscribeButtonText => TextService.Format(Messages.Messages.go_detail_subscribe_button_action, TextType.Action);
-
-        public string PracticalInformationTitle => TextService.Format(Messages.Messages.go_detail_practicalinformation_title, TextType.Title);
+        private string _dialogApplyTitleUrgentText => TextService.Format(Core.Messages.Messages.go_detail_dialogapply_urgent_title, TextType.Title);
+        private string _dialogApplyDescriptionUrgentText => TextService.Format(Core.Messages.Messages.go_detail_dialogapply_urgent_body, TextType.Body);
+        private string _dialogApplyConfirmUrgentText => TextService.Format(Core.Messages.Messages.go_detail_dialogapply_urgent_button_positive_action, TextType.Action);
+        private string _dialogApplyCancelUrgentText => TextService.Format(Core.Messages.Messages.go_detail_dialogapply_urgent_button_negative_action, TextType.Action);
 
 
-        public string PendingOnboardingNotStartedText => TextService.Format(Messages.Messages.go_application_bottomSheet_pendingOnboardingRequest_body, TextType.Body);
+        private string _successApiResponseAlreadyFullFilledText => TextService.Format(Core.Messages.Messages.gojob_joboverview_accepted_alreadyfullfilled_label, TextType.Label);
+        private string _successApiResponseInvalidText => TextService.Format(Core.Messages.Messages.gojob_joboverview_accepted_invalid_label, TextType.Label);
+        private string _successApiResponseJobOverlapText => TextService.Format(Core.Messages.Messages.gojob_joboverview_accepted_jobhasoverlap_label, TextType.Label);
+        private string _successApiResponseSuccessText => TextService.Format(Core.Messages.Messages.gojob_joboverview_accepted_success_label, TextType.Label);
+        private string _successApiResponseErrorText => TextService.Format(Core.Messages.Messages.gojob_joboverview_accepted_error_label, TextType.Label);
 
-        public string PendingOnboardingOngoingext => TextService.Format(Messages.Messages.go_application_bottomSheet_pendingOnboarding_body, TextType.Body);
+        public string JobDescriptionTitle => TextService.Format(Core.Messages.Messages.go_detail_jobdescription_title, TextType.Title);
+        public string LocationTitle => TextService.Format(Core.Messages.Messages.go_detail_location_title, TextType.Title);
+        public string CallHelpDeskButtonText => TextService.Format(Core.Messages.Messages.go_detail_callhelpdesk_button_action, TextType.Action);
+        public string SubscribeButtonText => TextService.Format(Core.Messages.Messages.go_detail_subscribe_button_action, TextType.Action);
 
-        public string PendingOnboardingOngoingButtonText => TextService.Format(Messages.Messages.go_application_bottomSheet_continueOnboarding_action, TextType.Action);
+        public string PracticalInformationTitle => TextService.Format(Core.Messages.Messages.go_detail_practicalinformation_title, TextType.Title);
+
+
+        public string PendingOnboardingNotStartedText => TextService.Format(Core.Messages.Messages.go_application_bottomSheet_pendingOnboardingRequest_body, TextType.Body);
+
+        public string PendingOnboardingOngoingext => TextService.Format(Core.Messages.Messages.go_application_bottomSheet_pendingOnboarding_body, TextType.Body);
+
+        public string PendingOnboardingOngoingButtonText => TextService.Format(Core.Messages.Messages.go_application_bottomSheet_continueOnboarding_action, TextType.Action);
 
 
         #endregion
@@ -665,13 +665,13 @@ namespace MeltaVo.Core.Code.Go.GoDetail
         {
             if (!GoJob.IsClusterJob || GoJob.GoJobType == GoJobType.MyJobs)
             {
-                ScreenTitle = TextService.Format(Messages.Messages.go_detail_title, TextType.Title);
+                ScreenTitle = TextService.Format(Core.Messages.Messages.go_detail_title, TextType.Title);
 
                 IsClusterJob = false;
-                _dialogApplyTitleText = TextService.Format(Messages.Messages.go_detail_dialogapply_title, TextType.Title);
-                _dialogApplyDescriptionText = TextService.Format(Messages.Messages.go_detail_dialogapply_body, TextType.Body);
-                _dialogApplyConfirmText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
-                _dialogApplyCancelText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
+                _dialogApplyTitleText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_title, TextType.Title);
+                _dialogApplyDescriptionText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_body, TextType.Body);
+                _dialogApplyConfirmText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
+                _dialogApplyCancelText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
             }
             else
             {
@@ -687,23 +687,23 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                 switch (GoJob.TypeJobCluster)
                 {
                     case GoJobTypeCluster.MultipleJobs:
-                        ClusterInfoTitle = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_optional_title, TextType.Title);
-                        ClusterInfoBody = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_optional_body, TextType.Body, GoJob.Brand);
+                        ClusterInfoTitle = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_optional_title, TextType.Title);
+                        ClusterInfoBody = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_optional_body, TextType.Body, GoJob.Brand);
                         IsMandatoryClusterJob = false;
-                        _dialogApplyTitleText = TextService.Format(Messages.Messages.go_application_dialog_confirmClusterApplication_title, TextType.Title);
-                        _dialogApplyDescriptionText = TextService.Format(Messages.Messages.go_application_dialog_confirmOptionalClusterApplication_body, TextType.Body);
-                        _dialogApplyConfirmText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
-                        _dialogApplyCancelText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
+                        _dialogApplyTitleText = TextService.Format(Core.Messages.Messages.go_application_dialog_confirmClusterApplication_title, TextType.Title);
+                        _dialogApplyDescriptionText = TextService.Format(Core.Messages.Messages.go_application_dialog_confirmOptionalClusterApplication_body, TextType.Body);
+                        _dialogApplyConfirmText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
+                        _dialogApplyCancelText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
                         break;
                     case GoJobTypeCluster.LongJobs:
-                        ClusterInfoTitle = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_mandatory_title, TextType.Title);
-                        ClusterInfoBody = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_mandatory_body, TextType.Body, GoJob.Brand);
-                        MandatoryListItemText = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_mandatoryNotice_body, TextType.Body);
+                        ClusterInfoTitle = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_mandatory_title, TextType.Title);
+                        ClusterInfoBody = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_mandatory_body, TextType.Body, GoJob.Brand);
+                        MandatoryListItemText = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_mandatoryNotice_body, TextType.Body);
                         IsMandatoryClusterJob = true;
-                        _dialogApplyTitleText = TextService.Format(Messages.Messages.go_application_dialog_confirmClusterApplication_title, TextType.Title);
-                        _dialogApplyDescriptionText = TextService.Format(Messages.Messages.go_application_dialog_confirmMandatoryClusterApplication_body, TextType.Body);
-                        _dialogApplyConfirmText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
-                        _dialogApplyCancelText = TextService.Format(Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
+                        _dialogApplyTitleText = TextService.Format(Core.Messages.Messages.go_application_dialog_confirmClusterApplication_title, TextType.Title);
+                        _dialogApplyDescriptionText = TextService.Format(Core.Messages.Messages.go_application_dialog_confirmMandatoryClusterApplication_body, TextType.Body);
+                        _dialogApplyConfirmText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_positive_action, TextType.Action);
+                        _dialogApplyCancelText = TextService.Format(Core.Messages.Messages.go_detail_dialogapply_button_negative_action, TextType.Action);
                         break;
                 }
                 // CreateClusters reads the current ClusterJobs to carry over the selection, so it
@@ -837,7 +837,7 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                     if (selectedList.Count < 1)
                     {
                         await AppToastService.ShowToast(
-                            TextService.Format(Messages.Messages.go_application_toast_neutral_makeSelection_label, TextType.Label),
+                            TextService.Format(Core.Messages.Messages.go_application_toast_neutral_makeSelection_label, TextType.Label),
                             AnalyticsComponentName,
                             ToastState.Neutral
                         );
@@ -883,10 +883,10 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                 // NotStarted and Preboarding both count as preboarding for the analytics screen
                 // name. Every other type is reported as the online onboarding overview.
                 var isPreboarding = navigationType == OnboardingNavigationType.NotStarted || navigationType == OnboardingNavigationType.Preboarding;
-                navigationCommand = await _onboardingService.GetOnboardingRequestAsync(AnalyticsEvents.event_tap_text_deeplink,
+                navigationCommand = await _onboardingService.GetOnboardingRequestAsync(MeltaVo.Core.Code.Common.AnalyticsEvents.event_tap_text_deeplink,
                     new Dictionary<string, object?> {
-                            { AnalyticsEvents.parameter_link_title, IsOnboardingInProgress ? PendingOnboardingOngoingext : PendingOnboardingNotStartedText },
-                            { AnalyticsEvents.parameter_link_screen, isPreboarding ? PreboardingIntroductionViewModel.AnalyticsComponentName : OnlineOnboardingOverviewViewModel.AnalyticsComponentName }
+                            { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_link_title, IsOnboardingInProgress ? PendingOnboardingOngoingext : PendingOnboardingNotStartedText },
+                            { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_link_screen, isPreboarding ? PreboardingIntroductionViewModel.AnalyticsComponentName : OnlineOnboardingOverviewViewModel.AnalyticsComponentName }
                     });
             });
             
@@ -1024,7 +1024,7 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                     }
                     else
                     {
-                        string alreadyFullFilled = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_jobEntry_isTaken_label, TextType.Label);
+                        string alreadyFullFilled = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_jobEntry_isTaken_label, TextType.Label);
 
                         var items = ClusterJobs.ToList();
                         foreach (var jobEntry in items)
@@ -1058,7 +1058,7 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                         // shown.
                         ClusterJobs.ReplaceWith(items);
                         await AppToastService.ShowToast(
-                            TextService.Format(Messages.Messages.go_application_toast_negative_takenAdjustSelection_label, TextType.Label),
+                            TextService.Format(Core.Messages.Messages.go_application_toast_negative_takenAdjustSelection_label, TextType.Label),
                             AnalyticsComponentName,
                             ToastState.Negative);
                     }
@@ -1068,7 +1068,7 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                     var transactionId = await AnalyticsUtils.GetTransactionId(GoJob?.RequestNumber);
                     SendAnalytics(AnalyticsEvents.event_purchase, AnalyticsExtensions.GetEcommmerceForGoJob(GoJob, AnalyticsEvents.value_appl_type_go, transactionId));
                     await AppToastService.ShowToast(
-                        TextService.Format(Messages.Messages.go_application_toast_positive_applicationSent_body, TextType.Body),
+                        TextService.Format(Core.Messages.Messages.go_application_toast_positive_applicationSent_body, TextType.Body),
                         GoMyJobsSubViewModel.AnalyticsComponentName,
                         ToastState.Positive);
 

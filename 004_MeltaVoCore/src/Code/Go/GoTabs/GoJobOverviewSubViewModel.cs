@@ -16,16 +16,10 @@ using MeltaVo.Core.Messages;
 using System.Linq;
 using MvvmCross.Base;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Code.Controls.ConfirmJob;
-using Com.Lanvevex.App.Mobile.Shared;
-using MeltaVo.Core.Code.Controls.CancelJob;
-using MeltaVo.Core.Code.Controls.SkipJob;
-using MeltaVo.Core.Code.Onboarding.OnboardingStart;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 
 using MeltaVo.Core.Code.Go;
 
-using MeltaVo.Core.Code.Common.Services.Message;
 using System.Timers;
 
 namespace MeltaVo.Core.Code.Go.GoTabs

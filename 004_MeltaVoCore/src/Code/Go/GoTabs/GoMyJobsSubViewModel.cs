@@ -15,18 +15,10 @@ using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MvvmCross.Base;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Code.Controls.ConfirmJob;
-using Com.Lanvevex.App.Mobile.Shared;
-using MeltaVo.Core.Code.Controls.CancelJob;
-using MeltaVo.Core.Code.Controls.SkipJob;
-using MeltaVo.Core.Code.Controls.AcceptJob;
-using MeltaVo.Core.Code.Go.ConfirmJob;
 
 using MeltaVo.Core.Code.Go;
 
-using MeltaVo.Core.Code.Common.Services.Message;
 
-using MeltaVo.Core.Code.Onboarding.OnboardingStart;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using Newtonsoft.Json.Linq;
 

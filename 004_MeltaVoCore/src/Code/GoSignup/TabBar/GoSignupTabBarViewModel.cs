@@ -20,12 +20,11 @@ namespace MeltaVo.Core.Code.GoSignup.TabBar
     using MvvmCross.Plugin.Messenger;
     using MvvmCross.ViewModels;
     using MileFen.Core.Common.Models;
-    using MileFen.Core.Common.Models.LanvevexConfiguration.OpcoConfigurations;
     using MileFen.Core.Resources.Styles.Headers;
     using Services;
     using Base.MvxMessages;
-    using Code.Go.GoAssessment;
     using Code.Home;
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
     /// <summary>
     /// Go tab bar view model.

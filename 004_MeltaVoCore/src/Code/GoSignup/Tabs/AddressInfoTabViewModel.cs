@@ -1,9 +1,7 @@
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using MileFen.Core.Base.ViewModels.Interfaces;
 using MileFen.Core.Enums;
-using MileFen.Core.Input.TextField.XInputUniversalTextField.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,7 +19,6 @@ using MeltaVo.Core.Utils;
 using MeltaVo.Core.Model.Address;
 using MileFen.Core.Enums;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Navigation.NavigationService.Navigation;
 using MeltaVo.Core.Code.GoSignup.Tabs.Messages;
 using MeltaVo.Core.Code.GoSignup.TabBar;
 
@@ -678,7 +675,7 @@ public class AddressInfoTabViewModel : BaseTabViewModel
                 default:
                     // After a rejection Next is disabled until the user edits a field, because any
                     // field setter re-evaluates the button state.
-                    _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: true));
+                    _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: true));
 
                     // A non-empty list of missing data takes precedence over the result code, so
                     // InvalidPostalCode is only considered when the server names no specific

@@ -5,7 +5,6 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Enums;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Services.Config;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Go.Common;
@@ -257,7 +256,7 @@ public class ContactInfoTabViewModel : BaseTabViewModel
         if (goRegisterResultEnum == GoRegisterResultEnum.AlreadyRegistered)
         {
             // The toast is awaited so it is shown before the wizard is left for home.
-            await AppToastService.ShowToast(_errorServerAlreadyRegisteredText);
+            await AppToastService.ShowToast(_errorServerAlreadyRegisteredText, AnalyticsComponentName);
             _mvxMessenger.Publish(new TabNavigationMessage(this, GoSignupTabNavigationType.BackToHome));
             return;
         }
@@ -291,6 +290,6 @@ public class ContactInfoTabViewModel : BaseTabViewModel
     
     private Task OnValidateRegistrationContactError(ServiceStatus serviceStatus)
     {
-        return _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, methodName: nameof(_goRegistrationService.ValidateRegistrationContactAsync));
+        return _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, serviceCallMethodName: nameof(_goRegistrationService.ValidateRegistrationContactAsync));
     }
 }

@@ -170,7 +170,7 @@ public class JobTypesSelectionTabViewModel : BaseTabViewModel
         }
         else
         {
-            AppToastService.ShowToastForGeneralError(componentName: AnalyticsComponentName);
+            AppToastService.ShowToastForGeneralError(viewModelAnalyticsComponentName: AnalyticsComponentName);
         }
         return Task.CompletedTask;
     }
@@ -181,7 +181,7 @@ public class JobTypesSelectionTabViewModel : BaseTabViewModel
         // stays here.
         if(GoSignupTabBarViewModel.CurrentFormData.JobOptions == null)
         {
-            AppToastService.ShowToastForGeneralError(componentName: AnalyticsComponentName);
+            AppToastService.ShowToastForGeneralError(viewModelAnalyticsComponentName: AnalyticsComponentName);
             return;
         }
 
@@ -214,7 +214,7 @@ public class JobTypesSelectionTabViewModel : BaseTabViewModel
 
     private Task OnValidateAvailabilityError(ServiceStatus serviceStatus)
     {
-         return _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, methodName: nameof(_goRegistrationService.ValidateAvailability));
+         return _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, serviceCallMethodName: nameof(_goRegistrationService.ValidateAvailability));
     }
 
     private bool IsValidInput()

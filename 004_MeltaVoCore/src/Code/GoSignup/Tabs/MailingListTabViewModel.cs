@@ -6,10 +6,8 @@ using MeltaVo.Core.Code.Go.Common.GoService;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Extensions;
 using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Core.Code.GoSignup.Tabs.Messages;
-using MeltaVo.Core.Code.Settings.Service;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
@@ -250,7 +248,7 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
 
         private void UpdateNextButtonDisabledState()
         {
-            _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: !IsButtonEnabled()));
+            _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: !IsButtonEnabled()));
         }
 
         private bool IsButtonEnabled()
@@ -278,7 +276,7 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
             // User appeared on the tab without formData
             if (GoSignupTabBarViewModel.CurrentFormData == null)
             {
-                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: true));
+                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: true));
 
                 return false;
             }
@@ -286,7 +284,7 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
             // User doesn't allow mailing so no email is necessary
             if (!AllowMailing)
             {
-                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: false));
+                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: false));
 
                 return true;
             }
@@ -294,7 +292,7 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
             // User allows mailing so the email is necessary
             if (string.IsNullOrEmpty(CurrentEmail))
             {
-                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: true));
+                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: true));
                 EmailInputFieldContentState = InputFieldContentState.Normal;
 
                 return false;
@@ -303,13 +301,13 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
             if (ValidationUtils.IsValidEmail(CurrentEmail))
             {
                 EmailInputFieldContentState = InputFieldContentState.Success;
-                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: false));
+                _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: false));
 
                 return true;
             }
 
             EmailInputFieldContentState = InputFieldContentState.Error;
-            _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, disabled: true));
+            _mvxMessenger.Publish(new ChangeNextButtonDisabledStateMessage(this, isNextButtonDisabled: true));
 
             return false;
         }

@@ -18,6 +18,7 @@ using MileFen.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.GoSignup.Tabs
 {
@@ -35,19 +36,19 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
         private readonly IGoRegistrationService _goRegistrationService;
 
         private string _errorServerInvalidPostalCodeText =>
-            TextService.Format(Messages.Messages.go_registration_serverinvalidpostalcode_error_label, TextType.Label);
+            TextService.Format(Core.Messages.Messages.go_registration_serverinvalidpostalcode_error_label, TextType.Label);
 
         private string _errorServerInvalidPhoneNumberErrorText =>
-            TextService.Format(Messages.Messages.go_registration_serverinvalidphonenumber_error_label, TextType.Label);
+            TextService.Format(Core.Messages.Messages.go_registration_serverinvalidphonenumber_error_label, TextType.Label);
 
         private string _errorServerAlreadyRegisteredText =>
-            TextService.Format(Messages.Messages.go_registration_serveralreadyregistered_error_label, TextType.Label);
+            TextService.Format(Core.Messages.Messages.go_registration_serveralreadyregistered_error_label, TextType.Label);
 
-        public string TitleText => TextService.Format(Messages.Messages.go_registration_terms_title, TextType.Title);
+        public string TitleText => TextService.Format(Core.Messages.Messages.go_registration_terms_title, TextType.Title);
 
-        public string BodyText => TextService.Format(Messages.Messages.go_registration_terms_selector_label, TextType.Label, CompanyUtils.CompanyName);
+        public string BodyText => TextService.Format(Core.Messages.Messages.go_registration_terms_selector_label, TextType.Label, CompanyUtils.CompanyName);
 
-        public string BodyClickableText => TextService.Format(Messages.Messages.go_registration_terms_selector_clickable_text_default, TextType.Default);
+        public string BodyClickableText => TextService.Format(Core.Messages.Messages.go_registration_terms_selector_clickable_text_default, TextType.Default);
 
 
 
@@ -102,7 +103,7 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
             {
                 // Built on each tab appearance so the minimal age comes from the current form
                 // data; it is kept for the InvalidAge toast after submit.
-                DateOfBirthErrorText = TextService.Format(Messages.Messages.go_registration_serverinvalidage_error_label, TextType.Label, GoSignupTabBarViewModel.CurrentFormData.MinimalAge);
+                DateOfBirthErrorText = TextService.Format(Core.Messages.Messages.go_registration_serverinvalidage_error_label, TextType.Label, GoSignupTabBarViewModel.CurrentFormData.MinimalAge);
             }
         }
 

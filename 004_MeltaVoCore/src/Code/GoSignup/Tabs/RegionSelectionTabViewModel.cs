@@ -22,13 +22,13 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
 
         private readonly IMvxMessenger _mvxMessenger;
 
-        public string TitleText => TextService.Format(Messages.Messages.go_registration_location_title, TextType.Title);
+        public string TitleText => TextService.Format(Core.Messages.Messages.go_registration_location_title, TextType.Title);
 
-        public string BodyText => TextService.Format(Messages.Messages.go_registration_location_body, TextType.Body, CompanyUtils.CompanyName);
+        public string BodyText => TextService.Format(Core.Messages.Messages.go_registration_location_body, TextType.Body, CompanyUtils.CompanyName);
 
-        public string PostalCodeHintText => TextService.Format(Messages.Messages.go_registration_location_input_placeholder_label, TextType.Label);
+        public string PostalCodeHintText => TextService.Format(Core.Messages.Messages.go_registration_location_input_placeholder_label, TextType.Label);
 
-        public string PostalCodeErrorText => TextService.Format(Messages.Messages.go_registration_location_input_error_invalid_label, TextType.Label);
+        public string PostalCodeErrorText => TextService.Format(Core.Messages.Messages.go_registration_location_input_error_invalid_label, TextType.Label);
 
         private string _postalCode;
         public string PostalCode

@@ -9,7 +9,7 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
 using MileFen.Core.Resources;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
@@ -21,6 +21,7 @@ using MeltaVo.Core.Code.Health.HealthReportSick;
 using MeltaVo.Core.Code.Main.Messages;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
+using IHealthService = MeltaVo.Core.Code.Health.Common.HealthService.IHealthService;
 
 namespace MeltaVo.Core.Code.Health.HealthOverview
 {

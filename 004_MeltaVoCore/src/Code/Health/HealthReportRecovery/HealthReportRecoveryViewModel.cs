@@ -10,7 +10,6 @@ using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Logger;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Health.Common;
@@ -21,6 +20,7 @@ using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Health.HealthOverview;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
+using IHealthService = MeltaVo.Core.Code.Health.Common.HealthService.IHealthService;
 
 namespace MeltaVo.Core.Code.Health.HealthReportRecovery
 {

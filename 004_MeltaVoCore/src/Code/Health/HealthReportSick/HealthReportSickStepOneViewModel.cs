@@ -14,6 +14,7 @@ using MeltaVo.Core.Code.Health.Common;
 using MeltaVo.Core.Code.Health.Common.HealthService;
 using MeltaVo.Core.Code.Health.Common.Utils;
 using MeltaVo.Core.Services;
+using IHealthService = MeltaVo.Core.Code.Health.Common.HealthService.IHealthService;
 
 namespace MeltaVo.Core.Code.Health.HealthReportSick;
 

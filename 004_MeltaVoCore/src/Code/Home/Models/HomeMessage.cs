@@ -35,7 +35,7 @@ public class HomeMessage : MvxNotifyPropertyChanged, IExhaustedCard
     /// Cards start on the white background chosen per brand and keep a transparent side bar, border
     /// and overlay until a caller sets them.
     /// </summary>
-    private MileFen.Core.Colors.LanvevexColor _backgroundColor = new OpcoOverrideColor(OpcoColors.SolneriaColors.UIWhite, OpcoColors.RalrenorColors.UIWhite, OpcoColors.PrinoraColors.UIWhite);
+    private MileFen.Core.Colors.RgnColor _backgroundColor = new OpcoOverrideColor(OpcoColors.SolneriaColors.UIWhite, OpcoColors.RalrenorColors.UIWhite, OpcoColors.PrinoraColors.UIWhite);
     private Color _verticalSideBarColor = Color.Transparent;
     private Color _borderColor = Color.Transparent;
     private Color _overlayColorForImageAndAnimation = Color.Transparent;
@@ -49,7 +49,7 @@ public class HomeMessage : MvxNotifyPropertyChanged, IExhaustedCard
         _cultureInfo = DateTimeExtensions.CreateCultureInfo();
     }
 
-    public MileFen.Core.Colors.LanvevexColor BackgroundColor
+    public MileFen.Core.Colors.RgnColor BackgroundColor
     {
         get => _backgroundColor;
         set => SetProperty(ref _backgroundColor, value);

@@ -1,4 +1,3 @@
-using MeltaVo.Core.Code.Inbox.Common.InboxMessageActions;
 using System.ComponentModel.DataAnnotations;
 
 namespace MeltaVo.Core.Code.Inbox.Common

@@ -6,12 +6,11 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using MileFen.Core.Colors;
-using MileFen.Core.Common.Base;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Molecules.ListView;
 using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Inbox.Common
 {

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Threading.Tasks;
 
 using MeltaVo.Core.Code.Common;
-using MeltaVo.Core.Code.Common.Services.Analytics;
-using MeltaVo.Core.Code.Common.Services.InternetConnectionService;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Inbox.Common;
 using MeltaVo.Core.Code.Inbox.Common.InboxService;

@@ -10,19 +10,14 @@ using MvvmCross.ViewModels;
 
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Models;
-using MeltaVo.Core.Code.Common.Services.Deeplink;
 using MeltaVo.Core.Code.Common.Services.Environment;
 using MeltaVo.Core.Code.Common.Services.Navigation;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
-using MeltaVo.Core.Code.Common.Services.Navigation.Clear;
-using MeltaVo.Core.Code.Common.Services.Navigation.NavigationGraph;
-using MeltaVo.Core.Code.Common.Services.Navigation.NavigationMap;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Inbox.Common;
 using MeltaVo.Core.Code.Inbox.Common.InboxService;
-using MeltaVo.Core.Code.Inbox.Common.Sections;
 using MeltaVo.Core.Code.Main.Messages;
 using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Factories;
@@ -30,6 +25,8 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Plugins.TutorialOverlay;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.MvxPubslishes;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.Inbox.InboxTabBar
 {

@@ -1,11 +1,8 @@
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Inbox.Common;
 using MeltaVo.Core.Code.Inbox.Common.InboxService;
-using MeltaVo.Core.Code.Inbox.Common.Sections;
-using MeltaVo.Core.Code.Inbox.Common.View;
 using MeltaVo.Core.Code.Inbox.InboxTabBar;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Code.Common.Services.InternetConnectionService;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 
 namespace MeltaVo.Core.Code.Inbox.InboxTabs

@@ -4,7 +4,7 @@ namespace MeltaVo.Core.Code.MyAgreements.Common
 
     using MileFen.Core.Common.Models;
     using MileFen.Core.Resources.ColorSets;
-    using MileFen.Core.Resources.OpcoColors;
+    using static MileFen.Core.Resources.OpcoColors;
 
     /// <summary>
     /// Row model for one external link; only Identifier is sent to the backend to resolve the real

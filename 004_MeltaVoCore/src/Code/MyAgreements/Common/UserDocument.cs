@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.MyAgreements.Common
     using System.Drawing;
     using MileFen.Core.Common.Models;
     using MileFen.Core.Resources.ColorSets;
-    using MileFen.Core.Resources.OpcoColors;
+    using static MileFen.Core.Resources.OpcoColors;
 
     /// <summary>
     /// Row model for one document; UserDocumentData stays unset by the mapper and is loaded

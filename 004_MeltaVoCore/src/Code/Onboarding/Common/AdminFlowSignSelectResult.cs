@@ -17,6 +17,12 @@ namespace MeltaVo.Core.Code.Onboarding.Common
         BanksNotAvailable,
 
         [Display(Description = "ERROR")]
-        Error
+        Error,
+
+        /// <summary>
+        /// SignMethodNotAllowed is separate from Error so the UI can offer another sign method.
+        /// </summary>
+        [Display(Description = "SIGNMETHOD_NOT_ALLOWED")]
+        SignMethodNotAllowed
     }
 }

@@ -17,6 +17,9 @@ namespace MeltaVo.Core.Code.Onboarding.Common
         FieldMissing,
 
         [Display(Description = "ERROR")]
-        Error
+        Error,
+
+        [Display(Description = "INVALID_PHONENUMBER")]
+        InvalidPhoneNumber
     }
 }

@@ -20,7 +20,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
     /// <summary>
     /// One bank offered for signing.
     /// </summary>
-    public class BankInfo
+    public partial class BankInfo
     {
         [JsonProperty("bank")]
         public string Bank { get; set; }

@@ -6,7 +6,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
 	/// <summary>
 	/// A selectable bank; the chevron, colour and placeholder icon are fixed for every bank.
 	/// </summary>
-	public class BankInfo
+	public partial class BankInfo
 	{
 		public string Code { get; set; }
 

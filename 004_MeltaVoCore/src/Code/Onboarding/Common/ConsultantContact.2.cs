@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
     /// <summary>
     /// The contact details of the consultant.
     /// </summary>
-    public class ConsultantContact
+    public partial class ConsultantContact
     {
         [JsonProperty("employeeFirstName")]
         public string EmployeeFirstName { get; set; }
@@ -15,9 +15,6 @@ namespace MeltaVo.Core.Code.Onboarding.Common
 
         [JsonProperty("company")]
         public string Company { get; set; }
-
-        [JsonProperty("phoneNumber")]
-        public string PhoneNumber { get; set; }
 
         [JsonProperty("email")]
         public string Email { get; set; }

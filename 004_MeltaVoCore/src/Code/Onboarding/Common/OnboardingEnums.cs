@@ -3,29 +3,6 @@ using System.ComponentModel.DataAnnotations;
 namespace MeltaVo.Core.Code.Onboarding.Common
 {
     /// <summary>
-    /// SignMethodNotAllowed is separate from Error so the UI can offer another sign method.
-    /// </summary>
-    public enum AdminFlowSignSelectResult
-    {
-        [Display(Description = "SUCCESS")]
-        Success = 0,
-        [Display(Description = "SIGNMETHOD_NOT_ALLOWED")]
-        SignMethodNotAllowed = 1,
-        [Display(Description = "ERROR")]
-        Error = 2
-    }
-
-    public enum AdminFlowSignSetOtpResult
-    {
-        [Display(Description = "SUCCESS")]
-        Success = 0,
-        [Display(Description = "INVALID_PHONENUMBER")]
-        InvalidPhoneNumber = 1,
-        [Display(Description = "ERROR")]
-        Error = 2
-    }
-
-    /// <summary>
     /// Unlike the other enums here, the descriptions match the member names in mixed case.
     /// </summary>
     public enum OnboardingNavigationType

@@ -7,7 +7,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
     /// Holds a separate enabled flag and status for each flow, online and offline, along with the
     /// status of each step.
     /// </summary>
-    public class OnboardingProcessInfo
+    public partial class OnboardingProcessInfo
     {
         [JsonProperty("onboardingProcessEnabled")]
         public bool OnboardingProcessEnabled { get; set; }

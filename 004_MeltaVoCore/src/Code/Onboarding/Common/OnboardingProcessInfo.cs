@@ -10,7 +10,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
 	/// Resolves its text service from the container when constructed, so that service must be
 	/// registered before any instance is created, including by deserialization.
 	/// </summary>
-	public class OnboardingProcessInfo
+	public partial class OnboardingProcessInfo
 	{
 		private readonly ITextService _textService;
 

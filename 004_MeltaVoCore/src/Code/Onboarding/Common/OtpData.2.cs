@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common
     /// <summary>
     /// The phone number used for the one-time password.
     /// </summary>
-    public class OtpData
+    public partial class OtpData
     {
         [JsonProperty("phoneNumber")]
         public string PhoneNumber { get; set; }

@@ -96,8 +96,8 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding
 
         private async Task ExecuteButtonBackClickCommandAsync()
         {
-            // Uses the base class's go-back analytics key, not one specific to this screen.
-            AnalyticsService.Send(AnalyticsKeyGoBack);
+            // Uses the base class's go-back analytics event, not one specific to this screen.
+            SendAnalyticsBackEvent();
             await NavigationService.Close(this);
         }
 

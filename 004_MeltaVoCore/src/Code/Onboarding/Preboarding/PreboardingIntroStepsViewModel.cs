@@ -22,9 +22,10 @@ using MileFen.Core.Resources.Utils;
 using MileFen.Core.Utils;
 using MileFen.Core.Common.Models;
 using MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using System.Text.Json;
 using MeltaVo.Core.Code.Common.Services.Text;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Preboarding
 {

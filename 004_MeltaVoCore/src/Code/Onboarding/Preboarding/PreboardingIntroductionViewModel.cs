@@ -5,7 +5,7 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Models.Molecules.ActionMenus;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Utils;
 using MileFen.Core.Services.ActionMenus;
 using MileFen.Core.Utils;
@@ -285,7 +285,7 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding
             // The loader is hidden before any toast or navigation so it doesn't cover them.
             ShowBlockingLoader = false;
 
-            var navigationType = OnboardingService.OnboardingMapper.GetOnboardingNavigationType(onboardingProcessInfo);
+            var navigationType = OnboardingMapper.GetOnboardingNavigationType(onboardingProcessInfo);
             // NoProcess means an administrator ended the process. The toast is shown first, then a
             // sync, then home, so home opens after the sync finishes.
             if (navigationType == OnboardingNavigationType.NoProcess)

@@ -14,10 +14,10 @@ using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Services;
 using static MeltaVo.Core.Messages.Messages;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using System.Text.Json;
 using MeltaVo.Core.Code.Common.Services.Toast;
-using MeltaVo.Core.Code.Onboarding.Common.Services;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Preboarding
 {

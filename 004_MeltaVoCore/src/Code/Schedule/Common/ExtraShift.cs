@@ -9,7 +9,7 @@ using Color = System.Drawing.Color;
 using MeltaVo.Core.Messages;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Schedule.Common
 {

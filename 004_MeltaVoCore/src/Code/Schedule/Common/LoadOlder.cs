@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
 using MileFen.Core.Definitions.Molecules.ListView;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;

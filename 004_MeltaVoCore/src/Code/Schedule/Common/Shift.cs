@@ -1,7 +1,7 @@
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;

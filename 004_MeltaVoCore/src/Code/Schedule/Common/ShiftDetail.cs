@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Utils;
 
@@ -107,14 +107,14 @@ namespace MeltaVo.Core.Code.Schedule.Common
                 if (ShiftTitleStatus == ShiftTitleStatus.Cancelled)
                 {
                     Color cc = RalrenorColors.BrandPrimary1;
-                    return (Color)new OpcoOverrideColor((LanvevexColor)base.SectionTitleTextTintColor,
-                                                        (LanvevexColor)Color.FromArgb(127, cc.R, cc.G, cc.B),
-                                                        (LanvevexColor)base.SectionTitleTextTintColor);
+                    return (Color)new OpcoOverrideColor((RgnColor)base.SectionTitleTextTintColor,
+                                                        (RgnColor)Color.FromArgb(127, cc.R, cc.G, cc.B),
+                                                        (RgnColor)base.SectionTitleTextTintColor);
                 }
 
-                return (Color)new OpcoOverrideColor((LanvevexColor)base.SectionTitleTextTintColor,
-                                                    (LanvevexColor)RalrenorColors.BrandPrimary1,
-                                                    (LanvevexColor)base.SectionTitleTextTintColor);
+                return (Color)new OpcoOverrideColor((RgnColor)base.SectionTitleTextTintColor,
+                                                    (RgnColor)RalrenorColors.BrandPrimary1,
+                                                    (RgnColor)base.SectionTitleTextTintColor);
             }
         }
 
@@ -125,9 +125,9 @@ namespace MeltaVo.Core.Code.Schedule.Common
             {
                 // Only the middle brand swaps in its grey; the other two keep the body text
                 // colour.
-                Color a = (Color)new OpcoOverrideColor((LanvevexColor)ColorSets.BodyText,
-                                                       (LanvevexColor)RalrenorColors.UIGrey60,
-                                                       (LanvevexColor)ColorSets.BodyText);
+                Color a = (Color)new OpcoOverrideColor((RgnColor)ColorSets.BodyText,
+                                                       (RgnColor)RalrenorColors.UIGrey60,
+                                                       (RgnColor)ColorSets.BodyText);
                
                 // Cancelled shifts are dimmed by setting alpha to 127 whatever the brand.
                 if (ShiftTitleStatus == ShiftTitleStatus.Cancelled)

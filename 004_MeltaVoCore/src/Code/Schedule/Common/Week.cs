@@ -5,7 +5,7 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Molecules.ListView;
 using MileFen.Core.Extensions;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;
@@ -73,34 +73,34 @@ namespace MeltaVo.Core.Code.Schedule.Common
         public Color                PageBackgroundColor
         {
             // One value per brand, in the order the OpcoOverrideColor constructor takes them.
-            get => (Color)new OpcoOverrideColor((LanvevexColor)SolneriaColors.BrandQuaternary,
-                                                (LanvevexColor)RalrenorColors.BrandPrimary1,
-                                                (LanvevexColor)PrinoraColors.Grey10);
+            get => (Color)new OpcoOverrideColor((RgnColor)SolneriaColors.BrandQuaternary,
+                                                (RgnColor)RalrenorColors.BrandPrimary1,
+                                                (RgnColor)PrinoraColors.Grey10);
         }
 
         [JsonIgnore]
         public Color                WeekNumberTextTintColor
         {
-            get => (Color)new OpcoOverrideColor((LanvevexColor)SolneriaColors.BrandTertiary,
-                                                (LanvevexColor)RalrenorColors.UIWhite,
-                                                (LanvevexColor)PrinoraColors.BrandSecondary1);
+            get => (Color)new OpcoOverrideColor((RgnColor)SolneriaColors.BrandTertiary,
+                                                (RgnColor)RalrenorColors.UIWhite,
+                                                (RgnColor)PrinoraColors.BrandSecondary1);
         }
 
         [JsonIgnore]
         public Color                LastRefreshTextTintColor
         {
-            get => (Color)new OpcoOverrideColor((LanvevexColor)SolneriaColors.BrandSecondary,
-                                                (LanvevexColor)RalrenorColors.UIGrey60,
-                                                (LanvevexColor)PrinoraColors.BrandSecondary1);
+            get => (Color)new OpcoOverrideColor((RgnColor)SolneriaColors.BrandSecondary,
+                                                (RgnColor)RalrenorColors.UIGrey60,
+                                                (RgnColor)PrinoraColors.BrandSecondary1);
         }
 
         
         [JsonIgnore]
         public Color                ImageTintColor
         {
-            get => (Color)new OpcoOverrideColor((LanvevexColor)SolneriaColors.BrandTertiary,
-                                                (LanvevexColor)RalrenorColors.UIWhite,
-                                                (LanvevexColor)PrinoraColors.BrandSecondary1);
+            get => (Color)new OpcoOverrideColor((RgnColor)SolneriaColors.BrandTertiary,
+                                                (RgnColor)RalrenorColors.UIWhite,
+                                                (RgnColor)PrinoraColors.BrandSecondary1);
         }
         
         [JsonIgnore] public string                 ImageResource

@@ -7,7 +7,6 @@ using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Extensions;
-using MeltaVo.Core.Code.Common.Inspector;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -20,6 +19,7 @@ using MeltaVo.Core.Services;
 using System;
 using System.Drawing;
 using System.Threading.Tasks;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
 {
@@ -158,16 +158,16 @@ namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
             // The null-conditional means a missing dialog service skips the prompt without
             // throwing, and the shift is then never accepted.
             await _dialogService?.ShowDoubleButtonDialog(
-                settings: new DialogSettings
+                dialogSettings: new DialogSettings
                 {
                     TitleText = _acceptShiftTitleText,
                     BodyText = _acceptShiftBodyText,
                     PositiveButtonText = _acceptShiftPositiveButtonText,
                     NegativeButtonText = _acceptShiftNegativeButtonText
                 },
-                onPositiveButtonPressed: AcceptShiftPositiveButtonClicked,
-                onNegativeButtonPressed: AcceptShiftNegativeButtonClicked,
-                onCloseButtonPressed: AcceptShiftCloseButtonClicked);
+                buttonPositiveClickedAction: AcceptShiftPositiveButtonClicked,
+                buttonNegativeClickedAction: AcceptShiftNegativeButtonClicked,
+                closeAction: AcceptShiftCloseButtonClicked);
         }
 
         /// <summary>
@@ -188,9 +188,9 @@ namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
         private async Task AcceptExtraShiftAsync()
         {
             await _shiftsService.ApproveExtraShiftAsync(
-                extraShiftId: ExtraShiftItem.ShiftId,
+                shiftId: ExtraShiftItem.ShiftId,
                 onSuccess: OnAcceptShiftSuccessAsync,
-                onError: OnAcceptShiftFailure);
+                onFailure: OnAcceptShiftFailure);
         }
 
         /// <summary>
@@ -201,22 +201,21 @@ namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
         {
             switch (result)
             {
-                case ApproveExtraShiftResultEnum.Approved:
+                case ApproveExtraShiftResultEnum.Success:
                     SendAnalytics(AnalyticsEvents.event_accept_extra_shift);
                     // The screen closes before the toast is shown, so the success toast is tagged
                     // with the extra shifts list component that is visible afterwards.
                     await NavigationService.Close(this);
                     await AppToastService.ShowToast(_toastAcceptedSuccessText, ScheduleExtraShiftsSubViewModel.AnalyticsComponentName, ToastState.Positive);
                     break;
-                // Known rejection reasons show their own localized text for longer. None also
-                // counts as a failure here.
-                case ApproveExtraShiftResultEnum.ExtraShiftNotFound:
-                case ApproveExtraShiftResultEnum.ErrorNoCompanyApproved:
-                case ApproveExtraShiftResultEnum.ErrorShiftCancelled:
-                case ApproveExtraShiftResultEnum.ErrorNoCompanyApprovalNeed:
-                case ApproveExtraShiftResultEnum.ErrorNotCommittedToShift:
-                case ApproveExtraShiftResultEnum.ErrorUnknown:
-                case ApproveExtraShiftResultEnum.None:
+                // Known rejection reasons show their own localized text for longer.
+                case ApproveExtraShiftResultEnum.EmployeeAlreadyPlanned:
+                case ApproveExtraShiftResultEnum.ViolationOfWorkingHours:
+                case ApproveExtraShiftResultEnum.EmployeeNotEmployed:
+                case ApproveExtraShiftResultEnum.ShiftProvisioned:
+                case ApproveExtraShiftResultEnum.EmployeeSick:
+                case ApproveExtraShiftResultEnum.EmployeeNotEligible:
+                case ApproveExtraShiftResultEnum.Expired:
                     await AppToastService.ShowToast(result.GetText(TextService, TextType.Label), AnalyticsComponentName, ToastState.Negative, ToastDuration.Long);
                     break;
                 // Values added to the enum later fall back to the generic error toast.
@@ -300,7 +299,7 @@ namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
             // A null Address leaves just the bare base URL, which still opens the maps site.
             var url = mapsBaseUrl + ExtraShiftItem.Address?.GetMapLocationAddress();
 
-            var success = await BrowserUtils.OpenAsync(url: url, actionName: ButtonTextLocation);
+            var success = await BrowserUtils.OpenAsync(url: url, clickedText: ButtonTextLocation);
             if (!success)
             {
                 await AppToastService.ShowToastForGeneralError(AnalyticsComponentName, nameof(MapButtonClicked));
@@ -310,16 +309,16 @@ namespace MeltaVo.Core.Code.Schedule.ExtraShiftDetail
         private async Task ExecuteButtonClickedPlannerCommandAsync()
         {
             await _dialogService.ShowDoubleButtonDialog(
-                settings: new DialogSettings()
+                dialogSettings: new DialogSettings()
                 {
                     TitleText = _scheduleCallDialogTitleText,
                     BodyText = _scheduleCallDialogBodyText,
                     PositiveButtonText = _scheduleCallDialogPositiveText,
                     NegativeButtonText = _scheduleCallDialogNegativeText,
                 },
-                onPositiveButtonPressed: OnConfirmCallScheduler,
-                onNegativeButtonPressed: OnCancelCallScheduler,
-                onCloseButtonPressed: OnCloseCallScheduler);
+                buttonPositiveClickedAction: OnConfirmCallScheduler,
+                buttonNegativeClickedAction: OnCancelCallScheduler,
+                closeAction: OnCloseCallScheduler);
         }
 
         /// <summary>

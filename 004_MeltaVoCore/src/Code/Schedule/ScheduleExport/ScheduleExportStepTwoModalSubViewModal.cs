@@ -5,7 +5,7 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.Code.Schedule.ScheduleTabs;
@@ -25,6 +25,7 @@ using RuntimePlatform = MeltaVo.Core.Code.Common.Services.DeviceInfo.RuntimePlat
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Schedule.ScheduleExport;
 

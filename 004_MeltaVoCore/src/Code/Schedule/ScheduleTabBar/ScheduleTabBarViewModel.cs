@@ -9,7 +9,6 @@ using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Models;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
-using MeltaVo.Core.Code.Common.Services.DeviceInfo.common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Home;
@@ -25,6 +24,8 @@ using MvvmCross.ViewModels;
 namespace MeltaVo.Core.Code.Schedule.ScheduleTabBar
 {
     using Messages = MeltaVo.Core.Messages.Messages;
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+    using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
     [ParentViewModel(typeof(HomeSubViewModel))]
     public class ScheduleTabBarViewModel : BaseTabBarViewModel, IMvxViewModel<ScheduleTabsNavigationParameter>

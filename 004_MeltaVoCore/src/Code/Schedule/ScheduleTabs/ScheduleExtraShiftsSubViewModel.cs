@@ -10,7 +10,6 @@ using MeltaVo.Core.Code.Schedule.Common.ShiftsService;
 using MeltaVo.Core.Code.Schedule.ExtraShiftDetail;
 using MeltaVo.Core.Services;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Code.Controls.Collections.Groups;
 using MileFen.Core.Utils;
 using MvvmCross.Commands;
 

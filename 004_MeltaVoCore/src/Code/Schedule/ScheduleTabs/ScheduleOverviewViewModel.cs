@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Schedule.ScheduleTabs;
 
@@ -759,9 +760,9 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
                 CheckBoxText = _shiftConfirmDialogDontAskAgainText,
                 DontAskAgainKey = _submitConfirmSchedulesDialogDontAskAgainKey
             },
-            positiveButtonCommand: _submitConfirmTask,
-            negativeButtonCommand: SubmitConfirmCancelClicked,
-            dialogClosedCommand: SubmitConfirmClosed);
+            buttonPositiveClickedAction: _submitConfirmTask,
+            buttonNegativeClickedAction: SubmitConfirmCancelClicked,
+            closeAction: SubmitConfirmClosed);
     }
 
     private Task SubmitConfirmCancelClicked(bool arg)
@@ -826,7 +827,7 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
         // handled as a partial result below.
         if (confirmShiftsResultType == ConfirmShiftsResultType.Success && (errorShiftIdentifiers == null || errorShiftIdentifiers.Count == 0))
         {
-            await AppToastService.ShowToast(_shiftConfirmSuccessText, AnalyticsComponentName, duration: ToastDuration.Short);
+            await AppToastService.ShowToast(_shiftConfirmSuccessText, AnalyticsComponentName, toastDuration: ToastDuration.Short);
             await UpdateConfirmedShiftsInVisibleItems(_shiftsToConfirm, new List<Shift>());
             await _shiftsService.CacheFutureShiftItems(Items.ToList(), _preferredWeeksToRetrieve);
         }
@@ -984,9 +985,9 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
                 PositiveButtonText = _shiftAcceptDialogPositiveButtonText,
                 NegativeButtonText = _shiftAcceptDialogNegativeButtonText
             },
-            positiveButtonCommand: _acceptShiftTask,
-            negativeButtonCommand: OnShiftAcceptedAlertCancelled,
-            dialogClosedCommand: OnShiftAcceptedAlertClosed);
+            buttonPositiveClickedAction: _acceptShiftTask,
+            buttonNegativeClickedAction: OnShiftAcceptedAlertCancelled,
+            closeAction: OnShiftAcceptedAlertClosed);
     }
 
     private async Task AcceptShift()
@@ -1005,7 +1006,7 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
         if (resultType == AcceptShiftResultType.Success)
         {
             SendAnalytics(AnalyticsEvents.event_auto_shift_accepted);
-            await AppToastService.ShowToast(_shiftAcceptedSuccesText, AnalyticsComponentName, duration: ToastDuration.Short);
+            await AppToastService.ShowToast(_shiftAcceptedSuccesText, AnalyticsComponentName, toastDuration: ToastDuration.Short);
             // After a successful accept, the shift is fetched again so the row and its week's
             // changed-shifts flag show the server's state.
             await UpdateAcceptedOrDeclinedShiftInVisibleItems(_shiftToAccept);
@@ -1072,9 +1073,9 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
                 PositiveButtonText = _shiftDeclineDialogPositiveButtonText,
                 NegativeButtonText = _shiftDeclineDialogNegativeButtonText
             },
-            positiveButtonCommand: _declineShiftTask,
-            negativeButtonCommand: OnShiftDeclinedAlertCancelled,
-            dialogClosedCommand: OnShiftDeclinedAlertClosed);
+            buttonPositiveClickedAction: _declineShiftTask,
+            buttonNegativeClickedAction: OnShiftDeclinedAlertCancelled,
+            closeAction: OnShiftDeclinedAlertClosed);
     }
 
     private async Task DeclineShift()
@@ -1113,11 +1114,11 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
                 }
 
                 await _shiftsService.CacheFutureShiftItems(Items.ToList(), _preferredWeeksToRetrieve);
-                await AppToastService.ShowToast(_shiftDeclinedSuccessText, AnalyticsComponentName, duration: ToastDuration.Short);
+                await AppToastService.ShowToast(_shiftDeclinedSuccessText, AnalyticsComponentName, toastDuration: ToastDuration.Short);
             }
             else
             {
-                await AppToastService.ShowToast(_shiftDeclinedSuccessText, AnalyticsComponentName, duration: ToastDuration.Short);
+                await AppToastService.ShowToast(_shiftDeclinedSuccessText, AnalyticsComponentName, toastDuration: ToastDuration.Short);
                 await UpdateAcceptedOrDeclinedShiftInVisibleItems(_shiftToDecline);
             }
         }

@@ -4,22 +4,18 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Enums;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Account.Services;
-using MeltaVo.Core.Code.Authentication.Services;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Components.Loader.StartLoader;
 using MeltaVo.Core.Code.Home;
-using MeltaVo.Core.Code.Login;
 using MeltaVo.Core.Code.RequestLoginInformation;
-using MeltaVo.Core.Code.Tips.GetTips;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Account.Enums;
 using MeltaVo.Core.Model.Entities;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.ViewModels.Sections.Login;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
 
 namespace MeltaVo.Core.Code.Settings.SettingsAccount
 {
@@ -339,7 +335,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsAccount
                     SendAnalytics(AnalyticsEvents.event_delete_account_success);
                     // The toast names the home screen so it is shown after the clean navigation
                     // that follows.
-                    await AppToastService.ShowToast(AccountDeletedText, HomeSubViewModel.AnalyticsComponentName, ToastState.Positive, source: nameof(HandleSuccessResultAsync));
+                    await AppToastService.ShowToast(AccountDeletedText, HomeSubViewModel.AnalyticsComponentName, ToastState.Positive, memberName: nameof(HandleSuccessResultAsync));
                     // CleanNavigate clears the back stack so the deleted account's screens cannot
                     // be reached again.
                     await NavigationService.CleanNavigate<HomeSubViewModel>();
@@ -347,7 +343,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsAccount
                     break;
                 case DeleteAccountResultType.NotAllowed:
                     // The user stays on this screen and only sees an error toast.
-                    await AppToastService.ShowToast(NotAllowedText, AnalyticsComponentName, ToastState.Error, source: nameof(HandleSuccessResultAsync));
+                    await AppToastService.ShowToast(NotAllowedText, AnalyticsComponentName, ToastState.Error, memberName: nameof(HandleSuccessResultAsync));
                     break;
                 case DeleteAccountResultType.PasswordInvalid:
                     // A wrong password is shown on the field itself, with no toast and no

@@ -5,7 +5,7 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Code.Account.Services;
@@ -19,6 +19,8 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Account;
 using MeltaVo.Core.Model.Entities;
 using MeltaVo.Core.Services;
+using IAccountService = MeltaVo.Core.Code.Account.Services.IAccountService;
+using NavigationType = MeltaVo.Core.Code.Common.Utils.ExternalNavigation.NavigationType;
 
 namespace MeltaVo.Core.Code.Settings.SettingsAccount
 {
@@ -270,7 +272,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsAccount
             var deleteAccountNavigationParameter = new DeleteAccountNavigationParameter()
             {
                 BodyText = result.BodyText,
-                DeleteAccountType = result.MayDelete ? DeleteAccountType.PossibleToDelete : DeleteAccountType.NotPossibleToDelete
+                DeleteAccountType = result.MayDelete ? DeleteAccountType.CanDeleteAccount : DeleteAccountType.CannotDeleteAccount
             };
             
             await NavigationService.Navigate<DeleteAccountViewModel, DeleteAccountNavigationParameter>(deleteAccountNavigationParameter);
@@ -324,7 +326,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsAccount
             };
 
             // Only a confirm handler is passed; cancelling the dialog does nothing.
-            await _dialogService.ShowDoubleButtonDialog(dialogSettings, OnConfirmActionBox);
+            await _dialogService.ShowDoubleButtonDialog(dialogSettings, OnConfirmActionBox, _ => Task.CompletedTask);
         }
         
         private async Task OnConfirmActionBox(bool ignore)
@@ -343,7 +345,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsAccount
             if (!string.IsNullOrEmpty(editProfileUrl))
             {
                 ShowBlockingLoader = false;
-                bool success = await BrowserUtils.OpenAsync(editProfileUrl);
+                bool success = await BrowserUtils.OpenAsync(editProfileUrl, null);
                 // OpenAsync returning false, for example when no browser can handle the link,
                 // shows the same general error toast.
                 if (!success)

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 
 namespace MeltaVo.Core.Code.Settings.SettingsAccount
 {
+    using AnalyticsEvents = MeltaVo.Core.Code.Common.AnalyticsEvents;
     /// <summary>
     /// Settings screen that lists the three language names, asks for confirmation in a dialog
     /// before switching, and on success logs the change and clean-navigates home.

@@ -19,6 +19,7 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.Rest.Responses.Go;
 using CollectionModels = System.Collections.Generic;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.Settings.SettingsGo
 {

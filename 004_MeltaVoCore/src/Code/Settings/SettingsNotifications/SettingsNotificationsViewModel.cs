@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.Settings.SettingsNotifications
 {

@@ -2,7 +2,7 @@ using System.Drawing;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;
@@ -54,9 +54,9 @@ namespace MeltaVo.Core.Code.Settings.SettingsOverview
         /// colour.
         /// </summary>
         public Color LeftImageTintColor => new OpcoOverrideColor(
-            yellowGoTheGreenColor: ColorSets.TitleText,
-            timeToGoColor: ColorSets.TitleText,
-            iplanColor: PrinoraColors.BrandPrimary4Shade20
+            ColorSets.TitleText,
+            ColorSets.TitleText,
+            PrinoraColors.BrandPrimary4Shade20
         );
 
         public Color TextTintColor => ColorSets.TitleText;

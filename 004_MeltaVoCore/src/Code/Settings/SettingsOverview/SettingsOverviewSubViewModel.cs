@@ -19,6 +19,9 @@ using MeltaVo.Core.Code.Settings.SettingsSecurity;
 using MeltaVo.Core.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using UserRole = MeltaVo.Core.Code.Common.Models.UserRole;
 
 namespace MeltaVo.Core.Code.Settings.SettingsOverview
 {

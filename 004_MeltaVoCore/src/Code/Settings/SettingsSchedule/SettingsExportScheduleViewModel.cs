@@ -10,13 +10,11 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
 using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Resources.ColorSets;
-using MeltaVo.Core.Code.AppBooking.Common;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Settings.Common.Models;
 using MeltaVo.Core.Code.Schedule.ScheduleExport.CalendarService;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Interfaces;
 
 namespace MeltaVo.Core.Code.Settings.SettingsSchedule
 {

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Permissions;
 using MeltaVo.Core.Code.Common.Services.Permissions.Model;
@@ -71,9 +71,9 @@ namespace MeltaVo.Core.Code.Settings.SettingsSchedule
         public Color ListItemColor => ColorSets.BrandColor;
 
         public Color ListItemTextTintColor => new OpcoOverrideColor(
-            yellowGoTheGreenColor: ColorSets.BrandColor,
-            timeToGoColor: RalrenorColors.UIGrey60,
-            iplanColor: ColorSets.BrandColor
+            ColorSets.BrandColor,
+            RalrenorColors.UIGrey60,
+            ColorSets.BrandColor
         );
 
         /// <summary>

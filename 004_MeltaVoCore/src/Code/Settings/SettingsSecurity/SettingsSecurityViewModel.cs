@@ -7,10 +7,9 @@ using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using System.Collections.Generic;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
-using MeltaVo.Core.Code.Common.Services.Events;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Interfaces;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Settings.SettingsSecurity
 {

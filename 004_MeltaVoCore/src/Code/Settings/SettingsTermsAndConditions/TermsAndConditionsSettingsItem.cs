@@ -3,10 +3,8 @@ using System.Drawing;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Settings.Common.Models;
-using MeltaVo.Core.Code.Settings.SettingsDevices;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MeltaVo.Core.Code.LinkedProfiles.Common;
 using MeltaVo.Core.Code.Settings.SettingsSchedule;
 using MeltaVo.Core.Utils;
 

@@ -4,7 +4,7 @@ using System.Linq;
 
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Vacancies.Common
 {

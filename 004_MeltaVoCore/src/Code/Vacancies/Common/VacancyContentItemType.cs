@@ -8,5 +8,6 @@ public enum VacancyContentItemType
 {
     [Display (Description = "BULLET")]  Bullet,
     [Display(Description = "IMAGE")] Image,
+    [Display(Description = "VIDEO")] Video,
     Unknown
 }

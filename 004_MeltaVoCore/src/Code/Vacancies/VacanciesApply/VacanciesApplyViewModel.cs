@@ -21,6 +21,7 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Vacancies;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesApply
 {

@@ -7,7 +7,7 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Base.MvxMessages;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Extensions;
@@ -38,6 +38,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
@@ -142,7 +143,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
                 // gives the helper the expired screen type for an expired vacancy; built earlier,
                 // it would see the previous item's flag.
                 _personalizedVacanciesHelper = new PersonalizedVacanciesHelper(
-                   IsExpiredVacancy ? ScreenType.VacancyDetailExpired : ScreenType.VacancyDetail,
+                   IsExpiredVacancy ? ScreenType.ExpiredVacancyDetail : ScreenType.VacancyDetail,
                    PersonalizedVacancyResultItems,
                    OnGetAllPersonalizedVacanciesErrorAsync,
                    AnalyticsComponentName);
@@ -152,12 +153,12 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
         /// <summary>
         /// Header used before any vacancy is set, the same as for a live vacancy.
         /// </summary>
-        private LanvevexGradientColor _headerBackgroundColor = new OpcoOverrideGradientColor(
-                new LanvevexGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180.0f),
+        private RgnGradientColor _headerBackgroundColor = new OpcoOverrideGradientColor(
+                new RgnGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180.0f),
                 RalrenorColors.BrandPrimaryGradient1,
-                new LanvevexGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
+                new RgnGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
 
-        public LanvevexGradientColor HeaderBackgroundColor {
+        public RgnGradientColor HeaderBackgroundColor {
             get => _headerBackgroundColor;
             set {
                 _headerBackgroundColor = value;
@@ -705,9 +706,9 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
 
                 // Not-found uses the same quaternary Solneria header as an expired vacancy. The
                 // Ralrenor and Prinora values match the live header.
-                HeaderBackgroundColor = new OpcoOverrideGradientColor(new LanvevexGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180.0f),
+                HeaderBackgroundColor = new OpcoOverrideGradientColor(new RgnGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180.0f),
                     RalrenorColors.BrandPrimaryGradient1,
-                    new LanvevexGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
+                    new RgnGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
                 ContentTitle = _expiredVacancyTitleText;
 
                 IsShowAllVacanciesButtonHidden = true;
@@ -725,12 +726,12 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
                 // Only the Solneria value depends on expiry; Ralrenor and Prinora keep one
                 // gradient.
                 var solneriaHeaderBackgroundColor = VacancyItem.Expired
-                    ? new LanvevexGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180.0f)
-                    : new LanvevexGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180.0f);
+                    ? new RgnGradientColor(SolneriaColors.BrandQuaternary, SolneriaColors.BrandQuaternary, 180.0f)
+                    : new RgnGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180.0f);
 
                 HeaderBackgroundColor = new OpcoOverrideGradientColor(solneriaHeaderBackgroundColor,
                     RalrenorColors.BrandPrimaryGradient1,
-                    new LanvevexGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
+                    new RgnGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180.0f));
 
                 ContentTitle = VacancyItem.Expired ? _expiredVacancyTitleText : VacancyItem.Title;
 

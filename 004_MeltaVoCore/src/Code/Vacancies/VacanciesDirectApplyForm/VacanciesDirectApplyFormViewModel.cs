@@ -6,7 +6,7 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Extensions;
@@ -22,7 +22,6 @@ using MeltaVo.Core.Model.Vacancies;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using static MeltaVo.Core.Utils.AnalyticsUtils;
-using MileFen.Core.Common.Extensions;
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
 {
@@ -55,9 +54,9 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
         private bool _isPhoneNumberValid;
         private VacancyItem _vacancyItem;
 
-        private LanvevexGradientColor _headerBackgroundColor = new OpcoOverrideGradientColor(new LanvevexGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180d),
+        private RgnGradientColor _headerBackgroundColor = new OpcoOverrideGradientColor(new RgnGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180d),
             RalrenorColors.BrandPrimaryGradient1,
-            new LanvevexGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180d));
+            new RgnGradientColor(PrinoraColors.BrandPrimary1, PrinoraColors.BrandPrimary1, 180d));
         #endregion
 
         #region Public Properties
@@ -211,7 +210,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
 
         public float CurveHeight => 20.0f;
 
-        public LanvevexGradientColor HeaderBackgroundColor
+        public RgnGradientColor HeaderBackgroundColor
         {
             get => _headerBackgroundColor;
             set
@@ -270,10 +269,10 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
                 if (VacancyItem != null)
                 {
                     eCommerce ecommerce = VacancyItem.GetEcommmerceForVacancy(
-                        value_appl_type: AnalyticsEvents.value_appl_type_direct);
+                        applType: AnalyticsEvents.value_appl_type_direct);
                     SendAnalytics(
                         AnalyticsEvents.event_begin_checkout,
-                        ecommerce: ecommerce);
+                        parameters: ecommerce);
                 }
 
                 // These setters validate the phone number and recompute the apply button, so no
@@ -447,11 +446,11 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
                         {
                             string transactionId = await GetTransactionId(VacancyItem?.Id);
                             eCommerce ecommerce = VacancyItem.GetEcommmerceForVacancy(
-                                value_appl_type: AnalyticsEvents.value_appl_type_direct,
-                                transaction_id: transactionId);
+                                applType: AnalyticsEvents.value_appl_type_direct,
+                                transactionId: transactionId);
                             SendAnalytics(
                                 AnalyticsEvents.event_purchase,
-                                ecommerce: ecommerce);
+                                parameters: ecommerce);
                             await NavigationService.Navigate<VacanciesDirectApplyThankYouViewModel, VacancyItem>(VacancyItem);
                         }
                         else

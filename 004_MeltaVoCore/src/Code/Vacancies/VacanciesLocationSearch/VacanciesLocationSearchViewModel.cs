@@ -12,11 +12,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Config;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common.Services.Location;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesLocationSearch
 {

@@ -23,6 +23,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Text = MeltaVo.Core.Code.Common.Services.Text;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesRefinedSearch
 {

@@ -268,7 +268,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
         {
             await InvokeOnMainThreadAsync(async () =>
             {
-                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(VacancyService.GetMyApplicationsAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IVacancyService.GetMyApplicationsAsync));
                 IsRefreshing = false;
             });
             // These two assignments run only after the main-thread block, including the awaited

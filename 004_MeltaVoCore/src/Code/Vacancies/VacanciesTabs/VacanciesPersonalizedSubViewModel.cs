@@ -162,7 +162,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
             EmptyViewMessageText = _serviceErrorHandlingService.GetMessageForServiceError(status);
             EnableEmptyView = true;
 
-            await _serviceErrorHandlingService.HandleErrorServiceResponse(status, nameof(VacancyService.GetPersonalizedVacanciesAsync));
+            await _serviceErrorHandlingService.HandleErrorServiceResponse(status, nameof(IVacancyService.GetPersonalizedVacanciesAsync));
         }
 
         private Task ExecuteVacancyItemsViewedCommand(List<PersonalizedVacancyItemActionParameter> vacancyItemParameters)

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Base;
 using MvvmCross.Commands;
-using MvvmCross.Core;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Code.Common;
@@ -23,6 +22,7 @@ using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Vacancies;
 using MeltaVo.Core.Services;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
 {

@@ -108,7 +108,7 @@ namespace MeltaVo.Core.Model.Entities.Availability
         public string SubTitleLabelText => MessageUtils.GetText(AvailabilityState, mTextService);
         
         [Ignore]
-        public string ReasonFullText => $"{mTextService.Format(Messages.Messages.availability_request_reason_message)}: {AvailabilityInfo?.SpecialAvailabilityReason ?? string.Empty}";
+        public string ReasonFullText => $"{mTextService.Format(MeltaVo.Core.Messages.Messages.availability_request_reason_message)}: {AvailabilityInfo?.SpecialAvailabilityReason ?? string.Empty}";
         
         [Ignore]
         public string DescriptionLabelText
@@ -121,10 +121,10 @@ namespace MeltaVo.Core.Model.Entities.Availability
                 {
                     // This key uses a dot after the prefix, unlike the underscore used by
                     // TitleLabelText.
-                    return mTextService.Get($"availability_detail_description.{Type.ToLower().Replace(".", "_")}", parameters: new object[]{ StartTimeText, EndTimeText, AvailabilityInfo.Task, AvailabilityInfo.Location, AvailabilityInfo.Customer });
+                    return mTextService.Get($"availability_detail_description.{Type.ToLower().Replace(".", "_")}", args: new object[]{ StartTimeText, EndTimeText, AvailabilityInfo.Task, AvailabilityInfo.Location, AvailabilityInfo.Customer });
                 }
                
-                return mTextService.Get($"availability_detail_description.{Type.ToLower().Replace(".", "_")}", parameters: new object[]{ StartTimeText, EndTimeText });
+                return mTextService.Get($"availability_detail_description.{Type.ToLower().Replace(".", "_")}", args: new object[]{ StartTimeText, EndTimeText });
             }
         }
         

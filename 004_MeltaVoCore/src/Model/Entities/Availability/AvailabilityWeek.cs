@@ -44,8 +44,8 @@ namespace MeltaVo.Core.Model.Entities.Availability
         {
             // Resolved in the constructor because SQLite-net and CreateMockFor both use the
             // parameterless constructor.
-            mLanguageService = MeltaVo.Core.Utils.DependencyUtils.Resolve<services.ILanguageService>();
-            mText = MeltaVo.Core.Utils.DependencyUtils.Resolve<ITextService>();
+            mLanguageService = DependencyUtils.Resolve<services.ILanguageService>();
+            mText = DependencyUtils.Resolve<ITextService>();
         }
         
         [PrimaryKey]
@@ -154,7 +154,7 @@ namespace MeltaVo.Core.Model.Entities.Availability
                 }
                 
                 var culture = new CultureInfo(mLanguageService.CurrentLanguageCode());
-                return mText.Format(Messages.Messages.availability_lastrefreshed_text) + " " + DtLastUpdateDate.ToString(format, culture);
+                return mText.Format(MeltaVo.Core.Messages.Messages.availability_lastrefreshed_text) + " " + DtLastUpdateDate.ToString(format, culture);
             }
         }
 

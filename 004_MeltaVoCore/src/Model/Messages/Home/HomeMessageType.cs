@@ -17,5 +17,11 @@ public enum HomeMessageType
     [Display(Description = "GO_JOBS_AVAILABLE")] GoJobsAvailable,
     [Display(Description = "GO_LASTMINUTEJOB_AVAILABLE")] GoLastMinuteJobAvailable,
     [Display(Description = "EXTRA_SHIFTS_AVAILABLE")] ExtraShiftsAvailable,
-    Unknown
+    Unknown,
+    UserMessageForum,
+    UserMessageTracker,
+    UserMessageCheckList,
+    UserMessageTaskList,
+    UserMessageEvent,
+    None
 }

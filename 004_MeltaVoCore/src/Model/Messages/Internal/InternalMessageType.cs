@@ -25,4 +25,5 @@ public enum InternalMessageType
     OnboardingPreboarding,
     OnboardingIdentificationFlow,
     OnboardingAdminFlow,
+    NetworkConnect
 }

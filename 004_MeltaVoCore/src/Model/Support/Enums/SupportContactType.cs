@@ -22,6 +22,7 @@ namespace MeltaVo.Core.Model.Support.Enums
 
         [Display(Description = "GO_SUPPORT")]
         GoSupport,
-        Feedback
+        Feedback,
+        ExpensesSupport
     }
 }

@@ -17,6 +17,7 @@ namespace MeltaVo.Core.Model.Support.Enums
         Negative,
 
         [Display(Description = "ERROR")]
-        Error
+        Error,
+        NegativeWithMessage
     }
 }

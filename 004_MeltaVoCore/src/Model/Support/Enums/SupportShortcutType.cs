@@ -35,5 +35,8 @@ namespace MeltaVo.Core.Model.Support.Enums
 
         [Display(Description = "ONBOARDING_ID")]
         Onboarding_ID,
+
+        [Display(Description = "EXPENSES")]
+        Expenses,
     }
 }

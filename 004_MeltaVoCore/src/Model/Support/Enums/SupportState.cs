@@ -26,6 +26,8 @@ namespace MeltaVo.Core.Model.Support.Enums
 
         Finished,
 
-        Error
+        Error,
+        Updating,
+        Updated
     }
 }

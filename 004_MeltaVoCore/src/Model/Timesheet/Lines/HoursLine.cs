@@ -52,7 +52,7 @@ namespace MeltaVo.Core.Model.Timesheet.Lines
 
             // Negative lines subtract from the week total. For example, 3 hours on a Negative line
             // gives -3.
-            var resultNumSign = ValueCountType == TimesheetValueCountType.Negative ? -1 : 1;
+            var resultNumSign = ValueCountType == TimesheetValueCountType.Minus ? -1 : 1;
             return total * resultNumSign;
         }
 
@@ -66,7 +66,7 @@ namespace MeltaVo.Core.Model.Timesheet.Lines
                         + GetMinutes(Saturday, overview)
                         + GetMinutes(Sunday, overview);
 
-            var resultNumSign = ValueCountType == TimesheetValueCountType.Negative ? -1 : 1;
+            var resultNumSign = ValueCountType == TimesheetValueCountType.Minus ? -1 : 1;
             return total * resultNumSign;
         }
 

@@ -1,5 +1,6 @@
 namespace MeltaVo.Core.Services.Impl.Messages
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -8,7 +9,7 @@ namespace MeltaVo.Core.Services.Impl.Messages
     using MileFen.Core.Colors;
     using MileFen.Core.Common.Models;
     using MileFen.Core.Resources.ColorSets;
-    using MileFen.Core.Resources.OpcoColors;
+    using static MileFen.Core.Resources.OpcoColors;
     using MeltaVo.Core.Code.Common;
     using MeltaVo.Core.Code.Common.Models;
     using MeltaVo.Core.Code.Common.Services.Environment;
@@ -21,7 +22,6 @@ namespace MeltaVo.Core.Services.Impl.Messages
     using MeltaVo.Core.Code.Go.Common.GoService;
     using MeltaVo.Core.Code.Go.GoTabBar;
     using MeltaVo.Core.Code.Go.GoTabs;
-    using MeltaVo.Core.Code.Home.Services;
     using MeltaVo.Core.Code.Schedule.ScheduleTabBar;
     using MeltaVo.Core.Code.Schedule.ScheduleTabs;
     using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
@@ -42,6 +42,7 @@ namespace MeltaVo.Core.Services.Impl.Messages
     using MeltaVo.Core.SubViewModels.Availability;
     using MeltaVo.Core.SubViewModels.TimeSheet;
     using MeltaVo.Core.Utils;
+    using InternalMessage = MeltaVo.Core.Model.Messages.Internal.InternalMessage;
 
     /// <summary>
     /// Defines the <see cref="HomeMessageService" />
@@ -186,7 +187,7 @@ namespace MeltaVo.Core.Services.Impl.Messages
         /// The GetShortcutsAsync
         /// </summary>
         /// <returns>The <see cref="Task"/></returns>
-        async Task<Shortcuts> IHomeMessageService.GetShortcutsAsync()
+        async Task<Shortcuts> IHomeMessageService.GetShortcutsAsync(string analyticsNavigateFrom)
         {
             // Roles are read once per call; each role adds its own shortcuts, and a user with no
             // matching role still gets the vacancies shortcut.

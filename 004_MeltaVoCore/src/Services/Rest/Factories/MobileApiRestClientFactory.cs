@@ -11,6 +11,8 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Services.Rest.Factories
 {
+    using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+    using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
     /// <summary>
     /// Builds a RestClient for the mobile backend with fresh auth headers per client.
     /// </summary>

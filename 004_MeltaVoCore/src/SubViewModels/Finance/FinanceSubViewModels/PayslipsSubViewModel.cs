@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Core.Mvvm.SubViewModel;
 using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Model;
 using MeltaVo.Core.Model.Analytics;

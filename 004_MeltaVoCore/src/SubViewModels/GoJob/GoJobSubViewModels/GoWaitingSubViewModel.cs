@@ -11,6 +11,7 @@ using MeltaVo.Core.Services.MvxPubslishes;
 using MeltaVo.Core.Utils;
 using System.Threading.Tasks;
 using MvvmCross.IoC;
+using IGoRegistrationService = MeltaVo.Core.Code.Go.Common.GoService.IGoRegistrationService;
 
 namespace MeltaVo.Core.SubViewModels.GoJob.GoJobSubViewModels
 {

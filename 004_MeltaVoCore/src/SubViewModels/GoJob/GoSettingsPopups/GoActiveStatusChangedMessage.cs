@@ -1,5 +1,6 @@
 using MeltaVo.Core.Model.Entities;
 using MvvmCross.Plugin.Messenger;
+using GoStatus = MeltaVo.Core.Code.Go.Common.GoStatus;
 
 namespace MeltaVo.Core.SubViewModels.GoJob.GoSettingsPopups
 {

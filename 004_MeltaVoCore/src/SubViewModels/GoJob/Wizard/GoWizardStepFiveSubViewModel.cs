@@ -6,7 +6,6 @@ using MeltaVo.Core.Base.MvxWizards;
 using MeltaVo.Core.Code.Common.Services;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.Utils;
-using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Model.Address;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Model.GoRegistration;
@@ -22,6 +21,8 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
+using GoRegisterMissingDataEnum = MeltaVo.Core.Code.Go.Common.GoRegisterMissingDataEnum;
+using GoRegisterResultEnum = MeltaVo.Core.Code.Go.Common.GoRegisterResultEnum;
 
 namespace MeltaVo.Core.SubViewModels.GoJob.Wizard
 {
@@ -582,10 +583,10 @@ namespace MeltaVo.Core.SubViewModels.GoJob.Wizard
                     AnalyticsActionTypeClick,
                     AnalyticsPrivacyStatement));
 
-            var success = await BrowserUtils.OpenAsync(PrivacyStatementUrl, BrowserLaunchMode.SystemPreferred);
+            var success = await BrowserUtils.OpenAsync(PrivacyStatementUrl, AnalyticsPrivacyStatement);
             if (!success)
             {
-                await ServiceErrorHandlingService.HandleErrorServiceResponse(ServiceStatus.Error);
+                await ServiceErrorHandlingService.HandleErrorServiceResponse(ServiceStatus.Error, nameof(PrivacyStatementClicked));
             }
         }
 

@@ -5,7 +5,6 @@ using MeltaVo.Core.Base.MvxWizards;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Model.Health.Enums;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Analytics;
 
 namespace MeltaVo.Core.SubViewModels.Health.Wizard
 {

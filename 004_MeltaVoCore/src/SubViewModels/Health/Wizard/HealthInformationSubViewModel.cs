@@ -8,16 +8,12 @@ using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using MeltaVo.Core.Base.MvxWizards;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Dto;
-using MeltaVo.Core.Dto.Media;
 using MeltaVo.Core.Extensions;
 using MeltaVo.Core.Model.Analytics;
 using MeltaVo.Core.Model.Health;
 using MeltaVo.Core.Model.Health.Enums;
-using MeltaVo.Core.Resources;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
-using MileFen.Core.DataValidation.IsValid;
 
 namespace MeltaVo.Core.SubViewModels.Health.Wizard
 {

@@ -589,7 +589,7 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
                 AnalyticsService.Send(searchLabel, new AnalyticsOverrideDictionary()
                     {
                         { "override.label", label }
-                    }, null, null);
+                    });
             }
         }
 
@@ -667,7 +667,7 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
                 AnalyticsService.Send(analyticsKey, new AnalyticsOverrideDictionary()
                 {
                     { "override.label", item.IsLocal ? ViewContactLocal : ViewContactRemote }
-                }, null, null);
+                });
 
                 // The profile screen takes the contact as a JSON string rather than as the object.
                 string navigationObject = DependencyUtils.Resolve<IMvxJsonConverter>().SerializeObject(item);

@@ -2,7 +2,6 @@ using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using Plugin.PushNotification.EventsArgs;
 using MeltaVo.Core.Base.MvxWizards;
 using MeltaVo.Core.Code.Common.Extensions;
 using MeltaVo.Core.Code.Go.GoTabs;
@@ -14,12 +13,12 @@ using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.SubViewModels;
 using MeltaVo.Core.Utils;
-using MeltaVo.Core.ViewModels.Go.GoHistory;
 using MeltaVo.Core.ViewModels.Main;
 using MeltaVo.Core.ViewModels.NotificationSettings;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using RegistrationStatusEnum = MeltaVo.Core.Code.Go.Common.RegistrationStatusEnum;
 
 namespace MeltaVo.Core.ViewModels.Go.ActivateDeactivate
 {
@@ -32,6 +31,7 @@ namespace MeltaVo.Core.ViewModels.Go.ActivateDeactivate
 	public class GoSettingsPopupDescriptiveSubViewModel : SubViewModels.BaseSubViewModel, IMvxWizardSubViewModel
 	{
 		public const string AnalyticsComponentName                    = "gosettingspopup";
+		private const string AnalyticsKeyLabel                        = "override.label";
 		private const string AnalyticsControlTypeButton               = "button";
 		private const string AnalyticsControlTypeItem                 = "item";
 		private const string AnalyticsControlTypeIconButton           = "iconbutton";

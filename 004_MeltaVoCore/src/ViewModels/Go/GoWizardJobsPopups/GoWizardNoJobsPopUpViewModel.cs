@@ -7,7 +7,6 @@ using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using I18N;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using MeltaVo.Core.Code.Common.Services.Text;

@@ -1,4 +1,3 @@
-using I18N;
 using MvvmCross.Commands;
 using MeltaVo.Core.Base.MvxWizards;
 using MeltaVo.Core.Code.Common.Services.Text;

@@ -6,7 +6,9 @@ namespace MeltaVo.Core.Code.Common.Services.Environment
     public enum AppType
     {
         Daldaren,
-        TaldeVex
+        TaldeVex,
+        SOLNERIA,
+        GO
     }
 
     /// <summary>

@@ -40,12 +40,11 @@ using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
 using MeltaVo.Core.Factories;
 using MeltaVo.Core.Model.Messages;
-using MeltaVo.Core.Navigation;
-using MeltaVo.Core.Navigation.AccountSettingsNavigation;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.SubViewModels.Availability;
 using MeltaVo.Core.SubViewModels.TimeSheet;
 using MeltaVo.Core.Utils;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Common.Services.Navigation
 {
@@ -964,16 +963,17 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
 
             switch (notificationMessageType)
             {
-                case NotificationMessageType.OnboardingRejected:
-                case NotificationMessageType.OnboardingApproved:
-                case NotificationMessageType.OnboardingDraftReceived:
-                case NotificationMessageType.OnboardingPendingReceived:
-                case NotificationMessageType.OnboardingRejectReceived:
-                case NotificationMessageType.OnboardingPending:
-                case NotificationMessageType.OnboardingApprovedReceived:
-                case NotificationMessageType.OnboardingAbort:
-                case NotificationMessageType.OnboardingAbortReceived:
-                case NotificationMessageType.OnboardingDataMailSent:
+                case NotificationMessageType.OnboardingStart:
+                case NotificationMessageType.OnboardingReminder:
+                case NotificationMessageType.OnboardingInvalidID:
+                case NotificationMessageType.OnboardingValidID:
+                case NotificationMessageType.OnboardingSigningExpired:
+                case NotificationMessageType.OnboardingFinalizeDelay:
+                case NotificationMessageType.OnboardingMatchingInvalid:
+                case NotificationMessageType.OnboardingFinished:
+                case NotificationMessageType.OnboardingExpired:
+                case NotificationMessageType.OnboardingRevoked:
+                case NotificationMessageType.OnboardingFailed:
                     {
                         var onboardingService = DependencyUtils.Resolve<IOnboardingService>();
 

@@ -14,6 +14,7 @@ using Messages = MeltaVo.Core.Messages.Messages;
 namespace MeltaVo.Core.Code.Common.Services.Permissions
 {
 	using Permissions = Microsoft.Maui.ApplicationModel.Permissions;
+	using IAppSettingService = MeltaVo.Core.Code.Common.Services.AppSettings.IAppSettingService;
 
 	public abstract class AbstractPermissionsService : IPermissionsService
 	{
@@ -24,9 +25,9 @@ namespace MeltaVo.Core.Code.Common.Services.Permissions
 		private readonly IAppSettingService _appSettingService;
 		private readonly IAnalyticsService _analyticsService;
 
-		private string _locationDisabledButtonText => _textService.Format(Messages.service_location_disabled_enablebutton_text);
-		private string _locationDisabledTitleText => _textService.Format(Messages.service_location_disabled_title);
-		private string _locationDisabledMessagetext => _textService.Format(Messages.service_location_disabled_message);
+		private string _locationDisabledButtonText => _textService.Format(Messages.Messages.service_location_disabled_enablebutton_text);
+		private string _locationDisabledTitleText => _textService.Format(Messages.Messages.service_location_disabled_title);
+		private string _locationDisabledMessagetext => _textService.Format(Messages.Messages.service_location_disabled_message);
 
 		protected abstract bool CanOpenLocationSettings { get; }
 		protected abstract Task<bool> TryOpenLocationSettingsAsync();

@@ -9,7 +9,7 @@ namespace MeltaVo.Core.Code.Common.Services.ServiceErrorHandling
     /// </summary>
     public interface IServiceErrorHandlingService
     {
-        Task HandleErrorServiceResponse(ServiceStatus status, string serviceCallMethodName);
+        Task HandleErrorServiceResponse(ServiceStatus status, [System.Runtime.CompilerServices.CallerMemberName] string serviceCallMethodName = "");
         string GetMessageForServiceError(ServiceStatus status);
     }
 }

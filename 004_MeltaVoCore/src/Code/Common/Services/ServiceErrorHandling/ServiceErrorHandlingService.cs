@@ -76,7 +76,7 @@ namespace MeltaVo.Core.Code.Common.Services.ServiceErrorHandling
                     _textService.Format(_translationTextGeneralErrorMessage)
             };
 
-        public async Task HandleErrorServiceResponse(ServiceStatus status, string serviceCallMethodName)
+        public async Task HandleErrorServiceResponse(ServiceStatus status, [System.Runtime.CompilerServices.CallerMemberName] string serviceCallMethodName = "")
         {
             // Every handled status is reported first, with the status name as error type and an
             // empty message.
@@ -117,7 +117,7 @@ namespace MeltaVo.Core.Code.Common.Services.ServiceErrorHandling
                         TitleText = _textService.Format(Messages.Messages.service_accountlocked_title, TextType.Title),
                         BodyText = _textService.Format(_translationTextAccountLockedMessage, TextType.Body),
                         PositiveButtonText = _textService.Format(Messages.Messages.actions_ok_message, TextType.Action)
-                    });
+                    }, _ => Task.CompletedTask);
                     break;
 
                 case ServiceStatus.NotActivated:
@@ -172,7 +172,7 @@ namespace MeltaVo.Core.Code.Common.Services.ServiceErrorHandling
                 TitleText = title,
                 BodyText = message,
                 PositiveButtonText = _textService.Format(Messages.Messages.actions_again_message)
-            });
+            }, _ => Task.CompletedTask);
 
         private async Task NavigateToTokenExpiredView()
         {

@@ -83,7 +83,7 @@ namespace MeltaVo.Core.Code.Common.Services.Text
 
             if (filteredResourceNames.Count() > 1)
             {
-                throw new Exception($"Multiple resources ending with {filename} found: {Environment.NewLine}{string.Join(Environment.NewLine, filteredResourceNames)}");
+                throw new Exception($"Multiple resources ending with {filename} found: {System.Environment.NewLine}{string.Join(System.Environment.NewLine, filteredResourceNames)}");
             }
 
             return assembly.GetManifestResourceStream(filteredResourceNames.Single());

@@ -124,7 +124,7 @@ namespace MeltaVo.Core.Code.Common.Services.Toast
 
                 // Pending toasts are matched against the most detailed view model, including a
                 // modal's own view model when it is topmost.
-                var viewModelAnalyticsComponentName = _screenTracker.CurrentMostDetailedViewModelAnalyticsComponentName(ignoreModalParentsIfModalTopmost: false);
+                var viewModelAnalyticsComponentName = _screenTracker.CurrentMostDetailedViewModelAnalyticsComponentName(ignoreModalViewModels: false);
                 // Pending toasts stay parked when no view model name is available; a later screen
                 // change can still deliver them.
                 if (viewModelAnalyticsComponentName == null)

@@ -4,7 +4,6 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using MeltaVo.Core.Code.Login.NewLogin;
 
 namespace MeltaVo.Core.Code.Common.Services.TokenExpired
 {

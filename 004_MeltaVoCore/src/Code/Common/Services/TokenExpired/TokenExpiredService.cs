@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Services.Rest;
-using MeltaVo.Core.Services.Rest.Mobile;
 using MeltaVo.Core.Services.Rest.Responses.Account;
 
 namespace MeltaVo.Core.Code.Common.Services.TokenExpired

@@ -4,6 +4,7 @@ using MeltaVo.Core.Utils;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using ITimer = MeltaVo.Core.Plugins.Timers.ITimer;
 
 namespace MeltaVo.Core.Code.Common.Syncing.Implementations
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using MileFen.Core.Common.Models.HeaderModels;
-using MileFen.Core.Resources.Assets; 
 using MeltaVo.Core;
  
 using RestRequest = MeltaVo.Core.Services.Rest.Requests; 

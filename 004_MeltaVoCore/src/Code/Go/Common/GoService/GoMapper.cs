@@ -7,6 +7,11 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services.Rest.Model.Go;
 using MeltaVo.Core.Services.Rest.Responses.Go;
 using MeltaVo.Core.Utils;
+using GoRegistrationMetadataJson = MeltaVo.Core.Services.Rest.Model.Go.GoRegistrationMetadataJson;
+using GoJobCountryJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobCountryJson;
+using GoJobExperienceJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobExperienceJson;
+using GoJobEducationJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobEducationJson;
+using GoJobOptionJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobOptionJson;
 
 namespace MeltaVo.Core.Code.Go.Common.GoService
 {
@@ -180,7 +185,7 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
             };
             // Built from the week number through the text service, so the label follows the app's
             // localisation.
-            result.WeekNumber = TextService.Format(Messages.Messages.go_jobDetail_jobPicker_weekNumber_label, TextType.Label, data.weekNumber);
+            result.WeekNumber = TextService.Format(Core.Messages.Messages.go_jobDetail_jobPicker_weekNumber_label, TextType.Label, data.weekNumber);
             return result;
         }
 
@@ -397,46 +402,46 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
             bool isEmployeePresent = metadataJson.employee != null && metadataJson.employee.person != null && metadataJson.employee.address != null;
             var result = (isEmployeePresent) ? new GoFormData(countries: countries,
                                         experiences: experiences,
-                                        educations: educations,
-                                        isEmployeePresent: isEmployeePresent,
+                                        educationTypes: educations,
+                                        formIsPrefilled: isEmployeePresent,
                                         minimalAge: minimalAge,
                                         firstName: metadataJson.employee.person.firstName,
                                         initials: metadataJson.employee.person.initials,
-                                        insertion: metadataJson.employee.person.insertion,
+                                        preposition: metadataJson.employee.person.insertion,
                                         surname: metadataJson.employee.person.surname,
-                                        sex: EnumerableUtils.ToEnumFromDescription(metadataJson.employee.person.gender, GoGenderEnum.Unknown),
-                                        dateOfBirth: metadataJson.employee.person.dateOfBirth.Convert(),
-                                        dateOfBirthString: metadataJson.employee.person.dateOfBirth,
-                                        phone: metadataJson.employee.person.phone,
+                                        gender: EnumerableUtils.ToEnumFromDescription(metadataJson.employee.person.gender, GoGenderEnum.Unknown),
+                                        dateOfBirthDateTime: metadataJson.employee.person.dateOfBirth.Convert(),
+                                        dateOfBirth: metadataJson.employee.person.dateOfBirth,
+                                        phoneNumber: metadataJson.employee.person.phone,
                                         countryCode: metadataJson.employee.address.countryCode,
                                         postalCode: metadataJson.employee.address.postalCode,
                                         houseNumber: metadataJson.employee.address.houseNumber,
                                         houseNumberSuffix: metadataJson.employee.address.houseNumberSuffix,
                                         street: metadataJson.employee.address.street,
-                                        city: metadataJson.employee.address.city,
-                                        herMetDatum: false,
-                                        nieuwePostcode: ""
+                                        place: metadataJson.employee.address.city,
+                                        educationFinishedWithinTwoYears: false,
+                                        educationTypeCode: ""
                                         ) : new GoFormData(countries: countries,
                                         experiences: experiences,
-                                        educations: educations,
-                                        isEmployeePresent: isEmployeePresent,
+                                        educationTypes: educations,
+                                        formIsPrefilled: isEmployeePresent,
                                         minimalAge: minimalAge,
                                         firstName: "",
                                         initials: "",
-                                        insertion: "",
+                                        preposition: "",
                                         surname: "",
-                                        sex: GoGenderEnum.Unknown,
-                                        dateOfBirth: null,
-                                        dateOfBirthString: "",
-                                        phone: "",
+                                        gender: GoGenderEnum.Unknown,
+                                        dateOfBirthDateTime: null,
+                                        dateOfBirth: "",
+                                        phoneNumber: "",
                                         countryCode: "",
                                         postalCode: "",
                                         houseNumber: "",
                                         houseNumberSuffix: "",
                                         street: "",
-                                        city: "",
-                                        herMetDatum: false,
-                                        nieuwePostcode: "");
+                                        place: "",
+                                        educationFinishedWithinTwoYears: false,
+                                        educationTypeCode: "");
             // Set after construction because the form constructor takes no job options.
             result.JobOptions = Create(metadataJson.jobOptions);
             return result;

@@ -21,6 +21,8 @@ using MeltaVo.Core.Utils;
 using MeltaVo.Core.Code.Common.Services.Environment;
 
 using MileFen.Core.Extensions;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using GoJobOptionJson = MeltaVo.Core.Services.Rest.Model.Go.GoJobOptionJson;
 
 namespace MeltaVo.Core.Code.Go.Common.GoService
 {
@@ -329,7 +331,7 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
                 else if (resultStatus == GoRegisterResultEnum.MissingData)
                 {
                     var fieldNames = new List<GoRegisterMissingDataEnum>();
-                    foreach (GoRegisterFieldNameJson fieldNameJson in result.Data.result.fieldNames)
+                    foreach (var fieldNameJson in result.Data.result.fieldNames)
                     {
                         var fieldName = fieldNameJson.fieldName.ToEnumFromDescription(GoRegisterMissingDataEnum.MissingUnknown);
                         // Field names the client does not recognise are left out of the list.
@@ -403,7 +405,7 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
         {
             if (goValidateAvailabilityResponse == null) return null;
 
-            foreach (GoJobOptionAvailabilityJson goJobOptionAvailabilityJson in goValidateAvailabilityResponse.jobOptionAvailabilities)
+            foreach (var goJobOptionAvailabilityJson in goValidateAvailabilityResponse.jobOptionAvailabilities)
             {
                 // Any exception while matching options makes the whole update return null. The
                 // caller then invokes onFailure, even though the network status was Success.

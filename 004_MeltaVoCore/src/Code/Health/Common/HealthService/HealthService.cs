@@ -1,16 +1,12 @@
 using MvvmCross;
 using PCLCrypto;
 using MileFen.Core.Extensions;
-using MileFen.Core.Services.DataService;
-using MeltaVo.Core.Code.Common.BackgroundSync;
-using MeltaVo.Core.Code.Common.Models.Status;
 using MeltaVo.Core.Code.Common.Services.BackgroundServiceControl;
 using MeltaVo.Core.Code.Common.Services.Navigation;
 using MeltaVo.Core.Code.Health.Common.Entities;
 using MeltaVo.Core.Model.Entities;
 using MeltaVo.Core.Repositories;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.DataService;
 using MeltaVo.Core.Services.Impl;
 using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests;

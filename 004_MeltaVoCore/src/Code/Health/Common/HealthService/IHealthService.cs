@@ -1,7 +1,6 @@
 using MvvmCross.WeakSubscription;
 using MeltaVo.Core.Code.Health.Common.Entities;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Rest.Responses.Health;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

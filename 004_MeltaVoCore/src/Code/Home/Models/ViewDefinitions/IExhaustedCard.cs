@@ -14,7 +14,7 @@ namespace MeltaVo.Core.Code.Home.Models.ViewDefinitions
         /// BackgroundColor uses the component library color type while the other colors use
         /// System.Drawing.Color.
         /// </summary>
-        LanvevexColor BackgroundColor { get; set; }
+        RgnColor BackgroundColor { get; set; }
         Color VerticalSideBarColor { get; set; }
         Color ContentTintColor { get; set; }
         Color ButtonTintColor { get; set; }

@@ -1,4 +1,5 @@
-using MeltaVo.Core.Code.Inbox.Common.InboxDatabase;
+using MvvmCross.Commands;
+using MeltaVo.Core.Plugins.Security;
 using MeltaVo.Core.Services;
 using System;
 using System.Collections.Generic;
@@ -55,5 +56,15 @@ namespace MeltaVo.Core.Code.Inbox.Common.InboxService
         /// The badge count is per group; with All it covers every group.
         /// </summary>
         Task<int> GetBadgeCountAsync(InboxMessageGroupType inboxMessageGroupType);
+
+        /// <summary>
+        /// The command that opens the inbox tab an opened push notification belongs to.
+        /// </summary>
+        IMvxCommand CreateNavigateCommand(PushNotificationLaunchInfo launchInfo);
+
+        /// <summary>
+        /// Sends a message to the account with the given identifier.
+        /// </summary>
+        Task SendMessage(string accountIdentifier, string message, Func<Task> onSuccess, Func<ServiceStatus, Task> onFailure);
     }
 }

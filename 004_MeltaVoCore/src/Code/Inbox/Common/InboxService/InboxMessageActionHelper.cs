@@ -23,6 +23,7 @@ using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Code.Inbox.Common.InboxService
 {
+    using AnalyticsEvents = MeltaVo.Core.Code.Common.AnalyticsEvents;
     public static class InboxMessageActionHelper
     {
         private static IOnboardingService _onboardingService;
@@ -77,17 +78,17 @@ namespace MeltaVo.Core.Code.Inbox.Common.InboxService
         {
             switch (inboxMessage.MessageType)
             {
-                case InboxMessageType.OnlineOnboardingSchedulingBasicDocumentConsentTagged:
-                case InboxMessageType.OnlineOnboardingSchedulingBackgroundCheckConsentTagged:
-                case InboxMessageType.OnlineOnboardingUhcWorkPermitRequired:
-                case InboxMessageType.OnlineOnboardingGovernmentIdDocumentRequired:
-                case InboxMessageType.OnlineOnboardingCardHolderDocumentRequired:
-                case InboxMessageType.OnlineOnboardingTaxationDocumentRequired:
-                case InboxMessageType.OnlineOnboardingCompleted:
-                case InboxMessageType.OnlineOnboardingOrientationScheduled:
-                case InboxMessageType.OnlineOnboardingOrientationRescheduled:
-                case InboxMessageType.OnlineOnboardingComplete:
-                case InboxMessageType.OnlineOnboardingIncomplete:
+                case InboxMessageType.OnboardingStart:
+                case InboxMessageType.OnboardingReminder:
+                case InboxMessageType.OnboardingInvalidID:
+                case InboxMessageType.OnboardingValidID:
+                case InboxMessageType.OnboardingSigningExpired:
+                case InboxMessageType.OnboardingFinalizeDelay:
+                case InboxMessageType.OnboardingMatchingInvalid:
+                case InboxMessageType.OnboardingFinished:
+                case InboxMessageType.OnboardingExpired:
+                case InboxMessageType.OnboardingRevoked:
+                case InboxMessageType.OnboardingFailed:
                     inboxMessage.NavigateAction = await OnboardingService().GetNavigateActionAsync(inboxMessage.MessageType, AnalyticsEvents.event_tap_text_deeplink, new Dictionary<string, object> { [AnalyticsEvents.parameter_link_title] = inboxMessage.NavigateText, [AnalyticsEvents.parameter_link_screen] = OnlineOnboardingOverviewViewModel.AnalyticsComponentName });
                     break;
             }

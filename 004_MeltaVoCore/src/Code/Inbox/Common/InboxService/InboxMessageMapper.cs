@@ -53,7 +53,7 @@ public static class InboxMessageMapper
         inboxMessage.InboxMessageGroupType = inboxMessageGroupType;
         // Only the callback phone request type is given the Phone action.
         // GetActionTextFromMessageType relies on this to show the phone number.
-        inboxMessage.ActionType = (messageType == InboxMessageType.GoRegistrationCallbackRequestPhone) ? InboxMessageActionType.Phone : InboxMessageActionType.Default;
+        inboxMessage.ActionType = (messageType == InboxMessageType.GoRegistrationCallbackRequestPhone) ? InboxMessageActionType.Phone : InboxMessageActionType.Navigate;
 
         // When a parameter name is repeated, the first value is kept and later ones are dropped,
         // instead of Add throwing.
@@ -101,7 +101,7 @@ public static class InboxMessageMapper
         inboxMessage.IsAuditable = dbInboxMessage.IsAuditable;
         // CreationDate is stored as Unix time, written by ToUnixTime below.
         inboxMessage.SetCreationDate(dbInboxMessage.CreationDate);
-        inboxMessage.ActionType = (messageType == InboxMessageType.GoRegistrationCallbackRequestPhone) ? InboxMessageActionType.Phone : InboxMessageActionType.Default;
+        inboxMessage.ActionType = (messageType == InboxMessageType.GoRegistrationCallbackRequestPhone) ? InboxMessageActionType.Phone : InboxMessageActionType.Navigate;
 
         foreach (var parameter in dbInboxMessage.Parameters)
         {

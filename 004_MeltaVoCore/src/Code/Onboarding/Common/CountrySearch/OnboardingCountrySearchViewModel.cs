@@ -13,16 +13,16 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
     using MileFen.Core.Services.Dialogs;
     using MeltaVo.Core.Code.Onboarding.Preboarding;
     using MileFen.Core.Resources.ColorSets;
-    using MileFen.Core.Resources.OpcoColors;
+    using static MileFen.Core.Resources.OpcoColors;
     using MileFen.Core.Utils;
     using System.Threading.Tasks;
     using System;
     using System.Linq;
-    using MeltaVo.Core.Code.Sockets.WebSocketMessages.Models;
     using MeltaVo.Core.Utils;
     using System.Drawing;
     using MileFen.Core.Common.Models;
     using MeltaVo.Core.Extensions;
+    using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
     [Modal]
     public class OnboardingCountrySearchViewModel : BaseViewModel, IMvxViewModel<OnboardingCountrySearchNavigationParameter>
@@ -151,7 +151,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
             set => SetProperty(ref _countrySuggestionVisible, value);
         }
 
-        public IMvxAsyncCommand LocationInputFieldImageButtonClickCommand => MvxUtils.CreateAsyncCommand(execute: ExecuteLocationInputFieldImageButtonClickCommandAsync);
+        public IMvxAsyncCommand LocationInputFieldImageButtonClickCommand => MvxUtils.CreateAsyncCommand(ExecuteLocationInputFieldImageButtonClickCommandAsync);
 
         public IMvxAsyncCommand LocationInputFieldKeyboardReturnButtonClickCommand => new MvxAsyncCommand(execute: ExecuteLocationInputFieldKeyboardReturnButtonClickCommandAsync);
 

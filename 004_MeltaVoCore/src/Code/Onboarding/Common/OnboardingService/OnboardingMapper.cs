@@ -597,9 +597,9 @@ public static class OnboardingMapper
     /// </summary>
     public static OnboardingNavigationType GetOnboardingNavigationType(OnboardingProcessInfo? data)
     {
-        // A null info, or NotStarted status together with Unknown step, means there is no process
-        // at all. NotStarted status with any known step falls through to the step checks below.
-        if (data == null || (data.Status == UserOnboardingStatus.NotStarted
+        // A null info, or NoProcess status together with Unknown step, means there is no process
+        // at all. NoProcess status with any known step falls through to the step checks below.
+        if (data == null || (data.Status == UserOnboardingStatus.NoProcess
                              && data.Step == UserOnboardingStep.Unknown))
         {
             return OnboardingNavigationType.NoProcess;
@@ -612,7 +612,7 @@ public static class OnboardingMapper
             
         // Expiry is checked after Finished, so a finished process is never sent back to the start
         // screen however old its due date is.
-        if (data is {Step: UserOnboardingStep.NotStarted } || data.IsExpired())
+        if (data is {Step: UserOnboardingStep.FlowSelection } || data.IsExpired())
         {
             return OnboardingNavigationType.NotStarted;
         }

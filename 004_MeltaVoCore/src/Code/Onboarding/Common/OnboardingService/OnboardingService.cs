@@ -23,6 +23,7 @@ using MeltaVo.Core.Services.Rest;
 using MeltaVo.Core.Services.Rest.Requests.Onboarding;
 using MeltaVo.Core.Services.Rest.Responses.Onboarding;
 using MeltaVo.Core.Utils;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.Onboarding.Common.OnboardingService
 {
@@ -880,13 +881,17 @@ namespace MeltaVo.Core.Code.Onboarding.Common.OnboardingService
             var navigationType = await GetNavigationTypeFromCache();
             var onboardingInboxMessageTypes = new[]
             {
-                InboxMessageType.OnboardingIntroduction,
-                InboxMessageType.OnboardingIntroductionSignContract,
-                InboxMessageType.OnboardingIdentificationStart,
-                InboxMessageType.OnboardingIdentificationOtherCountryIdCard,
-                InboxMessageType.OnboardingIdentificationVerificationRequestDetails,
-                InboxMessageType.OnboardingIdentificationSubmitted,
-                InboxMessageType.OnboardingIdentificationSubmittedVerificationFailed
+                InboxMessageType.OnboardingStart,
+                InboxMessageType.OnboardingReminder,
+                InboxMessageType.OnboardingInvalidID,
+                InboxMessageType.OnboardingValidID,
+                InboxMessageType.OnboardingSigningExpired,
+                InboxMessageType.OnboardingFinalizeDelay,
+                InboxMessageType.OnboardingMatchingInvalid,
+                InboxMessageType.OnboardingFinished,
+                InboxMessageType.OnboardingExpired,
+                InboxMessageType.OnboardingRevoked,
+                InboxMessageType.OnboardingFailed
             };
 
             // Equivalent to "the type is not in the list". Adding an onboarding inbox type

@@ -14,6 +14,8 @@ public class AdminAddress
 
     public AdminCountry Country { get; set; }
 
+    public string CountryCode { get; set; }
+
     /// <summary>
     /// Built by plain interpolation with single spaces, so a missing number or suffix leaves extra
     /// spaces in the result (e.g. "Main 12 " when the suffix is empty).

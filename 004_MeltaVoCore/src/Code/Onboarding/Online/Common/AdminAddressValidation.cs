@@ -5,7 +5,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// </summary>
 public class AdminAddressValidation
 {
+    [JsonProperty("fieldName")]
     public AdminAddressFieldName FieldName { get; set; }
 
+    [JsonProperty("error")]
     public AdminAddressErrorCode ErrorCode { get; set; }
 }

@@ -5,5 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// </summary>
 public class AdminBank
 {
+    public string BankAccountHolder { get; set; }
+
     public string BankAccountNumber { get; set; }
 }

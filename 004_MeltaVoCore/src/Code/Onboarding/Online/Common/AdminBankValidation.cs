@@ -5,7 +5,9 @@ namespace  MeltaVo.Core.Code.Onboarding.Online.Common;
 /// </summary>
 public class AdminBankValidation
 {
+    [JsonProperty("fieldName")]
     public AdminBankFieldName FieldName { get; set; }
 
+    [JsonProperty("error")]
     public AdminBankErrorCode ErrorCode { get; set; }
 }

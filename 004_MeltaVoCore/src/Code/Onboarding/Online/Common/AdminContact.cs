@@ -8,4 +8,9 @@ public class AdminContact
     public string Email { get; set; }
 
     public string PhoneNumber { get; set; }
+
+    /// <summary>
+    /// Timestamp of the last update, in UTC.
+    /// </summary>
+    public long UpdatedOnTimestampUtc { get; set; }
 }

@@ -5,7 +5,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// </summary>
 public class AdminContactValidation
 {
+    [JsonProperty("fieldName")]
     public AdminContactFieldName FieldName { get; set; }
 
+    [JsonProperty("error")]
     public AdminContactErrorCode ErrorCode { get; set; }
 }

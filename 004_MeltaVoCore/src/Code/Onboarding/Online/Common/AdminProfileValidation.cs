@@ -5,7 +5,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// </summary>
 public class AdminProfileValidation
 {
+    [JsonProperty("fieldName")]
     public AdminProfileFieldName FieldName { get; set; }
 
+    [JsonProperty("error")]
     public AdminProfileErrorCode ErrorCode { get; set; }
 }

@@ -6,4 +6,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 public class AdminSroi
 {
     public IncomePositionType IncomePosition { get; set; }
+
+    [JsonProperty("socialSecurityNumber")]
+    public string SocialSecurityNumber { get; set; }
 }

@@ -7,5 +7,9 @@ public class AdminUpdateProfile
 {
     public string FirstName { get; set; }
 
+    [JsonProperty("socialSecurityNumber")]
     public string SocialSecurityNumber { get; set; }
+
+    [JsonProperty("language")]
+    public AdminLanguageType LanguageType { get; set; }
 }

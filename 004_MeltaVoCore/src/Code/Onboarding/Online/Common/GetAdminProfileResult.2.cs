@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
     /// <summary>
     /// The profile as the server returns it.
     /// </summary>
-    public class GetAdminProfileResult
+    public partial class GetAdminProfileResult
     {
         [JsonProperty("firstName")]
         public string FirstName { get; set; }

@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// <summary>
 /// The profile plus the list of fields the user is allowed to edit.
 /// </summary>
-public class GetAdminProfileResult
+public partial class GetAdminProfileResult
 {
     public AdminProfile Profile { get; set; }
 

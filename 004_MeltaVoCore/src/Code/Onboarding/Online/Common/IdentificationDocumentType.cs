@@ -13,6 +13,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
         [Display(Description = "IDENTITY_CARD")]
         IdentityCard,
 
+        [Display(Description = "DRIVING_LICENSE")]
+        DrivingLicense,
+
         Unknown
     }
 }

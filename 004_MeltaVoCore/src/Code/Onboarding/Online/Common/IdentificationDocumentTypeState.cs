@@ -4,7 +4,7 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Utils;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Messages;

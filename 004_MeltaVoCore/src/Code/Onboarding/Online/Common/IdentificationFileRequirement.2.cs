@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
     /// <summary>
     /// The JSON keys width and height are read as minimum pixel sizes.
     /// </summary>
-    public class IdentificationFileRequirement
+    public partial class IdentificationFileRequirement
     {
         [JsonProperty("width")]
         public int MinWidthPx { get; set; }
@@ -13,10 +13,5 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
         public int MinHeightPx { get; set; }
         [JsonProperty("mimeTypes")]
         public string[] ContentTypes { get; set; }
-        /// <summary>
-        /// The value may be null.
-        /// </summary>
-        [JsonProperty("sizes")]
-        public int? MaxSize { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// <summary>
 /// Upload limits for one file type, with sizes as long byte counts.
 /// </summary>
-public class IdentificationFileRequirement
+public partial class IdentificationFileRequirement
 {
     public IdentificationFileType IdentificationFileType { get; set; }
 

@@ -10,4 +10,7 @@ public class IdentificationSubmitResultData
     public IdentificationSubmitResult IdentificationSubmitResult { get; set; }
 
     public List<IdentificationFileType> MissingFileTypes { get; set; }
+
+    [JsonProperty("result")]
+    public IdentificationSubmitResult Result { get; set; }
 }

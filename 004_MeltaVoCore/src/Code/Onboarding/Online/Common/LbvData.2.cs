@@ -5,7 +5,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
     /// <summary>
     /// ReasonNoPayslip accompanies Payslip and holds the reason when there is no payslip.
     /// </summary>
-    public class LbvData
+    public partial class LbvData
     {
         [JsonProperty("providedInformation")]
         public bool ProvidedInformation { get; set; }

@@ -6,7 +6,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 /// Property names are lower camel case, unlike the other models, so the default JSON mapping sees
 /// these names as they are.
 /// </summary>
-public class LbvData
+public partial class LbvData
 {
     public bool taxReduction { get; set; }
 

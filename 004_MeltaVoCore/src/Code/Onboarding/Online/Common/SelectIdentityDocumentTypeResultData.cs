@@ -7,4 +7,7 @@ public class SelectIdentityDocumentTypeResultData
     public SelectIdentityDocumentTypeResult SelectIdentityDocumentTypeResult { get; set; }
 
     public List<IdentificationFileRequirement> FileRequirements { get; set; }
+
+    [JsonProperty("result")]
+    public SelectIdentityDocumentTypeResult Result { get; set; }
 }

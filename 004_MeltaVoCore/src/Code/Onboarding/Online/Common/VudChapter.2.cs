@@ -6,7 +6,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Common
     /// <summary>
     /// The JSON key url holds a list.
     /// </summary>
-    public class VudChapter
+    public partial class VudChapter
     {
         [JsonProperty("url")]
         public List<string> Urls { get; set; }

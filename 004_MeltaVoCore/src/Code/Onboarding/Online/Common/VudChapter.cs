@@ -3,14 +3,14 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Molecules.ListView;
 using MileFen.Core.Resources;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.Common;
 
 /// <summary>
 /// Sticky list header; the text colour is the only per-label override.
 /// </summary>
-public class VudChapter : IListHeader
+public partial class VudChapter : IListHeader
 {
     public string Title { get; set; }
 

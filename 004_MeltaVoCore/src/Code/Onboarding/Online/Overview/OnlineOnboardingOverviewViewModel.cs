@@ -320,7 +320,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Overview
             else if (_stepInfoFirstStepAdministration != null &&
                      ((_stepInfoVerifyIdentity?.Status == FlowStepStatus.Success &&
                      !_stepInfoFirstStepAdministration.Active &&
-                     _stepInfoFirstStepAdministration.Status == FlowStepStatus.Failure &&
+                     _stepInfoFirstStepAdministration.Status == FlowStepStatus.Error &&
                      _stepInfoFirstStepAdministration.Error == AdminFlowStepError.None) ||
                      _stepInfoFirstStepAdministration.Error == AdminFlowStepError.Unknown))
             {

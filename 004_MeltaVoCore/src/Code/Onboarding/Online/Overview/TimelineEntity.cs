@@ -5,7 +5,7 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Utils;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Onboarding.Common;
@@ -47,7 +47,7 @@ public class TimelineEntity : MvxNotifyPropertyChanged
     /// entry shows the same document name. It is evaluated on each access, so a later choice is
     /// picked up on the next refresh.
     /// </summary>
-    private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == ChosenIdentificationDocumentType.Passport
+    private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport
         ? _textService.Format(Messages.Messages.onboarding_online_identification_passport_text, TextType.Default)
         : _textService.Format(Messages.Messages.onboarding_online_identification_identitycard_text, TextType.Default);
 
@@ -309,7 +309,7 @@ public class TimelineEntity : MvxNotifyPropertyChanged
          EntityType == TimelineEntityType.Finished &&
          ProcessStatus == OnlineOnboardingProcessStatus.Success ||
          (IdentificationFlowStep == IdentificationFlowStep.VerifyIdentity ||
-          IdentificationFlowStep == IdentificationFlowStep.None ||
+          IdentificationFlowStep == IdentificationFlowStep.Unknown ||
           IdentificationFlowStep == IdentificationFlowStep.UploadSelfie) &&
          FlowStepStatus == FlowStepStatus.Pending ||
          AdminFlowStep == AdminFlowStep.VerifyInformation &&

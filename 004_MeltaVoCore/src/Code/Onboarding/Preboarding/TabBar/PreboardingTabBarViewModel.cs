@@ -28,6 +28,7 @@ using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Support;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
 

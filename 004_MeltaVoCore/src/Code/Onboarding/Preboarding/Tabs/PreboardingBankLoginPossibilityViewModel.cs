@@ -7,6 +7,7 @@ using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Onboarding.Common;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
+using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Model.Analytics;
 
 namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
@@ -63,8 +64,8 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
 
             // A null bank name becomes an empty string before formatting, so the text is never
             // formatted with null.
-            var bankName = !string.IsNullOrEmpty(PreboardingTabBarViewModel.BankName)
-                ? PreboardingTabBarViewModel.BankName
+            var bankName = !string.IsNullOrEmpty(OnlineOnboardingOverviewViewModel.BankName)
+                ? OnlineOnboardingOverviewViewModel.BankName
                 : string.Empty;
 
             BodyText = TextService.Get("preboarding.bank.login.possiblility.body", TextType.Body, bankName);
@@ -88,8 +89,8 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
                     NegativeButtonText = TextService.Get("preboarding.bank.login.possiblility.dialog.negative.action",
                         TextType.Action),
                     HasListItem = true,
-                    ListItemText = !string.IsNullOrEmpty(PreboardingTabBarViewModel.OnboardingProcessRemainingText)
-                        ? PreboardingTabBarViewModel.OnboardingProcessRemainingText
+                    ListItemText = !string.IsNullOrEmpty(OnlineOnboardingOverviewViewModel.OnboardingProcessRemainingText)
+                        ? OnlineOnboardingOverviewViewModel.OnboardingProcessRemainingText
                         : string.Empty
                 },
                 OnDialogPositiveButtonClicked, 

@@ -14,6 +14,7 @@ using MileFen.Core.Services.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using MeltaVo.Core.Code.Onboarding.Online.Overview;
 
 namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
 {
@@ -78,6 +79,17 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
 
         public MvxObservableCollection<BankInfo> BankItems { get; } = new MvxObservableCollection<BankInfo>();
 
+        private MvxNotifyTask _loaderTask;
+
+        /// <summary>
+        /// The task that loads the banks; the view shows its loader while it runs.
+        /// </summary>
+        public MvxNotifyTask LoaderTask
+        {
+            get => _loaderTask;
+            private set => SetProperty(ref _loaderTask, value);
+        }
+
         public PreboardingBankSelectionViewModel(IOnboardingService onboardingService, IMvxMessenger mvxMessenger
             , IDialogService dialogService, IServiceErrorHandlingService serviceErrorHandlingService)
         {
@@ -97,7 +109,8 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
         {
             await base.Initialize();
             ShowBlockingLoader = true;
-            await _onboardingService.GetBanksAsync(GetBanksSuccess, GetBanksError);
+            LoaderTask = MvxNotifyTask.Create(() => _onboardingService.GetBanksAsync(GetBanksSuccess, GetBanksError));
+            await LoaderTask.Task;
         }
 
         private async Task GetBanksSuccess(List<BankInfo> bankInfos)
@@ -158,7 +171,7 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding.Tabs
         {
             // The name is stored on the tab bar before the request and is kept even if selection
             // fails; a null item stores a null name.
-            PreboardingTabBarViewModel.BankName = item?.Name;
+            OnlineOnboardingOverviewViewModel.BankName = item?.Name;
             ShowBlockingLoader = true;
             await _onboardingService.SelectBankAsync(item, OnSelectBankSucces, OnSelectBankFailure);
         }

@@ -440,9 +440,9 @@ namespace MeltaVo.Core.Code.Schedule.Common.ShiftsService
 
             if (approveResult.Status == ServiceStatus.Success)
             {
-                // Uses ?. on Data, unlike the other calls. Its result is what reaches onSuccess
-                // when Data is null.
-                await onSuccess(approveResult.Data?.approveResult.ToEnumFromDescription(ApproveExtraShiftResultEnum.Error));
+                // Uses ?. on Data, unlike the other calls; when Data is null, Error reaches
+                // onSuccess.
+                await onSuccess(approveResult.Data?.approveResult.ToEnumFromDescription(ApproveExtraShiftResultEnum.Error) ?? ApproveExtraShiftResultEnum.Error);
             }
             else
             {

@@ -12,7 +12,7 @@ namespace MeltaVo.Core.Code.Settings.Common.Models
 
         public List<AppSettingItem> Items { get; private set; }
 
-        public AppSettingCategory(AppSettingCategoryType category, string name, List<AppSettingItem> items,
+        public AppSettingCategory(AppSettingCategoryType category, string name, List<AppSettingItem> items = null,
             IMvxAsyncCommand<AppSettingItem> clickCommand = null, string info = null, bool enabled = true,
             bool on = true) : 
             base(name, info, clickCommand, enabled, on, AppSettingItemType.Switch)

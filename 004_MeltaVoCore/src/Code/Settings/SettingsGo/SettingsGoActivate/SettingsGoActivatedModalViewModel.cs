@@ -39,8 +39,8 @@ public class SettingsGoActivatedModalViewModel : SettingsGoBaseSubModalViewModel
         // The link title sent is the message key, not the formatted button text.
         SendAnalytics(AnalyticsEvents.event_tap_find_go_jobs, new Dictionary<string, object>
         {
-            { AnalyticsEvents.parameter_link_title, Messages.Messages.settingsgo_activation_popup_button_findjobs_action },
-            { AnalyticsEvents.parameter_link_screen, GoJobOverviewSubViewModel.AnalyticsComponentName }
+            { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_link_title, Messages.Messages.settingsgo_activation_popup_button_findjobs_action },
+            { MeltaVo.Core.Code.Common.AnalyticsEvents.parameter_link_screen, GoJobOverviewSubViewModel.AnalyticsComponentName }
         });
 
         ShowBlockingLoader = false;

@@ -8,6 +8,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate
     using MeltaVo.Core.Messages;
 
     using System.Threading.Tasks;
+    using AnalyticsEvents = MeltaVo.Core.Code.Settings.AnalyticsEvents;
 
     /// <summary>
     /// First page of the deactivation popup: confirms switching off the subscription, and its

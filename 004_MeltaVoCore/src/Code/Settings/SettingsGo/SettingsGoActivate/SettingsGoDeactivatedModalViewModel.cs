@@ -1,13 +1,10 @@
 using System.Threading.Tasks;
 using MvvmCross.Commands;
-using MeltaVo.Core.Code.Common.ScreenAnalytics;
-using MeltaVo.Core.Code.Common.Services.Performance;
+using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Common.Statuses;
 using MeltaVo.Core.Code.Go.Common.GoService;
 using MeltaVo.Core.Code.Settings.SettingsGo.Common;
-using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoDeactivate;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 
@@ -19,7 +16,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate
     /// </summary>
     public class SettingsGoDeactivatedModalViewModel : SettingsGoBaseSubModalViewModel
     {
-        public static string AnalyticsComponentName = AnalyticsViewNames.GoDectivateConfirmation;
+        public static string AnalyticsComponentName = ScreenAnalytics.GoDectivateConfirmation;
         private readonly IGoRegistrationService _goRegistrationService;
         private readonly IServiceErrorHandlingService _serviceErrorHandlingService;
         /// <summary>

@@ -4,7 +4,6 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate
 
     using MeltaVo.Core.Code.Common.Modals;
     using MeltaVo.Core.Code.Common.TabBar.Messages;
-    using MeltaVo.Core.Code.Environment.Model;
     using MeltaVo.Core.Code.Settings.SettingsGo.Common;
 
     using MvvmCross.Plugin.Messenger;
@@ -24,7 +23,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate
     public class SettingsGoMainModalViewModel
         : BaseMultiPageModalViewModel, IMvxViewModel<GoSettingsPopupFlowType, string>
     {
-        public static string AnalyticsComponentName = ScreenAnalytics.GoDeactivateMain;
+        public static string AnalyticsComponentName = ScreenAnalytics.GoDeactivate;
 
         private GoSettingsPopupFlowType _goSettingsPopupFlowType;
         private readonly IMvxMessenger _messenger;
@@ -123,7 +122,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate
         {
             await NavigationService.Close(this);
             // Published after the popup closes, so listeners see it already gone.
-            _messenger.Publish(new GoActivateMvxMessage(this), false);
+            _messenger.Publish(new GoActivateMvxMessage(this));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop
         /// </summary>
         public const string StorageKeyChosenQuitReason = nameof(StorageKeyChosenQuitReason);
         
-        public static string AnalyticsComponentName = Common.ScreenAnalytics.GoQuit;
+        public static string AnalyticsComponentName = MeltaVo.Core.Code.Common.ScreenAnalytics.GoQuit;
 
         public override string GetAnalyticsComponentName() => AnalyticsComponentName;
 

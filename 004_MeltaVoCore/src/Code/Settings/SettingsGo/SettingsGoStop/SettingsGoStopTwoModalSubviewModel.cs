@@ -13,6 +13,7 @@ using MeltaVo.Core.Code.Settings.SettingsGo.Common;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop;
 

@@ -1,5 +1,3 @@
-using MeltaVo.Core.Code.CurrentUser;
-using MeltaVo.Core.Code.TemporaryUser;
 using System.Collections.Generic;
 using MeltaVo.Core.Code.Vacancies.Common.SavedVacanciesRepository;
 using System.Linq;

@@ -6,6 +6,12 @@ using MeltaVo.Core.Services.Rest.Model.Vacancy;
 using MeltaVo.Core.Services.Rest.Requests.Vacancy;
 using MeltaVo.Core.Services.Rest.Responses.Vacancy;
 using MeltaVo.Core.Utils;
+using JobApplicationJson = MeltaVo.Core.Services.Rest.Model.Vacancy.JobApplicationJson;
+using SearchFacetJson = MeltaVo.Core.Services.Rest.Model.Vacancy.SearchFacetJson;
+using SearchFacetValueJson = MeltaVo.Core.Services.Rest.Model.Vacancy.SearchFacetValueJson;
+using VacancyItemJson = MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyItemJson;
+using VacancyContactPersonJson = MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyContactPersonJson;
+using FacetSearchValuesJson = MeltaVo.Core.Services.Rest.Model.Vacancy.FacetSearchValuesJson;
 using MvvmCross;
 using MvvmCross.Base;
 

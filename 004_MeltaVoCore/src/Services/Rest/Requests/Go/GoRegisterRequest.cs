@@ -9,9 +9,9 @@ namespace MeltaVo.Core.Services.Rest.Requests.Go
         /// </summary>
         public GoContactDataJson? contact { get; set; }
         public GoPersonDataV2Json? person { get; set; }
-        public GoAddressJson? address { get; set; }
+        public MeltaVo.Core.Services.Rest.Model.Go.GoAddressJson? address { get; set; }
         public List<GoJobOptionJson>? jobOptions { get; set; }
-        public List<GoWorkExperienceJson>? workExperiences { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Go.GoWorkExperienceJson>? workExperiences { get; set; }
         /// <summary>
         /// Processing type as text, sent alongside the parts.
         /// </summary>

@@ -6,6 +6,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Expenses {
     /// </summary>
     public class StartExpensesDeclarationResponse : BaseResponse {
         public string declarationId { get; set; }
+        public string resultType { get; set; }
         [Newtonsoft.Json.JsonProperty(NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public bool attachmentsRequired { get; set; }
         [Newtonsoft.Json.JsonProperty(NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]

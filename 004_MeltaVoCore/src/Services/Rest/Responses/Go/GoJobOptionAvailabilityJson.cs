@@ -1,4 +1,3 @@
-using MeltaVo.Core.Model.Core;
 
 namespace MeltaVo.Core.Services.Rest.Responses.Go
 {

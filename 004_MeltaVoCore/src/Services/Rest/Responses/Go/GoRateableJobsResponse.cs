@@ -1,4 +1,3 @@
-using MeltaVo.Core.Model.Core;
 using System.Collections.Generic;
 
 namespace MeltaVo.Core.Services.Rest.Responses.Go

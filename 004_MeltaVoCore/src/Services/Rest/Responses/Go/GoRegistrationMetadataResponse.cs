@@ -7,6 +7,6 @@ namespace MeltaVo.Core.Services.Rest.Responses.Go
     /// </summary>
     public class GoRegistrationMetadataResponse : BaseResponse
     {
-        public GoRegistrationMetadataJson metadata { get; set; }
+        public MeltaVo.Core.Services.Rest.Model.Go.GoRegistrationMetadataJson metadata { get; set; }
     }
 }

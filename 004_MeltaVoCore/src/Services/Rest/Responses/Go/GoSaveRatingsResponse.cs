@@ -1,4 +1,3 @@
-using MeltaVo.Core.Model.Core;
 using MeltaVo.Core.Model.Entities;
 
 namespace MeltaVo.Core.Services.Rest.Responses.Go

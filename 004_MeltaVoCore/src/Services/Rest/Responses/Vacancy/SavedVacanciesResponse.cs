@@ -8,7 +8,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
     /// </summary>
     public class SavedVacanciesResponse : BaseResponse
     {
-        public List<VacancyItemJson> items { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyItemJson> items { get; set; }
 
         public SavedVacanciesResponse()
         {

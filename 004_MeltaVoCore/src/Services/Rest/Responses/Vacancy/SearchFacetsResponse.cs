@@ -8,7 +8,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
     /// </summary>
     public class SearchFacetsResponse : BaseResponse
     {
-        public List<SearchFacetJson> facets { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.SearchFacetJson> facets { get; set; }
 
         public SearchFacetsResponse()
         {

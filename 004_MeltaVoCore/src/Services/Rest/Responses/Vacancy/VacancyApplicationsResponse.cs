@@ -8,7 +8,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
     /// </summary>
     public class VacancyApplicationsResponse : BaseResponse
     {
-        public List<JobApplicationJson> applications { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.JobApplicationJson> applications { get; set; }
 
         public VacancyApplicationsResponse()
         {

@@ -13,7 +13,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
         public string email { get; set; }
         public string firstname { get; set; }
         public string phoneNumber { get; set; }
-        public List<JobApplicationJson> previousMotivations { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.JobApplicationJson> previousMotivations { get; set; }
 
         public VacancyCanApplyResponse()
         {

@@ -7,7 +7,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
     /// </summary>
     public class VacancyGetResponse : BaseResponse
     {
-        public VacancyItemJson vacancy { get; set; }
+        public MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyItemJson vacancy { get; set; }
 
         public VacancyGetResponse()
         {

@@ -13,7 +13,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
         [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
         public bool hasMore { get; set; }
         public string label { get; set; }
-        public List<VacancyItemJson> items { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyItemJson> items { get; set; }
 
         public VacancyPersonalizedResponse()
         {

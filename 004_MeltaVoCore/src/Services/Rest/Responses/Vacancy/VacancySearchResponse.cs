@@ -11,7 +11,7 @@ namespace MeltaVo.Core.Services.Rest.Responses.Vacancy
     {
         [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
         public int total { get; set; }
-        public List<VacancyItemJson> items { get; set; }
+        public List<MeltaVo.Core.Services.Rest.Model.Vacancy.VacancyItemJson> items { get; set; }
 
         public VacancySearchResponse()
         {

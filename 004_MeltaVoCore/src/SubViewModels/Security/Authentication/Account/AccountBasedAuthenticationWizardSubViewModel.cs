@@ -286,6 +286,14 @@ namespace MeltaVo.Core.SubViewModels.Security.Authentication.Account
             return mValidatedSuccessfully;
         }
 
+        /// <summary>
+        /// Wrong credentials while verifying: reported like any other failed service call.
+        /// </summary>
+        protected virtual void HandleVerificationCredentialsError()
+        {
+            _ = HandleErrorServiceResponse(ServiceStatus.WrongCredentials);
+        }
+
         private async Task HandleAccountLocked()
         {
             await MvxNavigationService.Navigate<AccountBlockedViewModel>();

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.ViewModels.Account.Interfaces;
 using MeltaVo.Core.ViewModels.Account;
 using MeltaVo.Core.ViewModels.SetupWizard;
 

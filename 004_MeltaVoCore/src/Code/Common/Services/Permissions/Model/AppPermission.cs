@@ -13,5 +13,9 @@ namespace MeltaVo.Core.Code.Common.Services.Permissions.Model
         Camera,
         CalendarRead,
         CalendarWrite,
+        Location,
+        Storage,
+        StorageWrite,
+        Calendar,
     }
 }

@@ -14,6 +14,8 @@ using MileFen.Core.Utils;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV;
 
+using AnalyticsEvents = MeltaVo.Core.Code.Common.AnalyticsEvents;
+
 /// <summary>
 /// Shown modally; closing goes through BackCommand, so the modal is dismissed rather than navigated
 /// back in the tab flow.

@@ -6,8 +6,9 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Services;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.Styles.Modals.ModalStyles;
+using static MileFen.Core.Resources.Styles.Modals.ModalStyles;
 using System.Threading.Tasks;
+using MeltaVo.Core.Code.Common.Services.Text;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign
 {
@@ -78,6 +79,17 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign
 
         public MvxObservableCollection<BankInfo> BankItems { get; } = new MvxObservableCollection<BankInfo>();
 
+        private MvxNotifyTask _loaderTask;
+
+        /// <summary>
+        /// The task that loads the banks; the view shows its loader while it runs.
+        /// </summary>
+        public MvxNotifyTask LoaderTask
+        {
+            get => _loaderTask;
+            private set => SetProperty(ref _loaderTask, value);
+        }
+
         public SignChangeBankModalViewModel(IOnboardingService onboardingService, IServiceErrorHandlingService serviceErrorHandlingService)
         {
             _onboardingService = onboardingService;
@@ -98,7 +110,8 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign
         {
             await base.Initialize();
             ShowBlockingLoader = true;
-            await _onboardingService.GetBanksAsync(GetBanksSuccess, GetBanksError);
+            LoaderTask = MvxNotifyTask.Create(() => _onboardingService.GetBanksAsync(GetBanksSuccess, GetBanksError));
+            await LoaderTask.Task;
         }
 
         private async Task GetBanksSuccess(System.Collections.Generic.List<BankInfo> bankInfos)

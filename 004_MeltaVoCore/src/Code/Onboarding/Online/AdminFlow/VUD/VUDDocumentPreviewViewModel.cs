@@ -17,6 +17,8 @@ using MeltaVo.Core.Services;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD;
 
+using AnalyticsEvents = MeltaVo.Core.Code.Common.AnalyticsEvents;
+
 /// <summary>
 /// Modal screen that fetches the tax declaration preview, caches it as a PDF and lets the user
 /// share it.

@@ -10,16 +10,12 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Colors;
-using MileFen.Core.Messages;
-using MileFen.Core.Messages.Messenger;
 using MileFen.Core.Models.Molecules.ActionMenus;
-using MileFen.Core.Models.Molecules.ListItems.TitleAndChevron;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Buttons;
 using MileFen.Core.Resources.Styles.Headers;
 using MileFen.Core.Resources.Styles.NavigationBars;
-using MileFen.Core.Resources.Styles.Texts;
 using MileFen.Core.Services.ActionMenus;
 using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Utils;
@@ -30,7 +26,6 @@ using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.Tabs;
-using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Registration.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Preboarding;
 using MeltaVo.Core.Model.Support;
@@ -38,6 +33,7 @@ using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Support;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.TabBar {
 
@@ -120,23 +116,23 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.TabBar {
         /// </summary>
         private static readonly Color _defaultFirstPageBackgroundColor =
             new OpcoOverrideColor(
-                solneriaColor: SolneriaColors.BrandPrimary,
-                defaultColor: ColorSets.Background,
-                prinoraColor: PrinoraColors.BrandPrimary1
+                SolneriaColors.BrandPrimary,
+                ColorSets.Background,
+                PrinoraColors.BrandPrimary1
             );
 
         private static readonly Color _defaultFirstHeaderBackgroundColor =
             new OpcoOverrideColor(
-                solneriaColor: SolneriaColors.BrandPrimary,
-                defaultColor: ColorSets.Background,
-                prinoraColor: PrinoraColors.BrandPrimary1
+                SolneriaColors.BrandPrimary,
+                ColorSets.Background,
+                PrinoraColors.BrandPrimary1
             );
 
         private static readonly Color _defaultFirstHeaderTextAndButtonTintColor =
             new OpcoOverrideColor(
-                solneriaColor: SolneriaColors.BrandTertiary,
-                defaultColor: RalrenorColors.UIGrey60,
-                prinoraColor: PrinoraColors.BrandPrimary2
+                SolneriaColors.BrandTertiary,
+                RalrenorColors.UIGrey60,
+                PrinoraColors.BrandPrimary2
             );
 
         private static readonly Color _defaultOtherHeaderBackgroundColor =

@@ -59,7 +59,7 @@ public class LBVApplyMultipleEmployerSubViewModel : BaseTabViewModel
             _mvxMessenger.Publish<OnlineOnboardingTabNavigationMessage>(new(this)
             {
                 NavigationType = OnlineOnboardingTabNavigationType.NextStep,
-            }, false);
+            });
         }
 
         return Task.CompletedTask;
@@ -81,7 +81,7 @@ public class LBVApplyMultipleEmployerSubViewModel : BaseTabViewModel
             {
                 NavigationType = OnlineOnboardingTabNavigationType.NextStep,
                 NavigateToType = typeof(LBVDateSelectionSubViewModel),
-            }, false);
+            });
         }
 
         return Task.CompletedTask;

@@ -51,7 +51,7 @@ public class LBVApplySubViewModel : BaseTabViewModel
         _mvxMessenger.Publish<OnlineOnboardingTabNavigationMessage>(new(this)
         {
             NavigationType = OnlineOnboardingTabNavigationType.NextStep,
-        }, false);
+        });
 
         return Task.CompletedTask;
     }
@@ -71,7 +71,7 @@ public class LBVApplySubViewModel : BaseTabViewModel
         {
             NavigationType = OnlineOnboardingTabNavigationType.NextStep,
             NavigateToType = typeof(LBVDateSelectionSubViewModel),
-        }, false);
+        });
 
         return Task.CompletedTask;
     }

@@ -6,7 +6,7 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using RgnColors = MileFen.Core.Resources.ColorSets.ColorSets;
 using Text = MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common;

@@ -5,7 +5,7 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using Text = MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;

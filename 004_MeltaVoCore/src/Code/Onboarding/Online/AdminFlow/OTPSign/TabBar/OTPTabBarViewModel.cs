@@ -10,9 +10,9 @@ using MileFen.Core.Services.ActionMenus;
 
 using MileFen.Core.Colors;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
-using MileFen.Core.Resources.Styles.Headers.HeaderStyle;
+using HeaderStyle = MileFen.Core.Resources.Styles.Headers.HeaderStyle;
 
 using MileFen.Core.Services.Dialogs;
 
@@ -20,13 +20,10 @@ using MileFen.Core.Utils;
 
 using MeltaVo.Core.Base.MvxMessages;
 
-using MeltaVo.Core.Code.Common.Services.ScreenNavigation;
-using AnalyticsEvents = MeltaVo.Core.Code.Common.Services.Analytics.AnalyticsEvents;
 using MvvmCross.Commands;
 using Newtonsoft.Json;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.TabBar;
-using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.QRCodeSign.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.OTPSign.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Preboarding;
@@ -35,7 +32,6 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Support;
 
 using AnalyticsComponentNameConstants = MeltaVo.Core.Code.Common.ScreenAnalytics;
 
@@ -47,8 +43,6 @@ using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.ViewModels.Support;
 using MeltaVo.Core.Utils;
 
-using static MeltaVo.Core.Code.Common.Text.TextConstants;
-using MileFen.Core.Resources.Styles.Elements.DividerStyle;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.OTPSign.TabBar
 {

@@ -8,7 +8,6 @@ using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Onboarding.Common;
-using MeltaVo.Core.Code.Onboarding.Common.AdminFlow.SignScreen;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.OTPSign.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.Common;

@@ -4,15 +4,14 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Extensions;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Models;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.Onboarding.Common.AdminFlow.SignScreen;
-using MeltaVo.Core.Code.Onboarding.Common.AdminFlow.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.OTPSign.Tabs
 {
@@ -37,7 +36,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.OTPSign.Tabs
 		/// <summary>
 		/// Only the Solneria brand uses the alternative layout; every other brand gets false.
 		/// </summary>
-		public bool IsAlternative => new OpcoOverrideBool(value_if_solneria: true, value_default: false, value_if_prinora: false);
+		public bool IsAlternative => new OpcoOverrideBool(true, false, false);
 		public IMvxAsyncCommand NextCommand => new MvxAsyncCommand(NavigateToNextAsync);
 
 		public SmsIntroductionSubViewModel(IMvxMessenger messenger)

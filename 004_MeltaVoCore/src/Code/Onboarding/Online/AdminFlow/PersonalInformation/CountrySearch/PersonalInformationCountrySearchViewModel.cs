@@ -8,6 +8,7 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
 using MeltaVo.Core.Code.Common;
+using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.Services.Toast;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Services;
@@ -35,13 +36,13 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Coun
 
         private PersonalInformationCountrySearchNavigationParameter _navigationParameter;
 
-        public string ScreenTitle => TextService.Get("onboarding.personalinformation.country.header.title", Common.Services.Text.TextType.Title);
+        public string ScreenTitle => TextService.Get("onboarding.personalinformation.country.header.title", TextType.Title);
 
-        public string GeneralErrorText => TextService.Get("service.generalerror.label", Common.Services.Text.TextType.Label);
+        public string GeneralErrorText => TextService.Get("service.generalerror.label", TextType.Label);
 
-        public string LocationHintText => TextService.Get("personalinformationcountrysearch.locationsearch.location.hint.label", Common.Services.Text.TextType.Label);
+        public string LocationHintText => TextService.Get("personalinformationcountrysearch.locationsearch.location.hint.label", TextType.Label);
 
-        public string InvalidLocationText => TextService.Get("onboarding.personalinformation.country.inputfield.error.label", Common.Services.Text.TextType.Label);
+        public string InvalidLocationText => TextService.Get("onboarding.personalinformation.country.inputfield.error.label", TextType.Label);
         public string ImageResourceClose => "basic_close";
         public string ImageResourceLocation => "basic_close";
 
@@ -92,7 +93,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Coun
             get
             {
                 MvxObservableCollection<CountrySuggestion> countryList = new MvxObservableCollection<CountrySuggestion>();
-                countryList.Add(new CountrySuggestion(TextService.Get("onboarding.personalinformation.countrysuggestion.title", Common.Services.Text.TextType.Title), true));
+                countryList.Add(new CountrySuggestion(TextService.Get("onboarding.personalinformation.countrysuggestion.title", TextType.Title), true));
                 countryList.Add(new CountrySuggestion("Nederland", false));
                 countryList.Add(new CountrySuggestion("Duitsland", false));
                 countryList.Add(new CountrySuggestion("België", false));

@@ -11,7 +11,7 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Models.Molecules.ActionMenus;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.ActionMenus;
 using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Utils;
@@ -31,6 +31,7 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Support;
 using static MeltaVo.Core.Code.Common.ScreenAnalytics;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.TabBar
 {

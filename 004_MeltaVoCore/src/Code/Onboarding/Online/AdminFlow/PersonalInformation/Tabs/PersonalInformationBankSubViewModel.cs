@@ -11,7 +11,6 @@ using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Messages;
-using MeltaVo.Core.Services.Analytics;
 using MeltaVo.Core.Utils;
 using MileFen.Core.Enums;
 using IbanNet;

@@ -165,9 +165,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
         /// others use the subtle body-text colour.
         /// </summary>
         public Color TextColorLabelTextFields => new OpcoOverrideColor(
-            color: ColorSets.SubtleBodyText,
-            RALRENORColor: MileFen.Core.Resources.OpcoColors.RalrenorColors.UIGrey60,
-            SASColor: ColorSets.SubtleBodyText);
+            ColorSets.SubtleBodyText,
+            MileFen.Core.Resources.OpcoColors.RalrenorColors.UIGrey60,
+            ColorSets.SubtleBodyText);
 
         #endregion
 
@@ -230,24 +230,24 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             ShowBlockingLoader = true;
 
             await _onboardingService.GetAdminContactAsync(
-                successCallback: OnGetAdminContactSuccess,
-                failCallback: OnGetAdminContactFailure);
+                onSuccessAsync: OnGetAdminContactSuccess,
+                onFailureAsync: OnGetAdminContactFailure);
 
             await _onboardingService.GetAdminAddressAsync(
-                successCallback: OnGetAdminAddressSuccess,
-                failCallback: OnGetAdminAddressFailure);
+                onSuccessAsync: OnGetAdminAddressSuccess,
+                onFailureAsync: OnGetAdminAddressFailure);
 
             await _onboardingService.GetAdminBankAsync(
-                successCallback: OnGetAdminBankSuccess,
-                failCallback: OnGetAdminBankFailure);
+                onSuccessAsync: OnGetAdminBankSuccess,
+                onFailureAsync: OnGetAdminBankFailure);
 
             await _onboardingService.GetAdminSroiAsync(
-                successCallback: OnGetAdminSRIOSucces,
-                failCallback: OnGetAdminSRIOFailure);
+                onSuccessAsync: OnGetAdminSRIOSucces,
+                onFailureAsync: OnGetAdminSRIOFailure);
 
             await _onboardingService.GetAdminProfileAsync(
-                successCallback: OnGetAdminProfileSuccess,
-                failCallback: OnGetAdminProfileFailure);
+                onSuccessAsync: OnGetAdminProfileSuccess,
+                onFailureAsync: OnGetAdminProfileFailure);
         }
 
         private Task OnGetAdminContactSuccess(AdminContact adminContact)
@@ -384,7 +384,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
         private Task ExecuteButtonBackClickedCommandAsync()
         {
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationContactSubViewModel)
@@ -402,13 +402,12 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
 
             //Analytics
             AnalyticsUtils.SendOnboardingStep(AnalyticsComponentName, "4.7",
-                stepFlowName: AnalyticsEvents.value_step_flow_name_personal_information,
-                dataLength: null);
+                stepFlowName: AnalyticsEvents.value_step_flow_name_personal_information);
 
             await _onboardingService.SubmitAdminStepAsync(
-                submitType: AdminSubmitType.PersonalInformation,
-                successCallback: OnSubmitAdminStepSuccess,
-                failCallback: OnSubmitAdminStepFailure);
+                adminSubmitType: AdminSubmitType.PersonalInformation,
+                onSuccessAsync: OnSubmitAdminStepSuccess,
+                onFailureAsync: OnSubmitAdminStepFailure);
         }
 
         /// <summary>
@@ -423,7 +422,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             });
 
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationProfileSubViewModel)
@@ -440,7 +439,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             });
 
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationContactSubViewModel)
@@ -457,7 +456,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             });
 
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationAddressSubViewModel)
@@ -474,7 +473,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             });
 
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationBankSubViewModel)
@@ -491,7 +490,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             });
 
             _mvxMessenger.Publish(
-                message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                message: new OnlineOnboardingTabNavigationMessage(this)
                 {
                     NavigationType = OnlineOnboardingTabNavigationType.PreviousStep,
                     PreviousStepToNavigateTo = typeof(PersonalInformationSROISubViewModel)
@@ -510,7 +509,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             if (adminSubmitResult == AdminSubmitResult.Success)
             {
                 _mvxMessenger.Publish(
-                    message: new OnlineOnboardingTabNavigationMessage(publisher: this)
+                    message: new OnlineOnboardingTabNavigationMessage(this)
                     {
                         NavigationType = OnlineOnboardingTabNavigationType.Finish
                     });

@@ -8,7 +8,7 @@ using MvvmCross.ViewModels;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Environment;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
@@ -20,6 +20,7 @@ using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 
 using MeltaVo.Core.Messages;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
 
@@ -297,7 +298,7 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
             {
                 // The logged value is the enum name of the saved position, and navigation to the
                 // next step is published only from the success callback.
-                AnalyticsUtils.SendOnboardingStep(AnalyticsComponentName, AnalyticsPositions.AdminSROISubStep, AnalyticsEvents.value_step_flow_name_personal_information, _adminSroi?.IncomePosition.ToString());
+                AnalyticsUtils.SendOnboardingStep(AnalyticsComponentName, "4.6", AnalyticsEvents.value_step_flow_name_personal_information, _adminSroi?.IncomePosition.ToString());
                 _mvxMessenger.Publish(new OnlineOnboardingTabNavigationMessage(this) { NavigationType = OnlineOnboardingTabNavigationType.NextStep });
                 return Task.CompletedTask;
             },

@@ -13,9 +13,9 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Models.Molecules.ActionMenus;
 using MileFen.Core.Resources;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
-using MileFen.Core.Resources.Styles.Headers.HeaderStyle;
-using MileFen.Core.Resources.Styles.NavigationBars.NavigationBarStyles;
+using static MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.Styles.Headers.HeaderStyle;
+using static MileFen.Core.Resources.Styles.NavigationBars.NavigationBarStyles;
 using MileFen.Core.Services.ActionMenus;
 using MileFen.Core.Services.Dialogs;
 using MileFen.Core.Utils;
@@ -48,39 +48,39 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
         /// </summary>
         public Rectangle CoordinatesAndSizeTriggeringView = new Rectangle(100, 100, 30, 30);
 
-        private static readonly Color _defaultPageBackgroundColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.BrandPrimary
-            , OpcoSpecific: ColorSets.Background
-            , OpcoOther: PrinoraColors.BrandPrimary1);
+        private static readonly Color _defaultPageBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandPrimary
+            , ColorSets.Background
+            , PrinoraColors.BrandPrimary1);
 
-        private static readonly Color _defaultFirstHeaderBackgroundColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.BrandPrimary
-            , OpcoSpecific: ColorSets.Background
-            , OpcoOther: PrinoraColors.BrandPrimary1);
+        private static readonly Color _defaultFirstHeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandPrimary
+            , ColorSets.Background
+            , PrinoraColors.BrandPrimary1);
 
-        private static readonly Color _defaultFirstHeaderTextAndButtonTintColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.BrandTertiary
-            , OpcoSpecific: NavigationBarStyle.TextAndButtonTintColor
-            , OpcoOther: PrinoraColors.BrandPrimary2);
+        private static readonly Color _defaultFirstHeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary
+            , NavigationBarStyle.TextAndButtonTintColor
+            , PrinoraColors.BrandPrimary2);
 
-        private static readonly Color _defaultOtherHeaderBackgroundColor = new OpcoOverrideColor(OpcoMain: BaseHeaderStyle.BackgroundColor
-            , OpcoSpecific: ColorSets.Background
-            , OpcoOther: BaseHeaderStyle.BackgroundColor);
+        private static readonly Color _defaultOtherHeaderBackgroundColor = new OpcoOverrideColor(BaseHeaderStyle.BackgroundColor
+            , ColorSets.Background
+            , BaseHeaderStyle.BackgroundColor);
 
         private static readonly Color _defaultOtherHeaderTextAndButtonTintColor = NavigationBarStyle.TextAndButtonTintColor;
 
-        private static readonly Color _defaultFirstHeaderEndBackroundColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.BrandPrimary
-            , OpcoSpecific: RalrenorColors.UIWhite
-            , OpcoOther: BaseHeaderStyle.BackgroundColor);
+        private static readonly Color _defaultFirstHeaderEndBackroundColor = new OpcoOverrideColor(SolneriaColors.BrandPrimary
+            , RalrenorColors.UIWhite
+            , BaseHeaderStyle.BackgroundColor);
 
-        private static readonly Color _defaultHeaderEndBackroundColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.BrandTertiary
-           , OpcoSpecific: RalrenorColors.UIWhite
-           , OpcoOther: BaseHeaderStyle.BackgroundColor);
+        private static readonly Color _defaultHeaderEndBackroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary
+           , RalrenorColors.UIWhite
+           , BaseHeaderStyle.BackgroundColor);
 
-        private static readonly Color _defaultFirstDividerColor = new OpcoOverrideColor(OpcoMain: SolneriaColors.UIWhite
-            , OpcoSpecific: RalrenorColors.UIGrey30
-            , OpcoOther: Color.Empty);
+        private static readonly Color _defaultFirstDividerColor = new OpcoOverrideColor(SolneriaColors.UIWhite
+            , RalrenorColors.UIGrey30
+            , Color.Empty);
 
-        private static readonly Color _defaultDividerColor = new OpcoOverrideColor(OpcoMain: NavigationBarStyle.TextAndButtonTintColor
-            , OpcoSpecific: RalrenorColors.UIGrey30
-            , OpcoOther: Color.Empty);
+        private static readonly Color _defaultDividerColor = new OpcoOverrideColor(NavigationBarStyle.TextAndButtonTintColor
+            , RalrenorColors.UIGrey30
+            , Color.Empty);
 
         private readonly IDialogService _dialogService;
         private readonly IActionMenuService _actionMenuService;
@@ -126,9 +126,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
 
         public string ActionMenuCloseText => TextService.Format(Messages.Messages.actions_menu_close_action, TextType.Action);
 
-        public string ImageResourceClose => nameof(Welcome.Resources.ImageResources.basic_close);
+        public string ImageResourceClose => "basic_close";
 
-        public string ImageResourceHelp => nameof(Welcome.Resources.ImageResources.basic_help);
+        public string ImageResourceHelp => "basic_help";
 
         /// <summary>
         /// Each run replaces LoadingQuickSupportTask, so the view can bind to the state of the
@@ -587,15 +587,15 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
         public async Task OnFinishWithWarning()
         {
             await _dialogService.ShowDoubleButtonDialog(
-                settings: new DialogSettings
+                dialogSettings: new DialogSettings
                 {
                     TitleText = TextService.Format(Messages.Messages.onboarding_online_dialog_close_title, TextType.Title),
                     BodyText = TextService.Format(Messages.Messages.onboarding_online_administration_close_body, TextType.Title),
                     PositiveButtonText = TextService.Format(Messages.Messages.onboarding_online_administration_close_confirm, TextType.Title),
                     NegativeButtonText = TextService.Format(Messages.Messages.onboarding_online_administration_close_cancel, TextType.Title)
                 }
-                , positiveButtonAction: OnFinishConfirmed
-                , negativeButtonAction: OnFinishCancelled);
+                , buttonPositiveClickedAction: OnFinishConfirmed
+                , buttonNegativeClickedAction: OnFinishCancelled);
         }
 
         /// <summary>
@@ -622,7 +622,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
             else if (index == Tabs.IndexOf(typeof(SignIdinExplanationViewModel)))
             {
                 // The divider stays hidden for two brands and shows for the third.
-                HideDivider = new OpcoOverrideBool(OpcoMain: true, OpcoSpecific: true, OpcoOther: false);
+                HideDivider = new OpcoOverrideBool(true, true, false);
                 PageBackgroundColor = ColorSets.Background;
                 HeaderBackgroundColor = _defaultOtherHeaderBackgroundColor;
                 HeaderTextAndButtonTintColor = _defaultOtherHeaderTextAndButtonTintColor;
@@ -632,7 +632,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
             }
             else if (index == Tabs.IndexOf(typeof(SignBankSelectionViewModel)))
             {
-                HideDivider = new OpcoOverrideBool(OpcoMain: true, OpcoSpecific: true, OpcoOther: false);
+                HideDivider = new OpcoOverrideBool(true, true, false);
                 PageBackgroundColor = ColorSets.Background;
                 HeaderBackgroundColor = _defaultOtherHeaderBackgroundColor;
                 HeaderTextAndButtonTintColor = _defaultOtherHeaderTextAndButtonTintColor;
@@ -641,7 +641,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
             }
             else if (index == Tabs.IndexOf(typeof(SignBankLoginPossibilityViewModel)))
             {
-                HideDivider = new OpcoOverrideBool(OpcoMain: true, OpcoSpecific: true, OpcoOther: false);
+                HideDivider = new OpcoOverrideBool(true, true, false);
                 PageBackgroundColor = ColorSets.Background;
                 HeaderBackgroundColor = _defaultOtherHeaderBackgroundColor;
                 HeaderTextAndButtonTintColor = _defaultOtherHeaderTextAndButtonTintColor;
@@ -650,7 +650,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
             }
             else if (index == Tabs.IndexOf(typeof(SignFinishSubViewModel)))
             {
-                HideDivider = new OpcoOverrideBool(OpcoMain: true, OpcoSpecific: true, OpcoOther: false);
+                HideDivider = new OpcoOverrideBool(true, true, false);
                 PageBackgroundColor = ColorSets.Background;
                 HeaderBackgroundColor = _defaultOtherHeaderBackgroundColor;
                 HeaderTextAndButtonTintColor = _defaultOtherHeaderTextAndButtonTintColor;
@@ -829,7 +829,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.TabBar
             SendAnalytics(AnalyticsEvents.event_tap_onboarding_help_menu);
 
             _actionMenuService.ShowActionMenu(
-                triggeringViewAnchorRect: CoordinatesAndSizeTriggeringView,
+                coordinatesAndSizeTriggeringView: CoordinatesAndSizeTriggeringView,
                 actionMenuItems: ActionMenuItems);
 
             return Task.CompletedTask;

@@ -7,7 +7,7 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.Dialogs;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;

@@ -42,7 +42,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign.Tabs
         /// Picks the image per opco, with a fallback name, because no bank is known yet at this
         /// point.
         /// </summary>
-        public string ImageResourceBank => new OpcoOverrideString("bank_unknown_alternative", "bank_unknown");
+        public string ImageResourceBank => new OpcoOverrideString("bank_unknown_alternative", "bank_unknown", "bank_unknown_alternative");
         public string ImageResourceBankEquation => "bank_sign_equation";
 
         public Color BulletUsedImageTintColor => ColorSets.Positive;

@@ -11,7 +11,7 @@ using MeltaVo.Core.Messages;
 using MeltaVo.Core.Code.Common.Models;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Utils;
 using System.Threading.Tasks;
 using MvvmCross.Plugin.Messenger;

@@ -9,10 +9,9 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Common.Resources.Fonts;
 using MileFen.Core.Models.Molecules.ActionMenus;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.Headers;
 using MileFen.Core.Resources.Styles.NavigationBars;
 using MileFen.Core.Services.ActionMenus;
@@ -34,6 +33,7 @@ using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Support;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
 

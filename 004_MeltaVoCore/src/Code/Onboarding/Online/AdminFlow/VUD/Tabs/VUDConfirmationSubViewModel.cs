@@ -7,16 +7,16 @@ using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
-using MeltaVo.Core.Code.Regulatory;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
+using MeltaVo.Core.Code.Common.Services.Text;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.Tabs;
 

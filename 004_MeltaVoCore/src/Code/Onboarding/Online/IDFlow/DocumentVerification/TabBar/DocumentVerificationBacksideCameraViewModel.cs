@@ -5,9 +5,8 @@ using System.Drawing;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
-using MileFen.Core.Common.Extensions;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ImageService;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -16,6 +15,7 @@ using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 {

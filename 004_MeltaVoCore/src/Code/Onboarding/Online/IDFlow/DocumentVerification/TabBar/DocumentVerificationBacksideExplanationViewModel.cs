@@ -1,10 +1,9 @@
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
-using MileFen.Core.Common.Extensions;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Onboarding.Online.Common;

@@ -3,10 +3,9 @@ using System.IO;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
-using MileFen.Core.Common.Extensions;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -17,7 +16,6 @@ using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
-using MeltaVo.Core.Services.Restful.Responses.OnboardingResponses;
 using MeltaVo.Core.Utils;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
@@ -187,7 +185,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
             FileSizeUtils.CompressImageResult imageResizeResult =
                 FileSizeUtils.CompressImage(FilePathPhoto!, identificationFileRequirement.MaxSize);
 
-            if (imageResizeResult.Result == FileSizeUtils.DisplayImageResult.Success && imageResizeResult.CompressedMemoryStream != null)
+            if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.SuccessfullyCompressedIfNeeded && imageResizeResult.CompressedMemoryStream != null)
             {
                 // The compressed photo is cached under its own name, so the reviewed photo on disk
                 // is left unchanged.

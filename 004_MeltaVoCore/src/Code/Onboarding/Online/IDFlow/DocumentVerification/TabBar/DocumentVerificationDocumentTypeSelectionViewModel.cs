@@ -9,7 +9,7 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -23,7 +23,6 @@ using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
-using MeltaVo.Core.Utils.Analytics;
 using MeltaVo.Core.ViewModels.Support;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ImageService;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -32,7 +32,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 		/// Anything other than PassportOnly falls back to the identity card wording, so new
 		/// document types would read as an ID card.
 		/// </summary>
-		private string _documentTypeText => (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.PassportOnly) ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text);
+		private string _documentTypeText => (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport) ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text);
 
 		public Color TextTintTextFieldColor
         {

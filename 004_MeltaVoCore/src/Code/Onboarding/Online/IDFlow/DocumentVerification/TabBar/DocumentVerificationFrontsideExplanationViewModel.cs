@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Permissions;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -30,7 +30,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 		private string _animationResource;
 		private bool _isButtonDisabled;
 		
-		private string _documentTypeText => (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.PassportOnly) ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text);
+		private string _documentTypeText => (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport) ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text);
 
 		public string BodyText
 		{
@@ -83,11 +83,11 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 			BodyText = TextService.Format(Messages.Messages.onboarding_online_identification_uploadidentity_front_explain_body, TextType.Body, _documentTypeText);
 			// The static image and the animation use different resource names for the same
 			// document type; keep both pairs in step.
-			ImageResource = (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.PassportOnly) ? "passport_explanation_front" : "id_explanation_front";
+			ImageResource = (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport) ? "passport_explanation_front" : "id_explanation_front";
 
 			// Always show animation when viewing the screen
 			AnimationState = AnimationViewState.ShowingAnimationLoop;
-			AnimationResource = (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.PassportOnly) ? "passport_front_explanation" : "id_front_explanation";
+			AnimationResource = (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport) ? "passport_front_explanation" : "id_front_explanation";
 		}
 		
 		public override string GetAnalyticsComponentName() { return AnalyticsComponentName; }

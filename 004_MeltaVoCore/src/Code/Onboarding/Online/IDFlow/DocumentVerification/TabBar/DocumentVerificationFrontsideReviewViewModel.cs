@@ -38,7 +38,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
         private string _imageResource;
         private string _filePathPhoto;
         private bool _showBlockingLoader;
-        private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.Passport ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text, TextType.Default) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text, TextType.Default);
+        private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport ? TextService.Format(Messages.Messages.onboarding_online_identification_passport_text, TextType.Default) : TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text, TextType.Default);
         private string _imageSizeTooSmallText => TextService.Format(Messages.Messages.onboarding_online_identification_filerequirement_error_filetoosmall_label, TextType.Label);
         private string _imageSizeTooLargeText => TextService.Format(Messages.Messages.onboarding_online_identification_filerequirement_error_filetoobig_label, TextType.Label);
         private string _invalidMimeTypeText => TextService.Format(Messages.Messages.onboarding_online_identification_filerequirement_error_invalidmimetype_label, TextType.Label);
@@ -68,7 +68,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
         public override void TabAppeared()
         {
             base.TabAppeared();
-            ImageResource = OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.Passport ? "passport_review" : "id_review";
+            ImageResource = OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport ? "passport_review" : "id_review";
             ShowBlockingLoader = true;
             // The path is read from the tab bar's static field on every appearance, so a retaken
             // photo is picked up when the tab is shown again.
@@ -150,7 +150,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 
             // compress file if possible
             var imageResizeResult = FileSizeUtils.CompressImage(FilePathPhoto, identificationFileRequirement.MaxSize);
-            if (imageResizeResult.Result == FileSizeUtils.CompressImageResultType.Success && imageResizeResult.CompressedMemoryStream != null)
+            if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.SuccessfullyCompressedIfNeeded && imageResizeResult.CompressedMemoryStream != null)
             {
                 // upload file from memory
                 var filePathCompressedImage = await OnlineOnboardingFileCacheUtils.GetFilePathForStream(imageResizeResult.CompressedMemoryStream, "compressedvoorkant.png");
@@ -262,13 +262,13 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
         private async Task OnSubmitIdentificationStepFailure(MeltaVo.Core.Services.ServiceStatus serviceStatus)
         {
             ShowBlockingLoader = false;
-            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(MeltaVo.Core.Code.Onboarding.Common.IOnboardingServiceAPI.SubmitIdentificationStepAsync)); }, true);
+            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.SubmitIdentificationStepAsync)); }, true);
         }
 
         private async Task OnUploadIdentificationFileFailure(MeltaVo.Core.Services.ServiceStatus serviceStatus, string _)
         {
             ShowBlockingLoader = false;
-            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(MeltaVo.Core.Code.Onboarding.Common.IOnboardingServiceAPI.UploadIdentificationFileAsync)); }, true);
+            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.UploadIdentificationFileAsync)); }, true);
         }
 
         /// <summary>

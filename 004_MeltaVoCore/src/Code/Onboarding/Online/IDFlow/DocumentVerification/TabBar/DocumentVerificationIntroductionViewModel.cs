@@ -11,7 +11,7 @@ using MeltaVo.Core.Utils;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Services.Dialogs;
 using System.Drawing;
 

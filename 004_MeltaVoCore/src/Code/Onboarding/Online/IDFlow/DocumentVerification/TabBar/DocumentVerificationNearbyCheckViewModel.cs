@@ -28,7 +28,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
         private readonly IServiceErrorHandlingService _serviceErrorHandlingService;
         private OnboardingProcessInfo _onboardingProcessInfo;
         private string _bodyText;
-        private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == OnlineOnboardingOverviewViewModel.IdentificationDocumentType.Passport ?
+        private string _documentTypeText => OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.Passport ?
                                           TextService.Format(Messages.Messages.onboarding_online_identification_passport_text, TextType.Default) :
                                           TextService.Format(Messages.Messages.onboarding_online_identification_identitycard_text, TextType.Default);
         /// <summary>
@@ -93,7 +93,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
             // The stored info is not cleared here, so a failure after an earlier success keeps the
             // earlier remaining text instead of the fallback.
             SetBodyRemainingText();
-            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingServiceAPI.GetOnboardingInfoAsync)); }, true);
+            await InvokeOnMainThreadAsync(async () => { await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.GetOnboardingInfoAsync)); }, true);
         }
 
         private void SetBodyRemainingText()

@@ -12,7 +12,7 @@ using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Models.Molecules.ActionMenus;
 using MileFen.Core.Resources;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.ColorSets;
 using MileFen.Core.Resources.Styles.Headers;
 using MileFen.Core.Resources.Styles.NavigationBars;
@@ -22,12 +22,10 @@ using MileFen.Core.Utils;
 using MeltaVo.Core.Base.MvxMessages;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
-using MeltaVo.Core.Code.Common.Services.ScreenPresentation;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Common.TabBar.Messages;
 using MeltaVo.Core.Code.Home;
-using MeltaVo.Core.Code.Onboarding.Offline;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
@@ -39,6 +37,7 @@ using MeltaVo.Core.ViewModels.Support;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Common.Services;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 {

@@ -4,17 +4,16 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
-using MeltaVo.Core.Code.Services;
-using MeltaVo.Core.Code.Services.InputValidation;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Utils;
 using Color = System.Drawing.Color;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
 {

@@ -4,7 +4,7 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -12,12 +12,11 @@ using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
-using MeltaVo.Core.Code.Services;
-using MeltaVo.Core.Code.Services.InputValidation;
 using MeltaVo.Core.Messages;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 using Color = System.Drawing.Color;
+using OpcoColors = MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
 {

@@ -12,10 +12,8 @@ using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Messages;
-using MeltaVo.Core.Pages;
 using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.TabBar;
-using MeltaVo.Core.ServiceProvider;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 
@@ -173,7 +171,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
             
             await InvokeOnMainThreadAsync(async () =>
             {
-                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(OnlineOnboardingServiceProvider.GetIdentificationFileDataAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.GetIdentificationFileDataAsync));
             }, true);
         }
         

@@ -14,7 +14,6 @@ using MeltaVo.Core.Code.Common.Services.ServiceErrorHandling;
 using MeltaVo.Core.Code.Common.Streams;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.TabBar;
-using MeltaVo.Core.ServiceProvider;
 using MeltaVo.Core.Services;
 using MeltaVo.Core.Utils;
 
@@ -231,7 +230,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
             var imageResizeResult = FileSizeUtils.CompressImage(FilePathSelfie, identificationFileRequirement.MaxSize);
             // Both a Success result and a stream are needed. Anything else falls through to the
             // too-large toast.
-            if (imageResizeResult.Result == CompressImageResult.Success && imageResizeResult.CompressedMemoryStream != null)
+            if (imageResizeResult.Result == FileSizeUtils.ImageResizeResult.SuccessfullyCompressedIfNeeded && imageResizeResult.CompressedMemoryStream != null)
             {
                 //Store the compressed image to cache
                 var filePathCompressedImage = await OnlineOnboardingFileCacheUtils.GetFilePathForStream(imageResizeResult.CompressedMemoryStream, "compressedselfie.png");
@@ -334,7 +333,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
             
             await InvokeOnMainThreadAsync(async () =>
             {
-                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(OnlineOnboardingServiceProvider.UploadIdentificationFileAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.UploadIdentificationFileAsync));
             }, true);
         }
 
@@ -364,7 +363,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
             
             await InvokeOnMainThreadAsync(async () =>
             {
-                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(OnlineOnboardingServiceProvider.SubmitIdentificationStepAsync));
+                await _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus, nameof(IOnboardingService.SubmitIdentificationStepAsync));
             }, true);
         }
         #endregion

@@ -1,0 +1,437 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading.Tasks;
+using MvvmCross.Commands;
+using MvvmCross.Plugin.Messenger;
+using MileFen.Core.Colors;
+using MileFen.Core.Common.Models;
+using MileFen.Core.Models.Molecules.FlyoutMenus;
+using static MileFen.Core.Resources.OpcoColors;
+using MeltaVo.Core.Code.Account;
+using MeltaVo.Core.Code.Account.CreateAccount;
+using MeltaVo.Core.Code.Common;
+using MeltaVo.Core.Code.Common.Services.Text;
+using MeltaVo.Core.Code.Home;
+using MeltaVo.Core.Code.Inbox.Common;
+using MeltaVo.Core.Code.Inbox.Common.InboxService;
+using MeltaVo.Core.Code.Inbox.InboxTabBar;
+using MeltaVo.Core.Code.Inbox.InboxTabs;
+using MeltaVo.Core.Code.Main.Messages;
+using MeltaVo.Core.Services;
+using MeltaVo.Core.Services.MvxPubslishes;
+using MeltaVo.Core.Utils;
+
+namespace MeltaVo.Core.Code.Main
+{
+    /// <summary>
+    /// Host of every main-screen fragment (bound by MainActivity): header, tab bar (0 menu, 1 home,
+    /// 2 inbox) and flyout menu. The hosted sub view models drive the header through the
+    /// MainViewModelChange* messages.
+    /// </summary>
+    public class MainViewModel : BaseViewModel
+    {
+        public static string AnalyticsComponentName => ScreenAnalytics.Main;
+
+        private const int TabIndexMenu = 0;
+        private const int TabIndexHome = 1;
+        private const int TabIndexInbox = 2;
+
+        private readonly IMvxMessenger _messenger;
+        private readonly IUserService _userService;
+        private readonly IInboxService _inboxService;
+        private readonly List<MvxSubscriptionToken> _tokens = new List<MvxSubscriptionToken>();
+        private FlyoutMenuItemsHelper _flyoutMenuItemsHelper;
+        private bool _isUpdatingBadgeCount;
+
+        private readonly Color _defaultHeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
+        private readonly Color _defaultHeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
+
+        public MainViewModel(IMvxMessenger messenger, IUserService userService, IInboxService inboxService)
+        {
+            _messenger = messenger;
+            _userService = userService;
+            _inboxService = inboxService;
+
+            _headerBackgroundColor = _defaultHeaderBackgroundColor;
+            _headerTextAndButtonTintColor = _defaultHeaderTextAndButtonTintColor;
+            _isDividerHidden = new OpcoOverrideBool(false, true, false);
+
+            TabBarButtonClickedCommand = new MvxAsyncCommand<int>(ExecuteTabBarButtonClickedAsync);
+            SubViewChangedThroughBackButtonClickCommand = new MvxAsyncCommand(ExecuteSubViewChangedThroughBackButtonClickAsync);
+            CreateAccountButtonCommand = new MvxAsyncCommand(() => CloseFlyoutAndNavigateAsync(() => NavigationService.Navigate<CreateAccountFormViewModel>()));
+            LoginButtonCommand = new MvxAsyncCommand(() => CloseFlyoutAndNavigateAsync(() => NavigationService.Navigate<LoginViewModel, LoginNavigationParameter>(new LoginNavigationParameter { CanGoBack = true })));
+        }
+
+        public override string GetAnalyticsComponentName() => AnalyticsComponentName;
+
+        #region Header
+
+        private string _headerTitle;
+        public string HeaderTitle
+        {
+            get => _headerTitle;
+            set => SetProperty(ref _headerTitle, value);
+        }
+
+        private Color _headerBackgroundColor;
+        public Color HeaderBackgroundColor
+        {
+            get => _headerBackgroundColor;
+            set => SetProperty(ref _headerBackgroundColor, value);
+        }
+
+        private Color _headerTextAndButtonTintColor;
+        public Color HeaderTextAndButtonTintColor
+        {
+            get => _headerTextAndButtonTintColor;
+            set => SetProperty(ref _headerTextAndButtonTintColor, value);
+        }
+
+        private bool _isDividerHidden;
+        public bool IsDividerHidden
+        {
+            get => _isDividerHidden;
+            set => SetProperty(ref _isDividerHidden, value);
+        }
+
+        private Color _endBackgroundColor = Color.Empty;
+        public Color EndBackgroundColor
+        {
+            get => _endBackgroundColor;
+            set => SetProperty(ref _endBackgroundColor, value);
+        }
+
+        private RgnGradientColor _gradientBackgroundColor;
+        public RgnGradientColor GradientBackgroundColor
+        {
+            get => _gradientBackgroundColor;
+            set => SetProperty(ref _gradientBackgroundColor, value);
+        }
+
+        private bool _hasScrollabelDivider;
+        public bool HasScrollabelDivider
+        {
+            get => _hasScrollabelDivider;
+            set => SetProperty(ref _hasScrollabelDivider, value);
+        }
+
+        private string _imageResourceBack = string.Empty;
+        public override string ImageResourceBack => _imageResourceBack;
+
+        private string _firstRightImageButtonResource = string.Empty;
+        public string FirstRightImageButtonResource
+        {
+            get => _firstRightImageButtonResource;
+            set => SetProperty(ref _firstRightImageButtonResource, value);
+        }
+
+        private string _secondRightImageButtonResource = string.Empty;
+        public string SecondRightImageButtonResource
+        {
+            get => _secondRightImageButtonResource;
+            set => SetProperty(ref _secondRightImageButtonResource, value);
+        }
+
+        private IMvxAsyncCommand _firstRightImageButtonClickCommand;
+        public IMvxAsyncCommand FirstRightImageButtonClickCommand
+        {
+            get => _firstRightImageButtonClickCommand;
+            set => SetProperty(ref _firstRightImageButtonClickCommand, value);
+        }
+
+        private IMvxAsyncCommand _secondRightImageButtonClickCommand;
+        public IMvxAsyncCommand SecondRightImageButtonClickCommand
+        {
+            get => _secondRightImageButtonClickCommand;
+            set => SetProperty(ref _secondRightImageButtonClickCommand, value);
+        }
+
+        #endregion
+
+        #region Tab bar
+
+        public string TabBarItemMenuResource => "basic_menu";
+        public string TabBarItemBarHomeResource => "basic_home";
+        public string TabBarItemInboxResource => "basic_inbox";
+
+        public string TabBarItemMenuTitle => TextService.Format(Core.Messages.Messages.main_tabitem_menu_action, TextType.Action);
+        public string TabBarItemHomeTitle => TextService.Format(Core.Messages.Messages.main_tabitem_home_action, TextType.Action);
+        public string TabBarItemInboxTitle => TextService.Format(Core.Messages.Messages.main_tabitem_inbox_action, TextType.Action);
+
+        private int _tabBarCurrentIndex = TabIndexHome;
+        public int TabBarCurrentIndex
+        {
+            get => _tabBarCurrentIndex;
+            set => SetProperty(ref _tabBarCurrentIndex, value);
+        }
+
+        private int _badgeCount;
+        public int BadgeCount
+        {
+            get => _badgeCount;
+            set
+            {
+                SetProperty(ref _badgeCount, value);
+                RaisePropertyChanged(() => IsBadgeCountVisible);
+            }
+        }
+
+        public bool IsBadgeCountVisible => BadgeCount > 0;
+
+        /// <summary>
+        /// Only a fully registered user has an inbox.
+        /// </summary>
+        public bool IsInboxHidden => !_userService.HasFullyRegisteredUser();
+
+        public IMvxAsyncCommand<int> TabBarButtonClickedCommand { get; }
+
+        public IMvxAsyncCommand SubViewChangedThroughBackButtonClickCommand { get; }
+
+        public bool IsMainViewModelVisible { get; set; }
+
+        #endregion
+
+        #region Flyout menu
+
+        private bool _isFlyoutMenuVisible;
+        public bool IsFlyoutMenuVisible
+        {
+            get => _isFlyoutMenuVisible;
+            set => SetProperty(ref _isFlyoutMenuVisible, value);
+        }
+
+        private bool _resetScrollPositionAfterHideAnimationCompleted = true;
+        public bool ResetScrollPositionAfterHideAnimationCompleted
+        {
+            get => _resetScrollPositionAfterHideAnimationCompleted;
+            set => SetProperty(ref _resetScrollPositionAfterHideAnimationCompleted, value);
+        }
+
+        private IList<object> _flyoutMenuItems = new List<object>();
+        public IList<object> FlyoutMenuItems
+        {
+            get => _flyoutMenuItems;
+            set => SetProperty(ref _flyoutMenuItems, value);
+        }
+
+        private FlyoutMenuHeaderModel _flyoutMenuHeaderModel;
+        public FlyoutMenuHeaderModel FlyoutMenuHeaderModel
+        {
+            get => _flyoutMenuHeaderModel;
+            set => SetProperty(ref _flyoutMenuHeaderModel, value);
+        }
+
+        public IMvxAsyncCommand CreateAccountButtonCommand { get; }
+
+        public IMvxAsyncCommand LoginButtonCommand { get; }
+
+        private FlyoutMenuItemsHelper FlyoutMenuItemsHelper => _flyoutMenuItemsHelper ??= new FlyoutMenuItemsHelper();
+
+        #endregion
+
+        #region Lifecycle
+
+        public override async Task Initialize()
+        {
+            await base.Initialize();
+            Subscribe();
+            await RefreshFlyoutMenuAsync();
+            await RefreshBadgeCountAsync();
+        }
+
+        public override void ViewAppeared()
+        {
+            base.ViewAppeared();
+            IsMainViewModelVisible = true;
+        }
+
+        public override void ViewDisappeared()
+        {
+            base.ViewDisappeared();
+            IsMainViewModelVisible = false;
+        }
+
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            base.ViewDestroy(viewFinishing);
+            if (viewFinishing)
+            {
+                foreach (var token in _tokens)
+                {
+                    token.Dispose();
+                }
+                _tokens.Clear();
+            }
+        }
+
+        #endregion
+
+        #region Messages
+
+        private void Subscribe()
+        {
+            if (_messenger == null || _tokens.Count > 0)
+            {
+                return;
+            }
+
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeTitleMessage>(OnTitleMessage));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeDividerVisibilityMessage>(m => IsDividerHidden = m.IsHidden));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeHeaderColorsMessage>(OnHeaderColorsMessage));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeResetHeaderMessage>(_ => ResetHeader()));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeLeftImageButtonResource>(OnLeftImageButtonResource));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonResource>(m => FirstRightImageButtonResource = m.Resource));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonResource>(m => SecondRightImageButtonResource = m.Resource));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonClickCommand>(m => FirstRightImageButtonClickCommand = m.Command));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonClickCommand>(m => SecondRightImageButtonClickCommand = m.Command));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeBadgeCountMessage>(m => BadgeCount = m.BadgeCount));
+            _tokens.Add(_messenger.Subscribe<UpdateBadgeCountMessage>(async _ => await RefreshBadgeCountAsync()));
+            _tokens.Add(_messenger.Subscribe<MvxUserRolesUpdatedMessage>(async _ => await RefreshFlyoutMenuAsync()));
+            _tokens.Add(_messenger.Subscribe<MvxGoRegistrationStatusChangedMessage>(async _ => await RefreshFlyoutMenuAsync()));
+            _tokens.Add(_messenger.Subscribe<LanguageChangedInLanguageSelectionModal>(async _ => await OnLanguageChangedAsync()));
+        }
+
+        /// <summary>
+        /// Every hosted screen announces its title when it appears, so the sender also tells when
+        /// the home or inbox tab bar item is current; other screens leave the selection as it is.
+        /// </summary>
+        private void OnTitleMessage(MainViewModelChangeTitleMessage message)
+        {
+            HeaderTitle = message.Title;
+            if (message.Sender is HomeSubViewModel)
+            {
+                TabBarCurrentIndex = TabIndexHome;
+            }
+            else if (message.Sender is InboxBaseViewModel || message.Sender is InboxTabBarViewModel)
+            {
+                TabBarCurrentIndex = TabIndexInbox;
+            }
+        }
+
+        private void OnHeaderColorsMessage(MainViewModelChangeHeaderColorsMessage message)
+        {
+            if (message.HeaderBackgroundColor.HasValue)
+            {
+                HeaderBackgroundColor = message.HeaderBackgroundColor.Value;
+            }
+
+            if (message.HeaderTextAndButtonTintColor.HasValue)
+            {
+                HeaderTextAndButtonTintColor = message.HeaderTextAndButtonTintColor.Value;
+            }
+        }
+
+        private void OnLeftImageButtonResource(MainViewModelChangeLeftImageButtonResource message)
+        {
+            _imageResourceBack = message.Resource ?? string.Empty;
+            RaisePropertyChanged(() => ImageResourceBack);
+        }
+
+        private void ResetHeader()
+        {
+            HeaderBackgroundColor = _defaultHeaderBackgroundColor;
+            HeaderTextAndButtonTintColor = _defaultHeaderTextAndButtonTintColor;
+            IsDividerHidden = new OpcoOverrideBool(false, true, false);
+            FirstRightImageButtonResource = string.Empty;
+            SecondRightImageButtonResource = string.Empty;
+            FirstRightImageButtonClickCommand = null;
+            SecondRightImageButtonClickCommand = null;
+            _imageResourceBack = string.Empty;
+            RaisePropertyChanged(() => ImageResourceBack);
+        }
+
+        private async Task OnLanguageChangedAsync()
+        {
+            await RaisePropertyChanged(() => TabBarItemMenuTitle);
+            await RaisePropertyChanged(() => TabBarItemHomeTitle);
+            await RaisePropertyChanged(() => TabBarItemInboxTitle);
+            await RefreshFlyoutMenuAsync();
+        }
+
+        #endregion
+
+        #region Commands
+
+        private async Task ExecuteTabBarButtonClickedAsync(int index)
+        {
+            switch (index)
+            {
+                case TabIndexMenu:
+                    IsFlyoutMenuVisible = !IsFlyoutMenuVisible;
+                    break;
+                case TabIndexHome:
+                    IsFlyoutMenuVisible = false;
+                    TabBarCurrentIndex = TabIndexHome;
+                    await NavigationService.Navigate<HomeSubViewModel>();
+                    break;
+                case TabIndexInbox:
+                    IsFlyoutMenuVisible = false;
+                    TabBarCurrentIndex = TabIndexInbox;
+                    await NavigationService.Navigate<InboxTabBarViewModel, InboxTabsNavigationParameter>(new InboxTabsNavigationParameter { Type = typeof(InboxGeneralViewModel) });
+                    break;
+            }
+        }
+
+        private async Task ExecuteSubViewChangedThroughBackButtonClickAsync()
+        {
+            IsFlyoutMenuVisible = false;
+            await RefreshBadgeCountAsync();
+        }
+
+        private async Task CloseFlyoutAndNavigateAsync(System.Func<Task> navigate)
+        {
+            IsFlyoutMenuVisible = false;
+            await navigate();
+        }
+
+        #endregion
+
+        #region Data
+
+        private async Task RefreshFlyoutMenuAsync()
+        {
+            try
+            {
+                FlyoutMenuHeaderModel = await FlyoutMenuItemsHelper.CreateFlyoutMenuHeaderModelAsync(CreateAccountButtonCommand, LoginButtonCommand);
+
+                var items = await FlyoutMenuItemsHelper.CreateNavigationCategoriesAndNavigationItemsAsync();
+                // A tap on a menu item also closes the flyout.
+                foreach (var item in items)
+                {
+                    if (item is NavigationItem navigationItem && navigationItem.ClickCommand != null)
+                    {
+                        var clickCommand = navigationItem.ClickCommand;
+                        navigationItem.ClickCommand = new MvxAsyncCommand(() => CloseFlyoutAndNavigateAsync(() => clickCommand.ExecuteAsync()));
+                    }
+                }
+
+                FlyoutMenuItems = items;
+                await RaisePropertyChanged(() => IsInboxHidden);
+            }
+            catch (System.Exception e)
+            {
+                LogTrace.TaggedTrace(nameof(MainViewModel), $"{nameof(RefreshFlyoutMenuAsync)} failed", e);
+            }
+        }
+
+        private async Task RefreshBadgeCountAsync()
+        {
+            if (_isUpdatingBadgeCount || !_userService.HasFullyRegisteredUser())
+            {
+                return;
+            }
+
+            _isUpdatingBadgeCount = true;
+            try
+            {
+                BadgeCount = await _inboxService.GetBadgeCountAsync(InboxMessageGroupType.All);
+            }
+            finally
+            {
+                _isUpdatingBadgeCount = false;
+            }
+        }
+
+        #endregion
+    }
+}

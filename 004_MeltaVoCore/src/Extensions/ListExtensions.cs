@@ -1,0 +1,10 @@
+namespace MeltaVo.Core.Extensions
+{
+    public static class ListExtensions
+    {
+        public static bool IsNullOrEmpty<T>(this List<T> list)
+        {
+            return list == null || list.Count == 0;
+        }
+    }
+}

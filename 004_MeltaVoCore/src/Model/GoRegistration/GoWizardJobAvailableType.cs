@@ -1,0 +1,8 @@
+namespace MeltaVo.Core.Model.GoRegistration
+{
+    public enum GoWizardJobAvailableType
+    {
+        NoJobs,
+        PartiallyJobs
+    }
+}

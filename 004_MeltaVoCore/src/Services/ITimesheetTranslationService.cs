@@ -1,0 +1,7 @@
+namespace MeltaVo.Core.Services
+{
+    public interface ITimesheetTranslationService
+    {
+        string Get(TimesheetTextKey key);
+    }
+}

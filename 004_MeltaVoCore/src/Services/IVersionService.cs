@@ -1,0 +1,9 @@
+namespace MeltaVo.Core.Services
+{
+    public interface IVersionService
+    {
+        Task<bool> NewVersionAvailableAsync();
+
+        Task UserWantToWaitWithUpdate();
+    }
+}

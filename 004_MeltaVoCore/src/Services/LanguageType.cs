@@ -1,0 +1,9 @@
+namespace MeltaVo.Core.Services
+{
+    public enum LanguageType
+    {
+        Dutch,
+        English,
+        Polish
+    }
+}

@@ -1,0 +1,10 @@
+namespace MeltaVo.Core.Services
+{
+    public enum PincodeVerifyStatus
+    {
+        PincodeValid,
+        PincodeInvalid,
+        PincodeBlocked,
+        PincodeInvalidAndBlocked
+    }
+}

@@ -1,0 +1,9 @@
+namespace MeltaVo.Core.Utils
+{
+    public enum PhoneValidationResult
+    {
+        Invalid,
+        Valid,
+        Success = Valid
+    }
+}

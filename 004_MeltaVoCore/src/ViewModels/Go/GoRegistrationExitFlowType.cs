@@ -1,0 +1,11 @@
+namespace MeltaVo.Core.ViewModels.Go
+{
+    public enum GoRegistrationExitFlowType
+    {
+        NotSuitable,
+        LackOfActiveJobs,
+        LackOfActiveJobsWithUserEmailWish,
+        NoJobsEmailSubscription,
+        NoJobsNoEmailSubscription
+    }
+}
