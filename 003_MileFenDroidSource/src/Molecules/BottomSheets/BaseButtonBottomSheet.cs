@@ -30,9 +30,9 @@ namespace MileFen.Droid.Source.Molecules.BottomSheets
         /// </summary>
         public Color DividerBackgroundColor {
             get => (Color)_dividerContainer.BackgroundColor;
-            // The System.Drawing colour is converted to LanvevexColor on the way in and cast back
+            // The System.Drawing colour is converted to RgnColor on the way in and cast back
             // on the way out.
-            set => _dividerContainer.BackgroundColor = (LanvevexColor)value;
+            set => _dividerContainer.BackgroundColor = (RgnColor)value;
         }
         public float DividerPaddingLeft {
             get => _dividerContainer.PaddingLeft;

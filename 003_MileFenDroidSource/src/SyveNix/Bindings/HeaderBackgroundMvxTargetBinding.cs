@@ -9,7 +9,7 @@ namespace SyveNix.Bindings
     /// One-way target binding that pushes a bound colour onto a header's BackgroundColor; nothing
     /// is read back from the view.
     /// </summary>
-    public class HeaderBackgroundMvxTargetBinding : MvxTargetBinding<BaseHeader, LanvevexColor>
+    public class HeaderBackgroundMvxTargetBinding : MvxTargetBinding<BaseHeader, RgnColor>
     {
         public const string BindingName = "BackgroundColor";
 
@@ -21,7 +21,7 @@ namespace SyveNix.Bindings
         /// Called by MvvmCross on each source change; the value is assigned as is, without
         /// conversion.
         /// </summary>
-        protected override void SetValue(LanvevexColor value)
+        protected override void SetValue(RgnColor value)
         {
             Target.BackgroundColor = value;
         }

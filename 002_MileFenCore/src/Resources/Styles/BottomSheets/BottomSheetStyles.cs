@@ -86,5 +86,19 @@ namespace MileFen.Core.Resources.Styles.BottomSheets
             public const float DividerPaddingLeft = 20;
             public const float DividerPaddingRight = 20;
         }
+
+        public static class BottomSheetSingleTextButtonStyle
+        {
+            public static readonly System.Drawing.Color BackgroundColor = OpcoColors.SolneriaColors.BrandTertiary;
+            public const float Padding = 0;
+            public const float Spacing = 0;
+            public const float DividerPaddingLeft = 20;
+            public const float DividerPaddingRight = 20;
+        }
+
+        public static class BottomSheetSingleTextImageButtonStyle
+        {
+            public static readonly System.Drawing.Color BackgroundColor = OpcoColors.SolneriaColors.BrandTertiary;
+        }
     }
 }

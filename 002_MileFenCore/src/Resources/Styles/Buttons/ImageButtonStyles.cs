@@ -14,6 +14,9 @@ namespace MileFen.Core.Resources.Styles.Buttons
             public const float Padding = 10;
             public const float ImageViewWidth = 20;
             public const float ImageViewHeight = 20;
+            public const float Width = ImageViewWidth;
+            public const float Height = ImageViewHeight;
+            public const float PaddingImage = Padding;
             /// <summary>
             /// Keep this at half of the image size plus twice the padding, or the pressed
             /// background stops being round.
@@ -34,6 +37,9 @@ namespace MileFen.Core.Resources.Styles.Buttons
             public const float Padding = 10;
             public const float ImageViewWidth = 20;
             public const float ImageViewHeight = 20;
+            public const float Width = ImageViewWidth;
+            public const float Height = ImageViewHeight;
+            public const float PaddingImage = Padding;
             public const float CornerRadius = 20;
             public static readonly System.Drawing.Color BackgroundColorIdle = System.Drawing.Color.Transparent;
             public static readonly System.Drawing.Color BackgroundColorPressed = OpcoColors.SolneriaColors.UISecondaryTint80;

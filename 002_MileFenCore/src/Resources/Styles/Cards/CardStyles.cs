@@ -60,5 +60,45 @@ namespace MileFen.Core.Resources.Styles.Cards
             public static readonly Color IosSoftShadowColor = ColorUtils.UndefinedColor;
             public static readonly Color HardShadowColor = ColorUtils.UndefinedColor;
         }
+
+        public static class DefaultCardStyle
+        {
+            public const float BorderWidth = 1f;
+            public static readonly Color BorderColor = OpcoColors.SolneriaColors.UIGrey20;
+        }
+
+        public static class TextCardStyle
+        {
+            public const float CornerRadius = 8f;
+            public const bool HasOverlay = false;
+            public const bool HasShadow = false;
+            public const bool HasBorder = true;
+            public static readonly Color BackgroundColor = OpcoColors.SolneriaColors.UIWhite;
+            public static readonly Color TextColor = OpcoColors.SolneriaColors.BrandSecondary;
+        }
+
+        public static class BigImageCardStyle
+        {
+            public const float CornerRadius = 8f;
+            public const bool HasOverlay = true;
+            public const bool HasShadow = false;
+            public const bool HasBorder = false;
+        }
+
+        public static class FullImageCardStyle
+        {
+            public const float CornerRadius = 8f;
+            public const bool HasOverlay = true;
+            public const bool HasShadow = false;
+            public const bool HasBorder = false;
+        }
+
+        public static class SmallImageCardStyle
+        {
+            public const float CornerRadius = 8f;
+            public const bool HasOverlay = false;
+            public const bool HasShadow = false;
+            public const bool HasBorder = true;
+        }
     }
 }

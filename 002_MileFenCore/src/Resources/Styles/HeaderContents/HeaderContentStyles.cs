@@ -18,5 +18,17 @@ namespace MileFen.Core.Resources.Styles.HeaderContents
             public static readonly Color TextColor = OpcoColors.SolneriaColors.BrandSecondary;
 
         }
+
+        public static class HeaderContentTextFieldStyle
+        {
+            public static readonly Color BackgroundColor = OpcoColors.SolneriaColors.BrandTertiary;
+            public static readonly Color TextColor = OpcoColors.SolneriaColors.BrandSecondary;
+        }
+
+        public static class HeaderContentTextFieldAlternativeStyle
+        {
+            public static readonly Color BackgroundColor = OpcoColors.SolneriaColors.BrandSecondary;
+            public static readonly Color TextColor = OpcoColors.SolneriaColors.BrandTertiary;
+        }
     }
 }

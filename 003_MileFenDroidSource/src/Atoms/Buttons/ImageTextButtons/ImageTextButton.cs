@@ -2,7 +2,7 @@ using System;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
-using MileFen.Core.Resources.Styles.Buttons.ImageTextButtonStyles;
+using static MileFen.Core.Resources.Styles.Buttons.ImageTextButtonStyles;
 
 namespace MileFen.Droid.Source.Atoms.Buttons.ImageTextButtons
 {

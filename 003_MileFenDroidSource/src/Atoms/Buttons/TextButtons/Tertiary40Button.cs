@@ -4,7 +4,7 @@ using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using MileFen.Core.Definitions.Atoms.Buttons;
-using MileFen.Core.Resources.Styles.Buttons.TextButtonStyles;
+using static MileFen.Core.Resources.Styles.Buttons.TextButtonStyles;
 
 namespace MileFen.Droid.Source.Atoms.Buttons.TextButtons
 {

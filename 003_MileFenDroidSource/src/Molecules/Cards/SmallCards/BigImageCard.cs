@@ -10,11 +10,9 @@ using MileFen.Core.Definitions.Molecules.Cards;
 using MileFen.Core.Resources.Styles.Cards;
 using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Atoms.TextFields;
-using MileFen.Droid.Source.Helpers;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.SmallCards;
 using MileFen.Droid.Source.Molecules.ToggleButtons.ImageToggleButtons;
-using MileFen.Droid.Source.Molecules.ToggleButtons.IconToggleButtons;
 
 namespace MileFen.Droid.Source.Molecules.Cards.SmallCards
 {

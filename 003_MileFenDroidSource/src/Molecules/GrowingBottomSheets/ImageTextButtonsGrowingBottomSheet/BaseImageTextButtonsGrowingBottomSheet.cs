@@ -7,10 +7,10 @@ using Android.Views;
 using Android.Util;
 using MileFen.Core.Enums;
 using System.Collections.Generic;
+using System.Linq;
 using MileFen.Core.Definitions.Atoms.Buttons;
 using MileFen.Core.Definitions.Molecules.Common;
 using MileFen.Core.Definitions.Molecules.GrowingBottomSheets;
-using MileFen.Core.Resources.Constants;
 using MileFen.Core.Resources.Styles.GrowingBottomSheets;
 using MileFen.Core.Resources.Utils;
 using MileFen.Droid.Source.Animation;
@@ -36,6 +36,14 @@ namespace MileFen.Droid.Source.Molecules.GrowingBottomSheets.ImageTextButtonsGro
             }
         }
         
+        List<MileFen.Core.Definitions.Molecules.Buttons.IButton> IGrowingBottomSheet.Buttons
+        {
+            get => _buttons?.OfType<MileFen.Core.Definitions.Molecules.Buttons.IButton>().ToList();
+            set => Buttons = value?.OfType<IImageTextButton>().ToList();
+        }
+
+        void IGrowingBottomSheet.Show(Func<float, System.Threading.Tasks.Task> heightMeasured) => Show();
+
         private ShowingState _currentState = ShowingState.Hidden;
         private Container _animationContainer;
         private ViewGroup _contentView;

@@ -1,0 +1,582 @@
+// Stands in for the device parts of Mono.Android: Android.Net.Uri (a parsed URI), Android.Webkit (WebView keeps the
+// URL/HTML it was given and reports page start/finish to its client), Android.Hardware.Camera2 (no camera: the camera
+// list is empty), Android.Locations (no fix unless one is set), Android.Media, Android.Provider.Settings,
+// Android.Renderscripts (no-op blur).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Net
+{
+    public abstract class Uri : Java.Lang.Object, IParcelable
+    {
+        public int DescribeContents() => 0;
+        public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteString(ToString());
+        public static readonly Uri Empty = new StringUri("");
+        public abstract string Scheme { get; }
+        public abstract string Path { get; }
+        public abstract string Host { get; }
+        public abstract string Query { get; }
+        public abstract string Fragment { get; }
+        public abstract string EncodedPath { get; }
+        public abstract IList<string> PathSegments { get; }
+        public abstract string LastPathSegment { get; }
+        public abstract string GetQueryParameter(string key);
+        public abstract ICollection<string> QueryParameterNames { get; }
+        public bool IsAbsolute => Scheme != null;
+        public static Uri Parse(string uriString) => new StringUri(uriString);
+        public static Uri FromFile(Java.IO.File file) => new StringUri(new System.Uri(file.AbsolutePath).AbsoluteUri);
+        public static Uri FromParts(string scheme, string ssp, string fragment) => new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
+        public static string Encode(string s) => System.Uri.EscapeDataString(s ?? "");
+        public static string Decode(string s) => System.Uri.UnescapeDataString(s ?? "");
+        public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => Parse(baseUri.ToString().TrimEnd('/') + "/" + Encode(pathSegment));
+        public Builder BuildUpon() => new Builder(ToString());
+
+        public sealed class Builder : Java.Lang.Object
+        {
+            string _value;
+            public Builder() { _value = ""; }
+            internal Builder(string value) { _value = value; }
+            public Builder Scheme(string scheme) { _value = scheme + "://" + _value; return this; }
+            public Builder Authority(string authority) { _value += authority; return this; }
+            public Builder AppendPath(string newSegment) { _value = _value.TrimEnd('/') + "/" + Encode(newSegment); return this; }
+            public Builder AppendQueryParameter(string key, string value) { _value += (_value.Contains('?') ? "&" : "?") + Encode(key) + "=" + Encode(value); return this; }
+            public Uri Build() => Parse(_value);
+        }
+
+        sealed class StringUri : Uri
+        {
+            readonly string _s;
+            readonly System.Uri _u;
+            public StringUri(string s)
+            {
+                _s = s ?? "";
+                System.Uri.TryCreate(_s, UriKind.Absolute, out _u);
+            }
+            public override string Scheme => _u?.Scheme ?? (_s.Contains(':') ? _s.Substring(0, _s.IndexOf(':')) : null);
+            public override string Path => _u == null ? _s : _u.IsFile ? _u.LocalPath : System.Uri.UnescapeDataString(_u.AbsolutePath);
+            public override string EncodedPath => _u?.AbsolutePath ?? _s;
+            public override string Host => _u?.Host;
+            public override string Query => _u == null || _u.Query.Length == 0 ? null : System.Uri.UnescapeDataString(_u.Query.Substring(1));
+            public override string Fragment => _u == null || _u.Fragment.Length == 0 ? null : _u.Fragment.Substring(1);
+            public override IList<string> PathSegments => (_u?.AbsolutePath ?? _s).Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
+            public override string LastPathSegment => PathSegments.LastOrDefault();
+            Dictionary<string, string> Params()
+            {
+                var d = new Dictionary<string, string>();
+                if (_u == null || _u.Query.Length <= 1) return d;
+                foreach (var part in _u.Query.Substring(1).Split('&'))
+                {
+                    var kv = part.Split('=', 2);
+                    var k = System.Uri.UnescapeDataString(kv[0].Replace('+', ' '));
+                    if (!d.ContainsKey(k)) d[k] = kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                }
+                return d;
+            }
+            public override string GetQueryParameter(string key) => Params().TryGetValue(key, out var v) ? v : null;
+            public override ICollection<string> QueryParameterNames => Params().Keys;
+            public override string ToString() => _s;
+            public override bool Equals(object obj) => obj is Uri u && u.ToString() == _s;
+            public override int GetHashCode() => _s.GetHashCode();
+        }
+    }
+
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
+    }
+
+    public class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected => true;
+        public bool IsConnectedOrConnecting => true;
+    }
+}
+
+namespace Android.Webkit
+{
+    public interface IValueCallback { void OnReceiveValue(Java.Lang.Object value); }
+    public interface IWebResourceRequest { Android.Net.Uri Url { get; } bool IsForMainFrame { get; } string Method { get; } }
+
+    public class WebResourceError : Java.Lang.Object
+    {
+        public WebResourceError(ClientError errorCode, string description) { ErrorCode = errorCode; Description = description; }
+        public ClientError ErrorCode { get; }
+        public string Description { get; }
+        public Java.Lang.ICharSequence DescriptionFormatted => new Java.Lang.String(Description ?? "");
+    }
+
+    public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8, FileNotFound = -14 }
+
+    public class WebResourceResponse : Java.Lang.Object
+    {
+        public WebResourceResponse(string mimeType, string encoding, System.IO.Stream data) { }
+    }
+
+    public sealed class WebSettings : Java.Lang.Object
+    {
+        public bool JavaScriptEnabled { get; set; }
+        public bool DomStorageEnabled { get; set; }
+        public bool AllowFileAccess { get; set; }
+        public bool AllowContentAccess { get; set; }
+        public bool AllowFileAccessFromFileURLs { get; set; }
+        public bool AllowUniversalAccessFromFileURLs { get; set; }
+        public bool BuiltInZoomControls { get; set; }
+        public bool DisplayZoomControls { get; set; }
+        public bool LoadWithOverviewMode { get; set; }
+        public bool UseWideViewPort { get; set; }
+        public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
+        public bool MediaPlaybackRequiresUserGesture { get; set; }
+        public string DefaultTextEncodingName { get; set; }
+        public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 13) MeltaVoHost";
+        public int TextZoom { get; set; } = 100;
+        public CacheModes CacheMode { get; set; }
+        public MixedContentHandling MixedContentMode { get; set; }
+        public bool SupportZoom { get; private set; }
+        public void SetSupportZoom(bool support) => SupportZoom = support;
+        public void SetSupportMultipleWindows(bool support) { }
+        public void SetGeolocationEnabled(bool flag) { }
+        public void SetAppCacheEnabled(bool flag) { }
+    }
+
+    public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1, CacheOnly = 3 }
+    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
+
+    public class WebViewClient : Java.Lang.Object
+    {
+        public WebViewClient() { }
+        protected WebViewClient(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
+        public virtual void OnPageFinished(WebView view, string url) { }
+        public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
+        public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl) { }
+        public virtual void OnReceivedHttpError(WebView view, IWebResourceRequest request, WebResourceResponse errorResponse) { }
+        public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => false;
+        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+        public virtual WebResourceResponse ShouldInterceptRequest(WebView view, IWebResourceRequest request) => null;
+    }
+
+    public class WebChromeClient : Java.Lang.Object
+    {
+        public WebChromeClient() { }
+        protected WebChromeClient(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public virtual void OnProgressChanged(WebView view, int newProgress) { }
+        public virtual void OnReceivedTitle(WebView view, string title) { }
+        public virtual bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams) => false;
+        public abstract class FileChooserParams : Java.Lang.Object
+        {
+            public abstract Intent CreateIntent();
+            public abstract string[] GetAcceptTypes();
+            public abstract bool IsCaptureEnabled { get; }
+            public abstract FileChooserMode Mode { get; }
+        }
+    }
+
+    public enum FileChooserMode { Open = 0, OpenMultiple = 1, Save = 3 }
+
+    /// <summary>A web view: keeps what it was asked to load and reports page start/finish to its client (no rendering, no network).</summary>
+    public class WebView : Android.Widget.AbsoluteLayout
+    {
+        WebViewClient _client = new WebViewClient();
+        WebChromeClient _chrome;
+        readonly Stack<string> _history = new Stack<string>();
+        public WebView(Context context) : base(context) { }
+        public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public WebView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
+        protected WebView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public WebSettings Settings { get; } = new WebSettings();
+        public string Url { get; private set; }
+        public string LoadedData { get; private set; }
+        public string Title { get; private set; }
+        public int Progress { get; private set; }
+        public WebViewClient WebViewClient => _client;
+        public WebChromeClient WebChromeClient => _chrome;
+        public void SetWebViewClient(WebViewClient client) => _client = client ?? new WebViewClient();
+        public void SetWebChromeClient(WebChromeClient client) => _chrome = client;
+        public void LoadUrl(string url) => Load(url, null);
+        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => Load(url, null);
+        public void LoadData(string data, string mimeType, string encoding) => Load("data:" + mimeType, data);
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load(baseUrl ?? "about:blank", data);
+        void Load(string url, string data)
+        {
+            if (Url != null) _history.Push(Url);
+            Url = url; LoadedData = data; Progress = 0;
+            AndroidHost.Post(() =>
+            {
+                if (Url != url) return;
+                _client.OnPageStarted(this, url, null);
+                Progress = 100;
+                _chrome?.OnProgressChanged(this, 100);
+                _client.OnPageFinished(this, url);
+            });
+        }
+        public void EvaluateJavascript(string script, IValueCallback resultCallback) => resultCallback?.OnReceiveValue(new Java.Lang.String("null"));
+        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
+        public bool CanGoBack() => _history.Count > 0;
+        public void GoBack() { if (_history.Count > 0) Load(_history.Pop(), null); }
+        public void Reload() { if (Url != null) Load(Url, LoadedData); }
+        public void StopLoading() { }
+        public void ClearCache(bool includeDiskFiles) { }
+        public void ClearHistory() => _history.Clear();
+        public void OnPause() { }
+        public void OnResume() { }
+        public void Destroy() { }
+        public static void SetWebContentsDebuggingEnabled(bool enabled) { }
+    }
+
+    public class JavascriptInterfaceAttribute : Attribute { }
+
+}
+
+namespace Android.Hardware.Camera2
+{
+    using Android.Hardware.Camera2.Params;
+
+    public class CameraAccessException : Android.Util.AndroidException { public CameraAccessException() { } public CameraAccessException(string message) : base(message) { } }
+
+    public abstract class CameraMetadata : Java.Lang.Object { }
+
+    public sealed class CameraCharacteristics : CameraMetadata
+    {
+        public sealed class Key : Java.Lang.Object { internal Key(string name) { Name = name; } public new string Name { get; } }
+        public static Key LensFacing { get; } = new Key("android.lens.facing");
+        public static Key SensorOrientation { get; } = new Key("android.sensor.orientation");
+        public static Key FlashInfoAvailable { get; } = new Key("android.flash.info.available");
+        public static Key ScalerStreamConfigurationMap { get; } = new Key("android.scaler.streamConfigurationMap");
+        public Java.Lang.Object Get(Key key) => null;
+    }
+
+    public class CaptureRequest : CameraMetadata
+    {
+        public sealed class Key : Java.Lang.Object { internal Key(string name) { Name = name; } public new string Name { get; } }
+        public static Key ControlAeMode { get; } = new Key("android.control.aeMode");
+        public static Key ControlAfMode { get; } = new Key("android.control.afMode");
+        public static Key ControlAfTrigger { get; } = new Key("android.control.afTrigger");
+        public static Key ControlAePrecaptureTrigger { get; } = new Key("android.control.aePrecaptureTrigger");
+        public static Key JpegOrientation { get; } = new Key("android.jpeg.orientation");
+        public static Key FlashMode { get; } = new Key("android.flash.mode");
+
+        public sealed class Builder : Java.Lang.Object
+        {
+            readonly Dictionary<Key, Java.Lang.Object> _values = new Dictionary<Key, Java.Lang.Object>();
+            public void AddTarget(Android.Views.Surface outputTarget) { }
+            public void RemoveTarget(Android.Views.Surface outputTarget) { }
+            public void Set(Key key, Java.Lang.Object value) => _values[key] = value;
+            public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
+            public CaptureRequest Build() => new CaptureRequest();
+        }
+    }
+
+    public class CaptureResult : CameraMetadata
+    {
+        public sealed class Key : Java.Lang.Object { internal Key(string name) { Name = name; } public new string Name { get; } }
+        public static Key ControlAeState { get; } = new Key("android.control.aeState");
+        public static Key ControlAfState { get; } = new Key("android.control.afState");
+        public Java.Lang.Object Get(Key key) => null;
+    }
+
+    public sealed class TotalCaptureResult : CaptureResult { }
+
+    public enum CameraTemplate { Preview = 1, StillCapture = 2, Record = 3 }
+    public enum ControlAEMode { Off = 0, On = 1, OnAutoFlash = 2, OnAlwaysFlash = 3 }
+    public enum ControlAEPrecaptureTrigger { Idle = 0, Start = 1, Cancel = 2 }
+    public enum ControlAEState { Inactive = 0, Searching = 1, Converged = 2, Locked = 3, FlashRequired = 4, Precapture = 5 }
+    public enum ControlAFMode { Off = 0, Auto = 1, ContinuousVideo = 3, ContinuousPicture = 4 }
+    public enum ControlAFState { Inactive = 0, PassiveScan = 1, PassiveFocused = 2, ActiveScan = 3, FocusedLocked = 4, NotFocusedLocked = 5 }
+    public enum ControlAFTrigger { Idle = 0, Start = 1, Cancel = 2 }
+    public enum LensFacing { Front = 0, Back = 1, External = 2 }
+
+    public abstract class CameraDevice : Java.Lang.Object
+    {
+        public abstract string Id { get; }
+        public abstract void Close();
+        public abstract CaptureRequest.Builder CreateCaptureRequest(CameraTemplate templateType);
+        public abstract void CreateCaptureSession(IList<Android.Views.Surface> outputs, CameraCaptureSession.StateCallback callback, Handler handler);
+
+        public abstract class StateCallback : Java.Lang.Object
+        {
+            protected StateCallback() { }
+            public virtual void OnClosed(CameraDevice camera) { }
+            public abstract void OnDisconnected(CameraDevice camera);
+            public abstract void OnError(CameraDevice camera, CameraError error);
+            public abstract void OnOpened(CameraDevice camera);
+        }
+    }
+
+    public enum CameraError { CameraInUse = 1, MaxCamerasInUse = 2, CameraDisabled = 3, CameraDevice = 4, CameraService = 5 }
+
+    public abstract class CameraCaptureSession : Java.Lang.Object
+    {
+        public abstract int Capture(CaptureRequest request, CaptureCallback listener, Handler handler);
+        public abstract int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler);
+        public abstract void StopRepeating();
+        public abstract void AbortCaptures();
+        public abstract void Close();
+
+        public abstract class CaptureCallback : Java.Lang.Object
+        {
+            protected CaptureCallback() { }
+            public virtual void OnCaptureCompleted(CameraCaptureSession session, CaptureRequest request, TotalCaptureResult result) { }
+            public virtual void OnCaptureProgressed(CameraCaptureSession session, CaptureRequest request, CaptureResult partialResult) { }
+            public virtual void OnCaptureFailed(CameraCaptureSession session, CaptureRequest request, CaptureFailure failure) { }
+        }
+
+        public abstract class StateCallback : Java.Lang.Object
+        {
+            protected StateCallback() { }
+            public abstract void OnConfigured(CameraCaptureSession session);
+            public abstract void OnConfigureFailed(CameraCaptureSession session);
+        }
+    }
+
+    public class CaptureFailure : Java.Lang.Object { }
+
+    /// <summary>No camera on this host: the id list is empty and opening reports an error.</summary>
+    public sealed class CameraManager : Java.Lang.Object
+    {
+        public string[] GetCameraIdList() => new string[0];
+        public CameraCharacteristics GetCameraCharacteristics(string cameraId) => throw new CameraAccessException("no camera on this host");
+        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) =>
+            AndroidHost.Post(() => callback.OnError(null, CameraError.CameraDisabled));
+    }
+}
+
+namespace Android.Hardware.Camera2.Params
+{
+    public sealed class StreamConfigurationMap : Java.Lang.Object
+    {
+        public Size[] GetOutputSizes(int format) => new Size[0];
+        public Size[] GetOutputSizes(Java.Lang.Class klass) => new Size[0];
+    }
+}
+
+namespace Android.Media
+{
+    public enum Orientation { Undefined = 0, Normal = 1, FlipHorizontal = 2, Rotate180 = 3, FlipVertical = 4, Transpose = 5, Rotate90 = 6, Transverse = 7, Rotate270 = 8 }
+
+    public class ExifInterface : Java.Lang.Object
+    {
+        public const string TagOrientation = "Orientation";
+        public ExifInterface(string filename) { }
+        public ExifInterface(System.IO.Stream inputStream) { }
+        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
+        public string GetAttribute(string tag) => null;
+        public void SetAttribute(string tag, string value) { }
+        public void SaveAttributes() { }
+    }
+
+    public class Image : Java.Lang.Object
+    {
+        public abstract class Plane : Java.Lang.Object { public abstract Java.Nio.ByteBuffer Buffer { get; } }
+        public int Width => 0;
+        public int Height => 0;
+        public Plane[] GetPlanes() => new Plane[0];
+        public void Close() { }
+    }
+
+    public class ImageReader : Java.Lang.Object
+    {
+        ImageReader(int w, int h) { Width = w; Height = h; }
+        public int Width { get; }
+        public int Height { get; }
+        public Android.Views.Surface Surface => new Android.Views.Surface(null);
+        public static ImageReader NewInstance(int width, int height, ImageFormatType format, int maxImages) => new ImageReader(width, height);
+        public void SetOnImageAvailableListener(IOnImageAvailableListener listener, Handler handler) { }
+        public Image AcquireNextImage() => null;
+        public Image AcquireLatestImage() => null;
+        public void Close() { }
+        public interface IOnImageAvailableListener { void OnImageAvailable(ImageReader reader); }
+    }
+
+    public class MediaPlayer : Java.Lang.Object
+    {
+        public bool IsPlaying { get; private set; }
+        public void SetDataSource(string path) { }
+        public void Prepare() { }
+        public void Start() => IsPlaying = true;
+        public void Pause() => IsPlaying = false;
+        public void Stop() => IsPlaying = false;
+        public void Release() { }
+    }
+
+}
+
+namespace Java.Nio
+{
+    public class ByteBuffer : Java.Lang.Object
+    {
+        readonly byte[] _data;
+        public ByteBuffer(byte[] data) { _data = data ?? new byte[0]; }
+        public int Remaining() => _data.Length;
+        public int Capacity() => _data.Length;
+        public ByteBuffer Get(byte[] dst) { Array.Copy(_data, dst, Math.Min(dst.Length, _data.Length)); return this; }
+        public static ByteBuffer Wrap(byte[] array) => new ByteBuffer(array);
+        public static ByteBuffer Allocate(int capacity) => new ByteBuffer(new byte[capacity]);
+    }
+}
+
+namespace Android.Locations
+{
+    public enum Accuracy { NoRequirement = 0, Fine = 1, Coarse = 2, High = 3, Medium = 2, Low = 1 }
+    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+    public enum Power { NoRequirement = 0, Low = 1, Medium = 2, High = 3 }
+
+    public class Location : Java.Lang.Object
+    {
+        public Location(string provider) { Provider = provider; }
+        public string Provider { get; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+        public double Altitude { get; set; }
+        public float Accuracy { get; set; }
+        public long Time { get; set; }
+        public float DistanceTo(Location dest)
+        {
+            double R = 6371000, dLat = (dest.Latitude - Latitude) * Math.PI / 180, dLon = (dest.Longitude - Longitude) * Math.PI / 180;
+            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(Latitude * Math.PI / 180) * Math.Cos(dest.Latitude * Math.PI / 180) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
+            return (float)(R * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a)));
+        }
+    }
+
+    public class Address : Java.Lang.Object
+    {
+        public Address(Java.Util.Locale locale) { }
+        public string Locality { get; set; }
+        public string PostalCode { get; set; }
+        public string Thoroughfare { get; set; }
+        public string SubThoroughfare { get; set; }
+        public string CountryName { get; set; }
+        public string CountryCode { get; set; }
+        public string AdminArea { get; set; }
+        public string SubLocality { get; set; }
+        public string FeatureName { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+        public string GetAddressLine(int index) => string.Join(" ", new[] { Thoroughfare, SubThoroughfare, PostalCode, Locality }.Where(s => !string.IsNullOrEmpty(s)));
+        public int MaxAddressLineIndex => 0;
+    }
+
+    public class Criteria : Java.Lang.Object
+    {
+        public Criteria() { }
+        public Accuracy Accuracy { get; set; }
+        public Power PowerRequirement { get; set; }
+        public bool AltitudeRequired { get; set; }
+        public bool CostAllowed { get; set; }
+    }
+
+    /// <summary>Geocoding: answers from the addresses a test adds (LocationManager.KnownAddresses), else none.</summary>
+    public sealed class Geocoder : Java.Lang.Object
+    {
+        public Geocoder(Context context) { }
+        public Geocoder(Context context, Java.Util.Locale locale) { }
+        public static bool IsPresent => true;
+        public IList<Address> GetFromLocation(double latitude, double longitude, int maxResults) =>
+            LocationManager.KnownAddresses.OrderBy(a => Math.Abs(a.Latitude - latitude) + Math.Abs(a.Longitude - longitude)).Take(maxResults).ToList();
+        public Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults) => Task.FromResult(GetFromLocation(latitude, longitude, maxResults));
+        public IList<Address> GetFromLocationName(string locationName, int maxResults) =>
+            LocationManager.KnownAddresses.Where(a => (a.GetAddressLine(0) ?? "").IndexOf(locationName ?? "", StringComparison.OrdinalIgnoreCase) >= 0).Take(maxResults).ToList();
+        public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults) => Task.FromResult(GetFromLocationName(locationName, maxResults));
+    }
+
+    public interface ILocationListener
+    {
+        void OnLocationChanged(Location location);
+        void OnProviderDisabled(string provider);
+        void OnProviderEnabled(string provider);
+        void OnStatusChanged(string provider, Availability status, Bundle extras);
+    }
+
+    /// <summary>No GPS here: the last known location is the one a test sets (LocationManager.CurrentLocation), else none.</summary>
+    public class LocationManager : Java.Lang.Object
+    {
+        public const string GpsProvider = "gps";
+        public const string NetworkProvider = "network";
+        public const string PassiveProvider = "passive";
+        public static Location CurrentLocation { get; set; }
+        public static List<Address> KnownAddresses { get; } = new List<Address>();
+        readonly List<ILocationListener> _listeners = new List<ILocationListener>();
+        public IList<string> GetProviders(bool enabledOnly) => new List<string> { PassiveProvider };
+        public IList<string> GetProviders(Criteria criteria, bool enabledOnly) => GetProviders(enabledOnly);
+        public IList<string> AllProviders => new List<string> { PassiveProvider, NetworkProvider, GpsProvider };
+        public string GetBestProvider(Criteria criteria, bool enabledOnly) => PassiveProvider;
+        public bool IsProviderEnabled(string provider) => CurrentLocation != null;
+        public bool IsLocationEnabled => CurrentLocation != null;
+        public Location GetLastKnownLocation(string provider) => CurrentLocation;
+        public void RequestSingleUpdate(string provider, ILocationListener listener, Looper looper)
+        {
+            if (CurrentLocation != null) AndroidHost.Post(() => listener.OnLocationChanged(CurrentLocation));
+        }
+        public void RequestSingleUpdate(Criteria criteria, ILocationListener listener, Looper looper) => RequestSingleUpdate(PassiveProvider, listener, looper);
+        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) { _listeners.Add(listener); RequestSingleUpdate(provider, listener, null); }
+        public void RemoveUpdates(ILocationListener listener) => _listeners.Remove(listener);
+    }
+}
+
+namespace Android.Provider
+{
+    public static class Settings
+    {
+        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
+        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+        public const string ActionAppNotificationSettings = "android.settings.APP_NOTIFICATION_SETTINGS";
+        public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
+
+        public class NameValueTable : Java.Lang.Object { }
+
+        public sealed class Secure : NameValueTable
+        {
+            public const string AndroidId = "android_id";
+            /// <summary>android_id: a stable id of this host's data folder (stored once under MELTAVO_DATA_DIR).</summary>
+            public static string GetString(ContentResolver resolver, string name)
+            {
+                if (name != AndroidId) return null;
+                var file = global::System.IO.Path.Combine(AndroidHost.DataDirectory, "android_id");
+                if (!global::System.IO.File.Exists(file)) global::System.IO.File.WriteAllText(file, Guid.NewGuid().ToString("N").Substring(0, 16));
+                return global::System.IO.File.ReadAllText(file).Trim();
+            }
+        }
+
+        public sealed class System : NameValueTable
+        {
+            public static string GetString(ContentResolver resolver, string name) => null;
+        }
+    }
+
+}
+
+namespace Android.Renderscripts
+{
+    public class BaseObj : Java.Lang.Object { public void Destroy() { } }
+    public class RenderScript : BaseObj { public static RenderScript Create(Context ctx) => new RenderScript(); }
+    public class Element : BaseObj { public static Element U8_4(RenderScript rs) => new Element(); }
+    public class Type : BaseObj { }
+    [Flags] public enum AllocationUsage { Script = 1, GraphicsTexture = 2, Shared = 128 }
+    public class Allocation : BaseObj
+    {
+        Bitmap _bitmap;
+        public Type Type { get; } = new Type();
+        public enum MipmapControl { MipmapNone = 0, MipmapFull = 1, MipmapOnSyncToTexture = 2 }
+        public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b) => new Allocation { _bitmap = b };
+        public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b, MipmapControl mips, AllocationUsage usage) => new Allocation { _bitmap = b };
+        public static Allocation CreateTyped(RenderScript rs, Type type) => new Allocation();
+        public void CopyTo(Bitmap b) { }
+        public void CopyFrom(Bitmap b) => _bitmap = b;
+    }
+    public class Script : BaseObj { }
+    public class ScriptIntrinsic : Script { }
+    public sealed class ScriptIntrinsicBlur : ScriptIntrinsic
+    {
+        public static ScriptIntrinsicBlur Create(RenderScript rs, Element e) => new ScriptIntrinsicBlur();
+        public void SetRadius(float radius) { }
+        public void SetInput(Allocation ain) { }
+        public void ForEach(Allocation aout) { }
+    }
+}
