@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
+using Android.Views;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.Views;
 using MileFen.Core.Definitions.Molecules.InputFields;
 using MileFen.Core.Models.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.InputFields.Adapters;
@@ -38,7 +41,10 @@ namespace MileFen.Droid.Source.Molecules.InputFields
         {
             base.ConstructComponent();
             _criteriaListView = new ListView(Context) { EnableEmptyView = false, Spacing = 0 };
-            _criteriaListView.Adapter = new CriteriaItemAdapter(this);
+            _criteriaListView.Adapter = new CriteriaItemAdapter(this)
+            {
+                BindingContext = new MvxAndroidBindingContext(Context, new MvxSimpleLayoutInflaterHolder(LayoutInflater.From(Context)))
+            };
             AddView(_criteriaListView);
         }
     }
