@@ -66,6 +66,11 @@ using MeltaVo.Droid.Source.Services;
 using MeltaVo.Droid.Source.Widgets.Mvx;
 using System.Collections.Generic;
 using Microsoft.AppCenter;
+using ActionMenuService = MileFen.Core.Services.ActionMenus.ActionMenuService;
+using IEnvironmentService = MeltaVo.Core.Code.Common.Services.Environment.IEnvironmentService;
+using IDeviceInfoService = MeltaVo.Core.Code.Common.Services.DeviceInfo.IDeviceInfoService;
+using AndroidEnvironmentService = MeltaVo.Droid.Code.Common.Services.Environment.AndroidEnvironmentService;
+using AndroidDeviceInfoService = MeltaVo.Droid.Code.Common.Services.DeviceInfo.AndroidDeviceInfoService;
 
 namespace MeltaVo.Droid
 {

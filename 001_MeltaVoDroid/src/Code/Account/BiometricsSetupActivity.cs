@@ -6,7 +6,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
 using MeltaVo.Core;
 using MeltaVo.Core.Code.Account;
-using MeltaVo.Core.Resources;
 using MeltaVo.Droid.Code.Common;
 using System.Drawing;
 using Source = MileFen.Droid.Source;
@@ -20,22 +19,22 @@ namespace MeltaVo.Droid.Code.Account
     [Activity(ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.StateHidden, Label = "BiometricsSetupActivity")]
     public class BiometricsSetupActivity : BaseActivity<BiometricsSetupViewModel>
     {
-        private Source.Molecules.Headers.Header _header;
-        private Source.Atoms.ImageViews.ImageView _imageViewIllustration;
-        private Source.Molecules.Containers.Container _textFieldsContainer;
-        private Source.Atoms.TextFields.TitleLTextField _largeTextField;
-        private Source.Atoms.TextFields.TitleMTextField _mediumTextField;
+        private MileFen.Droid.Source.Molecules.Headers.Header _header;
+        private MileFen.Droid.Source.Atoms.ImageViews.ImageView _imageViewIllustration;
+        private MileFen.Droid.Source.Molecules.Containers.Container _textFieldsContainer;
+        private MileFen.Droid.Source.Atoms.TextFields.TitleLTextField _largeTextField;
+        private MileFen.Droid.Source.Atoms.TextFields.TitleMTextField _mediumTextField;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.biometrics_setup_activity);
 
-            _header = FindViewById<Source.Molecules.Headers.Header>(Resource.Id.header);
-            _imageViewIllustration = FindViewById<Source.Atoms.ImageViews.ImageView>(Resource.Id.imageViewIllustration);
-            _textFieldsContainer = FindViewById<Source.Molecules.Containers.Container>(Resource.Id.textFieldsContainer);
-            _largeTextField = FindViewById<Source.Atoms.TextFields.TitleLTextField>(Resource.Id.largeTextField);
-            _mediumTextField = FindViewById<Source.Atoms.TextFields.TitleMTextField>(Resource.Id.mediumTextField);
+            _header = FindViewById<MileFen.Droid.Source.Molecules.Headers.Header>(Resource.Id.header);
+            _imageViewIllustration = FindViewById<MileFen.Droid.Source.Atoms.ImageViews.ImageView>(Resource.Id.imageViewIllustration);
+            _textFieldsContainer = FindViewById<MileFen.Droid.Source.Molecules.Containers.Container>(Resource.Id.textFieldsContainer);
+            _largeTextField = FindViewById<MileFen.Droid.Source.Atoms.TextFields.TitleLTextField>(Resource.Id.largeTextField);
+            _mediumTextField = FindViewById<MileFen.Droid.Source.Atoms.TextFields.TitleMTextField>(Resource.Id.mediumTextField);
 
 
             SetStyling();

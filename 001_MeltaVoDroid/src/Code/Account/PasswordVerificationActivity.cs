@@ -13,7 +13,6 @@ using MileFen.Core.Enums;
 using MileFen.Core.Resources.Utils;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
-using MileFen.Droid.Source.Molecules.Buttons.NavigationButtons;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;

@@ -14,8 +14,6 @@ using Microsoft.Maui.Devices;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Plugin.Color.Platforms.Android;
 using MileFen.Core.Colors;
-using MileFen.Core.Resources.Images;
-using MileFen.Core.Structs;
 using MileFen.Core.Utils;
 using MileFen.Droid.Source.Animation;
 using MileFen.Droid.Source.Atoms.ImageViews;

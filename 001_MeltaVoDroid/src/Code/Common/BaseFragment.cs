@@ -137,7 +137,7 @@ namespace MeltaVo.Droid.Code.Common
                         {
                             // Java.Lang is imported here, so String and Integer are the Java
                             // types, the same as in BaseActivity.
-                            if (value.GetType() == typeof(String))
+                            if (value.GetType() == typeof(Java.Lang.String))
                             {
                                 var stringValue = outState.GetString(key, null);
                                 if (!string.IsNullOrEmpty(stringValue))

@@ -14,6 +14,7 @@ using MileFen.Droid.Source.Molecules.EmptyViews;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.Go.GoTabs;
 using MeltaVo.Droid.Code.Common.TabBar;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Go
 {

@@ -4,7 +4,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Droid.Source.Atoms.Images;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ListItems;

@@ -13,6 +13,7 @@ using MileFen.Droid.Source.Common.Utils;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.Headers;
 using MeltaVo.Droid.Code.Common.Converters;
+using TextAlignment = MileFen.Core.Enums.TextAlignment;
 
 namespace MeltaVo.Droid.Code.GoSignup;
 

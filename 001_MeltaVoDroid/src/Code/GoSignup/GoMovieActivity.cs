@@ -1,5 +1,5 @@
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Droid.Source.Animation;
 using MileFen.Droid.Source.Common.Utils;
 using MileFen.Droid.Source.Molecules.Containers;
@@ -23,7 +23,6 @@ using MvvmCross.Binding.BindingContext;
 using System;
 using MvvmCross.Commands;
 using System.Linq.Expressions;
-using MileFen.Core.Common.Constants;
 
 namespace MeltaVo.Droid.Code.GoSignup
 {

@@ -7,7 +7,6 @@ using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.Main;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Health.HealthOverview;
-using MeltaVo.Droid.Resources;
 using View = Android.Views.View;
 
 namespace MeltaVo.Droid.Code.HolidayBalance;

@@ -3,7 +3,6 @@ using Android.Views;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MeltaVo.Droid.Resources;
 
 namespace MeltaVo.Droid.Code.HolidayBalance;
 

@@ -9,8 +9,8 @@ using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.HolidayBalance;
 using MeltaVo.Core.Code.Main;
 using MeltaVo.Droid.Code.Common;
-using MeltaVo.Droid.Resources;
 using View = Android.Views.View;
+using MvvmCross.Binding.BindingContext;
 
 namespace MeltaVo.Droid.Code.HolidayBalance;
 

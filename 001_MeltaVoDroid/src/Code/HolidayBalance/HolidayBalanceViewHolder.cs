@@ -11,7 +11,6 @@ using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ExpansionPanels;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.HolidayBalance.Common;
-using MeltaVo.Droid.Resources;
 
 namespace MeltaVo.Droid.Code.HolidayBalance;
 
@@ -109,19 +108,19 @@ public class HolidayBalanceViewHolder : ListViewViewHolder
       // Assumes the data context is a HolidayBalance; any other context fails on the type switch.
       var holidayBalance = (this.DataContext as Core.Code.HolidayBalance.Common.HolidayBalance);
       
-      // Time shows only the amount container, Hour only the hours container, TimeAndHours both;
+      // Amount shows only the amount container, Hours only the hours container, HoursAndAmount both;
       // any other value leaves the visibility as it was.
       switch (holidayBalance.HolidayBalanceType)
       {
-         case HolidayBalanceType.Time:
+         case HolidayBalanceType.Amount:
             _hoursContainer.IsHidden = true;
             _amnountContainer.IsHidden = false;
             break;
-         case HolidayBalanceType.Hour:
+         case HolidayBalanceType.Hours:
             _hoursContainer.IsHidden = false;
             _amnountContainer.IsHidden = true;
             break;
-         case HolidayBalanceType.TimeAndHours:
+         case HolidayBalanceType.HoursAndAmount:
             _hoursContainer.IsHidden = false;
             _amnountContainer.IsHidden = false;
             break;

@@ -5,7 +5,6 @@ using MeltaVo.Core.Code.Main;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Core.Code.IKBBMC;
 using MileFen.Droid.Source.Molecules.Loaders;
-using MeltaVo.Droid.Code.Common.Headers;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 namespace MeltaVo.Droid.Code.IKBBMC
 {

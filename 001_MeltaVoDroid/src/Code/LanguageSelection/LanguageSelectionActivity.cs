@@ -20,7 +20,6 @@ using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.RadioGroups;
 using MeltaVo.Core.Code.LanguageSelection;
 using MeltaVo.Droid.Code.Common;
-using LANVEVEXApp.Droid.Code.Helpers;
 using MileFen.Core.Resources.Styles.Cards;
 
 namespace MeltaVo.Droid.Code.LanguageSelection

@@ -5,7 +5,6 @@ using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using MileFen.Core.Definitions.Atoms.ImageViews;
 using MileFen.Core.Definitions.Atoms.TextFields;
-using MileFen.Droid.Source.Molecules.Buttons.ModalButtons;
 using MileFen.Droid.Source.Molecules.ImageActionModalContents;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MileFen.Droid.Source.Molecules.RadioGroups;

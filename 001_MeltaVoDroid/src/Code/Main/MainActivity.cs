@@ -9,7 +9,6 @@ using MileFen.Core.Utils;
 using MileFen.Droid.Source.Atoms.Buttons;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Common.Utils;
-using MileFen.Droid.Source.Common.Views;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.FlyoutMenus;
@@ -32,7 +31,7 @@ using MileFen.Core.Colors;
 using MileFen.Core.Definitions.Molecules.ToggleButtons;
 using MileFen.Droid.Source.Molecules.Badges;
 using MileFen.Core.Definitions.Molecules.Headers;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 
 namespace MeltaVo.Droid.Code.Main
 {

@@ -2,17 +2,13 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Util;
-using Com.RGreenNetwork.MileFen.Droid.Source.Common.Images;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Definitions.Molecules.Containers;
-using MeltaVo.Code.Common;
 using MeltaVo.Core.Code.RequestLoginInformation;
 using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Common.Utils;
-using MileFen.Droid.Source.Common.Views;
-using MileFen.Droid.Source.Extensions;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
 using MileFen.Droid.Source.Molecules.Containers;
@@ -21,7 +17,7 @@ using static Java.Util.Jar.Attributes;
 namespace MeltaVo.Droid.Code.RequestLoginInformation;
 
 using Common;
-using Common.Fragments;
+using MvvmCross.Binding.BindingContext;
 
 /// <summary>
 /// Confirmation screen after requesting login details, drawn under a transparent status bar.

@@ -187,7 +187,7 @@ public class SplashScreenActivity : MvxStartActivity
         // Activation takes priority over every other link type when more than one value is set.
         if (!string.IsNullOrEmpty(_activationKey))
         {
-            appLinkInput = new AppLinkInput(UrlType.Activate, _activationKey, _query);
+            appLinkInput = new AppLinkInput(UrlType.AccountActivation, _activationKey, _query);
         }
 
         else if (!string.IsNullOrEmpty(_vacancyId))
@@ -196,17 +196,17 @@ public class SplashScreenActivity : MvxStartActivity
         }
         else if (!string.IsNullOrEmpty(_vacancyOverviewWithFilters))
         {
-            appLinkInput = new AppLinkInput(UrlType.VacancySearchWithFiltersFromLink, _vacancyOverviewWithFilters, _query);
+            appLinkInput = new AppLinkInput(UrlType.VacancyOverview, _vacancyOverviewWithFilters, _query);
         }
         else if (!string.IsNullOrEmpty(_goJobsQuery))
         {
             // Only the type and the utm query are passed on; the stored link itself is used only
             // to choose this branch.
-            appLinkInput = new AppLinkInput(UrlType.DaldarenGoOpportunityOverview, null, query: _query);
+            appLinkInput = new AppLinkInput(UrlType.Go, null, query: _query);
         }
         else if (!string.IsNullOrEmpty(_digitalOnboardingQuery))
         {
-            appLinkInput = new AppLinkInput(UrlType.AfterEmployeeSignedDigital, null, query: _query);
+            appLinkInput = new AppLinkInput(UrlType.DigitalOnboarding, null, query: _query);
         }
 
         if(appLinkInput != null)

@@ -12,6 +12,7 @@ using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Core;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Vacancies
 {

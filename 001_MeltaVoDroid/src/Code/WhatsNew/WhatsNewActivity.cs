@@ -9,7 +9,6 @@ using Google.Android.Material.Dialog;
 using Android.Content.Res;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MileFen.Core.Code;
 
 namespace MeltaVo.Droid.Code.WhatsNew
 {

@@ -10,6 +10,7 @@ using MeltaVo.Droid.Source.Plugins.AppInteraction;
 using MeltaVo.Droid.Source.Utilities;
 using MeltaVo.Droid.Source.Views;
 using MeltaVo.Droid;
+using RemoveConfirmedViewStyleable = MeltaVo.Droid.Resource.Styleable;
 
 namespace MeltaVo.Droid.Source.Controls
 {

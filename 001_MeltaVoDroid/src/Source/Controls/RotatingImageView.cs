@@ -5,6 +5,7 @@ using Android.Util;
 using MeltaVo.Droid.Source.Controls.RotatingImage;
 using System;
 using MeltaVo.Droid;
+using RotatingImageViewStyleable = MeltaVo.Droid.Resource.Styleable;
 
 namespace MeltaVo.Droid.Source.Controls
 {

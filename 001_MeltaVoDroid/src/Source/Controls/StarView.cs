@@ -4,6 +4,7 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
 using Android.Util;
+using Path = Android.Graphics.Path;
 
 namespace MeltaVo.Droid.Source.Controls
 {

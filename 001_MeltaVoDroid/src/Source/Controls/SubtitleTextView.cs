@@ -3,7 +3,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
-using Resource = NNRuby.Droid.Resource;
+using Resource = MeltaVo.Droid.Resource;
 using Android.Util;
 
 namespace MeltaVo.Droid.Source.Controls

@@ -4,7 +4,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
-using Resource = NNRuby.Droid.Resource;
+using Resource = MeltaVo.Droid.Resource;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Droid.Source.Factories;

@@ -3,7 +3,7 @@ using Android.Content;
 using Android.Runtime;
 using AndroidX.AppCompat.Widget;
 using Android.Util;
-using Resource = NNRuby.Droid.Resource;
+using Resource = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Source.Controls
 {

@@ -7,7 +7,7 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
 using MeltaVo.Droid.Source.Extensions;
-using Resource = NNRuby.Droid.Resource;
+using Resource = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Source.Controls
 {

@@ -6,7 +6,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
-using Resource = NNRuby.Droid.Resource;
+using Resource = MeltaVo.Droid.Resource;
 using MeltaVo.Droid.Source.Extensions;
 
 namespace MeltaVo.Droid.Source.Controls

@@ -1,5 +1,4 @@
 using System;
-using MeltaVo.Core.Adapters;
 using Android.Content;
 using Android.Util;
 using Android.Graphics;

@@ -43,7 +43,7 @@ namespace MeltaVo.Droid.Source.Layouts
                 if (command == null || !((System.Windows.Input.ICommand)command).CanExecute(null)) return;
 
                 // The command runs without being awaited; the refresh handler returns at once.
-                command.ExecuteAsync(null);
+                command.Execute(null);
             };
         }
 
@@ -71,7 +71,7 @@ namespace MeltaVo.Droid.Source.Layouts
             return base.CanChildScrollUp();
         }
 
-        public IMvxAsyncCommand RefreshCommand { get; set; }
+        public IMvxCommand RefreshCommand { get; set; }
 
         public View ScrollableView { get => mView; private set => mView = value; }
     }

@@ -25,6 +25,7 @@ using System.Collections.Specialized;
 using Android.Graphics.Drawables;
 using MeltaVo.Droid.Source.Controls.PickerWheel;
 using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.UIDefinitions;
+using Button = Android.Widget.Button;
 
 
 

@@ -144,7 +144,7 @@ namespace MeltaVo.Droid.Source.Navigation
 	    public void UpdateBadgeCount(int badgeCount)
 	    {
 	        if (Buttons == null) return;
-	        var favView = Buttons.FirstOrDefault(x => x.ButtonType == MenuBarItemType.Chat);
+	        var favView = Buttons.FirstOrDefault(x => x.ButtonType == MenuBarItemType.Inbox);
 
 	        if (favView != null)
 	        {

@@ -6,14 +6,10 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using MeltaVo.Core.Interfaces.Model;
-using MeltaVo.Core.Interfaces.ViewModel;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Fragments;
-using MeltaVo.Droid.Source.Navigation.MainBottomNavigation;
 using MeltaVo.Droid.Source.Views;
-using ResourceMap = MeltaVo.Core.Utils.ResourceMap;
 
 namespace MeltaVo.Droid.Source.Navigation
 {

@@ -195,7 +195,7 @@ namespace MeltaVo.Droid.Source.Services
         /// Gets the os version.
         /// </summary>
         /// <value>The os version.</value>
-        string IDeviceInfoService.OsVersion => $"Android {global::Android.OS.Build.VERSION.Release}";
+        string IDeviceInfoService.OsVersion => $"Android {(global::Android.OS.Build.VERSION.Release)}";
 
         /// <summary>
         /// Gets the platform.
@@ -216,7 +216,7 @@ namespace MeltaVo.Droid.Source.Services
                 if (string.IsNullOrEmpty(_appVersion))
                 {
                     _appVersion = global::Android.App.Application.Context.PackageManager.GetPackageInfo(
-                        global::Android.App.Application.Context.PackageName, (PackageInfoFlags)0).VersionName;
+                        global::Android.App.Application.Context.PackageName, (Android.Content.PM.PackageInfoFlags)0).VersionName;
                 }
 
                 return _appVersion;
@@ -237,7 +237,7 @@ namespace MeltaVo.Droid.Source.Services
                 }
 
                 var appVersion = global::Android.App.Application.Context.PackageManager.GetPackageInfo(
-                    global::Android.App.Application.Context.PackageName, (PackageInfoFlags)0).VersionName;
+                    global::Android.App.Application.Context.PackageName, (Android.Content.PM.PackageInfoFlags)0).VersionName;
                 
                 // The parsed version is kept for the lifetime of this instance.
                 _version = AppVersion.FromVersionString(appVersion);
@@ -258,7 +258,7 @@ namespace MeltaVo.Droid.Source.Services
                 {
                     // VersionCode as text, cached the same way as AppVersion.
                     _buildNumber = global::Android.App.Application.Context.PackageManager.GetPackageInfo(
-                        global::Android.App.Application.Context.PackageName, (PackageInfoFlags)0).VersionCode.ToString();
+                        global::Android.App.Application.Context.PackageName, (Android.Content.PM.PackageInfoFlags)0).VersionCode.ToString();
                 }
 
                 return _buildNumber;
@@ -303,7 +303,7 @@ namespace MeltaVo.Droid.Source.Services
             {
                 try
                 {
-                    return (int)Build.VERSION.SdkInt;
+                    return (int)Android.OS.Build.VERSION.SdkInt;
                 }
                 catch
                 {
@@ -317,7 +317,7 @@ namespace MeltaVo.Droid.Source.Services
         /// The platform on which the app is running
         /// </summary>
         /// <value>The platform.</value>
-        RuntimePlatform IDeviceInfoService.RuntimePlatform => RuntimePlatform.Production;
+        RuntimePlatform IDeviceInfoService.RuntimePlatform => RuntimePlatform.Android;
 
         /// <summary>
         /// The rand

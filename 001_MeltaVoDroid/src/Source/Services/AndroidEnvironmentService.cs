@@ -1,7 +1,6 @@
 using System;
 using Android.Content.PM;
 using Android.OS;
-using MeltaVo.Core.Plugins.Debug.Rows;
 using MeltaVo.Core.Services.Impl;
 
 namespace MeltaVo.Droid.Source.Services

@@ -31,7 +31,7 @@ namespace MeltaVo.Droid.Source.Utilities
 
         // ------------------------------------------------------------ ALPHA
 
-        public static void DoAppearAlphaAnimation(View view, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoAppearAlphaAnimation(this View view, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             DoAlphaAnimation(view, onAnimationFinished, duration, delay, 1f);
         }
@@ -40,12 +40,12 @@ namespace MeltaVo.Droid.Source.Utilities
         /// Unlike DoAppearAlphaAnimation and DoDisappearAlphaAnimation, this overload lets the
         /// caller pick the target alpha, for example 0.5f for a half-faded view.
         /// </summary>
-        public static void DoAlphaAnimation(View view, float alpha, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoAlphaAnimation(this View view, float alpha, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             DoAlphaAnimation(view, onAnimationFinished, duration, delay, alpha);
         }
 
-        public static void DoDisappearAlphaAnimation(View view, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoDisappearAlphaAnimation(this View view, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             DoAlphaAnimation(view, onAnimationFinished, duration, delay, 0);
         }
@@ -61,7 +61,7 @@ namespace MeltaVo.Droid.Source.Utilities
 
         // ------------------------------------------------------------ ANIMATION SCALING IN
 
-        public static void DoAppearAnimation(View view, bool withOvershoot, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoAppearAnimation(this View view, bool withOvershoot, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             ObjectAnimator objectAnimatorX = ObjectAnimator.OfFloat(view, "scaleX", new float[] { 1 });
             ObjectAnimator objectAnimatorY = ObjectAnimator.OfFloat(view, "scaleY", new float[] { 1 });
@@ -80,7 +80,7 @@ namespace MeltaVo.Droid.Source.Utilities
 
         // ------------------------------------------------------------ ANIMATION SCALING OUT
 
-        public static void DoDisappearAnimation(View view, bool withAnticipating, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoDisappearAnimation(this View view, bool withAnticipating, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             ObjectAnimator objectAnimatorX = ObjectAnimator.OfFloat(view, "scaleX", new float[] { 0 });
             ObjectAnimator objectAnimatorY = ObjectAnimator.OfFloat(view, "scaleY", new float[] { 0 });
@@ -99,7 +99,7 @@ namespace MeltaVo.Droid.Source.Utilities
 
         // ------------------------------------------------------------ TRANSLATION
 
-        public static void DoTranslationAnimation(View view, Translation translationType, float position, bool withBounce, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
+        public static void DoTranslationAnimation(this View view, Translation translationType, float position, bool withBounce = false, AnimationAction onAnimationFinished = null, long duration = AnimationUtilities.standardDuration, long delay = AnimationUtilities.standardDelay)
         {
             // If translationType matches neither case, the property name stays empty and
             // ObjectAnimator has no property to animate.

@@ -16,10 +16,18 @@ namespace MeltaVo.Droid.Source.Utilities
             return (int)(pixels * scale + 0.5f);
         }
 
-        public static float DPIToPixels(Context context, float dp)
+        public static float DPIToPixels(this Context context, float dp)
         {
             // This returns a float without rounding, for example 10 dp at density 2.75 gives 27.5.
             return dp * context.Resources.DisplayMetrics.Density;
+        }
+
+        /// <summary>
+        /// True when the two values differ by less than epsilon.
+        /// </summary>
+        public static bool FloatingPointComparison(this double value, double other, double epsilon)
+        {
+            return Math.Abs(value - other) < epsilon;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace MeltaVo.Droid.Source.Utilities
         /// Falls back to Color.Black when the context is null. Note that the GetColor default is a
         /// resource id used as if it were a raw color value.
         /// </summary>
-        public static Color ObtainThemeColor(Context context, int themeAttributeId)
+        public static Color ObtainThemeColor(this Context context, int themeAttributeId)
         {
             var outValue = new TypedValue();
 

@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using MvvmCross.Base;
-using MeltaVo.Core.Base.Auth;
 using MeltaVo.Core.Code.Common.Services.Navigation.PushNotifications;
 using MeltaVo.Core.Plugins.AppInteraction;
 using MeltaVo.Core.Utils;
@@ -23,13 +22,11 @@ using MeltaVo.Core.Services;
 using AndroidX.Fragment.App;
 using AndroidX.LocalBroadcastManager.Content;
 using Android.Runtime;
-using Core.Utils;
-using MeltaVo.Droid.Source.Widgets.AppWideErrorBox;
 using PL = Android.Manifest.Permission;
 using RGNCOMP = MileFen.Core.Enums;
 using Android.Views;
-using MeltaVo.Droid.Source.Helpers.GlobalLayoutChange;
 using AndroidX.Activity;
+using MvvmCross.Platforms.Android.Views;
 
 namespace MeltaVo.Droid.Source.Views
 {
@@ -458,7 +455,7 @@ namespace MeltaVo.Droid.Source.Views
             // The alert is shown on the UI thread, since push events may arrive on another thread.
             RunOnUiThread(() =>
             {
-                DependencyUtils.Resolve<IAppInteraction>()?.ShowNotificationAlert("ic_alert", title, body);
+                DependencyUtils.Resolve<IAppInteraction>()?.ShowNotificationAlert("ic_alert", title, body, null);
 
                 // Removes all of this app's notifications from the status bar once the in-app
                 // alert shows, not only the one just received.
@@ -504,6 +501,14 @@ namespace MeltaVo.Droid.Source.Views
         /// finished.
         /// </summary>
         public virtual bool IsBackPressHandled()
+        {
+            return HandleBackPress();
+        }
+
+        /// <summary>
+        /// Back press hook of the older views; return true when the press is handled.
+        /// </summary>
+        public virtual bool HandleBackPress()
         {
             return false;
         }

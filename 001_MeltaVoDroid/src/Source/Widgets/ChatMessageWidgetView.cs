@@ -16,7 +16,8 @@ using static Android.Views.ViewGroup;
 
 namespace MeltaVo.Droid.Source.Widgets
 {
-    using Resource = MeltaVo.Resource;
+    using Resource = MeltaVo.Droid.Resource;
+    using Orientation = Android.Widget.Orientation;
 
     /// <summary>
     /// Chat row made of an image view and a frame holding the text bubble and, when Lottie is used,

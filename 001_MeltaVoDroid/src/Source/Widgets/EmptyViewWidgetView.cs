@@ -11,7 +11,8 @@ using MeltaVo.Droid.Source.Extensions;
 
 namespace MeltaVo.Droid.Source.Widgets
 {
-    using Resource = MeltaVo.Resource;
+    using Resource = MeltaVo.Droid.Resource;
+    using Orientation = Android.Widget.Orientation;
 
     /// <summary>
     /// Empty-state view inflated from a layout, with an icon, title, subtitle and a button that

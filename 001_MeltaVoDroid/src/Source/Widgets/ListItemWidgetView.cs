@@ -12,6 +12,7 @@ using MvvmCross.Commands;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Utilities;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets
 {
@@ -48,8 +49,8 @@ namespace MeltaVo.Droid.Source.Widgets
 
         private Context context;
 
-        private IMvxAsyncCommand navigateAction;
-        private IMvxAsyncCommand controlClickedAction;
+        private IMvxCommand navigateAction;
+        private IMvxCommand controlClickedAction;
 
         private bool itemOn;
 
@@ -215,7 +216,7 @@ namespace MeltaVo.Droid.Source.Widgets
         /// </summary>
         private void OnNavigateClicked(object sender, EventArgs e)
         {
-            this.NavigateAction?.ExecuteAsync(null);
+            this.NavigateAction?.Execute(null);
         }
 
         /// <summary>
@@ -232,7 +233,7 @@ namespace MeltaVo.Droid.Source.Widgets
 
         private void OnControlClicked(object sender, EventArgs e)
         {
-            this.controlClickedAction?.ExecuteAsync(null);
+            this.controlClickedAction?.Execute(null);
         }
 
         /// <summary>
@@ -345,7 +346,7 @@ namespace MeltaVo.Droid.Source.Widgets
             // and setting ItemOn for a WithSwitch row run the command.
             s.CheckedChange += (sender, e) =>
             {
-                this.ControlClickedAction?.ExecuteAsync(e.IsChecked);
+                this.ControlClickedAction?.Execute(e.IsChecked);
             };
             return s;
         }
@@ -358,7 +359,7 @@ namespace MeltaVo.Droid.Source.Widgets
             return filler;
         }
 
-        public IMvxAsyncCommand NavigateAction
+        public IMvxCommand NavigateAction
         {
             get { return this.navigateAction; }
             // The title turns the brand colour only if the title view already exists; a null value
@@ -373,7 +374,7 @@ namespace MeltaVo.Droid.Source.Widgets
             }
         }
 
-        public IMvxAsyncCommand ControlClickedAction
+        public IMvxCommand ControlClickedAction
         {
             get { return this.controlClickedAction; }
             // Only the CheckMark type wires a row click to this command; the handler is removed

@@ -8,6 +8,7 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using MeltaVo.Droid.Source.Controls;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets
 {

@@ -1,6 +1,6 @@
 using System;
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Android.Util;
 using Android.Widget;
 using Android.Graphics.Drawables;
@@ -20,6 +20,8 @@ using MeltaVo.Droid.Source.Layouts;
 using MeltaVo.Core.Helpers;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresentation;
+using Orientation = Android.Widget.Orientation;
+using LinearDropdown = MeltaVo.Droid.Source.Layouts.LinearDropdown;
 
 namespace MeltaVo.Droid.Source.Widgets
 {

@@ -11,12 +11,12 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using Java.Lang;
-using MeltaVo.Core.Model.Config;
 using MeltaVo.Core.Model.Messages;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;
 using Exception = System.Exception;
 using Math = System.Math;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets
 {

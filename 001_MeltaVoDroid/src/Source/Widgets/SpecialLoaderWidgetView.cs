@@ -12,6 +12,7 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Droid.Source.Layouts;
 using AT = MeltaVo.Droid.Source.Widgets.SpecialLoadingWidget.SpecialLoadingStyle;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets
 {

@@ -25,6 +25,7 @@ using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.TimePicker;
 using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.UIDefinitions;
 using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.ViewHolders;
 using MeltaVo.Droid.Source.Views.Timesheet;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets
 {

@@ -4,8 +4,6 @@ using Android.OS;
 using MeltaVo.Core.Code.Common.Utils;
 using MeltaVo.Core.Code.Common.Modals;
 using MeltaVo.Core.Utils;
-using MeltaVo.Droid.Code.Common.Utils;
-using MileFen.Droid.Source.Atoms.Labels;
 using MeltaVo.Droid.Code.Common.Converters;
 using MeltaVo.Droid.Code.Common.TabBar;
 

@@ -556,8 +556,8 @@ namespace MeltaVo.Droid.Code.Common.Presenter
         /// </summary>
         Activity GetCurrentActivity()
         {
-            bool isBaseSinglePageModalActivity = typeof(BaseSinglePageModalActivity<>).IsSubclassOfRawGeneric(Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.GetType());
-            bool isBaseMultiPageModalActivity = typeof(BaseMultiPageModalActivity<>).IsSubclassOfRawGeneric(Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.GetType());
+            bool isBaseSinglePageModalActivity = ClassUtils.IsSubclassOfRawGeneric(typeof(BaseSinglePageModalActivity<>), Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.GetType());
+            bool isBaseMultiPageModalActivity = ClassUtils.IsSubclassOfRawGeneric(typeof(BaseMultiPageModalActivity<>), Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.GetType());
 
             if (isBaseSinglePageModalActivity || isBaseMultiPageModalActivity)
             {

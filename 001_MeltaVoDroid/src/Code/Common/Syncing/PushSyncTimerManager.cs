@@ -1,4 +1,3 @@
-using MeltaVo.Core.Code.Common.Services.Push;
 using MeltaVo.Core.Code.Common.Syncing.Implementations;
 using Java.Util;
 using Timer = Android.OS.CountDownTimer;

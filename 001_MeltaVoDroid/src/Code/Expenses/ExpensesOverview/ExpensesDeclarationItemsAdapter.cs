@@ -8,9 +8,7 @@ using MvvmCross.Commands;
 using MeltaVo.Core.Code.Expenses.Common;
 using MeltaVo.Droid.Source.Extensions;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MileFen.Core.Definitions.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MileFen.Droid.Source.Utilities;
 using MeltaVo.Core.Code.Common;
 
 namespace MeltaVo.Droid.Code.Expenses.ExpensesOverview

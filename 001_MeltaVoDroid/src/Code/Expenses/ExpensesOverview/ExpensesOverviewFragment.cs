@@ -27,9 +27,9 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Droid.Source.Molecules.EmptyViews;
-using MileFen.Droid.Source.Components.Buttons;
 using AndroidX.SwipeRefreshLayout.Widget;
 using AndroidX.RecyclerView.Widget;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Expenses.ExpensesOverview
 {

@@ -6,7 +6,6 @@ using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Core.Resources.ColorSets;
 using AndroidX.RecyclerView.Widget;
-using MileFen.Droid.Source.Atoms.ContentLoaders;
 
 namespace MeltaVo.Droid.Code.Expenses.ExpensesSubmit
 {

@@ -23,7 +23,7 @@ using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MileFen.Droid.Source.Molecules.BottomSheets.SingleTextButtonBottomSheet;
+using MileFen.Droid.Source.Molecules.BottomSheets.SingleTextButtonBottomSheets;
 using ListView = MileFen.Droid.Source.Molecules.ListViews.ListView;
 
 namespace MeltaVo.Droid.Code.Expenses.ExpensesSubmit

@@ -6,25 +6,17 @@ using MvvmCross.Binding.Attributes;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Core;
 using MvvmCross.ViewModels;
-using MileFen.Droid.Source.Atoms.ContentLoaders;
 using MileFen.Droid.Source.Atoms.Dividers;
-using MileFen.Droid.Source.Molecules.BottomSheets.SingleTextButtonBottomSheet;
-using MileFen.Droid.Source.Molecules.CardItems;
+using MileFen.Droid.Source.Molecules.BottomSheets.SingleTextButtonBottomSheets;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MileFen.Droid.Source.Molecules.RadioGroups;
-using MeltaVo.Core.Code.Applications.Cards;
-using MeltaVo.Core.Code.Applications.CardTypes.SingleSelection;
-using MeltaVo.Core.Code.Applications.CardTypes.WeekSelection;
-using MeltaVo.Core.Code.Applications.CardViews;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Expenses.ExpensesWeekSelection;
 using MeltaVo.Droid.Code.Common;
-using MeltaVo.Droid.Code.Components.Fragments;
-using MeltaVo.Droid.Code.Components.ListItems;
 
 namespace MeltaVo.Droid.Code.Expenses.ExpensesWeekSelection
 {

@@ -11,7 +11,6 @@ using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Common.Converters;
 using MeltaVo.Droid.Code.Go.GoDetail.Adapters;
 using MeltaVo.Droid.Extensions;
-using MileFen.Droid.Source.Atoms.Animation;
 using MileFen.Droid.Source.Atoms.LocationMaps;
 using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;

@@ -16,7 +16,6 @@ using MeltaVo.Core.Code.GoSignup.Tabs;
 using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.GoSignup.TabBar;
-using MeltaVo.Droid.Code.Resources.Styles;
 using _ = MeltaVo.Droid.Resource.Id;
 using _res = MeltaVo.Droid.Resource;
 
@@ -61,7 +60,7 @@ public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, 
         this.EnsureBindingContextIsSet();
 
         // Inflated with no parent; the view pager attaches the returned view itself.
-        _rootView = this.BindingInflate(_res.layout.fragment_signup_address, null);
+        _rootView = this.BindingInflate(_res.Layout.fragment_signup_address, null);
 
         _containerContent = _rootView.FindViewById<Container>(_.container_content);
 

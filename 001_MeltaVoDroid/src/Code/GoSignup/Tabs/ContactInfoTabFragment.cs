@@ -48,7 +48,7 @@ public class ContactInfoTabFragment : BaseTabFragment<ContactInfoTabViewModel>, 
 
         this.EnsureBindingContextIsSet();
 
-        _rootView = this.BindingInflate(_res.layout.fragment_signup_contact, null);
+        _rootView = this.BindingInflate(_res.Layout.fragment_signup_contact, null);
 
         _containerContent = _rootView.FindViewById<Container>(_.container_content);
         _inputFieldWithFeedbackPhoneNumber =

@@ -27,10 +27,10 @@ public class JobTypesSelectionListViewAdapter : ListViewAdapter
         // inflater holder, so rows bind independently.
         MvxAndroidBindingContext bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
 
-        View view = bindingContext.BindingInflate(_res.layout.item_workarrangement_jobtype, parent, false);
+        View view = bindingContext.BindingInflate(_res.Layout.item_workarrangement_jobtype, parent, false);
 
         // The layout id is stored on the holder, and every row shares the command given to the
         // adapter.
-        return new JobTypesSelectionViewHolder(view, bindingContext, _selectorClickedCommand) { Id = _res.layout.item_workarrangement_jobtype };
+        return new JobTypesSelectionViewHolder(view, bindingContext, _selectorClickedCommand) { Id = _res.Layout.item_workarrangement_jobtype };
     }
 }

@@ -9,7 +9,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MeltaVo.Core.Code.GoSignup.Tabs;
 using MeltaVo.Core.Code.GoSignup.TabBar;
-using MeltaVo.Core.Resources.Languages;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.GoSignup.TabBar;
 using MileFen.Core.Enums;

@@ -14,12 +14,13 @@ using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.DatePickers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.Loaders;
-using MileFen.Droid.Source.Molecules.Texts;
 using MileFen.Droid.Source.Molecules.TimePickers;
 using MeltaVo.Core.Code.Health.HealthReportSick;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Common.Converters;
 using MeltaVo.Droid.Code.Common.TabBar;
+using TimePicker = MileFen.Droid.Source.Molecules.TimePickers.TimePicker;
+using DatePicker = MileFen.Droid.Source.Molecules.DatePickers.DatePicker;
 
 namespace MeltaVo.Droid.Code.Health.HealthReportSick;
 

@@ -10,11 +10,11 @@ using MileFen.Core.Enums;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.Loaders;
-using MileFen.Droid.Source.Molecules.Texts;
 using MeltaVo.Core.Code.Health.HealthReportSick;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Common.Converters;
 using MeltaVo.Droid.Code.Common.TabBar;
+using TextAlignment = MileFen.Core.Enums.TextAlignment;
 
 namespace MeltaVo.Droid.Code.Health.HealthReportSick;
 

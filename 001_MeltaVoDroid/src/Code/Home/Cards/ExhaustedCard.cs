@@ -24,8 +24,6 @@ using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
 using MileFen.Droid.Source.Molecules.Cards;
 using MileFen.Droid.Source.Molecules.Containers;
 using MeltaVo.Core.Code.Home.Models.ViewDefinitions;
-using MeltaVo.Droid.Resources;
-using JG.ParticleEngine.ExtensionMethods;
 using ImageView = MileFen.Droid.Source.Atoms.ImageViews.ImageView;
 using ImageButton = MileFen.Droid.Source.Molecules.Buttons.ImageButtons.ImageButton;
 
@@ -137,7 +135,7 @@ namespace MeltaVo.Droid.Code.Home.Cards
 				_animationViewBackground.State = hasImage ? AnimationViewState.Playing : AnimationViewState.Hidden;
 				// Center scaling draws the animation at its own size instead of stretching it to
 				// the wrap-content bounds.
-				_animationViewBackground.ScaleTypeAnimation = ImageView.ScaleType.Center;
+				_animationViewBackground.SetScaleType(Android.Widget.ImageView.ScaleType.Center);
 			}
 		}
 
@@ -366,7 +364,7 @@ namespace MeltaVo.Droid.Code.Home.Cards
 		{
 			// A sidebar width of zero removes the IntenseCard side bar, so the background fills
 			// the whole card.
-			VerticalSideBarWidth = new OpcoOverrideDimension(0);
+			VerticalSideBarWidth = new OpcoOverrideDimension(0, 0, 0);
 
 			LayoutParameters = new LinearLayout.LayoutParams(
 				ViewGroup.LayoutParams.MatchParent,
@@ -383,7 +381,7 @@ namespace MeltaVo.Droid.Code.Home.Cards
 
 
 			_imageViewBackground = new ImageView(Context) { IsHidden = true };
-			_imageViewBackground.SetScaleType(ImageView.ScaleType.CenterCrop);
+			_imageViewBackground.SetScaleType(Android.Widget.ImageView.ScaleType.CenterCrop);
 			_frameLayoutBackgroundViews.AddView(_imageViewBackground);
 
 
@@ -848,19 +846,19 @@ namespace MeltaVo.Droid.Code.Home.Cards
 		/// </summary>
 		private void CreateSnowFlakeEmitters()
 		{
-			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Drawables.snowflake_1, 8000)
+			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Resource.Drawable.snowflake_1, 8000)
 				.SetSpeedByComponentsRange(-0.006f, 0.006f, 0.03f, 0.05f)
 				.SetScaleRange(.8f, 1.2f)
 				.EmitWithGravity(_frameLayoutBackgroundViews!, GravityFlags.Top, 3,
 					500000000);
 
-			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Drawables.snowflake_2, 8000)
+			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Resource.Drawable.snowflake_2, 8000)
 				.SetSpeedByComponentsRange(-0.006f, 0.006f, 0.03f, 0.05f)
 				.SetScaleRange(.8f, 1.2f)
 				.EmitWithGravity(_frameLayoutBackgroundViews!, GravityFlags.Top, 3,
 					500000000);
 
-			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Drawables.snowflake_3, 8000)
+			new ParticleSystem(_frameLayoutBackgroundViews!, 45, Resource.Drawable.snowflake_3, 8000)
 				.SetSpeedByComponentsRange(-0.006f, 0.006f, 0.03f, 0.05f)
 				.SetScaleRange(.8f, 1.2f)
 				.EmitWithGravity(_frameLayoutBackgroundViews!, GravityFlags.Top, 3,

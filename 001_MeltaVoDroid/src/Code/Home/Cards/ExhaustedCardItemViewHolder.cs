@@ -3,7 +3,6 @@ using MvvmCross.Binding.BindingContext;
 using MileFen.Core.Colors;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.Home.Models;
-using MeltaVo.Droid.Resources;
 using View = Android.Views.View;
 
 namespace MeltaVo.Droid.Code.Home.Cards;

@@ -6,7 +6,6 @@ using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Model.Messages;
-using MeltaVo.Droid.Resources;
 using View = Android.Views.View;
 
 namespace MeltaVo.Droid.Code.Home.Cards;

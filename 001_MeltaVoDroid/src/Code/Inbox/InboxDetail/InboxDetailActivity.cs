@@ -1,7 +1,6 @@
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Android.App;
 using Android.OS;
-using MeltaVo.Droid.Code.Common.Headers;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MeltaVo.Droid.Code.Common;

@@ -6,7 +6,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MeltaVo.Core.Code.Inbox.InboxTabBar;
 using MeltaVo.Core.Code.Main;
-using MeltaVo.Droid.Code.Common.Headers;
 using MeltaVo.Core.Plugins.TutorialOverlay;
 using MeltaVo.Droid.Source.Controls;
 using Shared = MileFen.Droid.Source.Molecules.ToggleButtons.TextToggleButtons;

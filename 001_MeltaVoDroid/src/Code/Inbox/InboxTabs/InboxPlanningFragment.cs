@@ -5,7 +5,6 @@ using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using Calendars.Plugin.Abstractions;
 using Google.Android.Material.Tabs;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
@@ -14,7 +13,6 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MileFen.Core.Common.Enums;
 using MileFen.Core.Common.Models;
 using MileFen.Droid.Source.Common.RgnRecyclerView;
 using MileFen.Core.Definitions.Molecules.Buttons;
@@ -23,9 +21,6 @@ using MileFen.Droid.Source.Molecules.ListViews.SwipeableListView;
 using MileFen.Droid.Source.Molecules.GrowingBottomSheets;
 using MileFen.Droid.Source.Molecules.Buttons.BottomButtons;
 using MeltaVo.Core.Code.Inbox.InboxTabs;
-using MeltaVo.Core.Interfaces;
-using MeltaVo.Core.Resources.Common;
-using MeltaVo.Core.Resources.Labels;
 using MeltaVo.Core.Utils;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.Main;
@@ -36,6 +31,7 @@ using System.Collections.Generic;
 using MileFen.Droid.Source.Molecules.EmptyViews;
 using MileFen.Droid.Source.Molecules.Containers;
 using Com.Google.Android.Exoplayer2;
+using MeltaVo.Core.Code.Inbox.Common;
 
 namespace MeltaVo.Droid.Code.Inbox.InboxTabs
 {

@@ -98,7 +98,7 @@ namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsPreview
         {
             try
             {
-                if (ViewModel.UserDocumentData.FileType is DocumentFileType.PDF)
+                if (ViewModel.UserDocumentData.FileType is DocumentFileType.Pdf)
                 {
                     var file = new Java.IO.File(AttachmentFilePath);
                     var url = file.ToURI().ToURL();

@@ -20,13 +20,9 @@ using Android.Icu.Util;
 using Android.Graphics.Drawables.Shapes;
 using Android.Graphics.Drawables;
 using MileFen.Core;
-using MeltaVo.Droid.Source.ImageViews;
 using MileFen.Core.Enums;
-using MileFen.Core.Commands;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
-using MileFen.Core.Common.Services;
 using MeltaVo.Core;
-using MeltaVo.Core.Extentions;
 
 namespace MeltaVo.Droid.Code.Onboarding.Preboarding
 {

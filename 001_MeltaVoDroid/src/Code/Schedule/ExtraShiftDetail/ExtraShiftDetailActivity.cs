@@ -1,7 +1,6 @@
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
-using MeltaVo.Code.Common;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Headers;
@@ -13,13 +12,13 @@ using AndroidResource = Android.Resource;
 
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 
-using MeltaVo.Code.Schedule.ExtraShiftDetail.Items;
 using MeltaVo.Core.Code.Schedule.ExtraShiftDetail;
 
 namespace MeltaVo.Droid.Code.Schedule.ExtraShiftDetail;
 
 using Android.App;
 using Common;
+using MvvmCross.Binding.BindingContext;
 
 /// <summary>
 /// Shows an open extra shift with a countdown that refreshes every second until the shift expires.

@@ -21,10 +21,10 @@ using MileFen.Droid.Source.Molecules.Pills;
 namespace MeltaVo.Droid.Code.Schedule.ScheduleDetail;
 
 using Android.Widget;
-using MeltaVo.Code.Common;
 using Android.App;
 using Common;
 using MileFen.Droid.Source.Molecules.Containers;
+using MvvmCross.Binding.BindingContext;
 
 /// <summary>
 /// Shows a shift's details with an expandable change history, and scrolls on request from the view

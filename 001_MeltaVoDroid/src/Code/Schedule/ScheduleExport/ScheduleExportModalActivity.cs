@@ -3,7 +3,6 @@ using Android.Runtime;
 using MeltaVo.Droid.Code.Common.Modals;
 using MileFen.Droid.Source.Common.Tabs;
 using MeltaVo.Core.Code.Schedule.ScheduleExport;
-using MeltaVo.Core.Plugins.Navigation;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 

@@ -13,6 +13,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MeltaVo.Core.Code.Schedule.ScheduleExport;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Binding.BindingContext;
 
 /// <summary>
 /// First page of the schedule export modal, shown inside the view pager of the export modal

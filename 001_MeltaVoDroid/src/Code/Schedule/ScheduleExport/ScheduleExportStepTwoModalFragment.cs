@@ -15,6 +15,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MeltaVo.Core.Code.Schedule.ScheduleExport;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Binding.BindingContext;
 
 /// <summary>
 /// Second page of the schedule export modal; unlike the first page it shows a blocking loader while

@@ -11,7 +11,6 @@ using MeltaVo.Droid.Code.Settings.SettingsGo.Adapters;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Core.Definitions.Molecules.Loaders;
-using MileFen.Droid.Source.Common.Converters;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.Loaders;

@@ -6,7 +6,6 @@ using MileFen.Core.Definitions.Atoms.Buttons;
 using MileFen.Droid.Source.Molecules.Headers;
 using MeltaVo.Core.Code.Settings.SettingsNetwork;
 using MeltaVo.Droid.Code.Common;
-using MeltaVo.Droid.Localization;
 
 namespace MeltaVo.Droid.Code.Settings.SettingsNetwork
 {

@@ -9,7 +9,6 @@ using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MeltaVo.Core.Code.Settings.SettingsSecurity;
-using MeltaVo.Core.Code.Settings.SettingsSecurity.Models;
 using MeltaVo.Droid.Code.Common;
 
 namespace MeltaVo.Droid.Code.Settings.SettingsSecurity

@@ -20,25 +20,25 @@ namespace MeltaVo.Droid.Code.UserVerification.Common
             // 330 or more joins the band that wraps past 360.
             if (orientation >= 330 || orientation < 30)
             {
-                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Standard);
+                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Portrait);
             }
             else if (orientation >= 60 && orientation < 120)
             {
-                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Right);
+                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Landscape);
             }
             else if (orientation >= 150 && orientation < 210)
             {
-                _onOrientationChanged.Invoke(DetectedDeviceOrientation.ReversedStandard);
+                _onOrientationChanged.Invoke(DetectedDeviceOrientation.ReversePortrait);
             }
             else if (orientation >= 240 && orientation < 300)
             {
-                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Left);
+                _onOrientationChanged.Invoke(DetectedDeviceOrientation.ReverseLandscape);
             }
             else
             {
-                // The 30-degree gaps between bands, e.g. 45, report Undefined instead of picking
+                // The 30-degree gaps between bands, e.g. 45, report Unknown instead of picking
                 // the nearer side, so values near a boundary do not flip between orientations.
-                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Undefined);
+                _onOrientationChanged.Invoke(DetectedDeviceOrientation.Unknown);
             }
         }
     }

@@ -1,5 +1,4 @@
 using Android.Views;
-using MileFen.Core.Definitions.Atoms.ListItems;
 using System;
 using System.Drawing;
 

@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Views;
 using AndroidX.Transitions;
 using MeltaVo.Core.Model.Vacancies;
-using MeltaVo.Droid.Source.Animation;
+using MileFen.Droid.Source.Animation;
 using System;
 using System.Collections;
 using System.Collections.Generic;

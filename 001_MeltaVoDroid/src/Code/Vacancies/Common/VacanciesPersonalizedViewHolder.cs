@@ -12,7 +12,6 @@ using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Core.Resources.ColorSets;
 using MileFen.Droid.Source.Atoms.TextFields;
-using MileFen.Droid.Source.Common.LanvevexRecyclerView;
 using MileFen.Droid.Source.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Carousels;
@@ -145,7 +144,7 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
 
             // Every non-SavedJobs type hides the container again, so a recycled row does not keep
             // the button from an earlier section.
-            if (_personalizedVacancyResult.PersonalizedVacancyType == PersonalizedVacancyType.SavedJobs)
+            if (_personalizedVacancyResult.PersonalizedVacancyType == PersonalizedVacancyType.Saved)
             {
                 _savedJobsButton.Text = _personalizedVacancyResult.ViewMoreVacanciesText;
                 _allSavedJobsContainer.Visibility = ViewStates.Visible;

@@ -14,7 +14,6 @@ using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Molecules.Containers;
 using MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyThankYou;
 using MeltaVo.Core.Model.Vacancies;
-using MeltaVo.Core.Navigation;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Vacancies.Common;
 using System;

@@ -7,26 +7,20 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Webkit;
-using AndroidX.CoreApplicationModule.Components.Cache;
-using AndroidX.CoreApplicationModule.Repository.Source.ReadoutableContent;
 using Google.Android.Material.TextField;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Headers;
-using MileFen.Droid.Source.Molecules.TextFields;
 using MeltaVo.Core.Code.Vacancies.Common;
 using MeltaVo.Core.Code.Vacancies.VacanciesApply;
 using MeltaVo.Core.Utils;
-using MeltaVo.Droid.Code.Activities.MainMenu;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVoLib.Source.Utilities;
 using MeltaVo.Core.Model.Vacancies;
 using MileFen.Core.Definitions.Molecules.Loaders;
-using MileFen.Droid.Source.Utilities;
 using MileFen.Droid.Source.Molecules.Loaders;
 
 namespace MeltaVo.Droid.Code.Vacancies.VacanciesApply

@@ -337,7 +337,7 @@ public class VacanciesDetailActivity : BaseActivity<VacanciesDetailViewModel>
         {
             foreach (var item in _vacancyItem.MetadataItems)
             {
-                var listItem = new MileFen.Droid.Source.Molecules.ListItems.ListItem(_view.Context) 
+                var listItem = new MileFen.Droid.Source.Molecules.ListItems.ListItem(container.Context) 
                 { 
                     TextColor = ViewModel.MetaDataItemsColor, 
                     LeftImageTintColor = ViewModel.MetaDataItemsColor,

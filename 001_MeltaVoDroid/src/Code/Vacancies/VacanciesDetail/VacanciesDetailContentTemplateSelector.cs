@@ -34,7 +34,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesDetail
 				return ImageViewType;
 
 
-			if (vacancyContentItem.Type == VacancyContentItemType.Bullets)
+			if (vacancyContentItem.Type == VacancyContentItemType.Bullet)
 				return BulletViewType;
 
 			if (vacancyContentItem.Type == VacancyContentItemType.Video)

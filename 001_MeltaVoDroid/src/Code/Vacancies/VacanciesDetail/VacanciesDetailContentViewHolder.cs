@@ -126,7 +126,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesDetail
                 case null:
                     _listView.Spacing = 15;
                     break;
-                case VacancyContentItemType.Bullets:
+                case VacancyContentItemType.Bullet:
                     _listView.Spacing = 10;
                     break;
                 default:

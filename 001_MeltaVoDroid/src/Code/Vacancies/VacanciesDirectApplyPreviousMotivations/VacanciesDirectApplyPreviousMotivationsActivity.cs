@@ -20,7 +20,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesDirectApplyPreviousMotivations
     /// window if the keyboard does appear.
     /// </summary>
     [Activity(Label = "VacanciesDirectApplyPreviousMotivationsActivity", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = (SoftInput.AdjustResize | SoftInput.StateAlwaysHidden))]
-    public class VacanciesDirectApplyPreviousMotivationsActivity : Common.Modals.BaseSinglePageModalActivity<VacanciesDirectApplyPreviousMotivationsViewModel>
+    public class VacanciesDirectApplyPreviousMotivationsActivity : Code.Common.Modals.BaseSinglePageModalActivity<VacanciesDirectApplyPreviousMotivationsViewModel>
     {
         private Header _topHeader;
         private Carousel _carousel;

@@ -3,7 +3,6 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplications
     using Android.Content;
     using Android.Views;
     using MvvmCross.Binding.BindingContext;
-    using MvvmCross.Binding.ExtensionMethods;
     using MvvmCross.Commands;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
     using MeltaVo.Core.Code.Vacancies.Common;

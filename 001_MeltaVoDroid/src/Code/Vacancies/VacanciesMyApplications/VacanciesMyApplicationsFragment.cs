@@ -12,7 +12,6 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplications
     using MileFen.Droid.Source.Molecules.EmptyViews;
     using MileFen.Droid.Source.Molecules.ListViews;
     using MeltaVo.Core.Code.Common.TabBar;
-    using MeltaVo.Core.Code.Vacancies.VacanciesMyApplications;
     using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
     using MeltaVo.Droid.Code.Common.TabBar;
     using MeltaVo.Droid.Code.Vacancies.VacanciesMyApplications;

@@ -14,6 +14,7 @@ using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.Containers;
 using MeltaVo.Core.Code.Vacancies.Common;
 using System.Collections.Generic;
+using ColorSets = MileFen.Core.Resources.ColorSets;
 
 namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplications
 {

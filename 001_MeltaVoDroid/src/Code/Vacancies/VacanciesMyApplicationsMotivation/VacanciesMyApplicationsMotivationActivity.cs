@@ -9,7 +9,6 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplicationsMotivation
     using MileFen.Droid;
     using MileFen.Droid.Source.Molecules.Headers;
     using MeltaVo.Core.Code.Vacancies.VacanciesMyApplicationsMotivation;
-    using MeltaVo.Core.Code.Vacancies.VacanciesQuickApplicationWorkerInformation;
     using MeltaVo.Droid.Code.Common.Modals;
 
     using Resource = global::MeltaVo.Droid.Resource;

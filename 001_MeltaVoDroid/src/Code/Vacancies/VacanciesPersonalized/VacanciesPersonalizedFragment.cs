@@ -19,8 +19,6 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesPersonalized
     using MileFen.Droid.Source.Molecules.EmptyViews;
     using MileFen.Droid.Source.Molecules.ListViews;
     using MeltaVo.Core.Code.Common.TabBar;
-    using MeltaVo.Core.Code.Messages;
-    using MeltaVo.Core.Code.Vacancies.VacanciesPersonalized;
     using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
     using MeltaVo.Core.Model.Vacancies;
     using MeltaVo.Core.Utils;

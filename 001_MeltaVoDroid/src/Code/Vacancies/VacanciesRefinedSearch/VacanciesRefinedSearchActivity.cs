@@ -16,7 +16,6 @@ using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MileFen.Droid.Source.Molecules.Sliders.SliderDouble;
 using MileFen.Droid.Source.Molecules.Sliders.SliderSingle;
-using MeltaVo.Core.Code.Vacancies.SearchVacancyResults;
 using MeltaVo.Core.Code.Vacancies.VacanciesRefinedSearch;
 using MeltaVo.Droid.Source.Utilities;
 using System;
@@ -24,7 +23,7 @@ using System;
 namespace MeltaVo.Droid.Code.Vacancies.VacanciesRefinedSearch
 {
     [Activity(Label = "Vacancies refined search", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, WindowSoftInputMode = Android.Views.SoftInput.AdjustPan)]
-    public class VacanciesRefinedSearchActivity : Common.BaseActivity<VacanciesRefinedSearchViewModel>
+    public class VacanciesRefinedSearchActivity : Code.Common.BaseActivity<VacanciesRefinedSearchViewModel>
     {
         #region Fields
         private Header _topHeader;

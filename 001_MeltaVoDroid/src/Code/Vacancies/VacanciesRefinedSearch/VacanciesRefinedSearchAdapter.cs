@@ -5,7 +5,6 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesRefinedSearch
     using MvvmCross.Binding.BindingContext;
     using MvvmCross.Commands;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
-    using MileFen.Core.Definitions.Molecules.ListViews;
     using MileFen.Droid.Source.Molecules.ListViews;
     using MeltaVo.Core.Model.Vacancies;
     using MeltaVo.Droid;

@@ -7,11 +7,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesRefinedSearch
     using MvvmCross.Commands;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
     using RadioGroup = global::Android.Widget.RadioGroup;
-    using MileFen.Core.Definitions.Molecules.ListViews;
-    using MileFen.Core.Definitions.Molecules.LoadingSpinners;
-    using MileFen.Droid;
     using MileFen.Droid.Source.Molecules.ListViews;
-    using MileFen.Droid.Source.Molecules.LoadingSpinners;
     using MileFen.Droid.Source.Molecules.Selectors;
     using MeltaVo.Core.Model.Vacancies;
     using MeltaVo.Core.Utils;

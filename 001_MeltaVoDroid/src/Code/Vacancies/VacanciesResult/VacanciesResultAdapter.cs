@@ -5,10 +5,9 @@ using MvvmCross.Binding.Extensions;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.Vacancies.Common;
-using MeltaVo.Core.Code.Vacancies.VacanciesResult;
 using System.Drawing;
 
 namespace MeltaVo.Droid.Code.Vacancies.VacanciesResult

@@ -12,8 +12,9 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabBar;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Droid.Source.Molecules.Loaders;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Vacancies.VacanciesResult
 {

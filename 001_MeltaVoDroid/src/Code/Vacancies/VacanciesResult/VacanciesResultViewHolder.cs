@@ -5,7 +5,7 @@ using Android.Content;
 using Android.Views;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MileFen.Droid.Source.Atoms.Dividers;
 using MileFen.Droid.Source.Atoms.ImageViews;

@@ -10,7 +10,7 @@ using MvvmCross.Commands;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Droid.Source.Molecules.EmptyViews;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListViews;

@@ -10,13 +10,9 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
-using MileFen.Core.Constants;
-using MileFen.Droid.Source.Molecules.TextViews.LabelTextViews;
-using MeltaVo.Core.Constants;
 using MeltaVo.Core.Model.AppSettings;
 using MeltaVo.Core.Utils;
 using MeltaVo.Droid.Source.Base.AppSettings.ViewHolders;
-using MeltaVo.Droid.Source.Base.Utils;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;
 
@@ -159,11 +155,11 @@ namespace MeltaVo.Droid.Source.Base.AppSettings
 
             switch (item.AppSettingItemType)
             {
-                case AppSettingItemType.DefaultItem:
+                case AppSettingItemType.Switch:
                     return SettingItemViewTypes.SimpleItem;
-                case AppSettingItemType.DefaultCheckbox:
+                case AppSettingItemType.CheckBox:
                     return SettingItemViewTypes.CheckboxItem;
-                case AppSettingItemType.DefaultCheckmark:
+                case AppSettingItemType.CheckMark:
                     return SettingItemViewTypes.CheckmarkItem;
                 default:
                     // Unknown item types fall back to the switch layout.

@@ -4,6 +4,8 @@ using AndroidX.Fragment.App;
 using Java.Lang;
 using MeltaVo.Core.Utils;
 using MeltaVo.Droid.Code.Common.Services.SaveAndRestore;
+using String = Java.Lang.String;
+using Boolean = Java.Lang.Boolean;
 
 namespace MeltaVo.Droid.Source.Base.Droid
 {

@@ -247,7 +247,7 @@ namespace MeltaVo.Droid.Source.Base.MvxAppStateManagement
             CustomNavigationService?.AppWentToForegroundAsync();
 
             // Publish ForegroundMessage for listening ViewModels
-            DependencyUtils.Resolve<IMvxMessenger>()?.Publish(new EnterForegroundMessage(this), false);
+            DependencyUtils.Resolve<IMvxMessenger>()?.Publish(new EnterForegroundMessage(this));
         }
 
         void OnAppMovedToBackground()

@@ -369,7 +369,7 @@ namespace MeltaVo.Droid.Source.Base.MvxAppStateManagement
             HandleHostBackPressed();
         }
 
-        protected IAppStateManager ApplicationManager => MeltaVo.Core.Utils.DependencyUtils.Resolve<IAppStateManager>();
+        protected IAppStateManager ApplicationManager => DependencyUtils.Resolve<IAppStateManager>();
 
         /// <summary>
         /// With two or more entries, only the top fragment is popped. With one entry, the user may

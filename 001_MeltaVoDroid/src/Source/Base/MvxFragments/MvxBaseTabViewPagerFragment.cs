@@ -6,7 +6,7 @@ using MeltaVo.Core.SubViewModels;
 using MeltaVo.Droid.Source.Base.MvxFragments.Paged;
 using MeltaVo.Droid.Source.Fragments;
 using MeltaVo.Droid.Source.Widgets;
-using static MeltaVo.Droid.Source.Widgets.ViewPagerTabStripWidget;
+using MeltaVo.Droid.Source.Widgets.ViewPagerTabStripWidget;
 
 namespace MeltaVo.Droid.Source.Base.MvxFragments
 {

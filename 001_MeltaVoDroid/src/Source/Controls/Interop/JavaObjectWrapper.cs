@@ -1,5 +1,6 @@
 using Android.Runtime;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 
 namespace MeltaVo.Droid.Source.Controls.Interop

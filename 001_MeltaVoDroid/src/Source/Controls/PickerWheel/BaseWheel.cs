@@ -15,10 +15,10 @@ using Java.Interop;
 
 using MeltaVo.Droid.Source.Controls.PickerWheel.Adapter;
 using MeltaVo.Droid.Source.Controls.PickerWheel.Listeners;
-using MeltaVo.Droid.Source.Controls.PickerWheel.ParcelableState;
-using MeltaVo.Droid.Source.Controls.PickerWheel.Recycling;
 using MeltaVo.Droid.Source.Controls.PickerWheel.WheelEvents;
 using MeltaVo.Droid.Source.Controls.PickerWheel.WheelScrolling;
+using MeltaVo.Droid.Source.Controls.PickerWheel.ParcelableState;
+using MeltaVo.Droid.Source.Controls.PickerWheel.Recycling;
 
 namespace MeltaVo.Droid.Source.Controls.PickerWheel
 {

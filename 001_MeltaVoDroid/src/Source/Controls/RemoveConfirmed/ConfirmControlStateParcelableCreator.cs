@@ -2,6 +2,7 @@ using Android.OS;
 using Android.Runtime;
 using Java.Interop;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace MeltaVo.Droid.Source.Controls.RemoveConfirmed
 {

@@ -269,10 +269,10 @@ namespace MeltaVo.Droid.Source.Controls.Spinner
             // The first and last rows get rounded ends; a single-item list matches position 0
             // first.
             var position2 = position == 0 ?
-                CornerRadiusPostion.TopLeftBottomLeft :
+                CornerRadiusPostion.Top :
                 (position == (Count - 1) ?
-                    CornerRadiusPostion.TopRightBottomRight :
-                    CornerRadiusPostion.NoCorners);
+                    CornerRadiusPostion.Bottom :
+                    CornerRadiusPostion.None);
 
             var normalDrawable = mDrawableFactory.GetSpinnerDropdownItemDrawable(normalColor, mCornerRadius,
                 position2, mDropdownBorderWidth);

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using MvvmCross.Converters;
-using MeltaVo.Core.Resources;
 
 namespace MeltaVo.Droid.Source.Converters.DateTimeConverters
 {

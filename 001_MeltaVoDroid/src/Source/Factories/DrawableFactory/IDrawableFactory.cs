@@ -8,9 +8,9 @@ namespace MeltaVo.Droid.Source.Factories.DrawableFactory
     /// </summary>
     public interface IDrawableFactory
     {
-        Drawable GetPrimaryButtonBackground(Context context, int styleID);
+        Drawable GetPrimaryButtonBackground(Context context, int styleID = 0);
 
-        Drawable GetSecondaryButtonBackground(Context context, int styleID);
+        Drawable GetSecondaryButtonBackground(Context context, int styleID = 0);
 
         Drawable GetRoundedBorderRectDrawable(Context context, int fillColorResourceInt, int borderColorResourceInt, int cornerRadiusResourceInt, int strokeWidthResourceInt);
 

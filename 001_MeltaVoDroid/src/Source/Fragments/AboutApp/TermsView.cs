@@ -7,7 +7,7 @@ using MeltaVo.Core.ViewModels.Disclaimer;
 using MeltaVo.Droid.Source.Widgets;
 using MeltaVo.Droid.Source.Views;
 using Android.Webkit;
-using Android.Support.V4.Content;
+using AndroidX.Core.Content;
 
 namespace MeltaVo.Droid.Source.Fragments.AboutApp
 {
@@ -52,7 +52,7 @@ namespace MeltaVo.Droid.Source.Fragments.AboutApp
         private void CreateSettingsItems()
         {
             // Resolved once outside the loop and used to tint each row's arrow.
-            Android.Graphics.Color color = new Android.Graphics.Color(Android.Support.V4.Content.ContextCompat.GetColor(this, Resource.Color.white));
+            Android.Graphics.Color color = new Android.Graphics.Color(AndroidX.Core.Content.ContextCompat.GetColor(this, Resource.Color.white));
             foreach (var item in ViewModel.SettingsItems)
             {
                 var listItem = new ListItemWidgetView(this)

@@ -16,11 +16,9 @@ using Android.Widget;
 using MeltaVo.Core;
 using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Messages;
-using MeltaVo.Core.Messages.Events;
 using MeltaVo.Core.Model.Entities.Availability;
 using MeltaVo.Core.SubViewModels.Availability;
 using MeltaVo.Core.Utils;
-using MeltaVo.Core.ViewModels.Interfaces;
 using MeltaVo.Droid.Code.Common.Services.SaveAndRestore;
 using MeltaVo.Droid.Source.Base.MvxFragments;
 using MeltaVo.Droid.Source.Fragments.Availability.SingleDay;
@@ -250,8 +248,8 @@ namespace MeltaVo.Droid.Source.Fragments.Availability
         {
             switch (lifecycleEvent.Event)
             {
-                case WeekFragmentLifeCycleEvent.CreatedFragment:
-                case WeekFragmentLifeCycleEvent.ResumedFragment:
+                case WeekFragmentLifeCycleEvent.Created:
+                case WeekFragmentLifeCycleEvent.Restored:
                     var fragment = lifecycleEvent.Fragment;
                     
                     // Whichever arrow is present is swapped for the wanted one; with neither

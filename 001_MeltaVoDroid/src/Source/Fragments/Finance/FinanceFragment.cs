@@ -4,11 +4,11 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
+using AndroidX.Fragment.App;
+using AndroidX.Core.Content;
 using Android.Util;
 using Android.Views;
-using MvvmCross.Droid.Support.V7.AppCompat;
+using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
@@ -101,13 +101,13 @@ namespace MeltaVo.Droid.Source.Fragments.Finance
             // GetViewPagerFragments, and any other value leaves the tab unchanged.
             switch (ViewModel.InitialTab)
             {
-                case PaymentType.Payments:
+                case PaymentType.FinancePayments:
                     SetInitialTab(0);
                     break;
-                case PaymentType.Payslips:
+                case PaymentType.FinancePayslips:
                     SetInitialTab(1);
                     break;
-                case PaymentType.Annuals:
+                case PaymentType.FinanceAnnuals:
                     SetInitialTab(2);
                     break;
             }

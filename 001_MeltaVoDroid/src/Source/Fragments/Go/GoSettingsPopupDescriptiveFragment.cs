@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Threading.Tasks;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;

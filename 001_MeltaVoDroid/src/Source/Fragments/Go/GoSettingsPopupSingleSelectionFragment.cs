@@ -9,7 +9,7 @@ using MeltaVo.Droid.Source.Widgets;
 using System;
 using System.Linq;
 using Android.Graphics.Drawables;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

@@ -7,9 +7,10 @@ namespace MeltaVo.Droid.Source.Fragments.Health
     using Android.Graphics.Drawables;
     using Android.OS;
     using Android.Runtime;
-    using Android.Support.V4.App;
-    using Android.Support.V4.Content;
-    using Android.Support.V7.Widget;
+    using AndroidX.Fragment.App;
+    using AndroidX.Core.Content;
+    using AndroidX.AppCompat.Widget;
+    using AndroidX.RecyclerView.Widget;
     using Android.Views;
     using Android.Widget;
     using MvvmCross.Binding.BindingContext;

@@ -4,7 +4,7 @@ namespace MeltaVo.Droid.Source.Fragments.Health
     using Android.App;
     using Android.OS;
     using Android.Runtime;
-    using Android.Support.V7.Widget;
+    using AndroidX.AppCompat.Widget;
     using Android.Text;
     using Android.Views;
     using Android.Widget;

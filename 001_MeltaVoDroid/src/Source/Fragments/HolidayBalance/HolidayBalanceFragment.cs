@@ -25,9 +25,9 @@ using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Layouts;
 using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Utilities;
-using AlertDialog = Android.Support.V7.App.AlertDialog;
-using ContextThemeWrapper = Android.Support.V7.View.ContextThemeWrapper;
-using ContextCompat = Android.Support.V4.Content.ContextCompat;
+using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
+using ContextThemeWrapper = Android.Views.ContextThemeWrapper;
+using ContextCompat = AndroidX.Core.Content.ContextCompat;
 using Math = System.Math;
 using Object = Java.Lang.Object;
 
@@ -52,7 +52,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 
 			mHolidayBalanceRecyclerView = RootView.FindViewById<DynamicRecyclerView>(Resource.Id.fragment_holiday_balance_recyclerview);
 
-			mHolidayBalanceRecyclerView.SetLayoutManager(new Android.Support.V7.Widget.LinearLayoutManager(Context));
+			mHolidayBalanceRecyclerView.SetLayoutManager(new AndroidX.RecyclerView.Widget.LinearLayoutManager(Context));
 			// The refresh indicator is driven only by the IsRefreshing binding, so a data change
 			// alone does not end it.
 			mHolidayBalanceRecyclerView.ShouldStopRefreshingOnDataChanges = false;
@@ -121,7 +121,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 		}
 	}
 
-	public class HolidayBalanceAdapter : Android.Support.V7.Widget.RecyclerView.Adapter
+	public class HolidayBalanceAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter
 	{
 		List<MeltaVo.Core.Model.HolidayBalance> mHolidayBalanceItems;
 		readonly LayoutInflater mLayoutInflater;
@@ -173,7 +173,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 			}
 		}
 
-		public override Android.Support.V7.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+		public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
 			var view = mLayoutInflater.Inflate(Resource.Layout.holiday_balance_card, parent, false);
 			return new HolidayBalanceCardViewHolder(
@@ -183,7 +183,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 			);
 		}
 
-		public override void OnBindViewHolder(Android.Support.V7.Widget.RecyclerView.ViewHolder holder, int position)
+		public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
 		{
 			var item = mHolidayBalanceItems[position];
 			var viewHolder = holder as HolidayBalanceCardViewHolder;
@@ -234,7 +234,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 			viewHolder.EnsureTrigger();
 
 			// The name says what is hidden: Hours hides the hours block and shows money, Amount
-			// hides money and shows hours. Nothing, and any unknown value, shows both together
+			// hides money and shows hours. HoursAndAmount, and any unknown value, shows both together
 			// with the filler.
 			switch (item.HolidayBalanceType)
 			{
@@ -244,7 +244,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 				case HolidayBalanceType.Amount:
 					viewHolder.HideAmount();
 					break;
-				case HolidayBalanceType.Nothing:
+				case HolidayBalanceType.HoursAndAmount:
 					viewHolder.HideNothing();
 					break;
 				default:
@@ -296,7 +296,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 		}
 	}
 
-	public class HolidayBalanceCardViewHolder : Android.Support.V7.Widget.RecyclerView.ViewHolder
+	public class HolidayBalanceCardViewHolder : AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder
 	{
 		IAnalyticsService AnalyticsService;
 
@@ -306,16 +306,16 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 
 		public HolidayBalanceCardViewHolder(View view, Action<string> expandAction, Action<string> collapseAction) : base(view)
 		{
-			TitleText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_title);
-			DateText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_date);
+			TitleText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_title);
+			DateText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_date);
 
-			HourExplanationText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_hours_explanation);
-			HourText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_hours_number);
-			MoneyExplanationText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_money_explanation);
-			MoneyText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_money_number);
+			HourExplanationText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_hours_explanation);
+			HourText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_hours_number);
+			MoneyExplanationText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_money_explanation);
+			MoneyText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_money_number);
 
-			MoreInformationTitleText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_more_information_title);
-			MoreInformationText = view.FindViewById<Android.Support.V7.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_explanation);
+			MoreInformationTitleText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_more_information_title);
+			MoreInformationText = view.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.layout_holiday_balance_card_explanation);
 			MoreInformationImageView = view.FindViewById<ImageView>(Resource.Id.layout_holiday_balance_card_more_information_switch);
 
 			MoreInformationButton = view.FindViewById<LinearLayout>(Resource.Id.layout_holiday_balance_card_information_button);
@@ -421,21 +421,21 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 
 		public string Key { get; set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView TitleText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView TitleText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView DateText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView DateText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView HourExplanationText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView HourExplanationText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView HourText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView HourText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView MoneyExplanationText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView MoneyExplanationText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView MoneyText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView MoneyText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView MoreInformationTitleText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView MoreInformationTitleText { get; private set; }
 
-		public Android.Support.V7.Widget.AppCompatTextView MoreInformationText { get; private set; }
+		public AndroidX.AppCompat.Widget.AppCompatTextView MoreInformationText { get; private set; }
 
 		public LinearLayout MoreInformationButton { get; private set; }
 

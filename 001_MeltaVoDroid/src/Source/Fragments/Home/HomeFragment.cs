@@ -19,7 +19,6 @@ using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Fragments.Home.Broadcasts;
 using MeltaVo.Droid.Source.Layouts.Dialogs;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVoCoreThemeIndicator = MeltaVo.Core.Utilities.ThemeIndicator;
 using androidResource = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Source.Fragments.Home

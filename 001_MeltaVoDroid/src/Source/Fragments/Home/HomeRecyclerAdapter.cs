@@ -1,10 +1,8 @@
-using MeltaVo.Core.Contracts.Repositories;
 using MeltaVo.Core.Model.Messages;
 using MeltaVo.Core.Model.Messages.Home;
 using MeltaVo.Core.Model.Messages.Internal;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Droid.Source.Controls.DynamicRecycler;
-using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.Helpers;
 using MeltaVo.Droid.Source.Fragments.Home.ViewHolders;
 using Android.App;
 using Android.Content;
@@ -15,6 +13,7 @@ using MeltaVo.Droid.Source.Fragments.Home.Broadcasts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.Helpers;
 
 namespace MeltaVo.Droid.Source.Fragments.Home
 {
@@ -422,34 +421,33 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             switch (internalMessage.MessageType)
             {
-                case InternalMessageType.DEFAULT:
-                case InternalMessageType.ACTION:
+                case InternalMessageType.Tour:
                     return viewTypeTour;
-                case InternalMessageType.SINTERKLAAS:
+                case InternalMessageType.Sinterklaas:
                     return viewTypeSinterklaas;
-                case InternalMessageType.SNOWFLAKES:
+                case InternalMessageType.Christmas:
                     return viewTypeChristmas;
-                case InternalMessageType.ANNOUNCEMENT:
+                case InternalMessageType.Announcement:
                     return viewTypeAnnouncement;
-                case InternalMessageType.HEALTH:
-                case InternalMessageType.BOOSTER:
+                case InternalMessageType.HealthSick:
+                case InternalMessageType.HealthMaternity:
                     return viewTypeHealth;
-                case InternalMessageType.CREATE_ACCOUNT:
+                case InternalMessageType.CreateAccount:
                     return viewTypeCreateAccount;
-                case InternalMessageType.VIDEO:
+                case InternalMessageType.GoVideo:
                     return viewTypeGoVideo;
-                case InternalMessageType.REGISTRATION_FLOW:
-                case InternalMessageType.REGISTRATION_HR_PORTAL:
-                case InternalMessageType.REGISTRATION_CONSENT_FLOW:
+                case InternalMessageType.GoWait:
+                case InternalMessageType.GoRegistrationApproved:
+                case InternalMessageType.GoRegistrationRejected:
                     return viewTypeGoRegistration;
-                case InternalMessageType.SCHEDULE:
+                case InternalMessageType.Schedule:
                     return viewTypeSchedule;
-                case InternalMessageType.ONBOARDING_LOGOUT:
+                case InternalMessageType.OnboardingPreboarding:
                     return viewTypeOnboarding;
-                case InternalMessageType.ONBOARDING_LOGIN:
+                case InternalMessageType.OnboardingIdentificationFlow:
                     return viewTypeOnboarding;
-                case InternalMessageType.USER_VERIFICATION:
-                    // USER_VERIFICATION shares the onboarding layout, so viewTypeUserVerification
+                case InternalMessageType.OnboardingAdminFlow:
+                    // The admin flow shares the onboarding layout, so viewTypeUserVerification
                     // is never produced by this mapping.
                     return viewTypeOnboarding;
                 default:
@@ -463,14 +461,14 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             switch (internalMessage.MessageType)
             {
-                case HomeMessageType.DEFAULT:
-                case HomeMessageType.NEW:
-                case HomeMessageType.UPDATE_NEW_DATE_SHIFT:
-                case HomeMessageType.RECOMMENDED:
+                case HomeMessageType.GoJobsAvailable:
+                case HomeMessageType.GoJobRequestApproved:
+                case HomeMessageType.GoJobRequestRejected:
+                case HomeMessageType.GoJobRequestRejectedByUser:
                     return viewTypeGo;
-                case HomeMessageType.URGENT:
+                case HomeMessageType.GoLastMinuteJobAvailable:
                     return viewTypeGoLastMinute;
-                case HomeMessageType.EXTRA:
+                case HomeMessageType.ExtraShiftsAvailable:
                     return viewTypeExtraShifts;
                 default:
                     return -1;

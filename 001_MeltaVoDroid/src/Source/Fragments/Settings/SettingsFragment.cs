@@ -7,13 +7,9 @@ using MeltaVo.Core.SubViewModels.Settings;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Main;
 using MeltaVo.Droid.Source.Base.MvxFragments;
-using MeltaVo.Droid.Source.Blocks;
-using MeltaVo.Droid.Source.Blocks.Models;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVo.Droid.Source.Views.AboutApp;
-using MeltaVo.Droid.Source.Views.Settings;
 using MeltaVo.Droid.Source.Widgets;
-using static Android.Support.V4.Content.ContextCompat;
+using static AndroidX.Core.Content.ContextCompat;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 

@@ -31,6 +31,7 @@ using MeltaVo.Droid.Source.Layouts.Dialogs;
 using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Plugins.AppInteraction;
 using MeltaVo.Droid.Source.Utilities;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Source.Fragments.Timesheet;
 

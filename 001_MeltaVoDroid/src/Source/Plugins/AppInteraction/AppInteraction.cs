@@ -128,7 +128,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             // cannot fire for this one.
             UnsetPreviousActions();
             // The negative title is empty, so this box offers only the positive option.
-            var actionInfo = new MessageModel.ActionMessageInfo(title, message, negativeTitle: string.Empty, positiveTitle: positiveAction.Title);
+            var actionInfo = new MessageModel.ActionMessageInfo(title, message, negativeButton: string.Empty, positiveButton: positiveAction.Title);
             
             // positiveAction must not be null here; its Title and Action are read directly.
             MessageActionHolder.Instance.PositiveAction = positiveAction.Action;
@@ -147,7 +147,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             UnsetPreviousActions();
             // Null options become empty titles, so the receiver shows no button for them; their
             // actions stay null after UnsetPreviousActions.
-            var actionInfo = new MessageModel.ActionMessageInfo(title, message, negativeTitle: negativeAction?.Title ?? string.Empty, positiveTitle: positiveAction?.Title ?? string.Empty);
+            var actionInfo = new MessageModel.ActionMessageInfo(title, message, negativeButton: negativeAction?.Title ?? string.Empty, positiveButton: positiveAction?.Title ?? string.Empty);
             if (positiveAction is not null)
             {
                 MessageActionHolder.Instance.PositiveAction = positiveAction.Action;

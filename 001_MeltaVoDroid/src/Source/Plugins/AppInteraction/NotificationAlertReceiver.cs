@@ -1,5 +1,6 @@
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -68,7 +69,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             mMessageView.Visibility = ViewStates.Invisible;
             mMessageView.Clickable = false;
             mMessageView.ViewTreeObserver.GlobalLayout += MessageViewMeasured;
-            mMessageView.MessageElevation = activity.Resources.GetDimensionPixelSize(MeltaVo.Resource.Dimension.message_elevation);
+            mMessageView.MessageElevation = activity.Resources.GetDimensionPixelSize(MeltaVo.Droid.Resource.Dimension.message_elevation);
             mMessageView.PreLollipopElevation = true;
         }
         

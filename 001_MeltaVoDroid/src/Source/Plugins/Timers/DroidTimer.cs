@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using MeltaVo.Core.Plugins.Timers;
+using ITimer = MeltaVo.Core.Plugins.Timers.ITimer;
 
 namespace MeltaVo.Droid.Source.Plugins.Timers
 {

@@ -1,4 +1,5 @@
 using MeltaVo.Core.Plugins.Timers;
+using ITimer = MeltaVo.Core.Plugins.Timers.ITimer;
 
 namespace MeltaVo.Droid.Source.Plugins.Timers
 {

@@ -5,17 +5,12 @@ using Android.Widget;
 using System;
 using MvvmCross.Platforms.Android;
 using MileFen.Droid;
-using MeltaVo.Core.Plugins.UserDialogs;
 using MeltaVo.Core.Plugins.TutorialOverlay;
-using MeltaVo.Droid.Source.ViewModels.RootViewModels;
 using static Android.Resource;
 using MeltaVo.Droid.Source.Controls;
-using MeltaVo.Core.Plugins.Toasts;
-using MeltaVo.Core.Plugins.ModalActionMenus;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.Extensions;
 using Android.Animation;
-using MileFen.Core.Utilities;
 
 namespace MeltaVo.Droid.Source.Plugins.TutorialOverlay
 {

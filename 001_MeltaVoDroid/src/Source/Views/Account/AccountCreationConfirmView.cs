@@ -9,7 +9,6 @@ using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Account;
-using MeltaVo.Core.ViewModels.UserProfile;
 using MeltaVo.Droid.Source.Converters.VisibilityConverters;
 using MeltaVo.Droid.Source.Extensions;
 
@@ -37,7 +36,7 @@ namespace MeltaVo.Droid.Source.Views.Account {
             // Launched with SingleTask, the activity can start with no view model attached; one is
             // then loaded directly so the code below has a ViewModel to use.
             if (ViewModel == null) {
-                var loader = Core.Utils.DependencyUtils.Resolve<IMvxViewModelLoader>();
+                var loader = DependencyUtils.Resolve<IMvxViewModelLoader>();
                 ViewModel = (AccountCreationConfirmViewModel)loader.LoadViewModel(new MvxViewModelRequest(typeof(AccountCreationConfirmViewModel)), null);
             }
 
@@ -57,11 +56,11 @@ namespace MeltaVo.Droid.Source.Views.Account {
             };
 
             // An error state shows the not-activated icon only while the account is not activated.
-            if (ViewModel.AccountActivationState == AccountActivationState.ActivationError && !ViewModel.IsAccountActivated) {
+            if (ViewModel.AccountActivationState == AccountActivationState.InactivatedAccountFailure && !ViewModel.IsAccountActivated) {
                 activationImage.SetBackground(ContextCompat.GetDrawable(this, Resource.Drawable.AccountNotActivatedIcon));
             }
 
-            if (ViewModel.AccountActivationState == AccountActivationState.Pending) {
+            if (ViewModel.AccountActivationState == AccountActivationState.AccountCreationConfirmation) {
                 activationImage.SetBackground(ContextCompat.GetDrawable(this, Resource.Drawable.AccountNotActivatedIcon));
             }
 

@@ -12,9 +12,7 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
-using MeltaVo.Core.Code.Common.Constants.Resources;
 using MeltaVo.Core.Code.Common.Services.Text;
-using MeltaVo.Core.Code.UI.Droid.Theming;
 using MeltaVo.Core.Model.Account;
 using MeltaVo.Core.ViewModels.Account;
 using MeltaVo.Droid.Source.Extensions;
@@ -23,7 +21,6 @@ using MeltaVo.Droid.Source.Widgets;
 using MeltaVo.Core.Utils;
 using Google.Android.Material.TextField;
 using MeltaVo.Droid.Source.Base.Droid.TextStyle;
-using MeltaVo.Core.Code.Common.Constants;
 using AndroidX.Core.Content;
 using Android.Graphics.Drawables;
 

@@ -1,5 +1,6 @@
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Android.App;
 using Android.OS;
-using Android.Support.V4.View;
+using AndroidX.ViewPager.Widget;
 using Android.Views;
 using MvvmCross.ViewModels;
 using MeltaVo.Core.Base.MvxWizard;

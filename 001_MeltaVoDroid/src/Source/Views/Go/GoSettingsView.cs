@@ -5,8 +5,8 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Support.V4.Content;
-using Android.Support.V7.Widget;
+using AndroidX.Core.Content;
+using AndroidX.RecyclerView.Widget;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -15,7 +15,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MeltaVo.Core.ViewModels.Go;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVo.Droid.Source.Views.Abstracts;
 using MeltaVo.Droid.Source.Views.Go.Adapters;
 using MeltaVo.Droid.Source.Widgets;
 

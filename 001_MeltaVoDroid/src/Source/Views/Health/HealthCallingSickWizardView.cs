@@ -6,11 +6,8 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.App;
-using Android.Support.V4.View;
 using MvvmCross.Binding.Extensions;
 using MeltaVo.Core.Base.MvxWizard;
-using MeltaVo.Core.Enums;
 using MeltaVo.Core.SubViewModels.Health.Wizard;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Health;
@@ -19,8 +16,8 @@ using MeltaVo.Droid.Source.Base.MvxFragments.Paged;
 using MeltaVo.Droid.Source.Fragments.Health;
 using MeltaVo.Droid.Source.Utilities;
 using MeltaVo.Droid.Source.Widgets;
-using Fragment = Android.Support.V4.App.Fragment;
-using FragmentManager = Android.Support.V4.App.FragmentManager;
+using Fragment = AndroidX.Fragment.App.Fragment;
+using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 
 namespace MeltaVo.Droid.Source.Views.Health
 {
@@ -205,7 +202,7 @@ namespace MeltaVo.Droid.Source.Views.Health
             mFragmentManager = fragmentManager;
         }
 
-        public override Android.Support.V4.App.Fragment GetItem(int position)
+        public override AndroidX.Fragment.App.Fragment GetItem(int position)
         {
             var fragmentInfo = (MvxPagedFragmentInfo)PagedFragments.ElementAt(position);
 
@@ -214,7 +211,7 @@ namespace MeltaVo.Droid.Source.Views.Health
             if (fragmentInfo.CachedFragment == null)
             {
                 var javaName = MvxFragmentUtilities.JavaNameForFragmentType(fragmentInfo.FragmentType);
-                fragmentInfo.CachedFragment = (MvvmCross.Droid.Support.V4.MvxFragment)Android.Support.V4.App.Fragment.Instantiate(context, javaName);
+                fragmentInfo.CachedFragment = (MvvmCross.Platforms.Android.Views.Fragments.MvxFragment)AndroidX.Fragment.App.Fragment.Instantiate(context, javaName);
 
                 // Steps without a view model get one loaded through MvvmCross from ViewModelType;
                 // steps from the wizard reuse theirs so fragment and wizard share state.
@@ -222,7 +219,7 @@ namespace MeltaVo.Droid.Source.Views.Health
                 {
                     var request = new MvvmCross.ViewModels.MvxViewModelRequest(fragmentInfo.ViewModelType);
 
-                    var vmLoader = MeltaVo.Core.Utils.DependencyUtils.Resolve<MvvmCross.ViewModels.IMvxViewModelLoader>();
+                    var vmLoader = DependencyUtils.Resolve<MvvmCross.ViewModels.IMvxViewModelLoader>();
 
                     fragmentInfo.CachedFragment.ViewModel = vmLoader.LoadViewModel(request, null);
                 }

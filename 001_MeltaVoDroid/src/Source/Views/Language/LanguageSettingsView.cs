@@ -5,14 +5,9 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
-using MeltaVo.Core.Enums;
 using MeltaVo.Core.ViewModels;
-using MeltaVo.Core.ViewModels.AppSettings;
 using MeltaVo.Core.ViewModels.LanguageSettings;
-using MeltaVo.Core.ViewModels.Personalia;
-using MeltaVo.Droid.Source.Fragments.Dialogs;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVo.Droid.Source.Views.Approval.Leave;
 using MeltaVo.Droid.Source.Widgets;
 using AListener = Android.Content.IDialogInterfaceOnClickListener;
 

@@ -387,7 +387,7 @@ namespace MeltaVo.Droid.Source.Views.Main
                             }
                             else if (newFragmentType == typeof(InboxTabBarFragment))
                             {
-                                (fragment as InboxTabBarFragment)?.ReloadData();
+                                (fragment as InboxTabBarFragment)?.ViewModel?.RefreshBadgeCountCommand.Execute();
                             }
                         }
                     }

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using MeltaVo.Core.ViewModels.NotificationSettings;

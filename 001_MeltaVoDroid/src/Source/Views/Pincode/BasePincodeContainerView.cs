@@ -4,7 +4,6 @@ using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using MeltaVo.Core.Base.MvxWizard;
 using MeltaVo.Core.ViewModels;
-using MeltaVo.Core.ViewModels.Authentication.Pincode;
 using MeltaVo.Droid.Source.Base.MvxFragments.Paged;
 using MeltaVo.Droid.Source.Fragments;
 using MeltaVo.Droid.Source.Fragments.Security.Setup;

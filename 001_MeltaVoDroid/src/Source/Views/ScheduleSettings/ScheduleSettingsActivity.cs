@@ -3,16 +3,13 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Core.Binding.Utilities.Converter;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MeltaVo.Droid.Source.Extensions;
-using MeltaVo.Droid.Source.Views.Abstracts;
 using MeltaVo.Droid.Source.Widgets;
 using MeltaVo.Droid.Source.Widgets.Mvx;
-using MeltaVo.Droid.Source.Widgets.Mvx.ListItemWidget;
 using static MeltaVo.Droid.Source.Widgets.ListItemWidget;
-using MeltaVo.Core.Constants;
+using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.ViewModels.ScheduleSettings;
 
 namespace MeltaVo.Droid.Source.Views.ScheduleSettings

@@ -8,10 +8,9 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MeltaVo.Core.Constants;
+using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.ViewModels.ScheduleSettings;
 using MeltaVo.Droid.Source.Extensions;
-using MeltaVo.Droid.Source.Views.Abstracts;
 using MeltaVo.Droid.Source.Widgets;
 using static MeltaVo.Droid.Source.Widgets.ListItemWidget;
 

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V4.Content;
+using AndroidX.Core.Content;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Commands;
@@ -14,6 +14,7 @@ using MeltaVo.Core.ViewModels.SecuritySettings;
 using MeltaVo.Droid.Source.Broadcasts.SettingChanges;
 using MeltaVo.Droid.Source.Plugins.Droid;
 using MeltaVo.Droid.Source.Widgets;
+using AndroidX.LocalBroadcastManager.Content;
 using SoftInput = Android.Views.SoftInput;
 
 namespace MeltaVo.Droid.Source.Views.SecuritySettings
@@ -65,7 +66,7 @@ namespace MeltaVo.Droid.Source.Views.SecuritySettings
 																	  null,
 																	  ViewModel.ScreenShotSubtitleText,
 																	  null,
-																	  AppSettingItemType.WithSwitch));
+																	  AppSettingItemType.Switch));
 
 				await ViewModel.LoadDataAsync();
 			});
@@ -92,13 +93,13 @@ namespace MeltaVo.Droid.Source.Views.SecuritySettings
 				{
 					switch (item.Type)
 					{
-						case AppSettingItemType.WithSwitch:
+						case AppSettingItemType.Switch:
 							privacyItemView.Type = ListItemWidget.ListItemType.WithSwitch;
 							break;
 						case AppSettingItemType.CheckBox:
 							privacyItemView.Type = ListItemWidget.ListItemType.CheckBox;
 							break;
-						case AppSettingItemType.Simple:
+						case AppSettingItemType.CheckMark:
 							privacyItemView.Type = ListItemWidget.ListItemType.CheckMark;
 							break;
 					}
@@ -139,13 +140,13 @@ namespace MeltaVo.Droid.Source.Views.SecuritySettings
 				{
 					switch (item.Type)
 					{
-						case AppSettingItemType.WithSwitch:
+						case AppSettingItemType.Switch:
 							securityItemView.Type = ListItemWidget.ListItemType.WithSwitch;
 							break;
 						case AppSettingItemType.CheckBox:
 							securityItemView.Type = ListItemWidget.ListItemType.CheckBox;
 							break;
-						case AppSettingItemType.Simple:
+						case AppSettingItemType.CheckMark:
 							securityItemView.Type = ListItemWidget.ListItemType.CheckMark;
 							break;
 					}

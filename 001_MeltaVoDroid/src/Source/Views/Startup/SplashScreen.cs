@@ -166,15 +166,15 @@ namespace MeltaVo.Droid.Source.Views.Startup
             // onboarding.
             if ( !string.IsNullOrEmpty( _activationKey ) )
             {
-                appStartInput = new AppLinkInput( UrlType.ActivationScreen, _activationKey, _query );
+                appStartInput = new AppLinkInput( UrlType.AccountActivation, _activationKey, _query );
             }
             else if ( !string.IsNullOrEmpty( _vacancyId ) )
             {
-                appStartInput = new AppLinkInput( UrlType.Vacancies, _vacancyId, _query );
+                appStartInput = new AppLinkInput( UrlType.VacancyOverview, _vacancyId, _query );
             }
             else if ( !string.IsNullOrEmpty( _goJobsQuery ) )
             {
-                appStartInput = new AppLinkInput( UrlType.GoJobs, null as string, _query );
+                appStartInput = new AppLinkInput( UrlType.Go, null as string, _query );
             }
             else if ( !string.IsNullOrEmpty( _digitalOnboardingQuery ) )
             {

@@ -2,6 +2,7 @@ using MeltaVo.Core.Model.Support.Enums;
 using System;
 using System.Diagnostics;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace MeltaVo.Droid.Source.Views.Support
 {

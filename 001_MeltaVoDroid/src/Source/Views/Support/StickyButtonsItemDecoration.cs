@@ -1,7 +1,6 @@
 using Android.Graphics;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using MeltaVo.Droid.Source.Fragments.Support;
 using System;
 using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 

@@ -152,26 +152,26 @@ namespace MeltaVo.Droid.Source.Views.Support
                 var animationData = AnimationData.FirstOrDefault(x => x.Id == mConversationItems[position].Id);
                 if (animationData != null)
                 {
-                    // The interval is a Lottie duration for Appear and Disappear, a fixed 500 for
-                    // Clicked and ActionExecuting, and otherwise stays at 1.
+                    // The interval is a Lottie duration for Appearing and Disappearing, a fixed 500 for
+                    // Updating and Updated, and otherwise stays at 1.
                     var playingTime = 1f;
                     switch (mConversationItems[position].State)
                     {
-                        case SupportState.Appear:
+                        case SupportState.Appearing:
                             playingTime = lottieCompositions[0].Duration;
                             break;
-                        case SupportState.Disappear:
+                        case SupportState.Disappearing:
                             playingTime = lottieCompositions[1].Duration;
                             break;
                         // These states only change what is drawn; the running interval is left
                         // untouched and the timer is not restarted.
-                        case SupportState.Hold:
+                        case SupportState.Normal:
                         case SupportState.Typing:
-                        case SupportState.Done:
+                        case SupportState.Finished:
                             animationData.State = mConversationItems[position].State;
                             return;
-                        case SupportState.Clicked:
-                        case SupportState.ActionExecuting:
+                        case SupportState.Updating:
+                        case SupportState.Updated:
                             playingTime = updateAnimationDuration;
                             break;
                     }
@@ -192,10 +192,10 @@ namespace MeltaVo.Droid.Source.Views.Support
             var time = 1f;
             switch (state)
             {
-                case SupportState.Appear:
+                case SupportState.Appearing:
                     time = lottieCompositions[0].Duration;
                     break;
-                case SupportState.Disappear:
+                case SupportState.Disappearing:
                     time = lottieCompositions[1].Duration;
                     break;
             }
@@ -392,21 +392,21 @@ namespace MeltaVo.Droid.Source.Views.Support
                         LottieComposition composition = null;
                         switch (animationDataServer.State)
                         {
-                            case SupportState.Appear:
+                            case SupportState.Appearing:
                                 composition = lottieCompositions[0];
                                 break;
-                            case SupportState.Disappear:
+                            case SupportState.Disappearing:
                                 composition = lottieCompositions[1];
                                 break;
-                            // Done reuses the typing-dots composition, and Hold reuses appear. Any
+                            // Finished reuses the typing-dots composition, and Normal reuses appear. Any
                             // other state passes a null composition.
-                            case SupportState.Done:
+                            case SupportState.Finished:
                                 composition = lottieCompositions[2];
                                 break;
                             case SupportState.Waiting:
                                 composition = lottieCompositions[5];
                                 break;
-                            case SupportState.Hold:
+                            case SupportState.Normal:
                                 composition = lottieCompositions[0];
                                 break;
                         }

@@ -178,7 +178,7 @@ namespace MeltaVo.Droid.Source.Views.Timesheet
         {
             if (entry != null)
             {
-                if (entry.GetTemplateType() == DayTemplateType.WORKINGHOURS)
+                if (entry.GetTemplateType() == DayTemplateType.Hours)
                 {
                     // Assumes every WORKINGHOURS entry is an HoursDayEntry; any other type gives a
                     // null reference here.

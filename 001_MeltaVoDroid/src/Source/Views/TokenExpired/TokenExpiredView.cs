@@ -117,9 +117,9 @@ namespace MeltaVo.Droid.Source.Views.TokenExpired
 			if (!this.MessageShown && !this.ActionMessageShown)
 			{
 				var textService = DependencyUtils.Resolve<ITextService>();
-				var title = textService.Get("tokenexpired.view.backpress.title", Core.Code.Common.Services.Text.TextType.ProperCased);
-				var message = textService.Get("tokenexpired.view.backpress.message", Core.Code.Common.Services.Text.TextType.ProperCased);
-				var positive = textService.Get("tokenexpired.view.backpress.action", Core.Code.Common.Services.Text.TextType.ProperCased);
+				var title = textService.Get("tokenexpired.view.backpress.title", Core.Code.Common.Services.Text.TextType.Body);
+				var message = textService.Get("tokenexpired.view.backpress.message", Core.Code.Common.Services.Text.TextType.Body);
+				var positive = textService.Get("tokenexpired.view.backpress.action", Core.Code.Common.Services.Text.TextType.Body);
 
 				var appInteraction = DependencyUtils.Resolve<IAppInteraction>();
 				var option = new MessageOption(positive, null);

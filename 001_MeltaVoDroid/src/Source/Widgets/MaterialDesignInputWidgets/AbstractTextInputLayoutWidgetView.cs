@@ -9,6 +9,7 @@ using Android.Runtime;
 using Android.Text;
 using AndroidX.AppCompat.Widget;
 using Google.Android.Material.TextField;
+using Orientation = Android.Widget.Orientation;
 
 namespace MeltaVo.Droid.Source.Widgets.MaterialDesignInputWidgets
 {

@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Core.Binding.Utilities.Converter;
 using MeltaVo.Core.Model;
 using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Utilities;

@@ -5,6 +5,7 @@ using Android.OS;
 using AndroidX.Biometric;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Model;
+using RuntimePlatform = MeltaVo.Core.Code.Common.Services.DeviceInfo.RuntimePlatform;
 
 namespace MeltaVo.Droid.Code.Common.Services.DeviceInfo
 {

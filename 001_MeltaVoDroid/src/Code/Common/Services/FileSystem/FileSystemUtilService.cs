@@ -1,5 +1,6 @@
 using Android.Net;
 using MeltaVo.Core.Code.Common.Services.FileSystem;
+using Uri = Android.Net.Uri;
 
 namespace MeltaVo.Droid.Code.Common.Services.FileSystem
 {

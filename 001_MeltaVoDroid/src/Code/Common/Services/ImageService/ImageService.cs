@@ -69,7 +69,7 @@ namespace MeltaVo.Droid.Code.Common.Services.ImageService
             var imageSize = await this.GetImageDimensionsForPath(pathToImage);
             if (imageSize.Width == imageSize.Height)
             {
-                return Core.Code.Common.Services.ImageService.ImageOrientation.Square;
+                return Core.Code.Common.Services.ImageService.ImageOrientation.Equal;
             }
 
             if (imageSize.Width > imageSize.Height)

@@ -1,8 +1,6 @@
 using Android.Locations;
 using Plugin.CurrentActivity;
-using MeltaVo.Core.Code.Common.EventMessages.DataProvider;
 using MeltaVo.Core.Code.Common.Services.Location;
-using MeltaVo.Core.Code.Common.Services.Logging;
 using MeltaVo.Core.Code.Common.Services.Permissions;
 using MeltaVo.Core.Utils;
 using MileFen.Core.Definitions.Molecules.Loaders;

@@ -31,7 +31,7 @@ namespace MeltaVo.Droid.Code.Common.Workers.BackgroundSyncWorker
                     var pushSyncManager = DependencyUtils.Resolve<IPushSyncTimerManager>();
                     if (pushSyncManager != null)
                     {
-                        pushSyncManager.Sync();
+                        pushSyncManager.Sync(null);
                     }
                     else
                     {

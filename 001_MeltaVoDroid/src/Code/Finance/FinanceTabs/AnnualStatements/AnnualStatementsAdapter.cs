@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
-using MileFen.Droid.Source.Definitions;
 using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ListViews;

@@ -2,12 +2,9 @@ using Android.Net;
 using Android.Views;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MileFen.Core.Definitions.Molecules.ImageButtons;
-using MileFen.Core.Definitions.Molecules.TextViews;
 using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MileFen.Droid.Source.Molecules.TextViews;
 using MeltaVo.Core.Code.Finances.Common;
 
 namespace MeltaVo.Droid.Code.Finance.FinanceTabs.Payslips;

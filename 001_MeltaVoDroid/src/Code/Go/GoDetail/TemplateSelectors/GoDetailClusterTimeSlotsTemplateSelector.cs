@@ -23,13 +23,13 @@ public class GoDetailClusterTimeSlotsTemplateSelector : MvxTemplateSelector<GoCl
 
     protected override int SelectItemViewType(GoClusterJob clusterJob)
     {
-        // Unknown and any unlisted value both map to -1, so such jobs get no optional or mandatory
+        // NoClusterJob and any unlisted value both map to -1, so such jobs get no optional or mandatory
         // layout.
         return clusterJob.GoJobTypeCluster switch
         {
-            GoJobTypeCluster.Optional => 0,
-            GoJobTypeCluster.Mandatory => 1,
-            GoJobTypeCluster.Unknown => -1,
+            GoJobTypeCluster.MultipleJobs => 0,
+            GoJobTypeCluster.LongJobs => 1,
+            GoJobTypeCluster.NoClusterJob => -1,
             _ => -1
         };
     }

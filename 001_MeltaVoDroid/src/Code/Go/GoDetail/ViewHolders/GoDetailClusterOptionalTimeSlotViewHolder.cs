@@ -8,12 +8,10 @@ using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.ToggleButtons.ImageToggleButtons;
 using Color = Android.Graphics.Color;
 using MeltaVo.Core.Code.Go.Common;
-using MileFen.Droid.Code.Resources.Controls.Common;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Resources.Styles.TextFields;
-using ColorToLanvevexColorConverter = MileFen.Core.Common.Extensions.ColorToLanvevexColorConverter;
 
 namespace MeltaVo.Droid.Code.Go.GoDetail.ViewHolders
 {
@@ -54,7 +52,7 @@ namespace MeltaVo.Droid.Code.Go.GoDetail.ViewHolders
             _toggleSelected.ImageResourceUncheckedIdle = "checkbox_idle";
             // The disabled tint takes two colours, picked by OpcoOverrideColor, so the toggle
             // matches either colour palette.
-            _toggleSelected.ImageTintDisabled = new OpcoOverrideColor(SolneriaColors.UIGrey20, RalrenorColors.UIGrey30);
+            _toggleSelected.ImageTintDisabled = new OpcoOverrideColor(SolneriaColors.UIGrey20, RalrenorColors.UIGrey30, SolneriaColors.UIGrey20);
 
             // Strikethrough and idle text share the body style colour, so the feedback text colour
             // stays the same in both states.

@@ -125,15 +125,15 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Overview
                 return;
 
             // The final step gets 20 below and none above. Other entries get 20 above only in an
-            // OnBaording flow.
-            if (_entityType == TimelineEntityType.FlowStepFinal)
+            // identification flow.
+            if (_entityType == TimelineEntityType.Finished)
             {
                 _containerRoot.PaddingTop = 0;
                 _containerRoot.PaddingBottom = 20;
             }
             else
             {
-                _containerRoot.PaddingTop = OnlineFlowType == OnlineFlowType.OnBaording ? 20 : 0;
+                _containerRoot.PaddingTop = OnlineFlowType == OnlineFlowType.IdentificationFlow ? 20 : 0;
                 _containerRoot.PaddingBottom = 0;
             }
         }

@@ -25,14 +25,14 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Overview
         /// </summary>
         protected override int SelectItemViewType(TimelineEntity timelineEntity)
         {
-            if (timelineEntity.EntityType == TimelineEntityType.OnBoardingFlow 
-                || timelineEntity.EntityType == TimelineEntityType.FlowStepFinal)
+            if (timelineEntity.EntityType == TimelineEntityType.Title 
+                || timelineEntity.EntityType == TimelineEntityType.Finished)
             {
                 return (int)CellType.FlowTitle;
             }
             
-            if (timelineEntity.EntityType == TimelineEntityType.FlowStepCheck
-                     || timelineEntity.EntityType == TimelineEntityType.FlowStepAction)
+            if (timelineEntity.EntityType == TimelineEntityType.Error
+                     || timelineEntity.EntityType == TimelineEntityType.Step)
             {
                 return (int)CellType.FlowStepInfo;
             }

@@ -9,11 +9,7 @@ using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Molecules.Cards;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MileFen.Droid.Source.Molecules.Text;
-using MeltaVo.Core.Code.General.AlreadyHaveApp;
 using MeltaVo.Core.Code.Onboarding.Common;
-using MeltaVo.Core.Code.Onboarding.Handicaps;
-using MeltaVo.Core.Code.Onboarding.IdentityWallet;
 using MeltaVo.Core.Code.Onboarding.Preboarding.Tabs;
 using MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
 

@@ -13,6 +13,8 @@ using MeltaVo.Core.Code.Onboarding.Preboarding;
 using MeltaVo.Core.Code.Onboarding.Preboarding.Tabs;
 using MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
+using MvvmCross.Platforms.Android.Views.Fragments;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs {
     /// <summary>

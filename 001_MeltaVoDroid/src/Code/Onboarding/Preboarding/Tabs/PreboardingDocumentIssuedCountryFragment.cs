@@ -9,7 +9,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Enums;
-using MileFen.Core.Interfaces;
 using MileFen.Droid.Source.Extentions;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MeltaVo.Core.Code.Onboarding.Preboarding;
@@ -17,7 +16,6 @@ using MeltaVo.Core.Code.Onboarding.Preboarding.Tabs;
 using MeltaVo.Core.Code.Onboarding.Preboarding.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Preboarding.TabBar;
-using MeltaVo.Droid.Resources;
 using MeltaVo.Droid.Source.Layouts;
 using System;
 

@@ -7,12 +7,12 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Definitions.Molecules.EmptyViews;
-using MileFen.Droid.Source.Common.Views;
 using MileFen.Droid.Source.Molecules.EmptyViews;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.Schedule.ScheduleTabBar;
 using MeltaVo.Core.Code.Schedule.ScheduleTabs;
 using MeltaVo.Droid.Code.Common.TabBar;
+using Timer = System.Timers.Timer;
 
 namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ExtraShifts
 {

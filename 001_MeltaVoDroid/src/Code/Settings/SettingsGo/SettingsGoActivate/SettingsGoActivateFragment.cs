@@ -11,7 +11,6 @@ using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Buttons.ImageButtons;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.Loaders;
-using MeltaVo.Core.Code.Settings.SettingsGo.Common.Models;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate;
 using MeltaVo.Droid.Code.Common.Modals;
 using MeltaVo.Droid.Code.Settings.SettingsGo.Adapters;

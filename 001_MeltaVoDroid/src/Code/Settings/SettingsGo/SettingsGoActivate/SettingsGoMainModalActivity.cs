@@ -3,7 +3,6 @@ using Android.OS;
 using MvvmCross;
 using MileFen.Droid.Source.Common.Tabs;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoActivate;
-using MeltaVo.Core.Code.Start;
 using MeltaVo.Droid.Code.Common.Modals;
 
 namespace MeltaVo.Droid.Code.Settings.SettingsGo.SettingsGoActivate;

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content.PM;
 using Android.Views;
-using MvvmCross.Platforms.Android.Views.Attributes;
 using MileFen.Droid.Source.Common.Tabs;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop;
 using MeltaVo.Droid.Code.Common.Modals;

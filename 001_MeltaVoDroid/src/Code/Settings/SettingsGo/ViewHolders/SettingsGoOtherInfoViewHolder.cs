@@ -2,7 +2,6 @@ using Android.Views;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MeltaVo.Droid.Code.Settings.SettingsGo.Adapters;
-using MileFen.Droid.Source.Common.Converters;
 using MileFen.Droid.Source.Molecules.ListViews;
 
 namespace MeltaVo.Droid.Code.Settings.SettingsGo.ViewHolders

@@ -8,7 +8,6 @@ using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Buttons;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MileFen.Droid.Source.Molecules.Tabs;
 using MeltaVo.Core.Code.Settings.SettingsSchedule;
 using MeltaVo.Droid.Code.Common;
 

@@ -6,7 +6,7 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Common.Models;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Cards;
 using MileFen.Droid.Source.Molecules.Containers;

@@ -5,6 +5,7 @@ using Android.Views;
 using AndroidX.Fragment.App;
 using MeltaVo.Droid;
 using MeltaVo.Droid.Source.Widgets;
+using ViewPagerTabStripWidget = MeltaVo.Droid.Source.Widgets.ViewPagerTabStripWidget;
 
 namespace MeltaVo.Droid.Source.Base.MvxFragments.Paged
 {

@@ -5,10 +5,10 @@ using Android.Animation;
 using Android.Views;
 using AndroidX.Core.View;
 using AndroidX.RecyclerView.Widget;
-using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.Helpers;
 using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.PropertyAnimationListeners;
 using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.ViewHolder;
 using Java.Lang;
+using MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations.Helpers;
 
 namespace MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations
 {

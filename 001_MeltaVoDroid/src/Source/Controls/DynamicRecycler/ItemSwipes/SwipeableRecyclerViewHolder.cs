@@ -1,7 +1,7 @@
 using System;
 using Android.Views;
 using AndroidSwipeLayout;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 
 namespace MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemSwipes
 {

@@ -1,5 +1,6 @@
 using MvvmCross.Platforms.Android.Binding.Target;
 using System;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.DoublePincodeEntry
 {

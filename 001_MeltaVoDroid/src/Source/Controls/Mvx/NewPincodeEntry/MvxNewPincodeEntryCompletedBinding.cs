@@ -2,6 +2,7 @@ using System;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.Target;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.NewPincodeEntry
 {

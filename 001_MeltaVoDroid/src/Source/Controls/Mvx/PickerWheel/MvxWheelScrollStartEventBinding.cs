@@ -2,6 +2,7 @@ using System;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Commands;
 using MeltaVo.Droid.Source.Controls.PickerWheel.WheelEvents;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.PickerWheel
 {

@@ -1,6 +1,7 @@
 using System;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Commands;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.PincodeEntry
 {

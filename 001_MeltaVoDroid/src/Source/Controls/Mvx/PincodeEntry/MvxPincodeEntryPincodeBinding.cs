@@ -1,5 +1,6 @@
 using System;
 using MvvmCross.Binding.Bindings.Target;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.PincodeEntry
 {

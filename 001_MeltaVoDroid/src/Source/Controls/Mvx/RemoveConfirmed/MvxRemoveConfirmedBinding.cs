@@ -3,6 +3,7 @@ using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Binding.Target;
 using MeltaVo.Droid.Source.Controls.RemoveConfirmed;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Controls.Mvx.RemoveConfirmed
 {

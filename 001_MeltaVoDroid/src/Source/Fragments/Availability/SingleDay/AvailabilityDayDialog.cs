@@ -12,7 +12,7 @@ using MvvmCross.Commands;
 using MileFen.Core.Colors;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Resources.ColorSets;
-using MileFen.Core.Resources.OpcoColors;
+using static MileFen.Core.Resources.OpcoColors;
 using MileFen.Core.Utils;
 using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Atoms.TextFields;

@@ -9,7 +9,6 @@ using MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels;
 using MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels.Events;
 using MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.AnnualStatements;
 using MeltaVo.Droid.Source.Layouts;
-using MeltaVo.Droid.Source.Util;
 
 namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
 {
@@ -19,7 +18,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
     {
         public override int LayoutResource => Resource.Layout.partial_viewpager_with_title_intro_and_vertical_recyclerview;
 
-        Android.Support.V7.Widget.RecyclerView mRecyclerView;
+        AndroidX.RecyclerView.Widget.RecyclerView mRecyclerView;
         AnnualStatementsRecyclerAdapter mAdapter;
         MvxSwipeRefreshLayout mRefresher;
 
@@ -36,7 +35,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            mRecyclerView = RootView.FindViewById<Android.Support.V7.Widget.RecyclerView>(Resource.Id.fragment_viewpager_title_intro_vertical_recycler_recyclerview);
+            mRecyclerView = RootView.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(Resource.Id.fragment_viewpager_title_intro_vertical_recycler_recyclerview);
             ApplyVerticalLayoutManager(mRecyclerView);
 
             mRefresher = RootView.FindViewById<MvxSwipeRefreshLayout>(Resource.Id.fragment_viewpager_title_intro_vertical_recycler_swiperefreshlayout);

@@ -1,5 +1,5 @@
 using Android.Runtime;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Droid.Source.Base.MvxFragments;

@@ -5,8 +5,8 @@ using Android.Content.PM;
 using Android.Net;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
+using AndroidX.Core.App;
+using AndroidX.Core.Content;
 using Android.Views;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Plugins.AppInteraction;
@@ -76,11 +76,11 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
                 {
                     var textService = DependencyUtils.Resolve<ITextService>();
                     var interactionService = DependencyUtils.Resolve<IAppInteraction>();
-                    var option = new MessageOption(textService.Get(text: "payments.askforpermissions.text"), AskForPermissions);
+                    var option = new MessageOption(textService.Get("payments.askforpermissions.text"), AskForPermissions);
 
                     interactionService.ShowActionBox(
-                        textService.Get(text: "payments.nopermissions.title"),
-                        textService.Get(text: GetAskForPermissionRightsMessageKey()),
+                        textService.Get("payments.nopermissions.title"),
+                        textService.Get(GetAskForPermissionRightsMessageKey()),
                         option);
 
                     return;
@@ -188,7 +188,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
             catch (UnauthorizedAccessException)
             {
                 DependencyUtils.Resolve<IAppInteraction>()?.PopTextLong(
-                    DependencyUtils.Resolve<ITextService>().Get(text: GetNoPermissionRightsMessageKey()), false);
+                    DependencyUtils.Resolve<ITextService>().Get(GetNoPermissionRightsMessageKey()), false);
                 return string.Empty;
             }
         }
@@ -228,13 +228,13 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
                 else
                 {
                     DependencyUtils.Resolve<IAppInteraction>()?.PopTextLong(
-                        DependencyUtils.Resolve<ITextService>().Get(text: "service.generalerror.message"), false);
+                        DependencyUtils.Resolve<ITextService>().Get("service.generalerror.message"), false);
                 }
             }
             else
             {
                 DependencyUtils.Resolve<IAppInteraction>()?.PopTextLong(
-                    DependencyUtils.Resolve<ITextService>().Get(text: GetNoPermissionRightsMessageKey()), false);
+                    DependencyUtils.Resolve<ITextService>().Get(GetNoPermissionRightsMessageKey()), false);
             }
 
             // Cleared in every branch so that a later grant can't reopen an old document.

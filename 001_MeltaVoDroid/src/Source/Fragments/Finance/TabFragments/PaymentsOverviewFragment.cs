@@ -9,7 +9,7 @@ using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Layouts;
 using MvvmCross.Plugin.Messenger;
 using MeltaVo.Core.Utils;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 
 
 namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments

@@ -1,7 +1,8 @@
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
@@ -9,7 +10,6 @@ using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.Model;
 using MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels;
 using MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels.Events;
-using MeltaVo.Droid.Source.Fragments.Adapters;
 using MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payslips;
 using MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Listeners;
 using MeltaVo.Droid.Source.Helpers;

@@ -27,6 +27,7 @@ using MeltaVo.Droid.Source.Utilities;
 using MeltaVo.Droid.Source.Views.Go;
 using MeltaVo.Droid.Source.Widgets.MaterialDesignInputWidgets;
 using MeltaVo.Droid.Source.Widgets.SpinnerWithHint;
+using GoRegisterMissingDataEnum = MeltaVo.Core.Code.Go.Common.GoRegisterMissingDataEnum;
 
 namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
 {
@@ -345,17 +346,17 @@ namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
                 fixOutsideScreenOffset = Math.Abs(posFirstName[1]);
             }
 
-            fieldYPositions.Add(GoRegisterMissingDataEnum.FirstName, posFirstName[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Initials, posInitials[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Surname, posSurname[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Gender, posGenderError[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.DateOfBirth, posDateOfBirth[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.PostalCode, posPostalCode[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.HouseNumber, posHouseNumber[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Street, posStreet[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Place, posPlace[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.Country, posCountry[1] - offset[1] + fixOutsideScreenOffset);
-            fieldYPositions.Add(GoRegisterMissingDataEnum.UserType, posUserTypeError[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingFirstName, posFirstName[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingInitials, posInitials[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingSurname, posSurname[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingGender, posGenderError[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingDateOfBirth, posDateOfBirth[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingPostalCode, posPostalCode[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingHouseNumber, posHouseNumber[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingStreetName, posStreet[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingPlaceName, posPlace[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingCountry, posCountry[1] - offset[1] + fixOutsideScreenOffset);
+            fieldYPositions.Add(GoRegisterMissingDataEnum.MissingStudent, posUserTypeError[1] - offset[1] + fixOutsideScreenOffset);
 
             // Every enum value the view model may raise must be added above, or this lookup throws
             // KeyNotFoundException.
@@ -433,7 +434,7 @@ namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
             missingFieldToScrollTo = e;
 
             // After ReEnabling the scrollview, the globallayout listener will be triggered, calculate positions and scroll automatically to the first error
-            if (e == GoRegisterMissingDataEnum.Country || e == GoRegisterMissingDataEnum.PostalCode)
+            if (e == GoRegisterMissingDataEnum.MissingCountry || e == GoRegisterMissingDataEnum.MissingPostalCode)
             {
                 scrollView.Visibility = ViewStates.Gone;
                 scrollView.Visibility = ViewStates.Visible;
@@ -441,7 +442,7 @@ namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
 
             // Focus is requested after the layout trigger, so the postal code field gets focus as
             // the scroll starts.
-            if (e == GoRegisterMissingDataEnum.PostalCode)
+            if (e == GoRegisterMissingDataEnum.MissingPostalCode)
             {
                 postalCodeLayout.RequestFocus();
             }

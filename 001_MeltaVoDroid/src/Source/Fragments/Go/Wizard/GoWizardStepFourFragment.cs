@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Base;
 using MeltaVo.Core.Model.GoRegistration;
-using MeltaVo.Core.RestClients.GoPlanningData.Model;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Go.Wizard;
 using MeltaVo.Droid.Code.Common.Services.SaveAndRestore;

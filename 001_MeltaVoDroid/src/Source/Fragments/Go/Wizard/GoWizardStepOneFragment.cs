@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using MeltaVo.Core.RestClients.GoPlanningData.Model;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.ViewModels.Go.Wizard;
 using MeltaVo.Droid.Code.Common.Services.SaveAndRestore;

@@ -6,14 +6,12 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.Base;
 using MeltaVo.Core.Model.GoRegistration;
-using MeltaVo.Core.RestClients.GoPlanningData.Model;
 using MeltaVo.Core.Utils;
 using MeltaVo.Core.SubViewModels.GoJob.Wizard;
 using MeltaVo.Droid.Code.Common.Services.SaveAndRestore;
 using MeltaVo.Droid.Source.Base.MvxFragments;
 using MeltaVo.Droid.Source.Fragments.Go.Adapters;
 using MeltaVo.Droid.Source.Views.Go;
-using MeltaVo.Droid.Source.Views.Go.Wizard;
 
 namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
 {

@@ -12,8 +12,6 @@ using MeltaVo.Droid.Source.Base.MvxFragments;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Utilities;
 using MeltaVo.Droid.Source.Views.Go;
-using MeltaVo.Droid.Source.Views.Go.Controls;
-using MeltaVo.Droid.Source.Views.Go.Wizard;
 
 namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
 {

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.Model.Messages.Internal;
-using MeltaVo.Core.Strings;
 using MeltaVo.Droid.Source.Controls;
 
 namespace MeltaVo.Droid.Source.Fragments.Home.ViewHolders

@@ -8,8 +8,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.Commands;
-using MeltaVo.Core.Contracts.Repositories;
-using MeltaVo.Core.Global;
 using MeltaVo.Core.Model.Messages;
 using MeltaVo.Core.Model.Messages.Home;
 using MeltaVo.Core.Model.Messages.Internal;

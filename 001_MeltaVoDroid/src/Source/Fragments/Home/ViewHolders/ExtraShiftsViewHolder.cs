@@ -5,7 +5,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Content.Res;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
-using MeltaVo.Core.Contracts.Repositories;
 using MeltaVo.Core.Model.Messages.Home;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;

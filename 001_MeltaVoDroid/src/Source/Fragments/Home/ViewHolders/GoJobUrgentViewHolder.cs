@@ -3,8 +3,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Core;
-using MeltaVo.Core.Model.Messages.Activity;
-using MeltaVo.Core.Strings;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;
 using System;

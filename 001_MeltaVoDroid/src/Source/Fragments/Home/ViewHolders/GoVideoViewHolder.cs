@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.Model.Messages.Internal;
-using MeltaVo.Core.Strings;
 
 namespace MeltaVo.Droid.Source.Fragments.Home.ViewHolders
 {

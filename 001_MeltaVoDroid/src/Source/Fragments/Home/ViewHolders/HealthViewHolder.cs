@@ -8,7 +8,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using MeltaVo.Core;
 using MeltaVo.Core.Model.Messages.Internal;
-using MeltaVo.Core.Strings;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Extensions;
 using MeltaVo.Droid.Source.Utilities;

@@ -7,7 +7,6 @@ using MileFen.Core.Resources.ColorSets;
 using MileFen.Droid.Source.Atoms.Buttons.TextButtons;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Cards;
-using MileFen.Droid.Source.Utilities;
 using System;
 using System.Linq;
 

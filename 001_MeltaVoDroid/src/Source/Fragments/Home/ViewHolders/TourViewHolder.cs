@@ -7,8 +7,6 @@ using Android.Views;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.Commands;
-using MeltaVo.Core.Contracts.Repositories;
-using MeltaVo.Core.Global;
 using MeltaVo.Core.Model.Messages;
 using MeltaVo.Core.Model.Messages.Home;
 using MeltaVo.Core.Model.Messages.Internal;
@@ -20,11 +18,6 @@ using System;
 using System.Linq;
 using Java.Net;
 using Android.Graphics;
-using MeltaVo.Droid.Source.Activities.RegistrationFlow;
-using MeltaVo.Core.Global.Helpers;
-using MeltaVo.Core.Enums;
-using MeltaVo.Droid.Source.Activities.SpecificRegistrationFlow;
-using MeltaVo.Core.Converters;
 
 namespace MeltaVo.Droid.Source.Fragments.Home.ViewHolders
 {

@@ -1,7 +1,6 @@
 using System;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Android.Views;
-using MeltaVo.Core.Constants;
 using MeltaVo.Core.Model;
 using MeltaVo.Droid.Source.Controls;
 using System.Linq;
@@ -25,10 +24,10 @@ namespace MeltaVo.Droid.Source.Fragments.Home.ViewHolders
         {
             this.onHideMessage = onHideMessage;
 
-            titleText = view.FindViewById<TitleTextView>(MeltaVo.Droid.Source.Resources.Id.whatsNewTitle);
-            messageText = view.FindViewById<AppCompatTextView>(MeltaVo.Droid.Source.Resources.Id.whatsNewText);
-            hideButton = view.FindViewById<AppCompatButton>(MeltaVo.Droid.Source.Resources.Id.whatsNewHideButton);
-            navigateButton = view.FindViewById<AppCompatButton>(MeltaVo.Droid.Source.Resources.Id.whatsNewNavigateButton);
+            titleText = view.FindViewById<TitleTextView>(Resource.Id.whatsNewTitle);
+            messageText = view.FindViewById<AppCompatTextView>(Resource.Id.whatsNewText);
+            hideButton = view.FindViewById<AppCompatButton>(Resource.Id.whatsNewHideButton);
+            navigateButton = view.FindViewById<AppCompatButton>(Resource.Id.whatsNewNavigateButton);
 
             navigateButton.Click += OnNavigateButtonClick;
             hideButton.Click += OnHideButtonClicked;

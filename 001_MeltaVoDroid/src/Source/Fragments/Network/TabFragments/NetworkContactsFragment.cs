@@ -118,7 +118,7 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
 
         void SetupContactsRecycler()
 		{
-            _adapter = new ContactsRecyclerAdapter(this.Context, showAlphabeticalSubscriptIndicator: true);
+            _adapter = new ContactsRecyclerAdapter(this.Context) { ShowAlphabeticalIndicators = true };
 			_contactsRecyclerView.SetLayoutManager(new LinearLayoutManager(this.Context));
 			_contactsRecyclerView.SetAdapter(_adapter);
 		}

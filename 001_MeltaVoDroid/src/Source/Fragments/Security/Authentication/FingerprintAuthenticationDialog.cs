@@ -2,7 +2,6 @@ using AndroidX.AppCompat.Widget;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using MeltaVo.Droid.Source.Bindings;
 using Plugin.CurrentActivity;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
@@ -10,18 +9,15 @@ using Plugin.Fingerprint.Dialog;
 using MeltaVo.Core;
 using MeltaVo.Core.Utils;
 using MeltaVo.Droid.Source.Factories.DrawableFactory;
-using MeltaVo.Droid.Source.Services.NavigationService;
 using Android.OS;
 using Android.Views;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Utilities;
-using MeltaVo.Core.Utils.GeneralUtils;
 using MeltaVo.Core.ViewModels.Pincode;
 using Android.Widget;
 using MeltaVo.Droid.Encapsulator.Services;
 using System;
 using System.Drawing;
-using MeltaVo.Core.Utils.UserInterfaceUtils;
 using Button = MeltaVo.Droid.Source.Controls.Button;
 
 namespace MeltaVo.Droid.Source.Fragments.Security.Authentication

@@ -6,7 +6,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using MeltaVo.Core;
 using MeltaVo.Core.SubViewModels.Security.Authentication;
-using MeltaVo.Droid.Source.Base.Activities.Interfaces;
 using MeltaVo.Droid.Source.Base.MvxFragments;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Utilities;

@@ -5,7 +5,7 @@ using MvvmCross.Commands;
 using MeltaVo.Droid.Source.Layouts;
 using System;
 using Android.Views;
-using static MeltaVo.Droid.Source.Layouts.LinearDropdown;
+using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 
 namespace MeltaVo.Droid.Source.Fragments.Timesheet.Adapter

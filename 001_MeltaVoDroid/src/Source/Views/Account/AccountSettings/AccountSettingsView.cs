@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.Content;
+using AndroidX.Core.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -11,7 +11,6 @@ using MvvmCross.Binding.BindingContext;
 using MeltaVo.Core.Model.AppSettings;
 using MeltaVo.Core.ViewModels;
 using MeltaVo.Core.ViewModels.Account.AccountSettings;
-using MeltaVo.Core.Views.Account.Profile;
 using MeltaVo.Droid.Source.Utilities;
 using MeltaVo.Droid.Source.Widgets;
 

@@ -1,5 +1,5 @@
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MeltaVo.Core.Model.GoRegistration;
 using MeltaVo.Droid.Source.Views.Go.ViewHolders;

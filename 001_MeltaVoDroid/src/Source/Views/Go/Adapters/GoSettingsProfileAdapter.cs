@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MeltaVo.Core.Model.GoRegistration;
 using MeltaVo.Droid.Source.Views.Go.ViewHolders;

@@ -230,30 +230,30 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             switch (state)
             {
-                case SupportState.SHOW_BOT_TYPING:
+                case SupportState.Appearing:
                     AnimateDotsBubble(duration);
                     break;
                 
-                case SupportState.DISAPPEAR:
+                case SupportState.Disappearing:
                     StartDisappearAnimation(duration);
                     break;
                 
                 // A plain typing state shows the dots at once without the slide-in.
-                case SupportState.BOT_TYPING:
+                case SupportState.Typing:
                     dotsBubble.Visibility = ViewStates.Visible;
                     formsWrapper.Visibility = ViewStates.Invisible;
                     StartTypingAnimation();
                     break;
                 
                 // Both states reveal freshly built or updated forms through the same cross-fade.
-                case SupportState.CREATING_ACTION:
-                case SupportState.UPDATING_ACTION:
+                case SupportState.UpdatingCorrect:
+                case SupportState.UpdatingIncorrect:
                     dotsBubble.Visibility = ViewStates.Visible;
                     formsWrapper.Visibility = ViewStates.Invisible;
                     StartUpdatingAnimation(duration);
                     break;
                 
-                case SupportState.IDLE:
+                case SupportState.Normal:
                     dotsBubble.Visibility = ViewStates.Invisible;
                     formsWrapper.Visibility = ViewStates.Visible;
                     break;
@@ -261,7 +261,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
         }
         
         /// <summary>
-        /// Setting the action rebuilds the contents. FINISHED and ERROR win over any contact items.
+        /// Setting the action rebuilds the contents. Finished and Error win over any contact items.
         /// A non-contact action, or one with a null or empty item list, leaves the current views
         /// untouched.
         /// </summary>
@@ -275,7 +275,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
             { 
                 mSupportAction = value; 
             
-                if (value.State == SupportState.FINISHED || value.State == SupportState.ERROR)
+                if (value.State == SupportState.Finished || value.State == SupportState.Error)
                 {
                     CreateFinishedOrErrorBubble();
                 } 
@@ -585,7 +585,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             button.Click += (sender, e) =>
             {
-                mActionClicked(SupportAction, contactInfo, SupportContactActionType.SUBMIT);
+                mActionClicked(SupportAction, contactInfo, SupportContactActionType.Form);
             };
 
             return formView.FindViewById<LinearDropdownLayout>(Resource.Id.content);
@@ -713,7 +713,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             button.Click += (sender, e) =>
             {
-                mActionClicked(SupportAction, contactInfo, SupportContactActionType.SUBMIT);
+                mActionClicked(SupportAction, contactInfo, SupportContactActionType.Form);
             };
 
             return formView.FindViewById<LinearDropdownLayout>(Resource.Id.content);
@@ -834,7 +834,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             button.Click += (sender, e) =>
             {
-                mActionClicked(SupportAction, null, SupportContactActionType.FEEDBACK);
+                mActionClicked(SupportAction, null, SupportContactActionType.Form);
             };
 
             return formView.FindViewById<LinearDropdownLayout>(Resource.Id.content);
@@ -1011,7 +1011,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                 callButton.Id = Resource.Id.callButton;
                 
                 callButton.Click += (sender, e) => mActionClicked(SupportAction, baseSupportInfo,
-                    SupportContactActionType.CALL);
+                    SupportContactActionType.Call);
 
                 var buttonWrapper = new LinearLayout(mContext);
                 buttonWrapper.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent,
@@ -1025,7 +1025,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
             if (string.IsNullOrEmpty(baseSupportInfo.TwitterUrl) == false)
             {
                 var twitterButton = GetSocialMediaButton(twitterDrawable, arrowDrawable, twitterButtonText,
-                    baseSupportInfo, SupportContactActionType.TWITTER);
+                    baseSupportInfo, SupportContactActionType.Twitter);
                 twitterButton.Id = Resource.Id.twitterButton;
                 informationWrapper.AddView(twitterButton);
 
@@ -1036,7 +1036,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
             if (string.IsNullOrEmpty(baseSupportInfo.FacebookUrl) == false)
             {
                 var facebookButton = GetSocialMediaButton(facebookDrawable, arrowDrawable, facebookButtonText,
-                    baseSupportInfo, SupportContactActionType.FACEBOOK);
+                    baseSupportInfo, SupportContactActionType.Facebook);
                 facebookButton.Id = Resource.Id.facebookButton;
                 informationWrapper.AddView(facebookButton);
 
@@ -1047,7 +1047,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
             if (string.IsNullOrEmpty(baseSupportInfo.LinkedInUrl) == false)
             {
                 var linkedinButton = GetSocialMediaButton(linkedinDrawable, arrowDrawable, linkedinButtonText,
-                    baseSupportInfo, SupportContactActionType.LINKEDIN);
+                    baseSupportInfo, SupportContactActionType.LinkedIn);
                 linkedinButton.Id = Resource.Id.linkedinButton;
                 informationWrapper.AddView(linkedinButton);
 
@@ -1074,7 +1074,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                 
                 // FEEDBACK always uses the feedback form. Other types pick the subject form only
                 // when subjects exist.
-                if (baseSupportInfo.ContactType == SupportContactType.FEEDBACK)
+                if (baseSupportInfo.ContactType == SupportContactType.Feedback)
                 {
                     formLayout = GetContactFormForFeedbackAction(chatBubble, baseSupportInfo);
                 }

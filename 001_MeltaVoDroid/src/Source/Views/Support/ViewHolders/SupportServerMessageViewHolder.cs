@@ -130,7 +130,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             switch (mState)
             {
-                case SupportState.Idle:
+                case SupportState.Waiting:
                     // justDisappeared is passed on so the widget knows this row has just played a
                     // disappear.
                     chatMessageWidgetView.HideImage(false, justDisappeared);
@@ -149,7 +149,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                     dotViewWrapper.Visibility = ViewStates.Invisible;
                     StartDisappearingAnimation(progress, composition);
                     break;
-                case SupportState.Disappeared:
+                case SupportState.Hidden:
                     textWrapper.Visibility = ViewStates.Visible;
                     dotViewWrapper.Visibility = ViewStates.Invisible;
 
@@ -159,7 +159,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                     justDisappeared = false;
                     ResetImageView();
                     break;
-                case SupportState.IdleWithText:
+                case SupportState.Normal:
                     chatMessageWidgetView.HideImage(false, justDisappeared);
 
                     textWrapper.Visibility = ViewStates.Visible;

@@ -50,7 +50,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             switch (mState)
             {
-                case SupportState.Idle:
+                case SupportState.Waiting:
                     chatMessageWidgetView.HideImage(false, justDisappeared);
                     StartAppearingAnimation(animationDuration);
                     break;
@@ -65,12 +65,12 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                     chatMessageWidgetView.HideImage(false, justDisappeared);
                     StartDisappearingAnimation(animationDuration);
                     break;
-                case SupportState.Disappeared:
+                case SupportState.Hidden:
                     chatMessageWidgetView.HideImage(true, justDisappeared);
                     justDisappeared = false;
                     ResetImageView();
                     break;
-                case SupportState.IdleWithText:
+                case SupportState.Normal:
                     chatMessageWidgetView.HideImage(false, justDisappeared);
                     ResetImageView();
                     break;

@@ -1,5 +1,6 @@
 using Android.Graphics;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace MeltaVo.Droid.Source.Views.Tour.GeneralTour
 {

@@ -1,5 +1,6 @@
 using System;
 using MvvmCross.Platforms.Android.Binding.Target;
+using MvvmCross.Binding;
 
 namespace MeltaVo.Droid.Source.Widgets.Mvx.ManagableViewPagerWidget
 {

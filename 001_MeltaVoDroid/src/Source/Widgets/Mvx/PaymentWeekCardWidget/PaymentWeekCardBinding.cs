@@ -1,5 +1,4 @@
 using System;
-using Core.Binding.Utilities.Converter;
 using MvvmCross.Binding;
 using MvvmCross.Platforms.Android.Binding.Target;
 using MeltaVo.Core.Model;

@@ -35,10 +35,10 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet
 
         public Context Context { get; protected set; }
 
-        public LinearLayout BuildLinearLayout(ViewGroup.LayoutParams layoutParams, Orientation orientation)
+        public LinearLayout BuildLinearLayout(ViewGroup.LayoutParams layoutParameters, Orientation orientation)
         {
             LinearLayout layout = new LinearLayout(Context);
-            layout.LayoutParameters = layoutParams;
+            layout.LayoutParameters = layoutParameters;
             layout.Orientation = orientation;
 
             return layout;
@@ -47,10 +47,10 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet
         /// <summary>
         /// maxWidth is passed through unchanged; -1 is the default value.
         /// </summary>
-        public LinearLineWrapperLayout BuildLineWrapperLayout(ViewGroup.LayoutParams layoutParams, Orientation orientation, int maxWidth = -1)
+        public LinearLineWrapperLayout BuildLineWrapperLayout(ViewGroup.LayoutParams layoutParameters, Orientation orientation, int maxWidth = -1)
         {
             LinearLineWrapperLayout layout = new LinearLineWrapperLayout(Context);
-            layout.LayoutParameters = layoutParams;
+            layout.LayoutParameters = layoutParameters;
             layout.Orientation = orientation;
             layout.MaxWidth = maxWidth;
 
@@ -61,12 +61,12 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet
         /// textSize is in raw pixels, not sp. The text parameter is never applied to the view, so
         /// callers must set Text themselves.
         /// </summary>
-        public AppCompatTextView BuildTextView(ViewGroup.LayoutParams layoutParams, int textSize, Color textColor, string text = "")
+        public AppCompatTextView BuildTextView(ViewGroup.LayoutParams viewLayoutParams, int textSize, Color color, string text = "")
         {
             AppCompatTextView textView = new AppCompatTextView(Context);
-            textView.LayoutParameters = layoutParams;
+            textView.LayoutParameters = viewLayoutParams;
             textView.SetTextSize(ComplexUnitType.Px, textSize);
-            textView.SetTextColor(textColor);
+            textView.SetTextColor(color);
             textView.AlignCenter();
 
             return textView;

@@ -8,7 +8,6 @@ using MvvmCross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
-using MileFen.Core.Code.Helpers;
 using MileFen.Core.Enums;
 using MileFen.Droid.Source.Molecules;
 using MileFen.Droid.Source.Molecules.Cards;

@@ -27,14 +27,14 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
 
         private void Process(CaptureResult result) {
             switch (owner.StatePreview) {
-                case CameraDroid.PreviewStatePreFocus: {
+                case CameraDroid.STATE_WAITING_LOCK: {
                     var af_state = (Integer)result.Get(CaptureResult.ControlAfState);
                     // No autofocus state is reported, so focus is not waited for and the photo is
                     // taken at once.
                     if (af_state == null) {
                         // Set before TakePhoto; no case handles the capture state, so later
                         // results from the same session do not trigger a second photo.
-                        owner.StatePreview = CameraDroid.PreviewStateCaptureStillPicture;
+                        owner.StatePreview = CameraDroid.STATE_PICTURE_TAKEN;
                         owner.TakePhoto("sample.png");
                     } else if (
                         (((int)ControlAFState.FocusedLocked) == ((Number)af_state).IntValue()) ||
@@ -45,7 +45,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
                         // metering sequence. Other focus states wait for a later result.
                         Integer ae_state = (Integer)result.Get(CaptureResult.ControlAeState);
                         if (ae_state == null || ((Number)ae_state).IntValue() == ((int)ControlAEState.Converged)) {
-                            owner.StatePreview = CameraDroid.PreviewStateCaptureStillPicture;
+                            owner.StatePreview = CameraDroid.STATE_PICTURE_TAKEN;
                             owner.TakePhoto("sample.png");
                         } else {
                             owner.RunPrecaptureSequence();
@@ -55,21 +55,21 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
                     break;
                 }
 
-                case CameraDroid.PreviewStatePrecapture: {
+                case CameraDroid.STATE_WAITING_PRECAPTURE: {
                     Integer ae_state = (Integer)result.Get(CaptureResult.ControlAeState);
                     if (ae_state == null || ((Number)ae_state).IntValue() == ((int)ControlAEState.Precapture) || ((Number)ae_state).IntValue() == ((int) ControlAEState.FlashRequired)) {
                         // Exposure has entered precapture, needs flash, or reports nothing; next,
                         // wait for it to leave that state.
-                        owner.StatePreview = CameraDroid.PreviewStateWaitingNonPrecapture;
+                        owner.StatePreview = CameraDroid.STATE_WAITING_NON_PRECAPTURE;
                     }
 
                     break;
                 }
-                case CameraDroid.PreviewStateWaitingNonPrecapture: {
+                case CameraDroid.STATE_WAITING_NON_PRECAPTURE: {
                     Integer ae_state = (Integer)result.Get(CaptureResult.ControlAeState);
                     // Metering is done once exposure leaves precapture.
                     if (ae_state == null || ((Number)ae_state).IntValue() != ((int)ControlAEState.Precapture)) {
-                        owner.StatePreview = CameraDroid.PreviewStateCaptureStillPicture;
+                        owner.StatePreview = CameraDroid.STATE_PICTURE_TAKEN;
                         owner.TakePhoto("sample.png");
                     }
 

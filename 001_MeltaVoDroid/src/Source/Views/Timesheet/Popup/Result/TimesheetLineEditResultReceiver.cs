@@ -1,5 +1,6 @@
 using Java.Lang;
 using MeltaVo.Droid.Source.Views.Timesheet.Popup.Input;
+using Object = Java.Lang.Object;
 
 namespace MeltaVo.Droid.Source.Views.Timesheet.Popup.Result
 {    

@@ -10,8 +10,6 @@ using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit.Definitions;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Subviews;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.Legenda;
-using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Subviews.Timeline;
-using MeltaVo.Droid.Source.Dialog;
 using MeltaVo.Droid;
 
 namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.Initialization

@@ -4,12 +4,9 @@ using Android.Views;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
-using MileFen.Droid.Ext;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
-using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.LBV.TabBar;
-using MeltaVo.Droid.Resources;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.LBV.Tabs;
 

@@ -5,7 +5,6 @@ using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Droid.Source.Common.ScrollView;
-using MileFen.Droid.Source.Environments.V6;
 using MileFen.Droid.Source.Molecules.HeaderContents;
 using MileFen.Droid.Source.Molecules.Headers;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;

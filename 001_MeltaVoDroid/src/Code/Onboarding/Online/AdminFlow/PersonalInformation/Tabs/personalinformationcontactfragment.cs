@@ -10,7 +10,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Enums;
-using MileFen.Droid.Source.Molecules.DropdownSelectors;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.TabBar;

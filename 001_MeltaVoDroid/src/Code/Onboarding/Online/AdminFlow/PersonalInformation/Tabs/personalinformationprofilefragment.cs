@@ -13,7 +13,6 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Enums;
 using MileFen.Droid.Source.Molecules.Containers;
-using MileFen.Droid.Source.Molecules.DropdownSelectors;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.TabBar;
@@ -182,12 +181,12 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
 
         private void SetStyling()
         {
-            // The same spacing (top 5, bottom 5, normal 10) is applied to every listed container.
+            // The same spacing (5 for solneria and taldeVex, 10 for yacht) is applied to every listed container.
             // The initials container is looked up but is not given these values.
             OpcoOverrideDimension overrideDimensions = new (
-                Top: 5,
-                Bottom: 5,
-                Normal: 10);
+                solneriaDimension: 5,
+                taldeVexDimension: 5,
+                yachtDimension: 10);
             
             _containerFirstName.Spacing = overrideDimensions;
             _containerLastName.Spacing = overrideDimensions;

@@ -18,7 +18,6 @@ using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Extentions;
 using MileFen.Droid.Source.Molecules.Cards;
 using MileFen.Droid.Source.Molecules.Loaders;
-using MeltaVo.Core.Code.Extentions;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.Sign.Tabs
 {

@@ -10,20 +10,15 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Core.Definitions.Molecules.Loaders;
 using MileFen.Core.Definitions.Molecules.NavigationBars;
-using MileFen.Droid.Source.Atoms.Buttons.NavigationBar;
 using MileFen.Droid.Source.Common.Tabs;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.Loaders;
 using MileFen.Droid.Source.Molecules.NavigationBars;
-using MeltaVo.Core.Code.Support;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
-using MeltaVo.Droid.Code.Support;
 using MeltaVo.Droid.Source.Layouts.Dialogs;
-using MeltaVo.Droid.Source.Resources.Styles.Typography;
 using MileFen.Droid.Source.Extentions;
-using HeaderStyleHelper = MeltaVo.Droid.Code.Common.Style.HeaderStyleHelper;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.TabBar
 {

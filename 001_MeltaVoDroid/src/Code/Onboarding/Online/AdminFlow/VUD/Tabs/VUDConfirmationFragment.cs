@@ -7,6 +7,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
 {

@@ -7,18 +7,16 @@ using AndroidX.RecyclerView.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MileFen.Core.Resources.Animation;
-using MileFen.Core.Resources.Colors;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.Containers;
 using MileFen.Droid.Source.Molecules.ListViews;
-using MeltaVo.Core.Code.Common.Definitions;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.Tabs;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Common.Converters;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
 {

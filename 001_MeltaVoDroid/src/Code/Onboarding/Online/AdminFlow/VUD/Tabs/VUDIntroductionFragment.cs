@@ -7,7 +7,6 @@ using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MileFen.Core.Resources.Colors;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.ListViews.StickyHeaderListView;
@@ -17,6 +16,7 @@ using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MeltaVo.Droid.Code.Common.TabBar;
 using ImageView = MileFen.Droid.Source.Atoms.ImageViews.ImageView;
 using Object = Java.Lang.Object;
+using MvvmCross.Platforms.Android.Views.Fragments;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
 {

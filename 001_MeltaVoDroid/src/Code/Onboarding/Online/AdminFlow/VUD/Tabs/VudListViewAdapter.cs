@@ -8,7 +8,6 @@ using AndroidX.RecyclerView.Widget;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MileFen.Core.Colors;
-using MileFen.Core.Resources.Colors;
 using MileFen.Core.Resources.Styles.TextFields;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Containers;
@@ -154,7 +153,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
 
             if (headerTextView != null && container != null && GetItem(headerPosition) is VudChapter vudChapter)
             {
-                container.BackgroundColor = (LanvevexColor)vudChapter.HeaderBackgroundColor;
+                container.BackgroundColor = (RgnColor)vudChapter.HeaderBackgroundColor;
                 headerTextView.Text = vudChapter.Title;
                 headerTextView.TextTintColor = vudChapter.TextFieldTextTintColor;
             }

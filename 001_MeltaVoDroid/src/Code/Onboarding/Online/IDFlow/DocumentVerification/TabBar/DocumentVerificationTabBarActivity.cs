@@ -15,7 +15,6 @@ using MileFen.Droid.Source.Molecules.Loaders;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Droid.Code.Common.TabBar;
-using MeltaVo.Droid.Code.Common.ViewPager;
 using MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs;
 using MeltaVo.Droid.Source.Layouts.Dialogs;
 

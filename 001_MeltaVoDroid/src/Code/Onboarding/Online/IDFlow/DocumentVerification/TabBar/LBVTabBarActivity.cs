@@ -14,7 +14,6 @@ using MileFen.Droid.Source.Molecules.Loaders;
 using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.LBV.TabBar;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Droid.Code.Common.TabBar;
-using MeltaVo.Droid.Code.Common.ViewPager;
 using MeltaVo.Droid.Source.Layouts.Dialogs;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar

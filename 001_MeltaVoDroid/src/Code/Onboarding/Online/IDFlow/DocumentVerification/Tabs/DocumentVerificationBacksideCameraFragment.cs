@@ -13,7 +13,6 @@ using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar;
 using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
-using MeltaVo.Core.Code.Onboarding.Online.Common.Remote;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Online.Common.Camera;
 using MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar;
@@ -206,7 +205,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
                 {
                     idCardRatio = 1.4204545454545454;
                 }
-                else if (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.IDCard)
+                else if (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.IdentityCard)
                 {
                     idCardRatio = 0.63060747663551401;
                 }

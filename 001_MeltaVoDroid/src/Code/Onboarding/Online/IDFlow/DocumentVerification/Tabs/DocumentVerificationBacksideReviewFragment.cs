@@ -20,6 +20,7 @@ using MeltaVo.Core.Code.Onboarding.Online.Overview;
 using MeltaVo.Core.Code.Onboarding.Online.Common;
 using MileFen.Droid.Source.Atoms.ImageViews;
 using ImageView = MileFen.Droid.Source.Atoms.ImageViews.ImageView;
+using MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 {
@@ -122,7 +123,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
         private void SetBehaviour()
         {
             // Het image formaat wordt aangepast in de webviewclient
-            _webViewClient = new UserVerificationWebViewClient(_attachmentLoadedCorrectCommand, _errorOccuredCommand, handlePdf: true, retrievingPdf: false);
+            _webViewClient = new UserVerificationWebViewClient(_attachmentLoadedCorrectCommand, _errorOccuredCommand, isLandscapeImage: true, isSelfieImage: false);
             _webView.SetWebViewClient(_webViewClient);
             _webView.Settings.JavaScriptEnabled = true;
             _webView.Settings.SetSupportZoom(false);
@@ -185,7 +186,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
                 // An ID card image is sized to the full page width and flagged as landscape for
                 // the client. Any other document is sized to the full height and centred
                 // horizontally.
-                if (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.IDCard)
+                if (OnlineOnboardingOverviewViewModel.ChosenIdentificationDocumentType == IdentificationDocumentType.IdentityCard)
                 {
                     html = string.Format("<html><body style='background-color: #00000000;margin:0'><img src='{0}' style='width:100%'/></body></html>", contentUrl);
                     _webViewClient.IsLandscapeImage = true;

@@ -113,7 +113,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 
 		private void SetBehaviour()
 		{
-			_webView.SetWebViewClient(new UserVerificationWebViewClient(_attachmentLoadedCorrectCommand, _errorOccuredCommand, showProgressBar: true));
+			_webView.SetWebViewClient(new UserVerificationWebViewClient(_attachmentLoadedCorrectCommand, _errorOccuredCommand, isLandscapeImage: true, isSelfieImage: false));
 			_webView.Settings.JavaScriptEnabled = true;
 			_webView.Settings.SetSupportZoom(false);
 			_webView.Settings.BuiltInZoomControls = false;

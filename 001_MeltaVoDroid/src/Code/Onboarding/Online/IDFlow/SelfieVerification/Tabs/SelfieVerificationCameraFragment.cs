@@ -18,6 +18,7 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Utils;
 using MileFen.Droid.Source.Atoms.ImageViews;
 using MileFen.Droid.Source.Molecules.Cards;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
 {

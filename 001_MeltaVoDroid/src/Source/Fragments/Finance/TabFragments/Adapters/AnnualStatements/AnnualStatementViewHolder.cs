@@ -1,5 +1,6 @@
 using System;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Android.Widget;
 using MeltaVo.Core.Model;
@@ -21,23 +22,23 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.AnnualSta
         /// </summary>
         public AnnualStatementViewHolder(View view, Action<long> openClickAction, Action<long> shareClickAction) : base(view)
         {
-            ShareButtonWrapper = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.buttonShareWrapper);
-            DownloadButtonWrapper = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.buttonPreviewWrapper);
+            ShareButtonWrapper = view.FindViewById<LinearLayout>(Resource.Id.buttonShareWrapper);
+            DownloadButtonWrapper = view.FindViewById<LinearLayout>(Resource.Id.buttonPreviewWrapper);
 
-            ShareButton = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.shareButton);
-            DownloadButton = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.previewButton);
+            ShareButton = view.FindViewById<LinearLayout>(Resource.Id.shareButton);
+            DownloadButton = view.FindViewById<LinearLayout>(Resource.Id.previewButton);
 
-            TitleTextView = view.FindViewById<AppCompatTextView>(MeltaVo.Droid.Source.Resources.Id.title_textview);
+            TitleTextView = view.FindViewById<AppCompatTextView>(Resource.Id.title_textview);
 
-            ProgressBar = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.loadingWrapper);
+            ProgressBar = view.FindViewById<LinearLayout>(Resource.Id.loadingWrapper);
 
-            ShareIcon = view.FindViewById<ImageView>(MeltaVo.Droid.Source.Resources.Id.shareIcon);
-            DownloadIcon = view.FindViewById<ImageView>(MeltaVo.Droid.Source.Resources.Id.previewIcon);
+            ShareIcon = view.FindViewById<ImageView>(Resource.Id.shareIcon);
+            DownloadIcon = view.FindViewById<ImageView>(Resource.Id.previewIcon);
 
-            RefreshTimeLayout = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.refreshTimeTextWrapper);
-            RefreshTimeTextView = view.FindViewById<SmallTextView>(MeltaVo.Droid.Source.Resources.Id.refreshTimeText);
+            RefreshTimeLayout = view.FindViewById<LinearLayout>(Resource.Id.refreshTimeTextWrapper);
+            RefreshTimeTextView = view.FindViewById<SmallTextView>(Resource.Id.refreshTimeText);
 
-            SeperatorWrapper = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.seperatorWrapper);
+            SeperatorWrapper = view.FindViewById<LinearLayout>(Resource.Id.seperatorWrapper);
 
             mDownloadClickAction = openClickAction;
             mShareClickAction = shareClickAction;

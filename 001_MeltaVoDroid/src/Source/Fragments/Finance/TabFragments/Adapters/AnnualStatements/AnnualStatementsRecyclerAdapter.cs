@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MvvmCross.Commands;
 using MeltaVo.Core.Model;
@@ -107,7 +107,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.AnnualSta
 
 		public override RecyclerView.ViewHolder OnCreateItemViewHolder(ViewGroup parent)
 		{
-			var view = mLayoutInflater.Inflate(MeltaVo.Droid.Source.Resources.Layout.item_annual_statement, parent, false);
+			var view = mLayoutInflater.Inflate(Resource.Layout.item_annual_statement, parent, false);
 			return new AnnualStatementViewHolder(view, OnOpenStatementButtonClicked, OnShareStatementButtonClicked);
 		}
 

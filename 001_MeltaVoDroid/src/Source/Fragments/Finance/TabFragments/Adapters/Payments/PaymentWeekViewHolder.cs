@@ -1,9 +1,10 @@
 using System;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Android.Widget;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Widgets;
+using PaymentWeekCardWidget = MeltaVo.Droid.Source.Widgets.PaymentWeekCardWidget;
 
 namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payments
 {
@@ -20,9 +21,9 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payments
             mPayslipButtonClickAction = onPayslipButtonClick;
             mPaymentStateChangeAction = mOnPaymentStateChange;
 
-            PaymentWeekCard = view.FindViewById<PaymentWeekCardWidgetView>(MeltaVo.Droid.Source.Resources.Id.paymentWeekCard);
-            RefreshTimeLayout = view.FindViewById<LinearLayout>(MeltaVo.Droid.Source.Resources.Id.refreshTimeTextWrapper);
-            RefreshTimeTextView = view.FindViewById<SmallTextView>(MeltaVo.Droid.Source.Resources.Id.refreshTimeText);
+            PaymentWeekCard = view.FindViewById<PaymentWeekCardWidgetView>(Resource.Id.paymentWeekCard);
+            RefreshTimeLayout = view.FindViewById<LinearLayout>(Resource.Id.refreshTimeTextWrapper);
+            RefreshTimeTextView = view.FindViewById<SmallTextView>(Resource.Id.refreshTimeText);
 
             PaymentWeekCard.OnPayslipButtonClicked += OnPayslipButtonClick;
             PaymentWeekCard.OnSinglePaymentStateChanged += OnSinglePaymentStateChanged;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MvvmCross.Commands;
 using MeltaVo.Core.Model;
@@ -67,7 +67,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payments
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            var view = mInflater.Inflate(MeltaVo.Droid.Source.Resources.Layout.item_payment_week_card, parent, false);
+            var view = mInflater.Inflate(Resource.Layout.item_payment_week_card, parent, false);
 
             // Both callbacks are passed in so the holder reports clicks back by week key and
             // adapter position, not by holding the week itself.

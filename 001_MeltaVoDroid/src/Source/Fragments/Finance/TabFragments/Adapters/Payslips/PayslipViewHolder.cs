@@ -1,5 +1,6 @@
 using Android.Runtime;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Android.Widget;
 using MeltaVo.Core.Model;
@@ -21,19 +22,19 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payslips
 
         public PayslipViewHolder(View view, Action<long> openClickAction, Action<long> shareClickAction) : base(view)
         {
-            ShareButtonWrapper = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsReportingShareButtonWrapper);
-            DownloadButtonWrapper = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsDownloadButtonWrapper);
-            ShareButton = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsShareButton);
-            DownloadButton = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsDownloadButton);
+            ShareButtonWrapper = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsReportingShareButtonWrapper);
+            DownloadButtonWrapper = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsDownloadButtonWrapper);
+            ShareButton = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsShareButton);
+            DownloadButton = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsDownloadButton);
 
-            TitleTextView = view.FindViewById<AppCompatTextView>(Core.MeltaVo.Droid.Resource.Id.TextViewPayslipsReportingTitle);
-            ProgressBar = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsProgressbarIconWrapper);
+            TitleTextView = view.FindViewById<AppCompatTextView>(Resource.Id.TextViewPayslipsReportingTitle);
+            ProgressBar = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsProgressbarIconWrapper);
 
-            ShareIcon = view.FindViewById<ImageView>(Core.MeltaVo.Droid.Resource.Id.ImageViewPayslipsShareButtonIcon);
-            DownloadIcon = view.FindViewById<ImageView>(Core.MeltaVo.Droid.Resource.Id.ImageViewPayslipsDownloadButtonIcon);
-            RefreshTimeLayout = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsReportingRefreshTimeWrapper);
-            RefreshTimeTextView = view.FindViewById<SmallTextView>(Core.MeltaVo.Droid.Resource.Id.TextViewPayslipsReportingRefreshTime);
-            SeperatorWrapper = view.FindViewById<LinearLayout>(Core.MeltaVo.Droid.Resource.Id.LinearLayoutPayslipsProgressbarSeperatorWrapper);
+            ShareIcon = view.FindViewById<ImageView>(Resource.Id.ImageViewPayslipsShareButtonIcon);
+            DownloadIcon = view.FindViewById<ImageView>(Resource.Id.ImageViewPayslipsDownloadButtonIcon);
+            RefreshTimeLayout = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsReportingRefreshTimeWrapper);
+            RefreshTimeTextView = view.FindViewById<SmallTextView>(Resource.Id.TextViewPayslipsReportingRefreshTime);
+            SeperatorWrapper = view.FindViewById<LinearLayout>(Resource.Id.LinearLayoutPayslipsProgressbarSeperatorWrapper);
 
             mDownloadClickAction = openClickAction;
             mShareClickAction = shareClickAction;

@@ -1,6 +1,6 @@
 using Android.Content;
 using Android.Runtime;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MvvmCross.Commands;
 using MeltaVo.Core.Model;
@@ -137,7 +137,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments.Adapters.Payslips
 
         public override RecyclerView.ViewHolder OnCreateItemViewHolder(ViewGroup parent)
         {
-            var view = mLayoutInflater.Inflate(Core.MeltaVo.Droid.Resource.Layout.payslips_item_layout, parent, false);
+            var view = mLayoutInflater.Inflate(Resource.Layout.payslips_item_layout, parent, false);
             return new PayslipViewHolder(view, 
                 OnOpenPayslipButtonClicked, 
                 OnSharePayslipButtonClicked);

@@ -15,8 +15,6 @@ using MvvmCross.Commands;
 
 using MeltaVo.Core.Model.Network;
 using MeltaVo.Core.Utils;
-using MeltaVo.Droid.Source.Base.AdapterViewHolders;
-using MeltaVo.Droid.Source.Fragments.Network.TabFragments.Adapters.ListItems;
 
 namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments.Adapters.Contacts
 {

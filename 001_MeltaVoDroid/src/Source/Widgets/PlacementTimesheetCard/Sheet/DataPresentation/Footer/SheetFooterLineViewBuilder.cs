@@ -99,9 +99,9 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresenta
             // are still filled in.
             if (line != null)
             {
-                // Any template type other than HoursLine is treated as kilometres; if the cast
+                // Any template type other than Hours is treated as kilometres; if the cast
                 // fails, the total stays empty instead of throwing.
-                if (line.GetTemplateType() == DayTemplateType.HoursLine)
+                if (line.GetTemplateType() == DayTemplateType.Hours)
                 {
                     ((object)line as HoursLine).IfNotNull(hoursLine => lineText = hoursLine.TotalHoursText);
                 }

@@ -11,7 +11,7 @@ using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.MultiLingual;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit.Definitions;
 using static MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.MultiLingual.TimesheetTexts;
-using static MeltaVo.Droid.Source.Layouts.LinearDropdown;
+using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 
 namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresentation.Footer
 {

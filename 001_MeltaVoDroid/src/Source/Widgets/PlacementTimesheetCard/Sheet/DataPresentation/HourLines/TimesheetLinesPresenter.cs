@@ -9,7 +9,6 @@ using MeltaVo.Core.Model.Timesheet;
 using MeltaVo.Core.Model.Timesheet.Lines;
 using MeltaVo.Core.Model.Timesheet.Templates;
 using MeltaVo.Droid.Source.Extensions;
-using MeltaVo.Droid.Source.Utility;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresentation.HourLines.Lines;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresentation.HourLines.Templates;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit;
