@@ -29,11 +29,14 @@ return 0;
 
 static string FindManifest()
 {
-    for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+    foreach (var start in new[] { Environment.CurrentDirectory, AppContext.BaseDirectory })
     {
-        var path = Path.Combine(dir.FullName, "001_MeltaVoDroid", "AndroidManifest.xml");
-        if (File.Exists(path))
-            return path;
+        for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+        {
+            var path = Path.Combine(dir.FullName, "001_MeltaVoDroid", "AndroidManifest.xml");
+            if (File.Exists(path))
+                return path;
+        }
     }
     return null;
 }

@@ -388,7 +388,6 @@ namespace Com.Google.Maps.Android.Clustering
         public IReadOnlyList<IClusterItem> Items => _items;
         public IReadOnlyList<ICluster> Clusters { get; private set; } = new List<ICluster>();
         public bool AddItem(IClusterItem item) { _items.Add(item); return true; }
-        public bool AddItems(IEnumerable<IClusterItem> items) { _items.AddRange(items); return true; }
         public bool AddItems(System.Collections.ICollection items) { _items.AddRange(items.Cast<IClusterItem>()); return true; }
         public bool RemoveItem(IClusterItem item) => _items.Remove(item);
         public void ClearItems() => _items.Clear();

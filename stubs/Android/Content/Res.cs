@@ -469,7 +469,7 @@ namespace Android.Content.PM
         public string Name { get; set; }
         public string PackageName { get; set; }
         public Bundle MetaData { get; set; }
-        public Java.Lang.ICharSequence LoadLabel(PackageManager pm) => new Java.Lang.String(AndroidHost.Manifest.ApplicationLabel);
+        public string LoadLabel(PackageManager pm) => AndroidHost.Manifest.ApplicationLabel;
     }
 
     public class ApplicationInfo : PackageItemInfo

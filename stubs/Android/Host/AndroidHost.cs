@@ -274,8 +274,28 @@ namespace Android
             ?? AllTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract
                 && t.GetCustomAttributes(typeof(ActivityAttribute), false).Cast<ActivityAttribute>().Any(a => a.MainLauncher));
 
+        static bool _packageLoaded;
+
+        /// <summary>As Android loads every assembly of the app's package: the assemblies beside the host.</summary>
+        static void LoadPackageAssemblies()
+        {
+            if (_packageLoaded) return;
+            _packageLoaded = true;
+            var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try
+                {
+                    var name = AssemblyName.GetAssemblyName(file);
+                    if (loaded.Add(name.Name)) Assembly.Load(name);
+                }
+                catch (Exception) { }
+            }
+        }
+
         internal static IEnumerable<Type> AllTypes()
         {
+            LoadPackageAssemblies();
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (a.IsDynamic) continue;

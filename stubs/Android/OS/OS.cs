@@ -371,6 +371,20 @@ namespace Android.OS
         public bool Quit() { Looper.Quit(); return true; }
     }
 
+    /// <summary>Runs RunInBackground on a worker thread, then OnPostExecute on the main looper.</summary>
+    public abstract class AsyncTask<TParams, TProgress, TResult> : Java.Lang.Object
+    {
+        protected abstract TResult RunInBackground(params TParams[] @params);
+        protected virtual void OnPreExecute() { }
+        protected virtual void OnPostExecute(TResult result) { }
+        public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
+        {
+            OnPreExecute();
+            System.Threading.Tasks.Task.Run(() => { var r = RunInBackground(@params); Looper.MainLooper.Enqueue(() => OnPostExecute(r), 0); });
+            return this;
+        }
+    }
+
     public static class Build
     {
         public static string Device => "generic";

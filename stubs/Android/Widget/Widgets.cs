@@ -534,6 +534,8 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, int textViewResourceId, T[] objects) : base(context, resource, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
         public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
         public void Add(T obj) { Items.Add(obj); NotifyDataSetChanged(); }
+        public void Insert(T obj, int index) { Items.Insert(index, obj); NotifyDataSetChanged(); }
+        public void Remove(T obj) { Items.Remove(obj); NotifyDataSetChanged(); }
         public new T GetItem(int position) => (T)Items[position];
     }
 

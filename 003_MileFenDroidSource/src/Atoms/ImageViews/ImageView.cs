@@ -115,6 +115,9 @@ namespace MileFen.Droid.Source.Atoms.ImageViews
 
         public IMvxAsyncCommand ImageIsSetCommand { get; set; }
 
+        public void SetImageFromDrawable(Context context, int drawableResourceId) =>
+            SetImageFromDrawable(AndroidX.Core.Content.ContextCompat.GetDrawable(context, drawableResourceId));
+
         public void SetImageFromDrawable(Drawable drawable)
         {
             SetImageDrawable(drawable);

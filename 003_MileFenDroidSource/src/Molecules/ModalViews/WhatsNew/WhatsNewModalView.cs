@@ -50,9 +50,11 @@ namespace MileFen.Droid.Source.Molecules.ModalViews.WhatsNew
 
         public ICommand ButtonCloseClickedCommand { get; set; }
 
+        private Android.Graphics.Color _backgroundColor;
         public Android.Graphics.Color BackgroundColor
         {
-            set => SetBackgroundColor(value);
+            get => _backgroundColor;
+            set { _backgroundColor = value; SetBackgroundColor(value); }
         }
 
         public IEnumerable<IWhatsNewItem> Items

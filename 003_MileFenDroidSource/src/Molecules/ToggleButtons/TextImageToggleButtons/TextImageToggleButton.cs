@@ -18,7 +18,7 @@ namespace MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons
     public class TextImageToggleButton : TextToggleButton, ITextImageToggleButton
     {
         private ImageView _imageView;
-        private TextImageToggleButtonImageBackground _buttonImageBackground;
+        private TextImageToggleButtonImageBackground _buttonImageBackground = new TextImageToggleButtonImageBackground();
 
         public TextImageToggleButton(Context context) : base(context) { }
         protected TextImageToggleButton(IntPtr intpr, JniHandleOwnership handle) : base(intpr, handle) { }
