@@ -29,6 +29,7 @@ namespace MeltaVo.Core
         /// and cleared below, so a later start goes to the home page.
         /// </summary>
         public static AppLinkInput AppLinkInputToStartApp;
+        public static bool NavigationStackCleared { get; set; }
 
         private readonly ICustomNavigationService _customNavigationService;
         private IVersionHistoryService _versionHistoryService;

@@ -11,7 +11,7 @@ namespace MobileApi
     public static class OnboardingEndpoints
     {
         private static readonly string[] IdSteps = { "UPLOAD_IDENTITY_DOCUMENT", "UPLOAD_SELFIE", "VERIFY_IDENTITY" };
-        private static readonly string[] AdminSteps = { "PERSONAL_INFORMATION", "LBV", "VUD", "SIGN" };
+        private static readonly string[] AdminSteps = { "PERSONAL_INFORMATION", "LBV", "VUD", "SIGN", "VERIFY_INFORMATION" };
 
         private static JsonObject Ob(Call c) => c.User["onboarding"] as JsonObject ?? throw new ApiError("No onboarding process");
         private static JsonObject Done(Call c) => Obj(Ob(c), "doneSteps");
@@ -308,6 +308,7 @@ namespace MobileApi
                     return new JsonObject { ["adminSubmitResult"] = "ERROR" };
                 if (step == "SIGN" && Str(Ob(c)["signMethod"]) == null) return new JsonObject { ["adminSubmitResult"] = "ERROR" };
                 Complete(c, step);
+                if (AdminSteps.SkipLast(1).All(s => Bool(Done(c)[s]))) Complete(c, "VERIFY_INFORMATION");
                 return new JsonObject { ["adminSubmitResult"] = "SUCCESS" };
             });
         }

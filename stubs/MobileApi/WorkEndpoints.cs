@@ -256,7 +256,7 @@ namespace MobileApi
                         ["info"] = new JsonObject { ["task"] = Str(s["task"]), ["location"] = Str(s["location"]), ["customer"] = Str(s["company"]) }
                     });
                 if (intervals.Count == 0)
-                    intervals.Add(new JsonObject { ["start"] = Stamp(day), ["end"] = Stamp(day.AddDays(1).AddMinutes(-1)), ["type"] = "Base_Available" });
+                    intervals.Add(new JsonObject { ["start"] = Stamp(day), ["end"] = Stamp(day.AddDays(1).AddMinutes(-1)), ["type"] = "Base_Available", ["info"] = new JsonObject() });
                 week["availability" + Days[i]] = new JsonObject { ["date"] = Day(day), ["availabilities"] = intervals, ["specialDay"] = null };
             }
             return week;

@@ -226,11 +226,13 @@ namespace Android
         }
 
         static List<string> _conventionDirs;
+        // The tree this stand-in was built from: found also when the app runs from an artifacts folder outside it.
+        static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = null) => path;
         static List<string> FindByConvention()
         {
             if (_conventionDirs != null) return _conventionDirs;
             var result = new List<string>();
-            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(SourceFile()) })
             {
                 var dir = new DirectoryInfo(start);
                 while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Directory.Build.props"))) dir = dir.Parent;

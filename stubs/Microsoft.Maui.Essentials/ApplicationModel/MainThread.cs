@@ -28,7 +28,7 @@ namespace Microsoft.Maui.ApplicationModel
 
         public static Task InvokeOnMainThreadAsync(Action action)
         {
-            return InvokeOnMainThreadAsync<object>(() => { action(); return null; });
+            return InvokeOnMainThreadAsync<object>(new Func<object>(() => { action(); return null; }));
         }
 
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)

@@ -2,11 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using MileFen.Core.Enums;
+using MileFen.Core.Definitions.Molecules.ActionMenus;
+using MileFen.Core.Definitions.Molecules.Dialogs;
+using MileFen.Core.Definitions.Molecules.Toasts;
 using MileFen.Core.Services.Dialogs;
+using MileFen.Core.Services.NativeViewCreation;
 using MileFen.Core.Services.Toasts;
 using MobileApi;
 using MvvmCross;
@@ -19,6 +24,8 @@ using MeltaVo.Core.Code.Account;
 using MeltaVo.Core.Code.Common.Services.DeviceInfo;
 using MeltaVo.Core.Code.Common.Services.Environment;
 using MeltaVo.Core.Code.Common.Services.Navigation;
+using MeltaVo.Core.Code.Common.Services.Permissions;
+using MeltaVo.Core.Plugins.AppInteraction;
 using MeltaVo.Core.Plugins.ScreenTracking;
 using MeltaVo.Core.Services;
 using Xunit;
@@ -55,12 +62,25 @@ namespace MeltaVo.Tests.Support
 
         public WebApplication Backend { get; private set; }
         public Store Store { get; private set; }
-        public RecordingPresenter Presenter { get; } = new RecordingPresenter();
+        public RecordingPresenter Presenter { get; private set; } = new RecordingPresenter();
         public RecordingToasts Toasts { get; } = new RecordingToasts();
+        public RecordingDialogs Dialogs { get; } = new RecordingDialogs();
+        public RecordingAppInteraction Messages { get; } = new RecordingAppInteraction();
 
         public static async Task<AppHarness> StartAsync()
         {
             var harness = new AppHarness();
+            FreshInstall();
+
+            harness.Backend = await MobileApiServer.StartAsync("http://127.0.0.1:0");
+            harness.Store = MobileApiServer.StoreOf(harness.Backend);
+            await harness.StartCoreAsync();
+            return harness;
+        }
+
+        /// <summary>Empties the app's data, as on a fresh install: a new preferences/files folder, empty SQLite tables.</summary>
+        public static void FreshInstall()
+        {
             Environment.SetEnvironmentVariable("MELTAVO_DATA_DIR", Path.Combine(RunDir, Guid.NewGuid().ToString("N")));
             foreach (var db in Directory.GetFiles(Path.Combine(RunDir, "Documents"), "*.db"))
             {
@@ -68,16 +88,24 @@ namespace MeltaVo.Tests.Support
                 foreach (var table in connection.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'"))
                     connection.Execute($"DELETE FROM \"{table}\"");
             }
+        }
 
-            harness.Backend = await MobileApiServer.StartAsync("http://127.0.0.1:0");
-            harness.Store = MobileApiServer.StoreOf(harness.Backend);
+        /// <summary>Starts the core again over the same backend and stored data, as the next launch of the app does; the screens start anew.</summary>
+        public Task RestartAsync()
+        {
+            Presenter = new RecordingPresenter();
+            return StartCoreAsync();
+        }
 
+        private async Task StartCoreAsync()
+        {
             MvxIoCProvider.ClearAllSingletons();
-            var setup = new TestSetup(harness, MobileApiServer.AddressOf(harness.Backend));
+            var setup = new TestSetup(this, MobileApiServer.AddressOf(Backend));
             setup.InitializePrimary();
             setup.InitializeSecondary();
             await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
-            return harness;
+            // 001's DroidAppStateManager reports the app in the foreground once its first screen shows.
+            await Mvx.IoCProvider.Resolve<ICustomNavigationService>().AppWentToForegroundAsync();
         }
 
         public T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
@@ -91,6 +119,26 @@ namespace MeltaVo.Tests.Support
             login.Password = password;
             await login.ProceedCommand.ExecuteAsync();
             return (PincodeSetupViewModel)Presenter.CurrentViewModel;
+        }
+
+        /// <summary>Logs in and sets the PIN 1234 twice on the PIN setup screen, as the user does; home follows.</summary>
+        public async Task LogInWithPincodeAsync(string username, string password)
+        {
+            var pincodeSetup = await LogInAsync(username, password);
+            for (var i = 0; i < 2; i++)
+            {
+                pincodeSetup.CurrentPincode = "1234";
+                await pincodeSetup.PincodeCompleteCommand.ExecuteAsync();
+            }
+            await pincodeSetup.LoaderTask.Task;
+        }
+
+        /// <summary>Waits (up to 5 s) until a screen of type T is on top: screens opened from a view model's async lifecycle (ViewAppeared) come a moment later.</summary>
+        public async Task<T> WaitForAsync<T>() where T : class
+        {
+            for (var i = 0; i < 100 && !(Presenter.CurrentViewModel is T); i++)
+                await Task.Delay(50);
+            return Presenter.CurrentViewModel as T;
         }
 
         public async ValueTask DisposeAsync()
@@ -124,7 +172,13 @@ namespace MeltaVo.Tests.Support
                 iocProvider.RegisterSingleton<IDeviceInfoService>(new TestDeviceInfo());
                 iocProvider.RegisterSingleton<IScreenTracker>(new TestScreenTracker());
                 iocProvider.RegisterSingleton<IToastService>(_harness.Toasts);
+                iocProvider.RegisterSingleton<INativeViewCreationService>(_harness.Dialogs);
+                iocProvider.RegisterSingleton<IAppInteraction>(_harness.Messages);
                 iocProvider.LazyConstructAndRegisterSingleton<IDialogService, DialogService>();
+                iocProvider.LazyConstructAndRegisterSingleton<MileFen.Core.Services.ActionMenus.IActionMenuService, MileFen.Core.Services.ActionMenus.ActionMenuService>();
+                iocProvider.LazyConstructAndRegisterSingleton<IPermissionsService, TestPermissionsService>();
+                iocProvider.RegisterSingleton<MeltaVo.Core.Plugins.TutorialOverlay.ITutorialOverlay>(new NoTutorialOverlay());
+                iocProvider.LazyConstructAndRegisterSingleton<MeltaVo.Core.Code.Common.Services.Location.ILocationService, TestLocationService>();
             }
 
             protected override IMvxViewDispatcher CreateViewDispatcher()
@@ -174,6 +228,92 @@ namespace MeltaVo.Tests.Support
         public void SetFirebaseUserScopeDimensions(Dictionary<string, string> dimensions) { }
     }
 
+    /// <summary>
+    /// Stands in for the MileFen dialogs 001 creates (NativeViewCreationService): each dialog is a view
+    /// that keeps what is set on it; the test clicks its buttons. Toasts and action menus are not made here.
+    /// </summary>
+    public sealed class RecordingDialogs : INativeViewCreationService
+    {
+        public List<IDialog> Shown { get; } = new List<IDialog>();
+        public IDialog Last { get { lock (Shown) return Shown.LastOrDefault(); } }
+
+        public IDialog CreateSingleButtonDialog() => ViewStandIn.Create<IDialog>(this);
+        public IDoubleButtonDialog CreateDoubleButtonDialog() => ViewStandIn.Create<IDoubleButtonDialog>(this);
+        public IDialog CreateTripleButtonDialog() => ViewStandIn.Create<IDialog>(this);
+        public IToast CreateToast() => null;
+        public IToast CreateToastWithAction() => null;
+        public IActionMenu CreateActionMenu() => null;
+
+        /// <summary>A view of interface T: properties keep their values, interface-typed parts are views too, Show records a dialog.</summary>
+        public class ViewStandIn : DispatchProxy
+        {
+            private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+            private RecordingDialogs _owner;
+
+            public static T Create<T>(RecordingDialogs owner) where T : class
+            {
+                var view = Create<T, ViewStandIn>();
+                ((ViewStandIn)(object)view)._owner = owner;
+                return view;
+            }
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                var name = method.Name;
+                if (name.StartsWith("set_")) { _values[name.Substring(4)] = args[0]; return null; }
+                if (name.StartsWith("get_") && _values.TryGetValue(name.Substring(4), out var value)) return value;
+                if (name == "Show" && this is IDialog dialog) lock (_owner.Shown) _owner.Shown.Add(dialog);
+                var type = method.ReturnType;
+                if (type == typeof(Task)) return Task.CompletedTask;
+                if (type.IsInterface && name.StartsWith("get_"))
+                    return _values[name.Substring(4)] = typeof(ViewStandIn).GetMethod(nameof(Create)).MakeGenericMethod(type).Invoke(null, new object[] { _owner });
+                return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+    }
+
+    /// <summary>Stands in for 001's AppInteraction (the older screens' message boxes): records title and text; the test clicks the box's button.</summary>
+    public sealed class RecordingAppInteraction : IAppInteraction
+    {
+        public List<(string Title, string Message)> Shown { get; } = new List<(string, string)>();
+        public Func<Task> LastAction { get; private set; }
+
+        private void Record(string title, string message, Func<Task> action = null)
+        {
+            lock (Shown) { Shown.Add((title, message)); LastAction = action; }
+        }
+
+        public void PopTextShort(string text, bool keepMessage = false) => Record(null, text);
+        public void PopTextLong(string text, bool keepMessage = false) => Record(null, text);
+        public void ShowMessageWithDuration(string message, bool closable, int duration, Action onClosed) => Record(null, message);
+        public void ShowMessageWithDuration(string title, string message, bool closable, int duration, Action onClosed) => Record(title, message);
+        public void ShowMessage(string title, string message, Action onClosed = null) => Record(title, message);
+        public void ShowActionBox(string message, MessageOption positiveAction, Func<Task> onIgnoreAction) => Record(null, message, positiveAction?.Action);
+        public void ShowActionBox(string title, string message, MessageOption positiveAction, Func<Task> onIgnoreAction = null) => Record(title, message, positiveAction?.Action);
+        public void ShowActionBox(string title, string message, MessageOption positiveAction, MessageOption negativeAction, Func<Task> onIgnoreAction = null) => Record(title, message, positiveAction?.Action);
+        public void ShowNotificationAlert(string iconName, string title, string message, Action action) => Record(title, message);
+    }
+
+    /// <summary>As 001's PermissionsService: the core's base (asks through the permissions stand-in), no location settings.</summary>
+    public sealed class TestPermissionsService : AbstractPermissionsService
+    {
+        protected override bool CanOpenLocationSettings => false;
+        protected override Task<bool> TryOpenLocationSettingsAsync() => Task.FromResult(false);
+    }
+
+    /// <summary>As 001's LocationService: the core's base, without the blocking loader it draws.</summary>
+    public sealed class TestLocationService : MeltaVo.Core.Code.Common.Services.Location.AbstractLocationService
+    {
+        protected override MileFen.Core.Definitions.Molecules.Loaders.IBlockingLoader GetBlockingLoader() => null;
+    }
+
+    /// <summary>Stands in for 001's TutorialOverlay (a view drawn over the screen): nothing is drawn, so it is never closed.</summary>
+    public sealed class NoTutorialOverlay : MeltaVo.Core.Plugins.TutorialOverlay.ITutorialOverlay
+    {
+        public void Show(string buttonTitle, string text, int x, int y, int height, Action onClosed) { }
+        public void Hide() { }
+    }
+
     /// <summary>001's DroidScreenTracker adds only Android details to this base.</summary>
     public sealed class TestScreenTracker : ScreenTracker { }
 
@@ -188,8 +328,14 @@ namespace MeltaVo.Tests.Support
             return Task.CompletedTask;
         }
 
+        /// <summary>The action of the last toast with an action (e.g. undo), as its button would run it.</summary>
+        public Func<Task> LastAction { get; private set; }
+
         public Task ShowToastWithAction(string text, string buttonText, Func<Task> action, ToastState toastState = ToastState.Success, ToastDuration toastDuration = ToastDuration.Long)
-            => ShowToast(text, toastState, toastDuration);
+        {
+            LastAction = action;
+            return ShowToast(text, toastState, toastDuration);
+        }
     }
 
     /// <summary>
@@ -203,6 +349,8 @@ namespace MeltaVo.Tests.Support
         public List<Type> Shown { get; } = new List<Type>();
         public List<Type> Closed { get; } = new List<Type>();
         public IMvxViewModel CurrentViewModel { get { lock (_stack) return _stack.LastOrDefault(); } }
+        /// <summary>The last shown view model of type T still open (e.g. a tab a tab bar navigated to).</summary>
+        public T Open<T>() where T : class, IMvxViewModel { lock (_stack) return _stack.OfType<T>().LastOrDefault(); }
         public bool IsRootPageVisible { get { lock (_stack) return _stack.Count <= 1; } }
         public event EventHandler OnViewChanged;
 

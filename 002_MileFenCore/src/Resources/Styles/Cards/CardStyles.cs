@@ -63,6 +63,7 @@ namespace MileFen.Core.Resources.Styles.Cards
 
         public static class DefaultCardStyle
         {
+            public const float CornerRadius = 8f;
             public const float BorderWidth = 1f;
             public static readonly Color BorderColor = OpcoColors.SolneriaColors.UIGrey20;
         }

@@ -41,6 +41,9 @@ namespace MeltaVo.Core.Code.Go.Common
         [Display(Description = "STUDENT")]
         MissingStudent,
 
+        [Display(Description = "COUNTRY")]
+        MissingCountry,
+
         [Display(Description = "MISSINGUNKNOWN")]
         MissingUnknown,
     }

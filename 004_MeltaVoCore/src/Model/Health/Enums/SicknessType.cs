@@ -11,6 +11,8 @@ namespace MeltaVo.Core.Model.Health.Enums
 		[Display(Description = "SICKNESS")]
 		Sickness,
 		[Display(Description = "MATERNITY_LEAVE")]
-		MaternityLeave
+		MaternityLeave,
+		Following,
+		YourOwn
     }
 }

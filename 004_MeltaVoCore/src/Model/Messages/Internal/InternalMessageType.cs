@@ -25,5 +25,10 @@ public enum InternalMessageType
     OnboardingPreboarding,
     OnboardingIdentificationFlow,
     OnboardingAdminFlow,
-    NetworkConnect
+    NetworkConnect,
+    HealthSafe,
+    HealthContagious,
+    COVID_INDIA_SELFIE_REMINDER,
+    ONBOARDING_TAAL,
+    ONBOARDING_ORANJE
 }

@@ -9,6 +9,7 @@ namespace MeltaVo.Core.ViewModels.Navigation.Model
         /// </summary>
         Menu,
         Home,
-        Inbox
+        Inbox,
+        Fav
     }
 }

@@ -1,4 +1,4 @@
-using System.ComponentModel.DataAnnotations.Schema;
+using SQLite;
 
 namespace MeltaVo.Core.Code.Vacancies.Common.SavedVacanciesRepository
 {
