@@ -14,6 +14,9 @@ if (manifest == null)
 }
 
 AndroidHost.ManifestPath = Path.GetFullPath(manifest);
+// On a phone the app's documents folder (its SQLite database) lies inside the app's own data folder.
+Directory.CreateDirectory(Path.Combine(AndroidHost.DataDirectory, "Documents"));
+Environment.SetEnvironmentVariable("HOME", AndroidHost.DataDirectory);
 Console.WriteLine($"manifest: {AndroidHost.ManifestPath}; data: {AndroidHost.DataDirectory}");
 
 using var stop = new CancellationTokenSource();
