@@ -18,11 +18,12 @@ using Xunit;
 
 namespace MeltaVo.Tests.Start
 {
+    // The start (issue 11), as examples/AndroidHost does the host's part: the manifest's application and
+    // launcher, then the app's own Setup, App, AppStart, navigation and presenter. The manifest's
+    // MobileApiBaseUrl points at the backend on a free loopback port.
     [Collection(AppCollection.Name)]
     public class StartTests
     {
-        // Job: the start (issue 11), as examples/AndroidHost does the host's part: the manifest's
-        // application and launcher, then the app's own Setup, App, AppStart, navigation and presenter.
         // A fresh install shows Home as a guest, with its cards, and the first-visit language choice on top.
         [Fact]
         public async Task FreshInstallStartsAtHomeAsGuest()
@@ -31,14 +32,7 @@ namespace MeltaVo.Tests.Start
             try
             {
                 AppHarness.FreshInstall();
-                var manifest = Path.Combine(Environment.GetEnvironmentVariable("MELTAVO_DATA_DIR"), "AndroidManifest.xml");
-                Directory.CreateDirectory(Path.GetDirectoryName(manifest));
-                File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))
-                    .Replace("http://127.0.0.1:5080/", MobileApiServer.AddressOf(backend)));
-                AndroidHost.ManifestPath = manifest;
-
-                AndroidHost.StartApplication();
-                AndroidHost.StartLauncherActivity();
+                StartApp(MobileApiServer.AddressOf(backend));
                 Assert.True(AndroidHost.RunUntil(() => AndroidHost.CurrentActivity is LanguageSelectionModalActivity, TimeSpan.FromSeconds(60)));
 
                 var main = Assert.Single(AndroidHost.Activities.OfType<MainActivity>());
@@ -52,13 +46,30 @@ namespace MeltaVo.Tests.Start
             }
             finally
             {
-                AndroidHost.Shutdown();
-                AndroidHost.Reset();
-                MvxAndroidSetupSingleton.ClearAllSingletons();
-                MvxIoCProvider.ClearAllSingletons();
-                SynchronizationContext.SetSynchronizationContext(null);
+                StopApp();
                 await backend.StopAsync();
             }
+        }
+
+        private static void StartApp(string backendAddress)
+        {
+            var manifest = Path.Combine(Environment.GetEnvironmentVariable("MELTAVO_DATA_DIR"), "AndroidManifest.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(manifest));
+            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))
+                .Replace("http://127.0.0.1:5080/", backendAddress));
+            AndroidHost.ManifestPath = manifest;
+            AndroidHost.Reset();
+            AndroidHost.StartApplication();
+            AndroidHost.StartLauncherActivity();
+        }
+
+        private static void StopApp()
+        {
+            AndroidHost.Shutdown();
+            AndroidHost.Reset();
+            MvxAndroidSetupSingleton.ClearAllSingletons();
+            MvxIoCProvider.ClearAllSingletons();
+            SynchronizationContext.SetSynchronizationContext(null);
         }
     }
 }
