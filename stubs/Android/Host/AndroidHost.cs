@@ -210,6 +210,7 @@ namespace Android
             Looper.MainLooper.RemoveAll(null);
             Application?.OnTerminate();
             Application = null;
+            Looper.ReleaseMainLooper();
         }
 
         /// <summary>Drops cached resource/manifest data (after changing the configuration).</summary>

@@ -285,6 +285,9 @@ namespace Android.OS
         public void Quit() { _quit = true; _signal.Set(); }
         public void QuitSafely() { Enqueue(() => _quit = true, 0); }
 
+        /// <summary>After the app ends no thread is the main thread any more (work then runs where it is posted from).</summary>
+        internal static void ReleaseMainLooper() { if (_main != null) _main.Thread = null; _current = null; }
+
         internal static Looper ForThread(Thread thread, Looper looper) { looper.Thread = thread; return looper; }
         internal static Looper NewForCurrentThread() { var l = new Looper(System.Threading.Thread.CurrentThread); _current = l; return l; }
     }

@@ -2,7 +2,10 @@
 // the Android binding context (inflates layouts through the holder's inflater), BindingInflate on binding-context
 // owners, the Android target binding base, and the Android target bindings registered into the binding registry
 // (Visibility/Visible/Hidden from bool or MvxVisibility, Checked two-way, Text two-way, Click/LongClick to commands).
+// BindingInflate also creates the bindings that the layout XML declares (local:MvxBind="Text Name; Click GoCommand", any
+// namespace prefix; MvxLang is ignored) on the inflated views, against the context's DataContext.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Input;
 using Android.Content;
@@ -32,6 +35,26 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         }
 
         public LayoutInflater LayoutInflater { get; }
+    }
+
+    /// <summary>The holder's inflater for one BindingInflate: notes each view whose layout element has an MvxBind attribute.</summary>
+    public class MvxBindingLayoutInflater : LayoutInflater
+    {
+        public MvxBindingLayoutInflater(LayoutInflater original, Context newContext) : base(original, newContext)
+        {
+        }
+
+        /// <summary>The views inflated so far with their MvxBind text, in document order.</summary>
+        public List<KeyValuePair<View, string>> BoundViews { get; } = new List<KeyValuePair<View, string>>();
+
+        protected override View CreateViewFromTag(View parent, string name, global::Android.Util.IAttributeSet attrs)
+        {
+            var view = base.CreateViewFromTag(parent, name, attrs);
+            var text = attrs?.GetAttributeValue(null, "MvxBind");
+            if (view != null && !string.IsNullOrWhiteSpace(text))
+                BoundViews.Add(new KeyValuePair<View, string>(view, text));
+            return view;
+        }
     }
 }
 
@@ -63,7 +86,17 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
-            => LayoutInflater.Inflate(resourceId, viewGroup, attachToRoot);
+            => InflateAndBind(this, LayoutInflater, resourceId, viewGroup, attachToRoot);
+
+        /// <summary>Inflates the layout and creates the bindings its MvxBind attributes declare on the binding context.</summary>
+        public static View InflateAndBind(IMvxBindingContext bindingContext, LayoutInflater inflater, int resourceId, ViewGroup viewGroup, bool attachToRoot)
+        {
+            var bindingInflater = new MvxBindingLayoutInflater(inflater, inflater.Context);
+            var view = bindingInflater.Inflate(resourceId, viewGroup, attachToRoot);
+            foreach (var pair in bindingInflater.BoundViews)
+                bindingContext.AddBindings(pair.Key, pair.Value);
+            return view;
+        }
     }
 
     public static class MvxBindingContextOwnerExtensions
@@ -76,6 +109,8 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
             if (owner.BindingContext is IMvxAndroidBindingContext android)
                 return android.BindingInflate(resourceId, viewGroup, attachToRoot);
             Context context = (owner as Context) ?? (owner as AndroidX.Fragment.App.Fragment)?.Activity ?? viewGroup?.Context ?? global::Android.AndroidHost.CurrentActivity;
+            if (owner.BindingContext != null)
+                return MvxAndroidBindingContext.InflateAndBind(owner.BindingContext, LayoutInflater.From(context), resourceId, viewGroup, attachToRoot);
             return LayoutInflater.From(context).Inflate(resourceId, viewGroup, attachToRoot);
         }
     }

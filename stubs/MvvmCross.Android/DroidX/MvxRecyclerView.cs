@@ -1,8 +1,11 @@
 // Stands in for MvvmCross.DroidX.RecyclerView (and .ItemTemplates): MvxRecyclerView and MvxRecyclerAdapter
 // (ItemsSource followed through INotifyCollectionChanged, ItemClick/ItemLongClick commands, template selectors
-// choosing the item layout), and view holders whose binding context's data context is their item.
+// choosing the item layout), and view holders whose binding context's data context is their item. The layout's
+// MvxItemTemplate attribute ("@layout/item_x" or "item_x") gives the item layout; item views are inflated with
+// BindingInflate, so their MvxBind attributes bind to the item.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Input;
 using Android.Content;
@@ -196,9 +199,22 @@ namespace MvvmCross.DroidX.RecyclerView
 
         public IMvxAndroidBindingContext BindingContext { get; set; }
 
-        public ICommand ItemClick { get; set; }
+        // holders made before a command is bound get it too (bindings may set ItemsSource first)
+        private readonly List<MvxRecyclerViewHolder> _holders = new List<MvxRecyclerViewHolder>();
+        private ICommand _itemClick;
+        private ICommand _itemLongClick;
 
-        public ICommand ItemLongClick { get; set; }
+        public ICommand ItemClick
+        {
+            get => _itemClick;
+            set { _itemClick = value; foreach (var holder in _holders) holder.Click = value; }
+        }
+
+        public ICommand ItemLongClick
+        {
+            get => _itemLongClick;
+            set { _itemLongClick = value; foreach (var holder in _holders) holder.LongClick = value; }
+        }
 
         public virtual IEnumerable ItemsSource
         {
@@ -230,11 +246,13 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             var itemBindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext?.LayoutInflaterHolder);
             var view = InflateViewForHolder(parent, viewType, itemBindingContext);
-            return new MvxRecyclerViewHolder(view, itemBindingContext)
+            var holder = new MvxRecyclerViewHolder(view, itemBindingContext)
             {
                 Click = ItemClick,
                 LongClick = ItemLongClick
             };
+            _holders.Add(holder);
+            return holder;
         }
 
         protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
@@ -327,6 +345,16 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             SetLayoutManager(new LinearLayoutManager(context));
             Adapter = adapter;
+            var template = attrs?.GetAttributeValue(null, "MvxItemTemplate");
+            if (!string.IsNullOrEmpty(template))
+            {
+                var resources = global::Android.AndroidHost.Resources;
+                var templateId = template.StartsWith("@") ? resources.GetReferenceId(template) : resources.GetId("layout", template);
+                if (templateId == 0)
+                    Log.Warn("MvxRecyclerView", "MvxItemTemplate " + template + ": no such layout");
+                else
+                    ItemTemplateId = templateId;
+            }
         }
 
         protected MvxRecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)

@@ -1,7 +1,8 @@
 // Stands in for MvvmCross's Android views (MvvmCross.Platforms.Android.Views, .Views.Base): the application that
 // creates and runs the setup, the start/splash activity that runs the app start, and MvxActivity(<TViewModel>)
 // whose view model comes from the intent's request (through the request translator and the view model loader),
-// with a binding context, BindingInflate, DataContext and the view model lifecycle calls.
+// with a binding context, BindingInflate, DataContext and the view model lifecycle calls; SetContentView(layout id)
+// inflates through BindingInflate, so the layout's MvxBind attributes are bound.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,6 +126,13 @@ namespace MvvmCross.Platforms.Android.Views
         }
 
         LayoutInflater IMvxLayoutInflaterHolder.LayoutInflater => LayoutInflater;
+
+        /// <summary>Inflates the layout through the binding context, so its MvxBind attributes are bound.</summary>
+        public override void SetContentView(int layoutResId)
+        {
+            var view = this.BindingInflate(layoutResId, null);
+            SetContentView(view);
+        }
 
         protected virtual void OnViewModelSet()
         {

@@ -1,19 +1,14 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using Android;
-using MobileApi;
-using MvvmCross;
-using MvvmCross.IoC;
-using MvvmCross.Platforms.Android.Core;
 using MeltaVo.Core.Code.Home;
+using MeltaVo.Core.Code.Unlock;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Home;
-using MeltaVo.Droid.Code.LanguageSelection;
 using MeltaVo.Droid.Code.Main;
+using MeltaVo.Droid.Code.Unlock;
 using MeltaVo.Tests.Support;
+using MileFen.Core.Enums;
 using Xunit;
 
 namespace MeltaVo.Tests.Start
@@ -26,50 +21,35 @@ namespace MeltaVo.Tests.Start
     {
         // A fresh install shows Home as a guest, with its cards, and the first-visit language choice on top.
         [Fact]
-        public async Task FreshInstallStartsAtHomeAsGuest()
+        public void FreshInstallStartsAtHomeAsGuest()
         {
-            var backend = await MobileApiServer.StartAsync("http://127.0.0.1:0");
-            try
-            {
-                AppHarness.FreshInstall();
-                StartApp(MobileApiServer.AddressOf(backend));
-                Assert.True(AndroidHost.RunUntil(() => AndroidHost.CurrentActivity is LanguageSelectionModalActivity, TimeSpan.FromSeconds(60)));
+            using var app = HostApp.Start();
 
-                var main = Assert.Single(AndroidHost.Activities.OfType<MainActivity>());
-                var home = Assert.Single(main.SupportFragmentManager.Fragments.OfType<HomeFragment>());
-                var viewModel = Assert.IsType<HomeSubViewModel>(home.ViewModel);
-                Assert.True(AndroidHost.RunUntil(() => viewModel.Items.Count > 0, TimeSpan.FromSeconds(30)));
-                // The test thread is the app's main thread now: its looper runs what the call awaits.
-                var user = Mvx.IoCProvider.Resolve<IUserService>().GetRegisteredUserAsync();
-                Assert.True(AndroidHost.RunUntil(() => user.IsCompleted, TimeSpan.FromSeconds(10)));
-                Assert.Null(user.Result);
-            }
-            finally
-            {
-                StopApp();
-                await backend.StopAsync();
-            }
+            var main = Assert.Single(AndroidHost.Activities.OfType<MainActivity>());
+            var home = Assert.Single(main.SupportFragmentManager.Fragments.OfType<HomeFragment>());
+            var viewModel = Assert.IsType<HomeSubViewModel>(home.ViewModel);
+            app.RunUntil(() => viewModel.Items.Count > 0, "the home cards");
+            Assert.Null(app.Await(app.Resolve<IUserService>().GetRegisteredUserAsync()));
         }
 
-        private static void StartApp(string backendAddress)
+        // After a login and PIN setup, a start more than five minutes after the app was last used opens
+        // Unlock first; a wrong PIN keeps it open with the error, the right one goes on to Home.
+        [Fact]
+        public void RegisteredUserStartsAtUnlock()
         {
-            var manifest = Path.Combine(Environment.GetEnvironmentVariable("MELTAVO_DATA_DIR"), "AndroidManifest.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(manifest));
-            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))
-                .Replace("http://127.0.0.1:5080/", backendAddress));
-            AndroidHost.ManifestPath = manifest;
-            AndroidHost.Reset();
-            AndroidHost.StartApplication();
-            AndroidHost.StartLauncherActivity();
-        }
+            using var app = HostApp.Start();
+            app.LogIn("jan.jansen", "Welkom123!");
 
-        private static void StopApp()
-        {
-            AndroidHost.Shutdown();
-            AndroidHost.Reset();
-            MvxAndroidSetupSingleton.ClearAllSingletons();
-            MvxIoCProvider.ClearAllSingletons();
-            SynchronizationContext.SetSynchronizationContext(null);
+            // five minutes pass while the app is closed (the app stamps the time when it goes to the background)
+            app.Restart(() => Microsoft.Maui.Storage.Preferences.Set("LastVerifiedTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 301, "SOLNERIAAppSettings"));
+            var unlock = app.WaitFor<UnlockActivity>();
+            app.TypePincode("4321");
+            Assert.Equal(PincodeFieldContentState.Error, ((UnlockViewModel)unlock.ViewModel).ContentState);
+            Assert.Same(unlock, app.Current);
+
+            app.TypePincode("1234");
+            app.WaitFor<MainActivity>();
+            app.WaitForFragment<HomeFragment>();
         }
     }
 }

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Android;
+using Android.App;
+using Android.Views;
+using AndroidX.Fragment.App;
+using Microsoft.AspNetCore.Builder;
+using MileFen.Droid.Source.Molecules.InputFields;
+using MileFen.Droid.Source.Molecules.PincodeFields;
+using MobileApi;
+using MvvmCross;
+using MvvmCross.IoC;
+using MvvmCross.Platforms.Android.Core;
+using MeltaVo.Core.Services;
+using MeltaVo.Droid.Code.Account;
+using MeltaVo.Droid.Code.LanguageSelection;
+using MeltaVo.Droid.Code.Main;
+using Xunit;
+using Activity = Android.App.Activity;
+using Fragment = AndroidX.Fragment.App.Fragment;
+
+namespace MeltaVo.Tests.Support
+{
+    /// <summary>
+    /// The app started as examples/AndroidHost starts it: the manifest's application and launcher activity on the
+    /// Android host, against the replacement backend on a free loopback port, in a fresh data folder. The test
+    /// thread becomes the app's main thread: everything the app does runs while the helpers below run its looper,
+    /// so tests are synchronous and never await.
+    /// </summary>
+    public sealed class HostApp : IDisposable
+    {
+        public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
+
+        public WebApplication Backend { get; private set; }
+        public Store Store => MobileApiServer.StoreOf(Backend);
+
+        /// <summary>A fresh install started from the launcher, run until Home shows (the first-visit language choice on top).</summary>
+        public static HostApp Start()
+        {
+            var app = new HostApp();
+            AppHarness.FreshInstall();
+            app.Backend = MobileApiServer.StartAsync("http://127.0.0.1:0").GetAwaiter().GetResult();
+            app.Launch();
+            app.WaitFor<LanguageSelectionModalActivity>();
+            return app;
+        }
+
+        /// <summary>Ends the app and starts it again from the launcher, over the same stored data and backend; <paramref name="whileStopped"/> runs in between.</summary>
+        public void Restart(Action whileStopped = null)
+        {
+            Stop();
+            whileStopped?.Invoke();
+            Launch();
+        }
+
+        private void Launch()
+        {
+            var manifest = Path.Combine(Environment.GetEnvironmentVariable("MELTAVO_DATA_DIR"), "AndroidManifest.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(manifest));
+            File.WriteAllText(manifest, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))
+                .Replace("http://127.0.0.1:5080/", MobileApiServer.AddressOf(Backend)));
+            AndroidHost.ManifestPath = manifest;
+            AndroidHost.Reset();
+            AndroidHost.StartApplication();
+            AndroidHost.StartLauncherActivity();
+        }
+
+        private static void Stop()
+        {
+            AndroidHost.Shutdown();
+            AndroidHost.Reset();
+            MvxAndroidSetupSingleton.ClearAllSingletons();
+            MvxIoCProvider.ClearAllSingletons();
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            Backend.StopAsync().GetAwaiter().GetResult();
+            Backend.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+
+        public T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
+
+        /// <summary>Runs the app's main looper until the condition holds; fails the test after the timeout.</summary>
+        public void RunUntil(Func<bool> condition, string what = null)
+            => Assert.True(AndroidHost.RunUntil(condition, Timeout), "timed out waiting for " + (what ?? "the app"));
+
+        /// <summary>Runs the app until nothing more is queued or coming for a moment (animations, await continuations, REST calls).</summary>
+        public void Settle() => AndroidHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+
+        /// <summary>Runs the app until the task is done and returns its result (a call into the app from the test).</summary>
+        public T Await<T>(Task<T> task)
+        {
+            RunUntil(() => task.IsCompleted, "a call into the app");
+            return task.GetAwaiter().GetResult();
+        }
+
+        public void Await(Task task)
+        {
+            RunUntil(() => task.IsCompleted, "a call into the app");
+            task.GetAwaiter().GetResult();
+        }
+
+        public Activity Current => AndroidHost.CurrentActivity;
+
+        /// <summary>Runs the app until an activity of type T is on top and returns it.</summary>
+        public T WaitFor<T>() where T : Activity
+        {
+            RunUntil(() => AndroidHost.CurrentActivity is T && !AndroidHost.CurrentActivity.IsFinishing, typeof(T).Name);
+            return (T)AndroidHost.CurrentActivity;
+        }
+
+        /// <summary>Runs the app until a fragment of type T shows in the activity on top (or in one of its fragments) and returns it.</summary>
+        public T WaitForFragment<T>() where T : Fragment
+        {
+            T found = null;
+            RunUntil(() => (found = Fragments(AndroidHost.CurrentActivity).OfType<T>().LastOrDefault(f => f.View != null)) != null, typeof(T).Name);
+            return found;
+        }
+
+        private static IEnumerable<Fragment> Fragments(Activity activity)
+        {
+            if (!(activity is FragmentActivity fragmentActivity)) return Enumerable.Empty<Fragment>();
+            return All(fragmentActivity.SupportFragmentManager.Fragments);
+
+            static IEnumerable<Fragment> All(IEnumerable<Fragment> fragments)
+                => fragments.SelectMany(f => new[] { f }.Concat(All(f.ChildFragmentManager.Fragments)));
+        }
+
+        /// <summary>Clicks the view as the user's tap does and runs what follows.</summary>
+        public void Click(View view)
+        {
+            Assert.NotNull(view);
+            view.PerformClick();
+            Settle();
+        }
+
+        /// <summary>The back key.</summary>
+        public void Back()
+        {
+            AndroidHost.PressBack();
+            Settle();
+        }
+
+        /// <summary>Types into an input field as the user does.</summary>
+        public void Type(ActionInputFieldWithFeedback field, string text)
+        {
+            field.EditText.Text = text;
+            Settle();
+        }
+
+        /// <summary>Types a PIN into the PIN field on top, as the user does.</summary>
+        public void TypePincode(string pincode)
+        {
+            var field = ViewsOf<PincodeField>(Current).Single();
+            field.EditText.Text = pincode;
+            Settle();
+        }
+
+        /// <summary>The views of type T in the activity's window (its fragments included).</summary>
+        public static IEnumerable<T> ViewsOf<T>(Activity activity) where T : View
+            => Descendants(activity.Window.DecorView).OfType<T>();
+
+        private static IEnumerable<View> Descendants(View view)
+        {
+            yield return view;
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    foreach (var child in Descendants(group.GetChildAt(i)))
+                        yield return child;
+        }
+
+        /// <summary>Closes the first-visit language choice with its continue button.</summary>
+        public void CloseLanguageChoice()
+        {
+            var modal = WaitFor<LanguageSelectionModalActivity>();
+            Click(ViewsOf<MileFen.Droid.Source.Molecules.Buttons.DefaultButtons.BaseDefaultButton>(modal).First());
+            WaitFor<MainActivity>();
+        }
+
+        /// <summary>
+        /// From Home as a guest: the flyout's login button, the login screen (username, password, its button),
+        /// then the PIN 1234 twice on the PIN setup screen; ends at Home as the logged-in user.
+        /// </summary>
+        public void LogIn(string username, string password)
+        {
+            if (Current is LanguageSelectionModalActivity) CloseLanguageChoice();
+            var main = WaitFor<MainActivity>();
+            Await(((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
+            var login = WaitFor<LoginActivity>();
+            var fields = ViewsOf<ActionInputFieldWithFeedback>(login).ToList();
+            Type(fields[0], username);
+            Type(fields[1], password);
+            Click(login.FindViewById<View>(MeltaVo.Droid.Resource.Id.buttonRegister));
+            WaitFor<PincodeSetupActivity>();
+            TypePincode("1234");
+            TypePincode("1234");
+            WaitFor<MainActivity>();
+            RunUntil(() => Await(Resolve<IUserService>().GetRegisteredUserAsync()) != null, "the logged-in user");
+        }
+    }
+}
