@@ -111,7 +111,8 @@ namespace MobileApi
                 if (!string.IsNullOrEmpty(token))
                 {
                     call.User = store.UserByToken(token);
-                    if (call.User == null) return Results.StatusCode(401);
+                    // a stale token still reaches the open endpoints (e.g. verifying the password to get a new one)
+                    if (call.User == null && !open) return Results.StatusCode(401);
                 }
                 else if (!open) return Results.StatusCode(401);
                 object result;

@@ -114,7 +114,9 @@ namespace MobileApi
                 var id = c.Q("vacancyId");
                 if (c.User == null || Vacancy(c, id) is not JsonObject v || Bool(v["expired"])) return new JsonObject { ["canApplyResult"] = "CAN_NOT_APPLY" };
                 var applications = c.UserList("applications").OfType<JsonObject>().ToList();
-                var result = applications.Any(a => Str(a["vacancyId"]) == id) ? "ALREADY_APPLIED" : applications.Any() ? "ALREADY_APPLIED_OTHER_VACANCY" : "CAN_APPLY";
+                // One direct application a day: another vacancy applied to today blocks a second one.
+                var result = applications.Any(a => Str(a["vacancyId"]) == id) ? "ALREADY_APPLIED"
+                    : applications.Any(a => Str(a["appliedOn"]) == Day(DateTime.Today)) ? "ALREADY_APPLIED_OTHER_VACANCY" : "CAN_APPLY";
                 return new JsonObject
                 {
                     ["canApplyResult"] = result, ["email"] = Str(c.User["email"]), ["firstname"] = Str(c.User["profile"]?["firstName"]),
@@ -143,7 +145,7 @@ namespace MobileApi
                     ["applyUrl"] = $"https://example.org/vacatures/{id}/solliciteren" + (tags == "" ? "" : "?" + tags),
                     ["returnDetailUrls"] = new JsonArray($"https://example.org/vacatures/{id}"),
                     ["returnOverviewUrls"] = new JsonArray("https://example.org/vacatures"),
-                    ["openOtherVacancyDetailUrlPattern"] = "https://example.org/vacatures/{0}"
+                    ["openOtherVacancyDetailUrlPattern"] = @"^https://example\.org/vacatures/[^/?]+$"
                 };
             }, open: true);
 

@@ -108,11 +108,14 @@ namespace AndroidX.Fragment.App
             var fm = activity.SupportFragmentManager;
             var fragment = fm.FindFragmentById(frame.Id) ?? fm.FragmentFactory.Instantiate(null, name);
             fragment.IsInLayout = true;
-            fm.BeginTransaction().Add(frame.Id, fragment, attrs.Android("tag")).Commit();
+            // as on a device, the layout's fragment is in the manager once the layout is inflated
+            fm.BeginTransaction().Add(frame.Id, fragment, attrs.Android("tag")).CommitNow();
+            if (fragment.View != null && fragment.View.Parent == null) frame.AddView(fragment.View);
             return frame;
         };
 
         FragmentManager _fm;
+        static FragmentActivity() => RegisterFragmentTag();
         public FragmentActivity() { }
         protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public FragmentManager SupportFragmentManager => _fm ??= new FragmentManager(this, null);

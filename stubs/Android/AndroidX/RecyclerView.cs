@@ -179,9 +179,9 @@ namespace AndroidX.RecyclerView.Widget
             public override void OnChanged() => _rv.Rebuild();
             public override void OnItemRangeChanged(int positionStart, int itemCount) => _rv.ItemsChanged(positionStart, itemCount);
             public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => _rv.ItemsChanged(positionStart, itemCount);
-            public override void OnItemRangeInserted(int positionStart, int itemCount) => _rv.Rebuild();
-            public override void OnItemRangeRemoved(int positionStart, int itemCount) => _rv.Rebuild();
-            public override void OnItemRangeMoved(int fromPosition, int toPosition, int itemCount) => _rv.Rebuild();
+            public override void OnItemRangeInserted(int positionStart, int itemCount) => _rv.ScheduleRebuild();
+            public override void OnItemRangeRemoved(int positionStart, int itemCount) => _rv.ScheduleRebuild();
+            public override void OnItemRangeMoved(int fromPosition, int toPosition, int itemCount) => _rv.ScheduleRebuild();
         }
 
         public class ScrollEventArgs : EventArgs

@@ -475,9 +475,15 @@ namespace Android.Content
                 }
             }
             var tmp = _path + ".tmp";
-            File.WriteAllText(tmp, JsonSerializer.Serialize(dict, new JsonSerializerOptions { WriteIndented = true }));
-            File.Move(tmp, _path, true);
+            // one writer at a time: an app started again in the same process may still hold an older instance of the same file
+            lock (SaveLock)
+            {
+                File.WriteAllText(tmp, JsonSerializer.Serialize(dict, new JsonSerializerOptions { WriteIndented = true }));
+                File.Move(tmp, _path, true);
+            }
         }
+
+        static readonly object SaveLock = new object();
 
         T Read<T>(string key, T defValue) { lock (_values) return key != null && _values.TryGetValue(key, out var v) && v is T t ? t : defValue; }
 

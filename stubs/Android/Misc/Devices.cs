@@ -206,6 +206,8 @@ namespace Android.Webkit
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load(baseUrl ?? "about:blank", data);
         void Load(string url, string data)
         {
+            // a javascript: URL runs in the page shown: no navigation
+            if (url != null && url.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase)) return;
             if (Url != null) _history.Push(Url);
             Url = url; LoadedData = data; Progress = 0;
             AndroidHost.Post(() =>

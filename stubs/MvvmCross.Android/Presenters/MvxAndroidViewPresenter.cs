@@ -1,7 +1,8 @@
 // Stands in for MvvmCross's Android presenter (MvvmCross.Platforms.Android.Presenters(.Attributes)): shows a view
 // model's activity (an intent carrying the request, so the activity gets its view model), fragments in the host
 // activity's container (showing the host first when another activity is on top), view-pager pages and dialog
-// fragments, chosen by the presentation attribute on the view (or by the view's kind); closes them again.
+// fragments, chosen by the presentation attribute on the view (or by the view's kind); closes them again; a page hint
+// brings the pager page of its view model to the front.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -143,6 +144,19 @@ namespace MvvmCross.Platforms.Android.Presenters
         public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies)
         {
             AndroidViewAssemblies = androidViewAssemblies?.ToList() ?? new List<Assembly>();
+            AddPresentationHintHandler<MvxPagePresentationHint>(ShowPage);
+        }
+
+        // A page hint brings the pager page that shows the hint's view model to the front.
+        protected virtual Task<bool> ShowPage(MvxPagePresentationHint hint)
+        {
+            var attribute = GetPresentationAttribute(new MvxViewModelRequest(hint.ViewModel)) as MvxViewPagerFragmentPresentationAttribute;
+            var viewPager = attribute == null ? null : FindViewPagerInFragmentPresentation(attribute);
+            var index = (viewPager?.Adapter as MvxCachingFragmentStatePagerAdapter)?.FragmentsInfo.FindIndex(f => f.ViewModelType == hint.ViewModel) ?? -1;
+            if (index < 0)
+                return Task.FromResult(false);
+            viewPager.CurrentItem = index;
+            return Task.FromResult(true);
         }
 
         protected IEnumerable<Assembly> AndroidViewAssemblies { get; }

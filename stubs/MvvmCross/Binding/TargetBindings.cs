@@ -174,8 +174,7 @@ namespace MvvmCross.Binding.Bindings.Target
         {
             if (!TargetPropertyInfo.CanWrite)
                 return;
-            if (TargetPropertyInfo.CanRead && TargetPropertyInfo.GetIndexParameters().Length == 0 && Equals(TargetPropertyInfo.GetValue(target), value))
-                return;
+            // set on every change notice, as MvvmCross does (views may act on a value announced again)
             TargetPropertyInfo.SetValue(target, value);
         }
 

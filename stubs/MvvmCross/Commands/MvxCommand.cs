@@ -81,6 +81,8 @@ namespace MvvmCross.Commands
             var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
             if (target.IsEnum)
                 return (T)Enum.Parse(target, parameter.ToString());
+            if (target == typeof(string))
+                return (T)(object)parameter.ToString();
             return (T)System.Convert.ChangeType(parameter, target, System.Globalization.CultureInfo.InvariantCulture);
         }
     }

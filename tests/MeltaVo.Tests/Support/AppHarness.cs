@@ -100,6 +100,7 @@ namespace MeltaVo.Tests.Support
         private async Task StartCoreAsync()
         {
             MvxIoCProvider.ClearAllSingletons();
+            HostApp.ForgetStaticServices();
             var setup = new TestSetup(this, MobileApiServer.AddressOf(Backend));
             setup.InitializePrimary();
             setup.InitializeSecondary();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android;
@@ -65,6 +66,7 @@ namespace MeltaVo.Tests.Support
                 .Replace("http://127.0.0.1:5080/", MobileApiServer.AddressOf(Backend)));
             AndroidHost.ManifestPath = manifest;
             AndroidHost.Reset();
+            ForgetStaticServices();
             AndroidHost.StartApplication();
             AndroidHost.StartLauncherActivity();
         }
@@ -76,6 +78,16 @@ namespace MeltaVo.Tests.Support
             MvxAndroidSetupSingleton.ClearAllSingletons();
             MvxIoCProvider.ClearAllSingletons();
             SynchronizationContext.SetSynchronizationContext(null);
+            ForgetStaticServices();
+        }
+
+        /// <summary>A new process starts without the services an earlier app resolved and kept in static fields (e.g. NavigationCommandUtils).</summary>
+        internal static void ForgetStaticServices()
+        {
+            foreach (var field in typeof(MeltaVo.Core.App).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                         .Where(f => f.FieldType.IsInterface && !f.IsInitOnly && !f.IsLiteral))
+                field.SetValue(null, null);
         }
 
         public void Dispose()
@@ -201,8 +213,9 @@ namespace MeltaVo.Tests.Support
             WaitFor<PincodeSetupActivity>();
             TypePincode("1234");
             TypePincode("1234");
-            WaitFor<MainActivity>();
-            RunUntil(() => Await(Resolve<IUserService>().GetRegisteredUserAsync()) != null, "the logged-in user");
+            // Home follows (a start modal such as a changed privacy statement may come on top of it)
+            RunUntil(() => !(Current is PincodeSetupActivity) && AndroidHost.Activities.Any(a => a is MainActivity && !a.IsFinishing), "Home after the PIN setup");
+            Assert.NotNull(Await(Resolve<IUserService>().GetRegisteredUserAsync()));
         }
     }
 }

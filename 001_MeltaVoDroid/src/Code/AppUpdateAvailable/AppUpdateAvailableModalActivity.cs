@@ -46,9 +46,8 @@ namespace MeltaVo.Droid.Code.AppUpdateAvailable
 
             set.Bind(_imageActionModalContent.ButtonNegative).For(x => x.Text).To(vm => vm.NegativeButtonText);
             set.Bind(_imageActionModalContent.ButtonNegative).For(x => x.ClickCommand).To(vm => vm.NegativeButtonClickCommand);
-            // The converter inverts the view model value before it reaches IsHidden, so the
-            // button's visibility follows the inverse of HideCancelButton.
-            set.Bind(_imageActionModalContent.ButtonNegative).For(x => x.IsHidden).To(vm => vm.HideCancelButton).WithConversion(new InversedBooleanValueConverter(), null);
+            // The button is hidden while HideCancelButton is set (a forced update).
+            set.Bind(_imageActionModalContent.ButtonNegative).For(x => x.IsHidden).To(vm => vm.HideCancelButton);
 
             set.Bind(_imageActionModalContent.TextFieldTitle).For(x => x.Text).To(vm => vm.TitleText);
 

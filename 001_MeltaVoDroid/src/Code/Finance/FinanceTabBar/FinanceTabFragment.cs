@@ -62,7 +62,7 @@ namespace MeltaVo.Droid.Code.Finance.FinanceTabBar
 
             // The ViewPager must be assigned before the tab bar and bindings are set up, since the
             // base tab bar fragment uses it to page between tabs.
-            ViewPager = _rootView.FindViewById<ViewPager>(Resource.Id.FinanceTab_ViewPager);
+            ViewPager = _rootView.FindViewById<ViewPager>(Resource.Id.finances_view_pager);
 
             // A retained instance keeps its presenter across view recreation, and this check
             // avoids creating a second one.

@@ -22,7 +22,7 @@ using _res = MeltaVo.Droid.Resource;
 namespace MeltaVo.Droid.Code.GoSignup.Tabs;
 
 [Register("meltavo.droid.code.gosignup.tabs.AddressInfoTabFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.viewpager_content,
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.goSignupTabBarActivityLockableviewPager,
     ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
 public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, ViewTreeObserver.IOnGlobalLayoutListener,
     View.IOnTouchListener

@@ -21,7 +21,7 @@ using _res = MeltaVo.Droid.Resource;
 namespace MeltaVo.Droid.Code.GoSignup.Tabs;
 
 [Register("meltavo.droid.code.gosignup.tabs.ContactInfoTabFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.viewpager_content,
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.goSignupTabBarActivityLockableviewPager,
     ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
 public class ContactInfoTabFragment : BaseTabFragment<ContactInfoTabViewModel>, View.IOnTouchListener
 {

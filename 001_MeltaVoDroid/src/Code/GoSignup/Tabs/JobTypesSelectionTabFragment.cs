@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Hosted as a page of the signup view pager; each page hooks the shared header scroll effect
     /// only while it is the visible page.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.vpOnboarding, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class JobTypesSelectionTabFragment : BaseTabFragment<JobTypesSelectionTabViewModel>
     {
         private View _rootView;

@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Email signup page; the bottom sheet hides while the email field has focus and shows again
     /// when focus leaves or the page is swiped away.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.vpOnboarding, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class MailingListTabFragment : BaseTabFragment<MailingListTabViewModel>, View.IOnTouchListener
     {
         private View _rootView;

@@ -25,7 +25,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Personal details page; it watches layout changes to detect the keyboard appearing, then
     /// hides the bottom sheet and scrolls the focused field into view.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.vpOnboarding, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class PersonalInfoTabFragment : BaseTabFragment<PersonalInfoTabViewModel>, ViewTreeObserver.IOnGlobalLayoutListener, View.IOnTouchListener
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Read-only page; the only per-page work is moving the header scroll effect to it when it
     /// becomes visible.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.vpOnboarding, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class PrivacyStatementTabFragment : BaseTabFragment<PrivacyStatementTabViewModel>
     {
         private View _rootView;

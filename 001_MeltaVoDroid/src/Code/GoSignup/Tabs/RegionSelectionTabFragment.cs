@@ -21,7 +21,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Hosted as a page of the ViewPager in the GoSignupTabBarViewModel activity; it also acts as
     /// the touch listener for its own content container.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.ViewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class RegionSelectionTabFragment : BaseTabFragment<RegionSelectionTabViewModel>, View.IOnTouchListener
     {
         #region - Variables -

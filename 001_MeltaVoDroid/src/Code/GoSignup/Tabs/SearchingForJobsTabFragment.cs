@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Page of the same ViewPager; it has no inputs, so only the header scroll effect depends on
     /// visibility.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.ViewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class SearchingForJobsTabFragment : BaseTabFragment<SearchingForJobsTabViewModel>
     {
         #region - Variables -

@@ -25,7 +25,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
     /// Work experience page of the sign-up ViewPager; acts as touch listener for its content to
     /// drop focus and close the keyboard.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.ViewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager, ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
     public class WorkExperienceTabFragment : BaseTabFragment<WorkExperienceTabViewModel>, View.IOnTouchListener
     {
         #region - Variables -

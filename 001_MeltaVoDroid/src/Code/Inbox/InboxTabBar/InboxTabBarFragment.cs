@@ -49,7 +49,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabBar
 
             _rootView = this.BindingInflate(Resource.Layout.MolHeaderFrame, null);
 
-            ViewPager = _rootView.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(Resource.Id.vpFrameContent);
+            ViewPager = _rootView.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(Resource.Id.InboxTabbarViewPager);
             if (ViewPager != null)
             {
                 ViewPager.OffscreenPageLimit = 2;

@@ -39,7 +39,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabs
     /// Shown as a page inside the inbox tab bar's view pager, not as a standalone fragment.
     /// </summary>
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.tab_bar_fragment_main_view_pager,
+        ViewPagerResourceId = Resource.Id.InboxTabbarViewPager,
         FragmentHostViewType = typeof(Inbox.InboxTabBar.InboxTabBarFragment))]
     [Register("meltavo.droid.code.inbox.inboxtabs.InboxPlanningFragment")]
     public class InboxPlanningFragment : BaseTabFragment<InboxPlanningViewModel>, IBackPressHandlingFragment

@@ -54,6 +54,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
             _header = FindViewById<Header>(Resource.Id.activity_online_overview_timelines_Header);
             _listView = FindViewById<ListView>(Resource.Id.activity_online_overview_timelines_ListView);
             _timelineEntityAdapter = new TimelineEntityAdapter(BindingContext as IMvxAndroidBindingContext);
+            _timelineEntityAdapter.ItemTemplateSelector = new TimelineEntityTemplateSelector();
             // The adapter gets the commands before it is attached to the list, so rows created by
             // the first binding already have them.
             _timelineEntityAdapter.ButtonStartSubflowClickCommand = ViewModel.ButtonStartSubflowClickCommand;

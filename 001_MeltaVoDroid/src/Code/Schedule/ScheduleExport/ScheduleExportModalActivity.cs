@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleExport
 
             // The pager is assigned after SetContentView, because before that FindViewById cannot
             // find it.
-            ViewPager = FindViewById<LockableViewPager>(Resource.Id.scheduleExportModalViewPager);
+            ViewPager = FindViewById<LockableViewPager>(Resource.Id.containerViewPager);
         }
     }
 }

@@ -239,6 +239,8 @@ namespace MeltaVo.Core.Code.Schedule.ScheduleTabBar
         protected override async Task LoadTabsAsync()
         {
             ShowBlockingLoader = true;
+            // The tabs depend on the roles that Initialize reads; the view may ask for them first.
+            if (InitializeTask?.Task != null) await InitializeTask.Task;
             
             var tasks = new List<Task>();
             

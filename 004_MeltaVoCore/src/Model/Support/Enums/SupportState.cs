@@ -27,7 +27,7 @@ namespace MeltaVo.Core.Model.Support.Enums
         Finished,
 
         Error,
-        Updating,
-        Updated
+        Updating = UpdatingCorrect,
+        Updated = UpdatingIncorrect
     }
 }

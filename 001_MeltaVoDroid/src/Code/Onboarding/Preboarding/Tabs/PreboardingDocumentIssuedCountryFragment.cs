@@ -27,7 +27,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingDocumentIssuedCountryFragment")]
     [MvxViewPagerFragmentPresentation(
-            ViewPagerResourceId = Resource.Id.preboarding_view_pager,
+            ViewPagerResourceId = Resource.Id.preboardingTabbarController,
             ActivityHostViewModelType = typeof(PreboardingTabBarViewModel)
         )]
     public class PreboardingDocumentIssuedCountryFragment : BaseTabFragment<PreboardingDocumentIssuedCountrySubViewModel>

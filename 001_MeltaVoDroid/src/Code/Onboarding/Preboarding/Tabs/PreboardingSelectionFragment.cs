@@ -32,7 +32,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingSelectionFragment")]
     [MvxViewPagerFragmentPresentation(
-            ViewPagerResourceId = Resource.Id.preboarding_view_pager,
+            ViewPagerResourceId = Resource.Id.preboardingTabbarController,
             ActivityHostViewModelType = typeof(PreboardingTabBarViewModel)
         )]
     public class PreboardingSelectionFragment : BaseTabFragment<PreboardingSelectionViewModel>

@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingTermsFragment")]
     [MvxViewPagerFragmentPresentation(
-            ViewPagerResourceId = Resource.Id.preboarding_view_pager,
+            ViewPagerResourceId = Resource.Id.preboardingTabbarController,
             ActivityHostViewModelType = typeof(PreboardingTabBarViewModel)
         )]
     public class PreboardingTermsFragment : BaseTabFragment<PreboardingTermsViewModel>

@@ -32,7 +32,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
 	/// Shown as a page of the tab bar view pager, hosted by the activity whose view model is
 	/// ScheduleTabBarViewModel.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.tabBarViewPager, ActivityHostViewModelType = typeof(ScheduleTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.scheduleTabBarViewPager, ActivityHostViewModelType = typeof(ScheduleTabBarViewModel))]
 	[Register("meltavo.droid.code.schedule.scheduletabs.scheduleoverview")]
 	public class ScheduleOverviewFragment : BaseTabFragment<ScheduleOverviewViewModel>
 	{
@@ -125,6 +125,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
 			_listView.SetRefreshLayout(_listViewRefreshLayout);
 			_adapter = new ScheduleOverviewAdapter(this.BindingContext as IMvxAndroidBindingContext)
 			{
+				ItemTemplateSelector = new ShiftsTemplateSelector(),
 				LoadOlderShiftsCommand = ViewModel.LoadOlderShiftsAsyncCommand,
 				ShiftCheckedCommand = ViewModel.ShiftSelectionChangedAsyncCommand,
 				DeclineButtonCommand = ViewModel.DeclineShiftAsyncCommand,

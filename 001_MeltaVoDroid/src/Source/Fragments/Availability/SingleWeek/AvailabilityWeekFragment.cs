@@ -1,21 +1,27 @@
 using System;
 using System.Globalization;
+using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Plugin.Messenger;
+using MeltaVo.Core.Model.Entities.Availability;
+using MeltaVo.Core.SubViewModels.Availability;
 using MeltaVo.Droid.Source.Fragments.Availability.SingleWeek.MvxEventMessages;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace MeltaVo.Droid.Source.Fragments.Availability.SingleWeek
 {
     /// <summary>
-    /// One page of the availability week pager: the week title with previous and next buttons.
-    /// It reports its life cycle and the clicked options through the messenger.
+    /// One page of the availability week pager: the week title with previous and next buttons, and
+    /// the week's days as loaded by its AvailabilityWeekManager (reloaded on its refresh message).
+    /// It reports its life cycle, the clicked options and the clicked day through the messenger.
     /// </summary>
     public class AvailabilityWeekFragment : Fragment
     {
         private TextView _titleTextView;
+        private LinearLayout _daysLayout;
+        private AvailabilityWeekManager _weekManager;
 
         public AvailabilityWeekFragment()
         {
@@ -50,7 +56,37 @@ namespace MeltaVo.Droid.Source.Fragments.Availability.SingleWeek
             layout.AddView(previous);
             layout.AddView(_titleTextView);
             layout.AddView(next);
-            return layout;
+            _daysLayout = new LinearLayout(Context) { Orientation = Android.Widget.Orientation.Vertical };
+            var page = new LinearLayout(Context) { Orientation = Android.Widget.Orientation.Vertical };
+            page.AddView(layout);
+            page.AddView(_daysLayout);
+            _weekManager = new AvailabilityWeekManager(StartOfWeek);
+            _weekManager.OnReceiveRefreshMessage += (sender, e) => LoadWeek();
+            LoadWeek();
+            return page;
+        }
+
+        private void LoadWeek()
+        {
+            _ = _weekManager?.RefreshWeek(null, null, week =>
+            {
+                Activity?.RunOnUiThread(() => ShowDays(week));
+                return Task.CompletedTask;
+            }, false);
+        }
+
+        private void ShowDays(AvailabilityWeek week)
+        {
+            if (_daysLayout == null || week == null) return;
+            _daysLayout.RemoveAllViews();
+            foreach (var day in new[] { week.AvailabilityMonday, week.AvailabilityTuesday, week.AvailabilityWednesday, week.AvailabilityThursday,
+                week.AvailabilityFriday, week.AvailabilitySaturday, week.AvailabilitySunday })
+            {
+                if (day == null) continue;
+                var row = new TextView(Context) { Text = day.DayTitleLabel };
+                row.Click += (sender, e) => Publish(new MvxAvailabilityDayClickedMessage(this, this, day));
+                _daysLayout.AddView(row);
+            }
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -67,6 +103,8 @@ namespace MeltaVo.Droid.Source.Fragments.Availability.SingleWeek
 
         public override void OnDestroyView()
         {
+            _weekManager?.Dispose();
+            _weekManager = null;
             Publish(new MvxWeekFragmentLifecycleMessage(this, this, WeekFragmentLifeCycleEvent.Destroyed));
             base.OnDestroyView();
         }

@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.LBV.Tabs;
 /// refers to it by that name keeps finding it.
 /// </summary>
 [Register("meltavo.droid.code.onboarding.online.adminflow.lbv.tabs.LBVOtherEmployerAppliedFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.lbvOtherEmployerViewPager, ActivityHostViewModelType = typeof(LBVTabBarViewModel))]
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(LBVTabBarViewModel))]
 public class LBVOtherEmployerAppliedFragment : BaseTabFragment<LBVOtherEmployerAppliedSubViewModel>
 {
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.LBV.Tabs;
 /// LBVTabBarViewModel.
 /// </summary>
 [Register("meltavo.droid.code.onboarding.online.adminflow.lbv.tabs.LBVOtherEmployerFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.lbvOtherEmployerViewPager, ActivityHostViewModelType = typeof(LBVTabBarViewModel))]
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(LBVTabBarViewModel))]
 public class LBVOtherEmployerFragment : BaseTabFragment<LBVOtherEmployerSubViewModel>
 {
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

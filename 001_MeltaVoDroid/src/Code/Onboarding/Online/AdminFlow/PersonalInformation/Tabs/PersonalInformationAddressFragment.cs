@@ -28,7 +28,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
 	/// the country field is tapped.
 	/// </summary>
 	[Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationAddressFragment")]
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.onboarding_personal_information_view_pager,
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager,
 		ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
 	public class PersonalInformationAddressFragment : BaseTabFragment<PersonalInformationAddressSubViewModel>
 	{

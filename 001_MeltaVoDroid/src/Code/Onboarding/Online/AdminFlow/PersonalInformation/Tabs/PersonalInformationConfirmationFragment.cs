@@ -17,7 +17,7 @@ using MeltaVo.Droid.Extensions;
 namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
 {
 	[Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationConfirmationFragment")]
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.onboarding_personal_information_view_pager,
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager,
 		ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
 	public class PersonalInformationConfirmationFragment : BaseTabFragment<PersonalInformationConfirmationSubViewModel>
 	{

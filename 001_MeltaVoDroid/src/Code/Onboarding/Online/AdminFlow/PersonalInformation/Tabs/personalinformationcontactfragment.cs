@@ -27,7 +27,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
     /// elsewhere.
     /// </summary>
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.AdministrationInformationTabBarViewPager,
+        ViewPagerResourceId = Resource.Id.pager,
         ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
     [Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationContactFragment")]
     public class PersonalInformationContactFragment :

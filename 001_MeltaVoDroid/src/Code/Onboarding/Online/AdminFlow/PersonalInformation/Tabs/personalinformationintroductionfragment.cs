@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
     /// Introduction tab. It only inflates its bound layout and adds no behaviour of its own.
     /// </summary>
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.AdministrationInformationTabBarViewPager,
+        ViewPagerResourceId = Resource.Id.pager,
         ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
     [Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationIntroductionFragment")]
     public class PersonalInformationIntroductionFragment : 

@@ -29,7 +29,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
     /// focused first-name or BSN field stays in view.
     /// </summary>
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.AdministrationInformationTabBarViewPager,
+        ViewPagerResourceId = Resource.Id.pager,
         ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
     [Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationProfileFragment")]
     public class PersonalInformationProfileFragment :

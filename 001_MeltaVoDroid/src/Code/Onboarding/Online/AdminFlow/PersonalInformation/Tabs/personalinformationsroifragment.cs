@@ -23,7 +23,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
     /// Income tab. Its loader overlay is bound to two view model tasks.
     /// </summary>
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.AdministrationInformationTabBarViewPager,
+        ViewPagerResourceId = Resource.Id.pager,
         ActivityHostViewModelType = typeof(PersonalInformationTabBarViewModel))]
     [Register("meltavo.droid.code.onboarding.online.adminflow.personalinformation.tabs.PersonalInformationSROIFragment")]
     public class PersonalInformationSROIFragment :

@@ -27,7 +27,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.Sign.Tabs
     /// </summary>
     [Register("meltavo.droid.code.onboarding.online.adminflow.sign.tabs.SignFinishFragment")]
     [MvxViewPagerFragmentPresentation(
-        ViewPagerResourceId = Resource.Id.viewPager,
+        ViewPagerResourceId = Resource.Id.activity_sign_tab_bar_view_pager,
         ActivityHostViewModelType = typeof(SignTabBarViewModel))]
     public class SignFinishFragment : BaseTabFragment<SignFinishSubViewModel>
     {

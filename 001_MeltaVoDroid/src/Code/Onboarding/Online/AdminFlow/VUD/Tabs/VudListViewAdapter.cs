@@ -175,13 +175,14 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
 
         /// <summary>
         /// Converts a view position to an item index by subtracting one, so view position 1 returns
-        /// item 0. Position 0 returns item 0 as well, and it is not a chapter row.
+        /// item 0. Position 0 returns item 0 as well (none while no chapters are loaded), and it is
+        /// not a chapter row.
         /// </summary>
         public override object GetItem(int viewPosition)
         {
             if (viewPosition == 0)
             {
-                return base.GetItem(viewPosition);
+                return base.ItemCount > 0 ? base.GetItem(viewPosition) : null;
             }
             
             return base.GetItem(viewPosition - 1);

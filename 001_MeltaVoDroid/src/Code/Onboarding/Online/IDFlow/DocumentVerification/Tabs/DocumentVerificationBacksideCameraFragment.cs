@@ -33,7 +33,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
     /// overlay whose inner window follows the chosen document type, and hands the captured photo to
     /// the view model.
     /// </summary>
-    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideCameraFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.document_verification_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
+    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideCameraFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
     public class DocumentVerificationBacksideCameraFragment : BaseTabFragment<DocumentVerificationBacksideCameraViewModel>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
     /// Explanation tab of the pager. It only inflates its bound layout and has no behaviour of its
     /// own.
     /// </summary>
-    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideExplanationFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.document_verification_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
+    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideExplanationFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
     public class DocumentVerificationBacksideExplanationFragment : BaseTabFragment<DocumentVerificationBacksideExplanationViewModel>
     {
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)

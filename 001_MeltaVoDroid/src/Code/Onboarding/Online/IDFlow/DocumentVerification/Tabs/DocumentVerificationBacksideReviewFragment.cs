@@ -28,7 +28,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
     /// Review tab of the pager. It shows the captured photo in a WebView and reports the load
     /// result through view model commands.
     /// </summary>
-    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideReviewFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.document_verification_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
+    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationBacksideReviewFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
     public class DocumentVerificationBacksideReviewFragment : BaseTabFragment<DocumentVerificationBacksideReviewViewModel>
     {
         #region Private fields

@@ -16,7 +16,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
     /// <summary>
     /// Criteria tab of the pager. It sizes three image containers to a common card aspect ratio.
     /// </summary>
-    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationCriteriaFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.document_verification_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
+    [Register ("meltavo.droid.code.onboarding.online.idflow.documentverification.tabs.DocumentVerificationCriteriaFragment"), MvxViewPagerFragmentPresentation (ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof (DocumentVerificationTabBarViewModel))]
     public class DocumentVerificationCriteriaFragment : BaseTabFragment<DocumentVerificationCriteriaViewModel>
     {
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)

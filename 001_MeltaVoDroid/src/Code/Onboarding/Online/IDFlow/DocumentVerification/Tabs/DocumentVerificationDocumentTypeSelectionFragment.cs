@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
     /// Tab page hosted in the document-verification tab bar's view pager, where the user picks
     /// which identity document to photograph.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
     [Register(nameof(DocumentVerificationDocumentTypeSelectionFragment))]
     public class DocumentVerificationDocumentTypeSelectionFragment : BaseTabFragment<DocumentVerificationDocumentTypeSelectionViewModel>
     {

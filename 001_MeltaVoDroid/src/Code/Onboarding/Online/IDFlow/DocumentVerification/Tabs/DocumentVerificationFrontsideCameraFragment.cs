@@ -26,7 +26,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 	/// Camera tab that shows a live preview with a dimmed frame shaped to the chosen document, and
 	/// passes each photo and the frame's margins to the view model.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
 	[Register(nameof(DocumentVerificationFrontsideCameraFragment))]
 	public class DocumentVerificationFrontsideCameraFragment : BaseTabFragment<DocumentVerificationFrontsideCameraViewModel>
     {

@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 	/// Tab that only shows the front-side instructions; everything on it comes from bindings in the
 	/// layout.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
 	[Register(nameof(DocumentVerificationFrontsideExplanationFragment))]
 	public class DocumentVerificationFrontsideExplanationFragment : BaseTabFragment<DocumentVerificationFrontsideExplanationViewModel>
 	{

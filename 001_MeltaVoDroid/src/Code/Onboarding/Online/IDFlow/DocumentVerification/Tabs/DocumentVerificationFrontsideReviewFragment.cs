@@ -21,7 +21,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 	/// <summary>
 	/// Tab that shows the captured front-side photo in a WebView for the user to review.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
 	[Register(nameof(DocumentVerificationFrontsideReviewFragment))]
 	public class DocumentVerificationFrontsideReviewFragment : BaseTabFragment<DocumentVerificationFrontsideReviewViewModel>
 	{

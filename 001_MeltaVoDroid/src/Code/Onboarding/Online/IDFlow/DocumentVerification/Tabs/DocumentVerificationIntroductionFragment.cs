@@ -14,7 +14,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 	/// <summary>
 	/// Introduction tab of the document step; its content comes from bindings in the layout.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
 	[Register(nameof(DocumentVerificationIntroductionFragment))]
 	public class DocumentVerificationIntroductionFragment : BaseTabFragment<DocumentVerificationIntroductionViewModel>
 	{

@@ -15,7 +15,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 	/// Nearby-check tab of the document step; its content and actions come from bindings in the
 	/// layout.
 	/// </summary>
-	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
+	[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager, ActivityHostViewModelType = typeof(DocumentVerificationTabBarViewModel))]
 	[Register(nameof(DocumentVerificationNearbyCheckFragment))]
 	public class DocumentVerificationNearbyCheckFragment : BaseTabFragment<DocumentVerificationNearbyCheckViewModel>
 	{

@@ -22,7 +22,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
 {
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.navigation_host_container, ActivityHostViewModelType = typeof(SelfieVerificationTabBarViewModel))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.lockable_view_pager_tabbar_container, ActivityHostViewModelType = typeof(SelfieVerificationTabBarViewModel))]
     [Android.Runtime.Register("meltavo.droid.code.onboarding.online.idflow.selfieverification.tabs.SelfieVerificationCameraFragment")]
     public class SelfieVerificationCameraFragment : BaseTabFragment<SelfieVerificationCameraViewModel>
     {

@@ -1,0 +1,66 @@
+using System.IO;
+using System.Linq;
+using Android.Views;
+using AndroidX.RecyclerView.Widget;
+using MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview;
+using MeltaVo.Droid.Code.MyAgreements.MyAgreementsPreview;
+using MeltaVo.Tests.Support;
+using Microsoft.Maui;
+using MileFen.Droid.Source.Atoms.TextFields;
+using MileFen.Droid.Source.Molecules.Headers;
+using Xunit;
+using ImageButton = MileFen.Droid.Source.Molecules.Buttons.ImageButtons.ImageButton;
+using R = MeltaVo.Droid.Resource;
+
+namespace MeltaVo.Tests.Host
+{
+    [Collection(AppCollection.Name)]
+    public class MoneyAgreementsTests
+    {
+        // Job: my agreements (view, download and share documents, external links), issue 14. The flyout's
+        // agreements item lists the user's documents by group (one directly in its group, one in a sub-group)
+        // and the external links; a document's download button opens its PDF in the preview, its share button
+        // shares the file; an external link opens the URL the backend hands out for it.
+        [Fact]
+        public void DocumentsOpenShareAndExternalLink()
+        {
+            using var app = HostApp.Start();
+            app.LogIn("jan.jansen", "Welkom123!");
+            var logged = DeviceLog.Entries.Count;
+            app.OpenMenuItem("myagreementsoverview_menu_item_title");
+
+            var overview = app.WaitForFragment<MyAgreementsFragment>().View;
+            var groups = overview.FindViewById<ViewGroup>(R.Id.myAgreementsOverviewFragmentScrollContainer);
+            System.Collections.Generic.List<View> documents = null;
+            app.RunUntil(() => (documents = Rows(groups)).Count == 2, "the documents");
+            Assert.Equal(new[] { "Arbeidsovereenkomst", "Huisregels" }, documents.Select(d => d.FindViewById<BodyMTextField>(R.Id.MyAgreementsDocumentName).Text));
+
+            app.Click(documents[1].FindViewById<ImageButton>(R.Id.DownloadImageButton));
+            var preview = app.WaitFor<MyAgreementsPreviewActivity>();
+            app.RunUntil(() => !string.IsNullOrEmpty(preview.AttachmentFilePath), "the PDF");
+            Assert.StartsWith("%PDF", File.ReadAllText(preview.AttachmentFilePath));
+            app.Click(preview.FindViewById<Header>(R.Id.MyAgreementPreviewHeader).NavigationLeftImageButton as View);
+            app.RunUntil(() => preview.IsFinishing, "the preview to close");
+
+            app.Click(documents[0].FindViewById<ImageButton>(R.Id.ShareImageButton));
+            app.RunUntil(() => DeviceLog.Entries.Skip(logged).Any(e => e.StartsWith("Share: file")), "the shared document");
+
+            var links = app.RowsOf(overview, R.Id.myAgreementsOverviewFragmentExternalLinksListView, 1);
+            app.Click(links[0].FindViewById(R.Id.NavigationalListItem));
+            app.RunUntil(() => DeviceLog.Entries.Skip(logged).Any(e => e.StartsWith("Browser: open https://example.org/personeelsgids")), "the external link");
+        }
+
+        /// <summary>The document rows of every list the overview built for its groups.</summary>
+        private static System.Collections.Generic.List<View> Rows(ViewGroup root) =>
+            Descendants(root).OfType<RecyclerView>().SelectMany(l => l.ViewHolders.Select(h => h.ItemView)).ToList();
+
+        private static System.Collections.Generic.IEnumerable<View> Descendants(View view)
+        {
+            yield return view;
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    foreach (var child in Descendants(group.GetChildAt(i)))
+                        yield return child;
+        }
+    }
+}

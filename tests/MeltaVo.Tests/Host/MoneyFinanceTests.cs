@@ -1,0 +1,124 @@
+using System.IO;
+using System.Linq;
+using Android.Views;
+using MeltaVo.Droid.Code.Finance.FinancePreview;
+using MeltaVo.Droid.Code.Finance.FinanceTabBar;
+using MeltaVo.Droid.Code.Finance.FinanceTabs;
+using MeltaVo.Droid.Code.Finance.FinanceTabs.Payments;
+using MeltaVo.Tests.Support;
+using Microsoft.Maui;
+using MileFen.Droid.Source.Atoms.TextFields;
+using MileFen.Droid.Source.Molecules.ExpansionPanels;
+using MileFen.Droid.Source.Molecules.Headers;
+using MileFen.Droid.Source.Molecules.TabBars;
+using Xunit;
+using ImageButton = MileFen.Droid.Source.Molecules.Buttons.ImageButtons.ImageButton;
+using R = MeltaVo.Droid.Resource;
+
+namespace MeltaVo.Tests.Host
+{
+    [Collection(AppCollection.Name)]
+    public class MoneyFinanceTests
+    {
+        // Jobs: finance tabs and the external payroll link, payments, payslips (list, open, share) and annual
+        // statements (list, open, share), issue 14. The flyout's payments item opens the finance tabs on
+        // payments; the payroll block's button opens the payroll URL the backend hands out; the header's help
+        // button opens the quick support questions; the tab bar moves to the other tabs; each tab lists the
+        // user's items; a row's download button opens its PDF in the preview, its share button shares it.
+        [Fact]
+        public void PaymentsPayslipsAndAnnualStatementsFromTheFlyout()
+        {
+            using var app = HostApp.Start();
+            app.LogIn("jan.jansen", "Welkom123!");
+            var logged = DeviceLog.Entries.Count;
+            app.OpenMenuItem("navigation_finance_payments_message");
+
+            var tabs = app.WaitForFragment<FinanceTabFragment>();
+            var payments = app.WaitForFragment<PaymentFragment>();
+            var paymentRows = app.RowsOf(payments.View, R.Id.payments_listview, 3);
+            Assert.Equal(new[] { "512,40", "498,10", "24,80" }, paymentRows.Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText));
+
+            app.Click(tabs.View.FindViewById(R.Id.FinanceTab_ExternalPayrollButton));
+            Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Browser: open https://example.org/payroll?"));
+            var main = app.WaitFor<MeltaVo.Droid.Code.Main.MainActivity>();
+            app.Click(main.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton as View);
+            app.RunUntil(() => Android.App.Dialog.Showing.OfType<MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog>().Any(), "the quick support");
+
+            var tabBar = tabs.View.FindViewById<TabBar>(R.Id.FinanceTab_TopTabBar);
+            app.Click((View)tabBar.ToggleButtons[1]);
+            var payslips = app.WaitForFragment<PayslipFragment>();
+            var payslipRows = app.RowsOf(payslips.View, R.Id.payslips_listview, 2);
+            Assert.All(payslipRows, r => Assert.StartsWith("week ", r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text, System.StringComparison.OrdinalIgnoreCase));
+            app.Click(payslipRows[1].FindViewById<ImageButton>(R.Id.payslip_button_download));
+            app.ClosePdfPreview();
+            app.Click(payslipRows[0].FindViewById<ImageButton>(R.Id.payslip_button_more));
+            Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Share: file") && e.Contains(".pdf"));
+
+            app.Click((View)tabBar.ToggleButtons[2]);
+            var statements = app.WaitForFragment<AnnualStatementFragment>();
+            var statementRows = app.RowsOf(statements.View, R.Id.annualstatements_listview, 2);
+            Assert.EndsWith("2025", statementRows[0].FindViewById<TitleSTextField>(R.Id.annualStatementHeader).Text);
+            Assert.EndsWith("2024", statementRows[1].FindViewById<TitleSTextField>(R.Id.annualStatementHeader).Text);
+            app.Click(statementRows[0].FindViewById<ImageButton>(R.Id.imageButtonDownload));
+            app.ClosePdfPreview();
+            app.Click(statementRows[1].FindViewById<ImageButton>(R.Id.imageButtonShare));
+            Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Share: file") && e.Contains("2024"));
+        }
+
+        // Job: holiday balance, issue 14. The flyout's holiday balance item shows the balance per payroll
+        // administration; pulling to refresh shows one the backend added since.
+        [Fact]
+        public void HolidayBalanceShowsAndRefreshes()
+        {
+            using var app = HostApp.Start();
+            app.LogIn("jan.jansen", "Welkom123!");
+            app.OpenMenuItem("navigation_timesheet_holidaybalance_message");
+
+            var balance = app.WaitForFragment<MeltaVo.Droid.Code.HolidayBalance.HolidayBalanceFragment>().View;
+            var row = app.RowsOf(balance, R.Id.absence, 1)[0];
+            Assert.Equal("uitzendbureau Midden", row.FindViewById<TitleSTextField>(R.Id.holidaybalance_name).Text);
+            Assert.StartsWith("42,5 ", row.FindViewById<TitleMTextField>(R.Id.holidaybalance_hours).Text);
+
+            lock (app.Store.Lock) app.Store.FindUser("jan.jansen")["holidayBalances"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse(
+                """{ "holidayHours": 8, "holidayAmount": 100.5, "namePaymentAdministration": "Payroll Zuid", "referenceDate": "2026-12-01", "key": "HB-2", "hourTariff": 12.56 }"""));
+            balance.FindViewById<MileFen.Droid.Source.Molecules.ListViews.ListViewRefreshLayout>(R.Id.refreshlayout).PerformRefresh();
+            var rows = app.RowsOf(balance, R.Id.absence, 2);
+            Assert.Equal(new[] { "uitzendbureau Midden", "payroll Zuid" }, rows.Select(r => r.FindViewById<TitleSTextField>(R.Id.holidaybalance_name).Text));
+            Assert.StartsWith("8 ", rows[1].FindViewById<TitleMTextField>(R.Id.holidaybalance_hours).Text);
+        }
+    }
+
+    /// <summary>Steps the money area's tests share.</summary>
+    internal static class MoneySteps
+    {
+        /// <summary>Runs the flyout item with the given title key (the app's Messages entry), as a tap on it in the main screen's menu.</summary>
+        public static void OpenMenuItem(this HostApp app, string titleKey)
+        {
+            var main = app.WaitFor<MeltaVo.Droid.Code.Main.MainActivity>();
+            var viewModel = (MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel;
+            var title = app.Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(titleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
+            app.RunUntil(() => viewModel.FlyoutMenuItems.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>().Any(i => i.Title == title), "menu item " + titleKey);
+            var item = viewModel.FlyoutMenuItems.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>().First(i => i.Title == title);
+            app.Await(item.ClickCommand.ExecuteAsync());
+            app.Settle();
+        }
+
+        /// <summary>The item views of the list with that id, once it shows the expected number of rows.</summary>
+        public static System.Collections.Generic.List<Android.Views.View> RowsOf(this HostApp app, Android.Views.View root, int listId, int count)
+        {
+            var list = root.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(listId);
+            app.RunUntil(() => list.ViewHolders.Count == count, $"{count} rows");
+            return list.ViewHolders.Select(h => h.ItemView).ToList();
+        }
+
+        /// <summary>The PDF preview on top shows a PDF; its close button closes it.</summary>
+        public static void ClosePdfPreview(this HostApp app)
+        {
+            var preview = app.WaitFor<FinancePreviewActivity>();
+            app.RunUntil(() => !string.IsNullOrEmpty(preview.AttachmentFilePath), "the PDF");
+            Assert.StartsWith("%PDF", File.ReadAllText(preview.AttachmentFilePath));
+            app.Click(preview.FindViewById<Header>(R.Id.finance_preview_header).NavigationLeftImageButton as Android.Views.View);
+            app.RunUntil(() => preview.IsFinishing || preview.IsDestroyed, "the preview to close");
+        }
+    }
+}

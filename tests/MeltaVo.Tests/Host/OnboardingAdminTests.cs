@@ -1,0 +1,174 @@
+using System.Linq;
+using Android.Views;
+using MeltaVo.Core.Code.Common.Services.Text;
+using MeltaVo.Droid;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.TabBar;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
+using MeltaVo.Droid.Code.Onboarding.Preboarding;
+using MeltaVo.Tests.Support;
+using MileFen.Core.Enums;
+using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
+using MileFen.Droid.Source.Molecules.InputFields;
+using MileFen.Droid.Source.Molecules.RadioGroups;
+using Xunit;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.Sign.TabBar;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.Sign.Tabs;
+using System.Text.Json.Nodes;
+using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.VUD;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
+using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs;
+using Microsoft.Maui;
+using MileFen.Droid.Source.Molecules.Headers;
+
+namespace MeltaVo.Tests.Host
+{
+    // Jobs (issue 16): the admin flow of the online onboarding, started from its step on the overview timeline of a
+    // process in its online phase (seed: jan.jansen, the step set to ONLINE in the backend before the login).
+    [Collection(AppCollection.Name)]
+    public class OnboardingAdminTests
+    {
+        // Personal information: the profile refuses a social security number that fails the check and takes a valid
+        // one; contact and address come filled in; the bank number is typed; an income position is chosen; the
+        // confirmation shows what was entered and its continue submits the step; the backend holds it all.
+        [Fact]
+        public void PersonalInformationIsCheckedAndSubmitted()
+        {
+            using var app = OnboardingFlow.Start();
+            var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
+            onboarding["step"] = "ONLINE";
+            app.LogIn("jan.jansen", "Welkom123!");
+            OnboardingFlow.OpenFromHomeCard(app);
+            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            OnboardingFlow.ReturnsToOverview(app, overview, () =>
+            {
+                app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_personalinformation_title"));
+
+                app.WaitFor<PersonalInformationTabBarActivity>();
+                app.Click(app.WaitForFragment<PersonalInformationIntroductionFragment>().View.FindViewById<View>(Resource.Id.personal_information_introduction_next_button));
+
+                var profile = app.WaitForFragment<PersonalInformationProfileFragment>().View;
+                var firstName = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoFirstName);
+                app.RunUntil(() => firstName.Text == "Jan", "the profile");
+                var bsn = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoBSN);
+                OnboardingFlow.Type(app, bsn, "123456789");
+                app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
+                Assert.Equal(InputFieldContentState.Error, bsn.ContentState);
+                OnboardingFlow.Type(app, bsn, "111222333");
+                app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
+
+                var contact = app.WaitForFragment<PersonalInformationContactFragment>().View;
+                var email = contact.FindViewById<InputFieldWithFeedback>(Resource.Id.PersonalInformationContactEmail);
+                app.RunUntil(() => email.Text == "jan.jansen@example.nl", "the contact details");
+                app.Click(contact.FindViewById<View>(Resource.Id.personal_information_contact_next_button));
+
+                var address = app.WaitForFragment<PersonalInformationAddressFragment>().View;
+                app.RunUntil(() => address.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_street_value).Text == "Stationsplein", "the address");
+                app.Click(address.FindViewById<View>(Resource.Id.next_button));
+
+                var bank = app.WaitForFragment<PersonalInformationBankFragment>().View;
+                OnboardingFlow.Type(app, bank.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_bank_value), "NL91ABNA0417164300");
+                app.Click(bank.FindViewById<View>(Resource.Id.personal_information_bank_next_button));
+
+                var sroi = app.WaitForFragment<PersonalInformationSROIFragment>().View;
+                var options = sroi.FindViewById<RadioGroup>(Resource.Id.PersonalInformationIncomeRadioBtnGroup);
+                app.RunUntil(() => options.ChildCount > 1, "the income positions");
+                app.Click(options.GetChildAt(options.ChildCount - 1));
+                app.Click(sroi.FindViewById<View>(Resource.Id.personal_information_sroi_next_button));
+
+                var confirmation = app.WaitForFragment<PersonalInformationConfirmationFragment>().View;
+                app.RunUntil(() => confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_ssn).Text == "111222333", "the confirmation");
+                Assert.Equal("NL91ABNA0417164300", confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_bank).Text);
+                app.Click(confirmation.FindViewById<View>(Resource.Id.continue_button));
+            });
+            OnboardingFlow.LeaveOverview(app);
+            var admin = onboarding["admin"];
+            Assert.Equal("111222333", (string)admin["profile"]["socialSecurityNumber"]);
+            Assert.Equal("NL91ABNA0417164300", (string)admin["bank"]["bankAccountNumber"]);
+            Assert.NotNull((string)admin["sroi"]["incomePosition"]);
+            Assert.True((bool)onboarding["doneSteps"]["PERSONAL_INFORMATION"]);
+        }
+
+        // The VUD: the introduction, the chapters of the terms (continue only once they are accepted), the confirmation
+        // with the document's preview (the backend's PDF, shared from its header), then continue closes the flow.
+        [Fact]
+        public void VudChaptersPreviewAndConfirmation()
+        {
+            using var app = OnboardingFlow.Start();
+            var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
+            onboarding["step"] = "ONLINE";
+            onboarding["doneSteps"] = new JsonObject { ["PERSONAL_INFORMATION"] = true, ["LBV"] = true };
+            app.LogIn("jan.jansen", "Welkom123!");
+            OnboardingFlow.OpenFromHomeCard(app);
+            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            OnboardingFlow.ReturnsToOverview(app, overview, () =>
+            {
+                app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_vud_title"));
+
+                app.WaitFor<VUDTabBarActivity>();
+                app.Click(app.WaitForFragment<VUDIntroductionFragment>().View.FindViewById<View>(Resource.Id.vud_introduction_next_button));
+
+                var explanation = app.WaitForFragment<VUDExplanationFragment>().View;
+                string[] Chapters() => OnboardingFlow.Rows(app.Current, Resource.Id.listItemTitle).Select(t => t.Text).Where(t => t.Length > 0).ToArray();
+                app.RunUntil(() => Chapters().Length == 2, "the chapters");
+                Assert.Equal(new[] { "Je uitzendovereenkomst", "Loon en vakantiegeld" }, Chapters());
+                var next = explanation.FindViewById<BaseDefaultButton>(Resource.Id.VUDExplanationContinueButton);
+                Assert.True(next.IsDisabled);
+                app.Click(explanation.FindViewById<Android.Widget.CheckBox>(Resource.Id.vud_explanation_terms));
+                Assert.False(next.IsDisabled);
+                app.Click(next);
+
+                var confirmation = app.WaitForFragment<VUDConfirmationFragment>().View;
+                app.Click(confirmation.FindViewById<View>(Resource.Id.vud_confirmation_show_preview));
+                var preview = app.WaitFor<VUDDocumentPreviewActivity>();
+                var previewModel = (VUDDocumentPreviewViewModel)preview.ViewModel;
+                app.RunUntil(() => previewModel.FilePathPreviewFile != null, "the preview");
+                var pdf = System.IO.File.ReadAllText(previewModel.FilePathPreviewFile);
+                Assert.StartsWith("%PDF", pdf);
+                Assert.Contains("Jan Jansen", pdf);
+                DeviceLog.Clear();
+                app.Click((View)preview.FindViewById<Header>(Resource.Id.VUDDocumentPreviewHeader).NavigationSecondRightImageButton);
+                Assert.Contains(DeviceLog.Entries, e => e.StartsWith("Share: file") && e.Contains("vudpreview.pdf"));
+                app.Back();
+
+                app.Click(app.WaitForFragment<VUDConfirmationFragment>().View.FindViewById<View>(Resource.Id.vud_confirmation_button));
+            });
+            OnboardingFlow.LeaveOverview(app);
+        }
+
+        // Signing with the bank (iDIN): the introduction and the explanation, the backend's banks listed and one chosen
+        // (stored in the backend), the bank login check, then the finish selects the signing method and opens the
+        // signing page of the backend in the browser.
+        [Fact]
+        public void SignWithTheChosenBank()
+        {
+            using var app = OnboardingFlow.Start();
+            var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
+            onboarding["step"] = "ONLINE";
+            onboarding["doneSteps"] = new JsonObject { ["PERSONAL_INFORMATION"] = true, ["LBV"] = true, ["VUD"] = true };
+            app.LogIn("jan.jansen", "Welkom123!");
+            OnboardingFlow.OpenFromHomeCard(app);
+            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_sign_title"));
+
+            app.WaitFor<SignTabBarActivity>();
+            app.Click(app.WaitForFragment<SignIntroductionFragment>().View.FindViewById<View>(Resource.Id.sign_introduction_button));
+            app.Click(app.WaitForFragment<SignIdinExplanationFragment>().View.FindViewById<View>(Resource.Id.sign_idin_explanation_button));
+
+            app.WaitForFragment<SignBankSelectionFragment>();
+            app.RunUntil(() => OnboardingFlow.Rows(app.Current, Resource.Id.sign_bank_selection_cell_name).Count == 2, "the banks");
+            var bank = OnboardingFlow.Rows(app.Current, Resource.Id.sign_bank_selection_cell_name).Single(t => t.Text == "Tweede Bank");
+            app.Click((View)bank.Parent);
+            Assert.Equal("BANK2", (string)onboarding["selectedBank"]["code"]);
+
+            app.Click(app.WaitForFragment<SignBankLoginPossibilityFragment>().View.FindViewById<View>(Resource.Id.sign_bank_login_yes_button));
+            var finish = app.WaitForFragment<SignFinishFragment>().View;
+            Assert.Equal("Tweede Bank", finish.FindViewById<Android.Widget.TextView>(Resource.Id.sign_finish_bank).Text);
+            DeviceLog.Clear();
+            app.Click(finish.FindViewById<View>(Resource.Id.sign_finish_button));
+            app.RunUntil(() => DeviceLog.Entries.Any(e => e.StartsWith("Browser: open https://example.org/sign/ACC-1001?method=IDIN")), "the signing page");
+            Assert.Equal("IDIN", (string)onboarding["signMethod"]);
+            Assert.True((bool)onboarding["doneSteps"]["SIGN"]);
+        }
+    }
+}

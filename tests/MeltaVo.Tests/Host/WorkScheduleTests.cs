@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Views;
+using MeltaVo.Core.Code.Schedule.Common;
+using MeltaVo.Core.Code.Schedule.ExtraShiftDetail;
+using MeltaVo.Core.Code.Schedule.ScheduleDetail;
+using MeltaVo.Core.Code.Schedule.ScheduleTabs;
+using MeltaVo.Droid.Code.Schedule.ExtraShiftDetail;
+using MeltaVo.Droid.Code.Schedule.ScheduleDetail;
+using MeltaVo.Droid.Code.Schedule.ScheduleExport;
+using MeltaVo.Droid.Code.Schedule.ScheduleTabBar;
+using MeltaVo.Droid.Code.Schedule.ScheduleTabs.ExtraShifts;
+using MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview;
+using MeltaVo.Tests.Support;
+using MileFen.Droid.Source.Atoms.TextFields;
+using MileFen.Droid.Source.Molecules.BottomSheets;
+using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
+using MileFen.Droid.Source.Molecules.DropDowns;
+using MileFen.Droid.Source.Molecules.ExpansionPanels;
+using MileFen.Droid.Source.Molecules.Headers;
+using MileFen.Droid.Source.Molecules.ListViews;
+using Plugin.Calendars;
+using Plugin.Calendars.Abstractions;
+using Xunit;
+using static MobileApi.Json;
+using ListView = MileFen.Droid.Source.Molecules.ListViews.ListView;
+using R = MeltaVo.Droid.Resource;
+
+namespace MeltaVo.Tests.Host
+{
+    [Collection(AppCollection.Name)]
+    public class WorkScheduleTests
+    {
+        // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
+        // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
+        // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
+        // disabled while nothing is checked).
+        [Fact]
+        public void ViewScheduleAcceptDeclineAndConfirm()
+        {
+            using var app = HostApp.Start();
+            var shifts = (JsonArray)app.Store.FindUser("jan.jansen")["shifts"];
+            var second = shifts[0].DeepClone().AsObject();
+            second["id"] = 1004;
+            second["callUpId"] = 9002;
+            shifts.Add(second);
+            app.LogIn("jan.jansen", "Welkom123!");
+            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            var fragment = app.WaitForFragment<ScheduleOverviewFragment>();
+            var list = fragment.View.FindViewById<ListView>(R.Id.scheduleOverviewListView);
+            app.RunUntil(() => WorkFlows.Rows<Shift>(list).Count() >= 3, "the shifts");
+            Assert.Subset(WorkFlows.Rows<Shift>(list).Select(r => r.Item.Id).ToHashSet(), new HashSet<long> { 1001, 1002, 1004 });
+
+            app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1001).FindViewById<View>(R.Id.itemShiftViewPrimaryDefaultButton));
+            WorkFlows.ConfirmDialog(app);
+            app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1004).FindViewById<View>(R.Id.itemShiftViewSecondaryDefaultButton));
+            WorkFlows.ConfirmDialog(app);
+            app.RunUntil(() => (string)Shift(shifts, 1001)["shiftTitleStatus"] == "ACCEPTED" && Bool(Shift(shifts, 1004)["rejected"]), "accept and decline");
+
+            var confirm = fragment.View.FindViewById<SingleTextButtonBottomSheet>(R.Id.scheduleOverviewBottomSheet).FirstTextButton;
+            var toggle = WorkFlows.Row<Shift>(list, s => s.Id == 1002).FindViewById<View>(R.Id.itemShiftViewSelectedToggleButton);
+            app.RunUntil(() => !confirm.IsDisabled, "the confirm button");
+            app.Click(toggle);
+            Assert.True(confirm.IsDisabled);
+            app.Click(toggle);
+            Assert.False(confirm.IsDisabled);
+            app.Click((View)confirm);
+            WorkFlows.ConfirmDialog(app);
+            app.RunUntil(() => Bool(Shift(shifts, 1002)["confirmed"]), "the confirmation");
+        }
+
+        // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
+        // shifts are listed; one on a day already planned is refused (the detail stays open, nothing changes),
+        // the other accepted after the dialog becomes a planned shift.
+        [Fact]
+        public void ExtraShiftsListDetailAndAccept()
+        {
+            using var app = HostApp.Start();
+            var jan = app.Store.FindUser("jan.jansen");
+            var extra = (JsonArray)jan["extraShifts"];
+            var onPlannedDay = extra[0].DeepClone().AsObject();
+            onPlannedDay["id"] = 3002;
+            onPlannedDay["startTime"] = Stamp(DateTime.Today.AddDays(1).AddHours(18));
+            onPlannedDay["endTime"] = Stamp(DateTime.Today.AddDays(1).AddHours(22));
+            extra.Add(onPlannedDay);
+            app.LogIn("jan.jansen", "Welkom123!");
+            WorkFlows.OpenFlyoutItem(app, "basic_megaphone");
+            var fragment = app.WaitForFragment<ScheduleExtraShiftsFragment>();
+            var list = fragment.View.FindViewById<ListView>(R.Id.scheduleExtraShiftsListView);
+            app.RunUntil(() => WorkFlows.Rows<ExtraShift>(list).Count() == 2, "the extra shifts");
+
+            var detail = Accept(app, list, 3002);
+            Assert.Same(detail, app.Current);
+            Assert.False((bool)onPlannedDay["accepted"]);
+            app.Back();
+
+            Accept(app, list, 3001);
+            app.RunUntil(() => (bool)extra[0]["accepted"], "the accepted extra shift");
+            Assert.Contains(((JsonArray)jan["shifts"]).OfType<JsonObject>(), s => (string)s["company"] == "Evenementenhal Utrecht");
+        }
+
+        // Job: shift detail and history (issue 13). A tap on a shift in the schedule opens its detail
+        // (shifts/detail); the history panel, opened, lists the shift's history entries.
+        [Fact]
+        public void ShiftDetailWithHistory()
+        {
+            using var app = HostApp.Start();
+            app.LogIn("jan.jansen", "Welkom123!");
+            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            var list = app.WaitForFragment<ScheduleOverviewFragment>().View.FindViewById<ListView>(R.Id.scheduleOverviewListView);
+            app.RunUntil(() => WorkFlows.Rows<Shift>(list).Any(r => r.Item.Id == 1002), "the shifts");
+
+            app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1002));
+            var detail = app.WaitFor<ScheduleDetailActivity>();
+            var viewModel = (ScheduleDetailViewModel)detail.ViewModel;
+            app.RunUntil(() => viewModel.ShiftDetail != null, "the shift detail");
+            Assert.Equal("Distributiecentrum Amsterdam", viewModel.ShiftDetail.Company);
+            var history = detail.FindViewById<ExpansionPanel>(R.Id.expansionPanelShiftHistory);
+            app.Click(Enumerable.Range(0, history.ChildCount).Select(history.GetChildAt).First(v => v.Clickable));
+            Assert.True(history.IsExpanded);
+            var entries = HostApp.ViewsOf<BodySTextField>(detail).Where(t => WorkFlows.IsWithin(t, history)).ToList();
+            Assert.Equal(2, entries.Count);
+            Assert.Equal(viewModel.ShiftDetail.History.Select(h => h.ToString()), entries.Select(t => t.Text));
+        }
+
+        // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
+        // disabled until a start week and a number of weeks are picked; step two lists the phone's calendar and
+        // "new"; exporting into the new one writes the shifts/export events there.
+        [Fact]
+        public void ExportScheduleToNewCalendar()
+        {
+            using var app = HostApp.Start();
+            CrossCalendars.Device.Clear();
+            CrossCalendars.Device.AddDeviceCalendar("Privé", "jan@example.nl");
+            app.LogIn("jan.jansen", "Welkom123!");
+            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            var tabs = app.WaitFor<ScheduleTabBarActivity>();
+            app.WaitForFragment<ScheduleOverviewFragment>();
+            app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
+
+            app.WaitFor<ScheduleExportModalActivity>();
+            var stepOne = app.WaitForFragment<ScheduleExportStepOneModalFragment>().View;
+            var next = stepOne.FindViewById<BaseDefaultButton>(R.Id.buttonNext);
+            Assert.True(next.IsDisabled);
+            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownStartWeek), 0);
+            Assert.True(next.IsDisabled);
+            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownNumberOfWeeks), 1);
+            Assert.False(next.IsDisabled);
+            app.Click(next);
+
+            var stepTwo = app.WaitForFragment<ScheduleExportStepTwoModalFragment>().View;
+            var calendars = stepTwo.FindViewById<ListView>(R.Id.listViewExportCalendars);
+            app.RunUntil(() => WorkFlows.Rows<ExportCalendar>(calendars).Count() == 2, "the phone's calendars");
+            app.Click(WorkFlows.Row<ExportCalendar>(calendars, c => c.IsNew));
+            app.Click(stepTwo.FindViewById<View>(R.Id.buttonExport));
+            WorkFlows.ConfirmDialog(app);
+
+            var created = app.Await(CrossCalendars.Device.GetCalendarsAsync()).Single(c => c.Name != "Privé");
+            IList<CalendarEvent> events = null;
+            app.RunUntil(() => (events = app.Await(CrossCalendars.Device.GetEventsAsync(created, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(14)))).Count >= 2, "the exported events");
+            Assert.Contains(events, e => e.Name == "Inpakker - Bakkerij Utrecht" && e.Start == DateTime.Today.AddDays(1).AddHours(8));
+            Assert.Contains(events, e => e.Name == "Orderpicker - Distributiecentrum Amsterdam");
+        }
+
+        /// <summary>Opens the drop-down and taps its item at the index.</summary>
+        private static void Pick(HostApp app, DropDown dropDown, int index)
+        {
+            app.Click(dropDown.GetChildAt(0));
+            app.Click(((ViewGroup)dropDown.GetChildAt(1)).GetChildAt(index));
+        }
+
+        private static ExtraShiftDetailActivity Accept(HostApp app, ListView list, int shiftId)
+        {
+            app.Click(WorkFlows.Row<ExtraShift>(list, s => s.ShiftId == shiftId));
+            var detail = app.WaitFor<ExtraShiftDetailActivity>();
+            app.Click(detail.FindViewById<View>(R.Id.buttonAccept));
+            WorkFlows.ConfirmDialog(app);
+            app.Await(((ExtraShiftDetailViewModel)detail.ViewModel).AcceptExtraShiftNotifyTask.Task);
+            return detail;
+        }
+
+        private static JsonObject Shift(JsonArray shifts, long id) => shifts.OfType<JsonObject>().Single(s => Long(s["id"]) == id);
+    }
+}
