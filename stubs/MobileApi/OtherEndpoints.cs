@@ -157,7 +157,10 @@ namespace MobileApi
                 var id = c.I("replyFlowId");
                 if (id == 0 && !string.IsNullOrEmpty(shortcut)) id = Int(Obj(c.Store.Root, "supportShortcuts")[shortcut], 1);
                 if (id == 0) id = 1;
-                var question = Find(flows, "flowId", id.ToString()) ?? Find(flows, "flowId", "1");
+                // A finished action (replyType POSITIVE, NEGATIVE, ...) gets the flow's entry for that result.
+                var replyType = c.S("replyType") ?? "NORMAL";
+                var question = flows.OfType<JsonObject>().FirstOrDefault(f => Int(f["flowId"]) == id && (Str(f["replyType"]) ?? "NORMAL") == replyType)
+                    ?? (replyType == "NORMAL" ? Find(flows, "flowId", id.ToString()) : null) ?? Find(flows, "flowId", "1");
                 return new JsonObject { ["questions"] = new JsonArray(Copy(question)) };
             }, open: true);
 

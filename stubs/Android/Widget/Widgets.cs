@@ -518,10 +518,26 @@ namespace Android.Widget
         public override int Count => Items.Count;
         public override Java.Lang.Object GetItem(int position) => Items[position] as Java.Lang.Object ?? new Java.Lang.JavaObjectWrapper(Items[position]);
         public override long GetItemId(int position) => position;
-        public override View GetView(int position, View convertView, ViewGroup parent) => convertView as TextView ?? new TextView(Context) { Text = Items[position]?.ToString() };
+        public override View GetView(int position, View convertView, ViewGroup parent) => CreateView(position, convertView, parent, _resource);
+        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => CreateView(position, convertView, parent, _dropDownResource != 0 ? _dropDownResource : _resource);
+        // the item's row from the given layout (its text view shows the item), a plain text view where the layout can't be had
+        View CreateView(int position, View convertView, ViewGroup parent, int resource)
+        {
+            var view = convertView;
+            if (view == null && resource != 0)
+            {
+                try { view = LayoutInflater.From(Context).Inflate(resource, parent, false); }
+                catch (Exception e) { Android.Util.Log.Warn("ArrayAdapter", e.Message); }
+            }
+            var text = (TextViewResourceId != 0 ? view?.FindViewById<TextView>(TextViewResourceId) : view as TextView) ?? view as TextView;
+            if (view == null) view = text = new TextView(Context);
+            if (text != null) text.Text = Items[position]?.ToString();
+            return view;
+        }
+        int _dropDownResource;
         public void Add(Java.Lang.Object obj) { Items.Add(obj); NotifyDataSetChanged(); }
         public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
-        public void SetDropDownViewResource(int resource) { }
+        public void SetDropDownViewResource(int resource) => _dropDownResource = resource;
         public virtual Filter Filter => null;
     }
 
@@ -697,7 +713,13 @@ namespace Android.Widget
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public void SetSelection(int position) { if (position != SelectedItemPosition) FireSelected(position); }
+        public void SetSelection(int position)
+        {
+            if (position == SelectedItemPosition) return;
+            // as on a device, the listener hears of the new selection on the next layout pass, not during the call
+            SelectedItemPosition = position;
+            AndroidHost.Post(() => { if (SelectedItemPosition == position) FireSelected(position); });
+        }
         public void SetSelection(int position, bool animate) => SetSelection(position);
         internal override void Populate()
         {

@@ -1,10 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Android.Views;
+using Android.Widget;
+using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Model.Support;
+using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.ViewModels.Support;
 using MeltaVo.Droid.Code.Main;
+using MeltaVo.Droid.Source.Layouts;
+using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Views.Support;
 using MeltaVo.Tests.Support;
 using MileFen.Core.Models.Molecules.FlyoutMenus;
@@ -36,6 +42,118 @@ namespace MeltaVo.Tests.Host
             app.Click(Options(support).Single(b => b.Text == "mijn loon"));
             app.RunUntil(() => viewModel.ConversationItems.OfType<SupportMessage>().Any(m => m.MessageText == "Je loon wordt elke vrijdag uitbetaald."), "the answer");
             WaitForOptions(app, support, "dank je", "neem contact op");
+        }
+
+        // Help chat, forms: "meld een fout" shows the bug report form, "neem contact op" the contact options (pool, online,
+        // Go) with their forms, "geef feedback" the feedback form; what the user sends reaches the backend and the chat
+        // thanks them and offers the next replies.
+        [Fact]
+        public void SupportChatSendsBugReportContactFormAndFeedback()
+        {
+            using var app = HostApp.Start();
+            app.LogIn("sanne.student", "Student123!");
+            var main = app.WaitFor<MainActivity>();
+            var item = ((MainViewModel)main.ViewModel).FlyoutMenuItems.OfType<NavigationItem>().Single(i => i.LeftImageResource == "basic_help");
+            app.Await(item.ClickCommand.ExecuteAsync());
+            var support = app.WaitFor<SupportView>();
+            var viewModel = (SupportViewModel)support.ViewModel;
+            WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
+
+            // Bug report: one form; it is sent to the contact form endpoint as app support.
+            app.Click(Options(support).Single(b => b.Text == "meld een fout"));
+            var action = WaitForForm(app, viewModel);
+            Assert.Equal(SupportActionType.BugAction, action.ActionType);
+            var bubble = OpenForm(app, FormButtons(support).Last());
+            bubble.FindViewById<AppCompatEditText>(Id.descriptionEditText).Text = "De app sluit af bij het openen van mijn rooster.";
+            app.Settle();
+            var send = bubble.FindViewById<AppCompatButton>(Id.button);
+            Assert.True(send.Enabled);
+            app.Click(send);
+            app.RunUntil(() => Sent(app, "contactForms").Count == 1, "the bug report at the backend");
+            var report = Sent(app, "contactForms")[0];
+            Assert.Equal("De app sluit af bij het openen van mijn rooster.", (string)report["description"]);
+            Assert.Equal("APP_SUPPORT", (string)report["contactType"]);
+            Assert.Equal("sanne.student", (string)report["user"]);
+            WaitForMessage(app, viewModel, "Bedankt voor je melding, we zoeken het uit.");
+            Assert.True(action.Completed);
+            WaitForOptions(app, support, "dank je", "nog een vraag");
+
+            // Contact: the options of the contact info (pool, online support, Go support), each with call and form;
+            // the pool's form is sent with the pool's name.
+            app.Click(Options(support).Single(b => b.Text == "nog een vraag"));
+            WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
+            app.Click(Options(support).Single(b => b.Text == "neem contact op"));
+            action = WaitForForm(app, viewModel);
+            Assert.Equal(SupportActionType.ContactAction, action.ActionType);
+            Assert.Equal(new[] { SupportContactType.Pool, SupportContactType.OnlineSupport, SupportContactType.GoSupport },
+                ((ContactAction)action).ContactItems.Select(i => i.ContactType));
+            var formButtons = FormButtons(support).TakeLast(3).ToList();
+            bubble = OpenForm(app, formButtons[0]);
+            Assert.Equal("Flexpool Midden", bubble.FindViewById<TextView>(Id.titleTextView).Text);
+            Assert.NotNull(bubble.FindViewById<AppCompatButton>(Id.callButton));
+            bubble.FindViewById<AppCompatEditText>(Id.descriptionEditText).Text = "Kan ik volgende week minder uren werken?";
+            app.Settle();
+            app.Click(bubble.FindViewById<AppCompatButton>(Id.button));
+            app.RunUntil(() => Sent(app, "contactForms").Count == 2, "the contact form at the backend");
+            var form = Sent(app, "contactForms")[1];
+            Assert.Equal("Kan ik volgende week minder uren werken?", (string)form["description"]);
+            Assert.Equal("POOL", (string)form["contactType"]);
+            Assert.Equal("Flexpool Midden", (string)form["jobName"]);
+            WaitForMessage(app, viewModel, "Bedankt, we nemen snel contact met je op.");
+            Assert.True(action.Completed);
+            WaitForOptions(app, support, "dank je", "nog een vraag");
+
+            // Feedback: subject, short and long description; the send button waits for all three.
+            app.Click(Options(support).Single(b => b.Text == "nog een vraag"));
+            WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
+            app.Click(Options(support).Single(b => b.Text == "geef feedback"));
+            action = WaitForForm(app, viewModel);
+            Assert.Equal(SupportActionType.FeedbackAction, action.ActionType);
+            var feedback = (FeedbackInfo)((ContactAction)action).ContactItems.Single();
+            bubble = OpenForm(app, FormButtons(support).Last());
+            send = bubble.FindViewById<AppCompatButton>(Id.button);
+            bubble.FindViewById<AppCompatEditText>(Id.shortDescriptionEditText).Text = "Donkere modus";
+            bubble.FindViewById<AppCompatEditText>(Id.longDescriptionEditText).Text = "Graag een donkere modus voor 's avonds.";
+            app.Settle();
+            Assert.False(send.Enabled);
+            var spinner = bubble.FindViewById<AppCompatSpinner>(Id.subjectSpinner);
+            spinner.SetSelection(feedback.Subjects.Count - 1);
+            app.Settle();
+            Assert.True(send.Enabled);
+            app.Click(send);
+            app.RunUntil(() => Sent(app, "feedback").Count == 1, "the feedback at the backend");
+            var sentFeedback = Sent(app, "feedback")[0];
+            Assert.Equal("Donkere modus", (string)sentFeedback["shortDescription"]);
+            Assert.Equal("Graag een donkere modus voor 's avonds.", (string)sentFeedback["longDescription"]);
+            Assert.Equal("OTHER", (string)sentFeedback["suggestionType"]);
+            WaitForMessage(app, viewModel, "Bedankt voor je feedback!");
+            Assert.True(action.Completed);
+        }
+
+        // Opens a contact option's form with its form button, as the user taps it; returns the option's bubble.
+        private static ViewGroup OpenForm(HostApp app, View formButton)
+        {
+            app.Click(formButton);
+            var bubble = (ViewGroup)formButton.Parent;
+            Assert.Equal(LinearDropdownState.Expanded, bubble.FindViewById<LinearDropdownLayout>(Id.content).State);
+            return bubble;
+        }
+
+        private static List<View> FormButtons(SupportView support)
+            => HostApp.ViewsOf<View>(support).Where(v => v.Id == Id.formButton).ToList();
+
+        private static List<JsonNode> Sent(HostApp app, string list)
+            => (app.Store.Root[list] as JsonArray)?.ToList() ?? new List<JsonNode>();
+
+        private static SupportAction WaitForForm(HostApp app, SupportViewModel viewModel)
+        {
+            app.RunUntil(() => viewModel.ConversationItems.LastOrDefault() is SupportAction action && !action.IsDummy && action.State == SupportState.Normal, "the form");
+            return (SupportAction)viewModel.ConversationItems.Last();
+        }
+
+        private static void WaitForMessage(HostApp app, SupportViewModel viewModel, string text)
+        {
+            app.RunUntil(() => viewModel.ConversationItems.OfType<SupportMessage>().Any(m => m.MessageText == text), text);
         }
 
         private static void WaitForOptions(HostApp app, SupportView support, params string[] texts)

@@ -47,10 +47,10 @@ namespace MeltaVo.Core.Model.Support
             {
                 switch (ActionType)
                 {
-                    case SupportActionType.Applicant:
-                    case SupportActionType.Invoice:
+                    case SupportActionType.BugAction:
+                    case SupportActionType.FeedbackAction:
 	                    return Text.Format(MeltaVo.Core.Messages.Messages.support_action_team_name);
-                    case SupportActionType.Contact:
+                    case SupportActionType.ContactAction:
                         // An error takes precedence over completion.
                         if (_error)
                         {
@@ -97,12 +97,12 @@ namespace MeltaVo.Core.Model.Support
                 var completedTextKey = string.Empty;
                 switch (ActionType)
                 {
-                    case SupportActionType.Contact:
-                    case SupportActionType.Applicant:
-                    case SupportActionType.Invoice:
+                    case SupportActionType.ContactAction:
+                    case SupportActionType.BugAction:
+                    case SupportActionType.FeedbackAction:
                         // The key is built from the action type and the reply status, and its dots
-                        // are replaced with underscores. For example, Contact with Positive gives
-                        // support_action_completed_Contact_Positive.
+                        // are replaced with underscores. For example, ContactAction with Positive gives
+                        // support_action_completed_ContactAction_Positive.
                         completedTextKey = string.Format(finishedTextKeyTemplate, ActionType.ToString(), _completionStatus.ToString()).Replace(".", "_");
                         return Text.Get(completedTextKey);
                 }
@@ -136,7 +136,7 @@ namespace MeltaVo.Core.Model.Support
         {
             // Contact completions other than Negative need the chosen contact item, because Title
             // reads its Title.
-            if (ActionType == SupportActionType.Contact && status != SupportReplyType.Negative && supportInfo == null)
+            if (ActionType == SupportActionType.ContactAction && status != SupportReplyType.Negative && supportInfo == null)
             {
                 throw new ArgumentNullException($"Completing a contact action with a status other than negative requires a support Info object and an action type. One of these was null/none.\nSupport info: {supportInfo}");
             }

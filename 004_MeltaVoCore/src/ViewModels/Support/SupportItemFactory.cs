@@ -161,14 +161,14 @@ namespace MeltaVo.Core.ViewModels.Support
             {
                 case SupportActionType.FeedbackAction:
                 case SupportActionType.BugAction:
-                case SupportActionType.CommentsAction:
+                case SupportActionType.ContactAction:
                     action = CreateContactAction(userReply);
                     break;
 
-                case SupportActionType.NavigationAction:
-                case SupportActionType.OutboundNavigationAction:
-                case SupportActionType.ScopedNavigationAction:
-                case SupportActionType.ViewAttachment:
+                case SupportActionType.RateAction:
+                case SupportActionType.UpdateAction:
+                case SupportActionType.WebAction:
+                case SupportActionType.FileAction:
                     action = new NavigationAction()
                     {
                         ActionType = userReply.ActionType,
@@ -187,7 +187,7 @@ namespace MeltaVo.Core.ViewModels.Support
 
         /// <summary>
         /// Every contact action gets exactly one cancel button. Only bug and feedback actions get
-        /// contact items; comments actions leave ContactItems unset.
+        /// contact items; contact actions get theirs when the contact info arrives.
         /// </summary>
         private ContactAction CreateContactAction(SupportBaseReply userReply)
         {
@@ -236,17 +236,17 @@ namespace MeltaVo.Core.ViewModels.Support
         {
             switch (type)
             {
-                case SupportActionType.NavigationAction:
-                case SupportActionType.OutboundNavigationAction:
-                case SupportActionType.ScopedNavigationAction:
-                case SupportActionType.ViewAttachment:
+                case SupportActionType.RateAction:
+                case SupportActionType.UpdateAction:
+                case SupportActionType.WebAction:
+                case SupportActionType.FileAction:
                     return new NavigationAction()
                     {
                         ActionType = type,
                         MessageId = messageId,
                         IsDummy = true
                     };
-                case SupportActionType.CommentsAction:
+                case SupportActionType.ContactAction:
                 case SupportActionType.BugAction:
                 case SupportActionType.FeedbackAction:
                     return new ContactAction()

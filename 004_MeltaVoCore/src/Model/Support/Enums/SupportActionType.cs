@@ -14,14 +14,6 @@ namespace MeltaVo.Core.Model.Support.Enums
         [Display(Description = "UPDATE_ACTION")] UpdateAction,
         [Display(Description = "WEB_ACTION")] WebAction,
         [Display(Description = "FILE_ACTION")] FileAction,
-        [Display(Description = "UNKNOWN")] Unknown,
-        Contact,
-        Applicant,
-        Invoice,
-        CommentsAction,
-        NavigationAction,
-        OutboundNavigationAction,
-        ScopedNavigationAction,
-        ViewAttachment
+        [Display(Description = "UNKNOWN")] Unknown
     }
 }
