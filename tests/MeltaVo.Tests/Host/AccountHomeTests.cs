@@ -17,6 +17,7 @@ using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
 using MileFen.Droid.Source.Molecules.ImageActionModalContents;
 using MileFen.Droid.Source.Molecules.Selectors;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
@@ -175,13 +176,5 @@ namespace MeltaVo.Tests.Host
 
         private static IEnumerable<ExhaustedCard> Cards(HomeFragment home) => Descendants(home.View).OfType<ExhaustedCard>();
 
-        private static IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
-        }
     }
 }

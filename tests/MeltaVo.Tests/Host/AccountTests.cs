@@ -81,17 +81,17 @@ namespace MeltaVo.Tests.Host
             var form = app.WaitFor<CreateAccountFormActivity>();
             var viewModel = (CreateAccountFormViewModel)form.ViewModel;
             app.RunUntil(() => viewModel.PasswordCriteria.Count == 3, "the password requirements");
-            Type(app, form.FindViewById<BaseInputField>(Id.emailAddressInputField), "nieuw@example.nl");
-            Type(app, form.FindViewById<BaseInputField>(Id.passwordInputField), "nieuw123");
-            Type(app, form.FindViewById<BaseInputField>(Id.repeatPasswordInputField), "nieuw123");
+            app.Type(form.FindViewById<BaseInputField>(Id.emailAddressInputField), "nieuw@example.nl");
+            app.Type(form.FindViewById<BaseInputField>(Id.passwordInputField), "nieuw123");
+            app.Type(form.FindViewById<BaseInputField>(Id.repeatPasswordInputField), "nieuw123");
             app.Click(form.FindViewById<CheckBox>(Id.termsOfUseCheckBox));
             Assert.True(viewModel.TermsOfUseAccepted);
             app.Click(form.FindViewById<View>(Id.createButton));
             Assert.Same(form, app.Current);
             Assert.Null(app.Store.FindUser("nieuw@example.nl"));
 
-            Type(app, form.FindViewById<BaseInputField>(Id.passwordInputField), "Nieuw12345");
-            Type(app, form.FindViewById<BaseInputField>(Id.repeatPasswordInputField), "Nieuw12345");
+            app.Type(form.FindViewById<BaseInputField>(Id.passwordInputField), "Nieuw12345");
+            app.Type(form.FindViewById<BaseInputField>(Id.repeatPasswordInputField), "Nieuw12345");
             app.Click(form.FindViewById<View>(Id.createButton));
             var activation = app.WaitFor<ActivatedAccountActivity>();
             var created = app.Store.FindUser("nieuw@example.nl");
@@ -127,12 +127,12 @@ namespace MeltaVo.Tests.Host
             app.Click(app.WaitFor<LoginActivity>().FindViewById<View>(Id.buttonForgotLogin));
             var start = app.WaitFor<RequestLoginInformationStartActivity>();
             var email = start.FindViewById<BaseInputField>(Id.it_request_email_address);
-            Type(app, email, "onbekend@example.nl");
+            app.Type(email, "onbekend@example.nl");
             app.Click(start.FindViewById<View>(Id.bt_request_username));
             Assert.Equal(InputFieldContentState.Invalid, email.ContentState);
             Assert.Same(start, app.Current);
 
-            Type(app, email, "jan.jansen@example.nl");
+            app.Type(email, "jan.jansen@example.nl");
             app.Click(start.FindViewById<View>(Id.bt_request_username));
             var confirmation = app.WaitFor<RequestLoginInformationConfirmationActivity>();
             app.Click(confirmation.FindViewById<View>(Id.proceedButton));
@@ -140,7 +140,7 @@ namespace MeltaVo.Tests.Host
 
             app.Click(login.FindViewById<View>(Id.buttonForgotLogin));
             start = app.WaitFor<RequestLoginInformationStartActivity>();
-            Type(app, start.FindViewById<BaseInputField>(Id.it_username_request), "jan.jansen");
+            app.Type(start.FindViewById<BaseInputField>(Id.it_username_request), "jan.jansen");
             app.Click(start.FindViewById<View>(Id.bt_request_email_address));
             app.WaitFor<RequestLoginInformationConfirmationActivity>();
             Assert.True((bool)app.Store.FindUser("jan.jansen")["passwordResetRequested"]);
@@ -160,11 +160,11 @@ namespace MeltaVo.Tests.Host
                 app.TypePincode(wrong);
             var check = app.WaitFor<PasswordVerificationActivity>();
             Assert.Equal("jan.jansen", check.FindViewById<BaseInputField>(Id.etEmail).Text);
-            Type(app, check.FindViewById<BaseInputField>(Id.etPassword), "Fout123!");
+            app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Fout123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             Assert.Same(check, app.Current);
 
-            Type(app, check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
+            app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             app.WaitFor<PincodeSetupActivity>();
             app.TypePincode("2468");
@@ -174,7 +174,7 @@ namespace MeltaVo.Tests.Host
             app.Restart(ElapseFiveMinutes);
             app.Click(app.WaitFor<UnlockActivity>().FindViewById<View>(Id.setNewPin_Button));
             check = app.WaitFor<PasswordVerificationActivity>();
-            Type(app, check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
+            app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             app.WaitFor<PincodeSetupActivity>();
         }
@@ -190,7 +190,7 @@ namespace MeltaVo.Tests.Host
             app.Store.Sessions.Clear();
             app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).ToList()[2]);
             var check = app.WaitFor<PasswordVerificationActivity>();
-            Type(app, check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
+            app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             main = app.WaitFor<MainActivity>();
             Assert.Equal("jan.jansen", Assert.Single(app.Store.Sessions.Values));
@@ -235,10 +235,5 @@ namespace MeltaVo.Tests.Host
         private static void ElapseFiveMinutes()
             => Microsoft.Maui.Storage.Preferences.Set("LastVerifiedTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 301, "SOLNERIAAppSettings");
 
-        private static void Type(HostApp app, BaseInputField field, string text)
-        {
-            field.EditText.Text = text;
-            app.Settle();
-        }
     }
 }

@@ -10,6 +10,7 @@ using MeltaVo.Droid.Code.GoSignup.TabBar;
 using MeltaVo.Droid.Code.Home;
 using MeltaVo.Droid.Code.Main;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.BottomSheets;
 using MeltaVo.Droid.Code.GoSignup.Tabs;
@@ -146,10 +147,10 @@ namespace MeltaVo.Tests.Host
             Next();
             var region = app.WaitForFragment<RegionSelectionTabFragment>();
             var postalCode = region.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackPostalCode);
-            Type(app, postalCode, "35");
+            app.Type(postalCode, "35");
             app.Click(next);
             Assert.Equal(InputFieldContentState.HintMessageNegative, postalCode.ContentState);
-            Type(app, postalCode, "3511 ED");
+            app.Type(postalCode, "3511 ED");
             Next();
 
             var jobTypes = app.WaitForFragment<JobTypesSelectionTabFragment>();
@@ -172,21 +173,21 @@ namespace MeltaVo.Tests.Host
             Next();
 
             var contact = app.WaitForFragment<ContactInfoTabFragment>();
-            Type(app, contact.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_phone_number), "0612345678");
+            app.Type(contact.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_phone_number), "0612345678");
             Next();
 
             var personal = app.WaitForFragment<PersonalInfoTabFragment>();
-            Type(app, personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackFirstName), "Jan");
-            Type(app, personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackInitials), "J.");
-            Type(app, personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackSurname), "Jansen");
+            app.Type(personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackFirstName), "Jan");
+            app.Type(personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackInitials), "J.");
+            app.Type(personal.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackSurname), "Jansen");
             personal.View.FindViewById<DatePicker>(R.Id.datePickerDateOfBirth).SelectedDate = new DateTime(2004, 5, 4);
             Next();
 
             var address = app.WaitForFragment<AddressInfoTabFragment>();
-            Type(app, address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_postal_code), "3511 ED");
-            Type(app, address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_house_number), "1");
-            Type(app, address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_street), "Stationsplein");
-            Type(app, address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_city), "Utrecht");
+            app.Type(address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_postal_code), "3511 ED");
+            app.Type(address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_house_number), "1");
+            app.Type(address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_street), "Stationsplein");
+            app.Type(address.View.FindViewById<InputFieldWithFeedback>(R.Id.input_field_with_feedback_city), "Utrecht");
             Next();
 
             var privacy = app.WaitForFragment<PrivacyStatementTabFragment>();
@@ -216,7 +217,7 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => Selectors(searching.View).Count() == 2, "the options");
             app.Click(Selectors(searching.View).ElementAt(0));
             Next();
-            Type(app, app.WaitForFragment<RegionSelectionTabFragment>().View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackPostalCode), "9999 AA");
+            app.Type(app.WaitForFragment<RegionSelectionTabFragment>().View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackPostalCode), "9999 AA");
             Next();
             var jobTypes = app.WaitForFragment<JobTypesSelectionTabFragment>();
             app.RunUntil(() => Selectors(jobTypes.View).Count() == 3, "the job types");
@@ -226,9 +227,9 @@ namespace MeltaVo.Tests.Host
             var mailing = app.WaitForFragment<MailingListTabFragment>();
             app.Click(mailing.View.FindViewById<View>(R.Id.mailingListAllowSelector));
             var email = mailing.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackEmail);
-            Type(app, email, "jan.jansen@");
+            app.Type(email, "jan.jansen@");
             Assert.True(next.IsDisabled);
-            Type(app, email, "jan.jansen@example.nl");
+            app.Type(email, "jan.jansen@example.nl");
             Next();
             var result = app.WaitFor<MailingListResultActivity>();
             var entry = Assert.Single(app.Store.Root["goMailList"].AsArray());
@@ -258,10 +259,5 @@ namespace MeltaVo.Tests.Host
         private static System.Collections.Generic.IEnumerable<BaseImageToggleButtonSelector> Selectors(View root)
             => Descendants(root).OfType<BaseImageToggleButtonSelector>();
 
-        private static void Type(HostApp app, BaseInputField field, string text)
-        {
-            field.EditText.Text = text;
-            app.Settle();
-        }
     }
 }

@@ -5,6 +5,7 @@ using AndroidX.RecyclerView.Widget;
 using MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview;
 using MeltaVo.Droid.Code.MyAgreements.MyAgreementsPreview;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using Microsoft.Maui;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Headers;
@@ -54,13 +55,5 @@ namespace MeltaVo.Tests.Host
         private static System.Collections.Generic.List<View> Rows(ViewGroup root) =>
             Descendants(root).OfType<RecyclerView>().SelectMany(l => l.ViewHolders.Select(h => h.ItemView)).ToList();
 
-        private static System.Collections.Generic.IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
-        }
     }
 }

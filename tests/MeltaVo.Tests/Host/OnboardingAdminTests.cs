@@ -51,10 +51,10 @@ namespace MeltaVo.Tests.Host
                 var firstName = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoFirstName);
                 app.RunUntil(() => firstName.Text == "Jan", "the profile");
                 var bsn = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoBSN);
-                OnboardingFlow.Type(app, bsn, "123456789");
+                app.Type(bsn, "123456789");
                 app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
                 Assert.Equal(InputFieldContentState.Error, bsn.ContentState);
-                OnboardingFlow.Type(app, bsn, "111222333");
+                app.Type(bsn, "111222333");
                 app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
 
                 var contact = app.WaitForFragment<PersonalInformationContactFragment>().View;
@@ -67,7 +67,7 @@ namespace MeltaVo.Tests.Host
                 app.Click(address.FindViewById<View>(Resource.Id.next_button));
 
                 var bank = app.WaitForFragment<PersonalInformationBankFragment>().View;
-                OnboardingFlow.Type(app, bank.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_bank_value), "NL91ABNA0417164300");
+                app.Type(bank.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_bank_value), "NL91ABNA0417164300");
                 app.Click(bank.FindViewById<View>(Resource.Id.personal_information_bank_next_button));
 
                 var sroi = app.WaitForFragment<PersonalInformationSROIFragment>().View;

@@ -18,6 +18,7 @@ using MeltaVo.Droid.Code.Onboarding.Preboarding;
 using MeltaVo.Droid.Code.Onboarding.Preboarding.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using Microsoft.Maui;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.InputFields;
@@ -201,12 +202,6 @@ namespace MeltaVo.Tests.Host
             app.WaitForFragment<HomeFragment>();
         }
 
-        /// <summary>Types into an input field as the user does (any of the design system's fields).</summary>
-        public static void Type(HostApp app, BaseInputField field, string text)
-        {
-            field.EditText.Text = text;
-            app.Settle();
-        }
 
         /// <summary>The text views with that id in the activity's window (the rows of a list), in order.</summary>
         public static List<TextView> Rows(Android.App.Activity activity, int id)
@@ -218,13 +213,5 @@ namespace MeltaVo.Tests.Host
 
         private static readonly ResourceManager Messages = new ResourceManager("MeltaVo.Core.Messages.Messages", typeof(MeltaVo.Core.App).Assembly);
 
-        public static IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
-        }
     }
 }

@@ -25,6 +25,7 @@ using MeltaVo.Droid.Code.Settings.SettingsSchedule.SettingsExportSchedule;
 using MeltaVo.Droid.Code.Settings.SettingsSecurity;
 using MeltaVo.Droid.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Core.Enums;
 using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Atoms.TextFields;
@@ -59,7 +60,7 @@ namespace MeltaVo.Tests.Host
             var overview = OpenSettings(app);
             Assert.Equal(new[] { SettingsOverViewMenuItemType.Account, SettingsOverViewMenuItemType.Notifications, SettingsOverViewMenuItemType.PrivacyAndSecurity,
                     SettingsOverViewMenuItemType.Language, SettingsOverViewMenuItemType.ScheduleSettings, SettingsOverViewMenuItemType.TermsAndConditions },
-                Rows<SettingsOverViewMenuItem>(overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview)).Select(r => r.Item.MenuItemType));
+                WorkFlows.Rows<SettingsOverViewMenuItem>(overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview)).ToList().Select(r => r.Item.MenuItemType));
 
             var screen = OpenRow<SettingsNotificationsActivity>(app, SettingsOverViewMenuItemType.Notifications);
             app.Click(Switch(screen, AppSettingCategoryType.FinanceNotifications, 0));
@@ -87,11 +88,11 @@ namespace MeltaVo.Tests.Host
                 new[] { Id.settingsaccount_username, Id.settingsaccount_email, Id.settingsaccount_phone_number }.Select(id => account.FindViewById<ListItem>(id).Text));
 
             app.Click((View)account.FindViewById<MileFen.Droid.Source.Molecules.Headers.Header>(Id.header).NavigationSecondRightImageButton);
-            ConfirmDialog(app);
+            WorkFlows.ConfirmDialog(app);
             Assert.Contains(Microsoft.Maui.DeviceLog.Entries, e => e.StartsWith("Browser: open https://example.org/profile/edit?account=ACC-1001"));
 
             app.Click(account.FindViewById<View>(Id.settingsaccount_logout));
-            ConfirmDialog(app);
+            WorkFlows.ConfirmDialog(app);
             app.WaitForFragment<HomeFragment>();
             Assert.Null(app.Await(app.Resolve<IUserService>().GetRegisteredUserAsync()));
             Assert.DoesNotContain("jan.jansen", app.Store.Sessions.Values);
@@ -183,15 +184,15 @@ namespace MeltaVo.Tests.Host
 
             app.Click(app.WaitFor<SettingsScheduleActivity>().FindViewById<View>(Id.activity_settingsschedule_export));
             var export = app.WaitFor<SettingsExportScheduleActivity>();
-            var calendars = Rows<AppSettingItem>(export.FindViewById<ListView>(Id.activity_settingsexportschedule_listview)).Where(r => !(r.Item is AppSettingCategory)).ToList();
+            var calendars = WorkFlows.Rows<AppSettingItem>(export.FindViewById<ListView>(Id.activity_settingsexportschedule_listview)).ToList().Where(r => !(r.Item is AppSettingCategory)).ToList();
             Assert.Equal(3, calendars.Count);
             Assert.Equal(new[] { "Sport", "Werk" }, calendars.Take(2).Select(r => r.Item.Name));
             app.Click(Selector(calendars[1].View));
-            ConfirmDialog(app);
+            WorkFlows.ConfirmDialog(app);
             Assert.Equal(work.ExternalID, app.Await(app.Resolve<IUserSettingService>().GetAsync(UserSettings.SelectedCalendar)));
 
             app.Click(Selector(calendars[2].View));
-            ConfirmDialog(app);
+            WorkFlows.ConfirmDialog(app);
             var created = Assert.Single(app.Await(CrossCalendars.Device.GetCalendarsAsync()), c => c.Name != "Werk" && c.Name != "Sport");
             Assert.Equal(created.ExternalID, app.Await(app.Resolve<IUserSettingService>().GetAsync(UserSettings.SelectedCalendar)));
         }
@@ -207,12 +208,12 @@ namespace MeltaVo.Tests.Host
             OpenSettings(app);
             var go = OpenRow<SettingsGoActivity>(app, SettingsOverViewMenuItemType.Go);
             var student = app.Store.FindUser("sanne.student")["go"];
-            app.RunUntil(() => Rows<GoProfileLocation>(go.FindViewById<ListView>(Id.settings_go_locations_list_view_list_items)).Count == 1, "the locations");
-            Assert.Equal("Utrecht", Rows<GoProfileLocation>(go.FindViewById<ListView>(Id.settings_go_locations_list_view_list_items)).Single().View
+            app.RunUntil(() => WorkFlows.Rows<GoProfileLocation>(go.FindViewById<ListView>(Id.settings_go_locations_list_view_list_items)).ToList().Count == 1, "the locations");
+            Assert.Equal("Utrecht", WorkFlows.Rows<GoProfileLocation>(go.FindViewById<ListView>(Id.settings_go_locations_list_view_list_items)).ToList().Single().View
                 .FindViewById<BaseTextField>(Id.fragment_settingsGoLocationViewItem_city).Text);
-            var profiles = Rows<GoCategoryItem>(go.FindViewById<ListView>(Id.settings_go_other_info_list_view_list_items)).Single().View
+            var profiles = WorkFlows.Rows<GoCategoryItem>(go.FindViewById<ListView>(Id.settings_go_other_info_list_view_list_items)).ToList().Single().View
                 .FindViewById<ListView>(Id.settings_go_other_info_item_list_view_list_items);
-            Assert.Equal(new[] { "Horeca", "Evenementen" }, Rows<GoItemInfo>(profiles).Select(r => r.View.FindViewById<BaseTextField>(Id.fragment_settingsGoOtherInfoItemViewItem_description).Text));
+            Assert.Equal(new[] { "Horeca", "Evenementen" }, WorkFlows.Rows<GoItemInfo>(profiles).ToList().Select(r => r.View.FindViewById<BaseTextField>(Id.fragment_settingsGoOtherInfoItemViewItem_description).Text));
 
             var toggle = go.FindViewById<NavigationalListItem>(Id.settings_go_activate_toggle);
             var deactivateText = toggle.Text;
@@ -237,7 +238,7 @@ namespace MeltaVo.Tests.Host
             var one = app.WaitForFragment<SettingsGoStopOneModalFragment>();
             app.Click(one.View.FindViewById<View>(Id.settings_go_stop_modal_reusable_button_next));
             Assert.Equal(0, ((SettingsGoStopModalViewModel)stop.ViewModel).CurrentIndex);
-            var reasons = Rows<GoStopReasonItem>(one.View.FindViewById<ListView>(Id.settings_go_stop_modal_reusable_listview));
+            var reasons = WorkFlows.Rows<GoStopReasonItem>(one.View.FindViewById<ListView>(Id.settings_go_stop_modal_reusable_listview)).ToList();
             Assert.Equal(4, reasons.Count);
             app.Click(Selector(reasons[2].View));
             Assert.True(reasons[2].Item.IsSelected);
@@ -268,7 +269,7 @@ namespace MeltaVo.Tests.Host
             app.Click(HostApp.ViewsOf<BaseImageToggleButtonSelector>(language).ElementAt(0));
             Assert.DoesNotContain(HostApp.ViewsOf<BaseDialog>(language), d => d.IsShown);
             app.Click(HostApp.ViewsOf<BaseImageToggleButtonSelector>(language).ElementAt(1));
-            ConfirmDialog(app);
+            WorkFlows.ConfirmDialog(app);
             app.WaitForFragment<HomeFragment>();
             Assert.Equal("en-US", (string)app.Store.FindUser("jan.jansen")["language"]);
         }
@@ -282,9 +283,9 @@ namespace MeltaVo.Tests.Host
             app.CloseLanguageChoice();
             var overview = OpenSettings(app);
             Assert.Equal(new[] { SettingsOverViewMenuItemType.Language, SettingsOverViewMenuItemType.TermsAndConditions },
-                Rows<SettingsOverViewMenuItem>(overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview)).Select(r => r.Item.MenuItemType));
+                WorkFlows.Rows<SettingsOverViewMenuItem>(overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview)).ToList().Select(r => r.Item.MenuItemType));
             var terms = OpenRow<SettingsTermsAndConditionsActivity>(app, SettingsOverViewMenuItemType.TermsAndConditions);
-            var rows = Rows<TermsAndConditionsSettingsItem>(terms.FindViewById<ListView>(Id.list_view));
+            var rows = WorkFlows.Rows<TermsAndConditionsSettingsItem>(terms.FindViewById<ListView>(Id.list_view)).ToList();
             Assert.Equal(new[] { TermsAndConditionsType.General, TermsAndConditionsType.Employee, TermsAndConditionsType.App, TermsAndConditionsType.PrivacyStatement, TermsAndConditionsType.DigitalOnboarding },
                 rows.Select(r => r.Item.TermsAndConditionsType));
             Assert.All(rows, r => Assert.Equal(r.Item.Title, r.View.FindViewById<NavigationalListItem>(Id.listitem_settingstermsandconditions_navigationallistitem).Text));
@@ -310,42 +311,18 @@ namespace MeltaVo.Tests.Host
         {
             var overview = app.WaitForFragment<SettingsOverviewFragment>();
             var list = overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview);
-            app.Click(Rows<SettingsOverViewMenuItem>(list).Single(r => r.Item.MenuItemType == type).View);
+            app.Click(WorkFlows.Rows<SettingsOverViewMenuItem>(list).ToList().Single(r => r.Item.MenuItemType == type).View);
             return app.WaitFor<T>();
-        }
-
-        /// <summary>The rows a list shows, with their items, in order.</summary>
-        internal static List<(View View, T Item)> Rows<T>(RecyclerView list) where T : class
-            => list.ViewHolders.OfType<IMvxRecyclerViewHolder>().Where(h => h.DataContext is T)
-                .Select(h => (((RecyclerView.ViewHolder)h).ItemView, (T)h.DataContext)).ToList();
-
-        /// <summary>Taps the positive button of the dialog on top.</summary>
-        internal static void ConfirmDialog(HostApp app)
-        {
-            BaseDialog dialog = null;
-            app.RunUntil(() => (dialog = HostApp.ViewsOf<BaseDialog>(app.Current).LastOrDefault(d => d.IsShown)) != null, "a dialog");
-            // the dialog service finishes showing (350 ms) before the user reads and taps
-            var shown = System.DateTime.UtcNow.AddMilliseconds(500);
-            app.RunUntil(() => System.DateTime.UtcNow >= shown, "the dialog to appear");
-            app.Click((View)dialog.ButtonPositive);
         }
 
         private static BaseImageToggleButtonSelector Selector(View row) => Descendants(row).OfType<BaseImageToggleButtonSelector>().Single();
 
         private static BaseImageToggleButtonSelector Switch(SettingsNotificationsActivity screen, AppSettingCategoryType category, int index)
         {
-            var rows = Rows<AppSettingItem>(screen.FindViewById<ListView>(Id.activity_settingsnotifications_listview));
+            var rows = WorkFlows.Rows<AppSettingItem>(screen.FindViewById<ListView>(Id.activity_settingsnotifications_listview)).ToList();
             var start = rows.FindIndex(r => r.Item is AppSettingCategory c && c.Category == category);
             return Selector(rows[start + 1 + index].View);
         }
 
-        private static IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
-        }
     }
 }

@@ -11,6 +11,7 @@ using MeltaVo.Droid.Code.Vacancies.VacanciesLocationSearch;
 using MeltaVo.Droid.Code.Vacancies.VacanciesRefinedSearch;
 using MeltaVo.Droid.Code.Vacancies.VacanciesResult;
 using MeltaVo.Tests.Support;
+using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Core.Enums;
 using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Atoms.TextFields;
@@ -245,14 +246,6 @@ namespace MeltaVo.Tests.Host
 
         internal static IEnumerable<string> Titles(View root) => Texts<TitleSTextField>(root, R.Id.descriptionTextField);
 
-        internal static IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (var i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
-        }
 
         internal static void OpenFromFlyout(HostApp app, string title)
         {

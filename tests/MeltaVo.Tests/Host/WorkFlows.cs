@@ -39,6 +39,9 @@ namespace MeltaVo.Tests.Host
         {
             BaseDialog dialog = null;
             app.RunUntil(() => (dialog = HostApp.ViewsOf<BaseDialog>(app.Current).LastOrDefault(d => d.IsShown)) != null, "a dialog");
+            // the dialog service finishes showing (350 ms) before the user reads and taps
+            var shown = DateTime.UtcNow.AddMilliseconds(500);
+            app.RunUntil(() => DateTime.UtcNow >= shown, "the dialog to appear");
             app.Click((View)dialog.ButtonPositive);
         }
 

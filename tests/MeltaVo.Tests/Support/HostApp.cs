@@ -160,8 +160,8 @@ namespace MeltaVo.Tests.Support
             Settle();
         }
 
-        /// <summary>Types into an input field as the user does.</summary>
-        public void Type(ActionInputFieldWithFeedback field, string text)
+        /// <summary>Types into an input field as the user does (any of the design system's fields).</summary>
+        public void Type(BaseInputField field, string text)
         {
             field.EditText.Text = text;
             Settle();
@@ -179,7 +179,8 @@ namespace MeltaVo.Tests.Support
         public static IEnumerable<T> ViewsOf<T>(Activity activity) where T : View
             => Descendants(activity.Window.DecorView).OfType<T>();
 
-        private static IEnumerable<View> Descendants(View view)
+        /// <summary>The view and all views inside it.</summary>
+        public static IEnumerable<View> Descendants(View view)
         {
             yield return view;
             if (view is ViewGroup group)
