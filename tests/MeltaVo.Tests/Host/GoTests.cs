@@ -43,7 +43,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("sanne.student", "Student123!");
-            OpenFromFlyout(app, "go_joboverview_navigation_title");
+            app.OpenFlyoutItem("go_joboverview_navigation_title");
             var overview = app.WaitForFragment<GoJobOverviewFragment>();
             app.RunUntil(() => JobTitles(overview.View).Count() == 2, "the open jobs");
             Assert.Equal(new[] { "Garderobemedewerker", "Orderpicker (kerstdrukte)" }, JobTitles(overview.View));
@@ -81,7 +81,7 @@ namespace MeltaVo.Tests.Host
             var go = app.Store.FindUser("sanne.student")["go"];
             go["needsOnboarding"] = true;
             app.LogIn("sanne.student", "Student123!");
-            OpenFromFlyout(app, "go_joboverview_navigation_title");
+            app.OpenFlyoutItem("go_joboverview_navigation_title");
             var overview = app.WaitForFragment<GoJobOverviewFragment>();
             app.RunUntil(() => JobTitles(overview.View).Contains("Garderobemedewerker"), "the open jobs");
             app.Click(JobRow(overview.View, "Garderobemedewerker"));
@@ -106,7 +106,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            OpenFromFlyout(app, "navigation_gojobalert_applyjobs_message");
+            app.OpenFlyoutItem("navigation_gojobalert_applyjobs_message");
             var intro = app.WaitFor<GoIntroductionActivity>();
             app.Click(intro.FindViewById<View>(R.Id.go_introduction_movie_button));
             app.WaitFor<GoMovieActivity>();
@@ -250,7 +250,7 @@ namespace MeltaVo.Tests.Host
 
         private static GoSignupTabBarActivity OpenWizard(HostApp app)
         {
-            OpenFromFlyout(app, "navigation_gojobalert_applyjobs_message");
+            app.OpenFlyoutItem("navigation_gojobalert_applyjobs_message");
             app.Click(app.WaitFor<GoIntroductionActivity>().FindViewById<View>(R.Id.go_introduction_next_button));
             app.Click(app.WaitFor<GoExplanationActivity>().FindViewById<View>(R.Id.GoExplanationActivity_ButtonTop));
             return app.WaitFor<GoSignupTabBarActivity>();

@@ -28,7 +28,7 @@ namespace MeltaVo.Tests.Host
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
             var logged = DeviceLog.Entries.Count;
-            app.OpenMenuItem("myagreementsoverview_menu_item_title");
+            app.OpenFlyoutItem("myagreementsoverview_menu_item_title");
 
             var overview = app.WaitForFragment<MyAgreementsFragment>().View;
             var groups = overview.FindViewById<ViewGroup>(R.Id.myAgreementsOverviewFragmentScrollContainer);

@@ -31,7 +31,7 @@ namespace MeltaVo.Tests.Host
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
             var logged = DeviceLog.Entries.Count;
-            app.OpenMenuItem("navigation_finance_payments_message");
+            app.OpenFlyoutItem("navigation_finance_payments_message");
 
             var tabs = app.WaitForFragment<FinanceTabFragment>();
             var payments = app.WaitForFragment<PaymentFragment>();
@@ -72,7 +72,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            app.OpenMenuItem("navigation_timesheet_holidaybalance_message");
+            app.OpenFlyoutItem("navigation_timesheet_holidaybalance_message");
 
             var balance = app.WaitForFragment<MeltaVo.Droid.Code.HolidayBalance.HolidayBalanceFragment>().View;
             var row = app.RowsOf(balance, R.Id.absence, 1)[0];
@@ -91,18 +91,6 @@ namespace MeltaVo.Tests.Host
     /// <summary>Steps the money area's tests share.</summary>
     internal static class MoneySteps
     {
-        /// <summary>Runs the flyout item with the given title key (the app's Messages entry), as a tap on it in the main screen's menu.</summary>
-        public static void OpenMenuItem(this HostApp app, string titleKey)
-        {
-            var main = app.WaitFor<MeltaVo.Droid.Code.Main.MainActivity>();
-            var viewModel = (MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel;
-            var title = app.Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(titleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
-            app.RunUntil(() => viewModel.FlyoutMenuItems.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>().Any(i => i.Title == title), "menu item " + titleKey);
-            var item = viewModel.FlyoutMenuItems.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>().First(i => i.Title == title);
-            app.Await(item.ClickCommand.ExecuteAsync());
-            app.Settle();
-        }
-
         /// <summary>The item views of the list with that id, once it shows the expected number of rows.</summary>
         public static System.Collections.Generic.List<Android.Views.View> RowsOf(this HostApp app, Android.Views.View root, int listId, int count)
         {

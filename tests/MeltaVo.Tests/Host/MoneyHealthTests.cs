@@ -33,7 +33,7 @@ namespace MeltaVo.Tests.Host
             app.LogIn("jan.jansen", "Welkom123!");
             var health = app.Store.FindUser("jan.jansen")["health"].AsArray();
             lock (app.Store.Lock) health.Add(JsonNode.Parse("""{ "firstSicknessDate": "2026-01-05 08:00", "creationDate": "2026-01-05 07:30", "recoveryDate": "2026-01-07 08:00", "sicknessType": "SICKNESS" }"""));
-            app.OpenMenuItem("navigation_health_sickness_message");
+            app.OpenFlyoutItem("navigation_health_sickness_message");
 
             var overview = app.WaitForFragment<HealthOverviewFragment>();
             app.RowsOf(overview.View, R.Id.health_overview_list_view, 2);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
-using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Code.Settings.Common.Models;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Settings.SettingsAccount;
@@ -12,7 +11,6 @@ using MeltaVo.Core.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Account;
 using MeltaVo.Droid.Code.Home;
-using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Code.Settings.SettingsAccount;
 using MeltaVo.Droid.Code.Settings.SettingsGo;
 using MeltaVo.Droid.Code.Settings.SettingsGo.SettingsGoActivate;
@@ -27,7 +25,6 @@ using MeltaVo.Droid.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Tests.Support;
 using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Core.Enums;
-using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Dialogs;
 using MileFen.Droid.Source.Molecules.InputFields;
@@ -300,9 +297,7 @@ namespace MeltaVo.Tests.Host
         /// <summary>The flyout's settings item, run as the menu runs it; returns the overview it shows.</summary>
         internal static SettingsOverviewFragment OpenSettings(HostApp app)
         {
-            var main = app.WaitFor<MainActivity>();
-            var item = ((MainViewModel)main.ViewModel).FlyoutMenuItems.OfType<NavigationItem>().Single(i => i.LeftImageResource == "basic_settings");
-            app.Await(item.ClickCommand.ExecuteAsync());
+            app.OpenFlyoutItem("basic_settings");
             return app.WaitForFragment<SettingsOverviewFragment>();
         }
 

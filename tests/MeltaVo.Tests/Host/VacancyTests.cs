@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using Android.Views.InputMethods;
-using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Code.Vacancies.VacanciesLocationSearch;
 using MeltaVo.Core.Code.Vacancies.VacanciesTabs;
 using MeltaVo.Droid.Code.Main;
@@ -13,7 +12,6 @@ using MeltaVo.Droid.Code.Vacancies.VacanciesResult;
 using MeltaVo.Tests.Support;
 using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Core.Enums;
-using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.Headers;
@@ -50,7 +48,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.CloseLanguageChoice();
-            OpenFromFlyout(app, "navigation_searchjobs_vacancies_message");
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var results = app.WaitForFragment<VacanciesResultFragment>();
             app.RunUntil(() => Titles(results.View).Count() == 4, "the results");
             Assert.Equal(new[] { "Orderpicker", "Bediening restaurant", "Heftruckchauffeur", "Productiemedewerker" }, Titles(results.View));
@@ -93,7 +91,7 @@ namespace MeltaVo.Tests.Host
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
             var user = app.Store.FindUser("jan.jansen");
-            OpenFromFlyout(app, "navigation_searchjobs_vacancies_message");
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var results = app.WaitForFragment<VacanciesResultFragment>();
             app.RunUntil(() => Titles(results.View).Count() == 4, "the results");
 
@@ -156,7 +154,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            OpenFromFlyout(app, "navigation_searchjobs_vacancies_message");
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var results = app.WaitForFragment<VacanciesResultFragment>();
             app.RunUntil(() => Titles(results.View).Count() == 4, "the results");
             app.Click(Row(results.View, "Heftruckchauffeur"));
@@ -176,7 +174,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            OpenFromFlyout(app, "navigation_searchjobs_vacancies_message");
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var main = app.WaitFor<MainActivity>();
             app.WaitForFragment<VacanciesResultFragment>();
             var tabs = Descendants(main.FindViewById<View>(R.Id.tabBarVacancies)).OfType<TextToggleButton>().ToList();
@@ -203,7 +201,7 @@ namespace MeltaVo.Tests.Host
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
             var user = app.Store.FindUser("jan.jansen");
-            OpenFromFlyout(app, "navigation_searchjobs_vacancies_message");
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var main = app.WaitFor<MainActivity>();
             app.WaitForFragment<VacanciesResultFragment>();
             app.Click(Descendants(main.FindViewById<View>(R.Id.tabBarVacancies)).OfType<TextToggleButton>().ElementAt(1));
@@ -246,14 +244,5 @@ namespace MeltaVo.Tests.Host
 
         internal static IEnumerable<string> Titles(View root) => Texts<TitleSTextField>(root, R.Id.descriptionTextField);
 
-
-        internal static void OpenFromFlyout(HostApp app, string title)
-        {
-            var vm = (MainViewModel)app.WaitFor<MainActivity>().ViewModel;
-            NavigationItem Item() => vm.FlyoutMenuItems?.OfType<NavigationItem>().FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
-            app.RunUntil(() => Item() != null, title);
-            app.Await(Item().ClickCommand.ExecuteAsync());
-            app.Settle();
-        }
     }
 }

@@ -24,7 +24,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_account_check");
+            app.OpenFlyoutItem("basic_account_check");
             var screen = app.WaitForFragment<AvailabilityFragment>();
             var day = DateTime.Today.AddDays(4);
             var monday = day.AddDays(-(((int)day.DayOfWeek + 6) % 7));

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Molecules.Dialogs;
-using MeltaVo.Core.Code.Main;
-using MeltaVo.Droid.Code.Main;
 using MeltaVo.Tests.Support;
 using MvvmCross.DroidX.RecyclerView;
 
@@ -15,17 +12,6 @@ namespace MeltaVo.Tests.Host
     /// <summary>The user's ways through the work screens, shared by the Work* host tests.</summary>
     public static class WorkFlows
     {
-        /// <summary>Runs the flyout item (found by its icon) of the main screen, as a tap on it does.</summary>
-        public static void OpenFlyoutItem(HostApp app, string icon)
-        {
-            var main = app.WaitFor<MainActivity>();
-            var vm = (MainViewModel)main.ViewModel;
-            app.RunUntil(() => vm.FlyoutMenuItems?.OfType<NavigationItem>().Any(i => i.LeftImageResource == icon) == true, "flyout item " + icon);
-            var item = vm.FlyoutMenuItems.OfType<NavigationItem>().First(i => i.LeftImageResource == icon);
-            app.Await(item.ClickCommand.ExecuteAsync());
-            app.Settle();
-        }
-
         /// <summary>The rows a list shows for items of type T, with their items.</summary>
         public static IEnumerable<(View View, T Item)> Rows<T>(RecyclerView list) where T : class
             => list.ViewHolders.OfType<IMvxRecyclerViewHolder>().Where(h => h.DataContext is T)

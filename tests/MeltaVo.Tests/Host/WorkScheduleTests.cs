@@ -47,7 +47,7 @@ namespace MeltaVo.Tests.Host
             second["callUpId"] = 9002;
             shifts.Add(second);
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            app.OpenFlyoutItem("basic_calendar");
             var fragment = app.WaitForFragment<ScheduleOverviewFragment>();
             var list = fragment.View.FindViewById<ListView>(R.Id.scheduleOverviewListView);
             app.RunUntil(() => WorkFlows.Rows<Shift>(list).Count() >= 3, "the shifts");
@@ -86,7 +86,7 @@ namespace MeltaVo.Tests.Host
             onPlannedDay["endTime"] = Stamp(DateTime.Today.AddDays(1).AddHours(22));
             extra.Add(onPlannedDay);
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_megaphone");
+            app.OpenFlyoutItem("basic_megaphone");
             var fragment = app.WaitForFragment<ScheduleExtraShiftsFragment>();
             var list = fragment.View.FindViewById<ListView>(R.Id.scheduleExtraShiftsListView);
             app.RunUntil(() => WorkFlows.Rows<ExtraShift>(list).Count() == 2, "the extra shifts");
@@ -108,7 +108,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            app.OpenFlyoutItem("basic_calendar");
             var list = app.WaitForFragment<ScheduleOverviewFragment>().View.FindViewById<ListView>(R.Id.scheduleOverviewListView);
             app.RunUntil(() => WorkFlows.Rows<Shift>(list).Any(r => r.Item.Id == 1002), "the shifts");
 
@@ -135,7 +135,7 @@ namespace MeltaVo.Tests.Host
             CrossCalendars.Device.Clear();
             CrossCalendars.Device.AddDeviceCalendar("Privé", "jan@example.nl");
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_calendar");
+            app.OpenFlyoutItem("basic_calendar");
             var tabs = app.WaitFor<ScheduleTabBarActivity>();
             app.WaitForFragment<ScheduleOverviewFragment>();
             app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);

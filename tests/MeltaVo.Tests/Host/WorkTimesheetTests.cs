@@ -21,7 +21,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            WorkFlows.OpenFlyoutItem(app, "basic_clock");
+            app.OpenFlyoutItem("basic_clock");
             var screen = app.WaitForFragment<TimeSheetOverviewFragment>();
             var viewModel = (TimeSheetOverviewSubViewModel)screen.ViewModel;
             var list = screen.View.FindViewById<DynamicRecyclerView>(R.Id.fragment_timesheet_recycler).RecyclerView;

@@ -160,6 +160,21 @@ namespace MeltaVo.Tests.Support
             Settle();
         }
 
+        /// <summary>
+        /// Runs the main screen's flyout item, found by its icon or its title key, as a tap on it does (the flyout
+        /// draws its items without a click of their own).
+        /// </summary>
+        public void OpenFlyoutItem(string iconOrTitleKey)
+        {
+            var main = (MeltaVo.Core.Code.Main.MainViewModel)WaitFor<MainActivity>().ViewModel;
+            var title = Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(iconOrTitleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
+            MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem Item() => main.FlyoutMenuItems?.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>()
+                .FirstOrDefault(i => i.LeftImageResource == iconOrTitleKey || string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
+            RunUntil(() => Item() != null, "flyout item " + iconOrTitleKey);
+            Await(Item().ClickCommand.ExecuteAsync());
+            Settle();
+        }
+
         /// <summary>Types into an input field as the user does (any of the design system's fields).</summary>
         public void Type(BaseInputField field, string text)
         {
