@@ -1,6 +1,5 @@
 // Stands in for AndroidSwipeLayout (SwipeLayout and its listener interfaces): a FrameLayout whose rows a finger would
 // swipe open; there is no touch here, so it stays closed.
-using System;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -10,13 +9,7 @@ namespace AndroidSwipeLayout
 {
     public class SwipeLayout : FrameLayout
     {
-        public SwipeLayout(Context context) : base(context) { }
-
         public SwipeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public SwipeLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-
-        protected SwipeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public interface ISwipeListener : IJavaObject
         {

@@ -4,7 +4,6 @@
 using System;
 using System.Threading.Tasks;
 using Android.Content;
-using Android.Runtime;
 using Android.Util;
 using Android.Widget;
 using MediaManager.Media;
@@ -81,8 +80,6 @@ namespace MediaManager.Playback
 
     public class BufferedChangedEventArgs : EventArgs
     {
-        public BufferedChangedEventArgs(TimeSpan buffered) { Buffered = buffered; }
-
         public TimeSpan Buffered { get; }
     }
 }
@@ -91,13 +88,7 @@ namespace MediaManager.Platforms.Android.Video
 {
     public class VideoView : FrameLayout
     {
-        public VideoView(Context context) : base(context) { }
-
         public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public VideoView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-
-        protected VideoView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }
 

@@ -35,8 +35,6 @@ namespace Microsoft.AppCenter.Crashes
 {
     public class ErrorReport
     {
-        public string Id { get; set; }
-        public Exception Exception { get; set; }
     }
 
     public class ErrorAttachmentLog

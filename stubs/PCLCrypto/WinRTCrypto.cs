@@ -15,13 +15,11 @@ namespace PCLCrypto
 
     public interface ICryptographicKey : IDisposable
     {
-        int KeySize { get; }
     }
 
     public interface ISymmetricKeyAlgorithmProvider
     {
         SymmetricAlgorithm Algorithm { get; }
-        int BlockLength { get; }
         ICryptographicKey CreateSymmetricKey(byte[] keyMaterial);
     }
 
@@ -53,8 +51,6 @@ namespace PCLCrypto
 
             public SymmetricAlgorithm Algorithm { get; }
 
-            public int BlockLength => 16;
-
             public ICryptographicKey CreateSymmetricKey(byte[] keyMaterial)
             {
                 if (keyMaterial == null) throw new ArgumentNullException(nameof(keyMaterial));
@@ -72,7 +68,6 @@ namespace PCLCrypto
 
             public SymmetricAlgorithm Algorithm { get; }
             public byte[] Material { get; }
-            public int KeySize => Material.Length * 8;
 
             public void Dispose() => Array.Clear(Material, 0, Material.Length);
         }

@@ -28,7 +28,6 @@ namespace Plugin.Calendars.Abstractions
         public string Description { get; set; }
         public DateTime Start { get; set; }
         public DateTime End { get; set; }
-        public bool AllDay { get; set; }
         public string Location { get; set; }
         public string ExternalID { get; set; }
 
@@ -40,11 +39,8 @@ namespace Plugin.Calendars.Abstractions
     public interface ICalendars
     {
         Task<IList<Calendar>> GetCalendarsAsync();
-        Task<Calendar> GetCalendarByIdAsync(string externalId);
         Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end);
-        Task<CalendarEvent> GetEventByIdAsync(string externalId);
         Task<Calendar> CreateCalendarAsync(string calendarName, string color = null);
-        Task AddOrUpdateCalendarAsync(Calendar calendar);
         Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent);
         Task<bool> DeleteCalendarAsync(Calendar calendar);
         Task<bool> DeleteEventAsync(Calendar calendar, CalendarEvent calendarEvent);
@@ -110,12 +106,6 @@ namespace Plugin.Calendars
                 return Task.FromResult<IList<Calendar>>(_calendars.Select(c => c.Copy()).ToList());
         }
 
-        public Task<Calendar> GetCalendarByIdAsync(string externalId)
-        {
-            lock (_lock)
-                return Task.FromResult(_calendars.FirstOrDefault(c => c.ExternalID == externalId)?.Copy());
-        }
-
         public Task<IList<CalendarEvent>> GetEventsAsync(Calendar calendar, DateTime start, DateTime end)
         {
             lock (_lock)
@@ -130,23 +120,11 @@ namespace Plugin.Calendars
             }
         }
 
-        public Task<CalendarEvent> GetEventByIdAsync(string externalId)
-        {
-            lock (_lock)
-                return Task.FromResult(_events.Values.SelectMany(l => l).FirstOrDefault(e => e.ExternalID == externalId)?.Copy());
-        }
-
         public Task<Calendar> CreateCalendarAsync(string calendarName, string color = null)
         {
             var calendar = new Calendar { Name = calendarName, Color = color };
             AddOrUpdateCalendar(calendar);
             return Task.FromResult(calendar);
-        }
-
-        public Task AddOrUpdateCalendarAsync(Calendar calendar)
-        {
-            AddOrUpdateCalendar(calendar);
-            return Task.CompletedTask;
         }
 
         private void AddOrUpdateCalendar(Calendar calendar)

@@ -7,19 +7,6 @@ using Plugin.Fingerprint.Abstractions;
 
 namespace Plugin.Fingerprint.Abstractions
 {
-    public enum FingerprintAvailability
-    {
-        Available,
-        NoImplementation,
-        NoApi,
-        NoPermission,
-        NoSensor,
-        NoFingerprint,
-        NoFallback,
-        Unknown,
-        Denied
-    }
-
     public enum FingerprintAuthenticationResultStatus
     {
         Unknown,
@@ -33,15 +20,11 @@ namespace Plugin.Fingerprint.Abstractions
         Denied
     }
 
-    public enum AuthenticationType { None, Fingerprint, Face }
-
     public class FingerprintAuthenticationResult
     {
         public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
 
         public FingerprintAuthenticationResultStatus Status { get; set; }
-
-        public string ErrorMessage { get; set; }
     }
 
     public class AuthenticationRequestConfiguration
@@ -58,18 +41,13 @@ namespace Plugin.Fingerprint.Abstractions
         public string Reason { get; }
         public string CancelTitle { get; set; }
         public string FallbackTitle { get; set; }
-        public bool AllowAlternativeAuthentication { get; set; }
     }
 
     public interface IFingerprint
     {
         Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
 
-        Task<FingerprintAvailability> GetAvailabilityAsync(bool allowAlternativeAuthentication = false);
-
         Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default);
-
-        Task<AuthenticationType> GetAuthenticationTypeAsync();
     }
 }
 
@@ -86,9 +64,6 @@ namespace Plugin.Fingerprint
 
         public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(Available);
 
-        public Task<FingerprintAvailability> GetAvailabilityAsync(bool allowAlternativeAuthentication = false) =>
-            Task.FromResult(Available ? FingerprintAvailability.Available : FingerprintAvailability.NoSensor);
-
         public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default)
         {
             var status = !Available ? FingerprintAuthenticationResultStatus.NotAvailable
@@ -96,9 +71,6 @@ namespace Plugin.Fingerprint
                 : Answer;
             return Task.FromResult(new FingerprintAuthenticationResult { Status = status });
         }
-
-        public Task<AuthenticationType> GetAuthenticationTypeAsync() =>
-            Task.FromResult(Available ? AuthenticationType.Fingerprint : AuthenticationType.None);
     }
 
     public static class CrossFingerprint

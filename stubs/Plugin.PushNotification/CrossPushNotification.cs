@@ -1,5 +1,5 @@
 // Stands in for Plugin.PushNotification (CrossPushNotification, IPushNotification and its event arguments): there is
-// no push service here. No token unless a test gives one; a test raises received/opened through the Device object.
+// no push service here, so no token is handed out; a test raises opened through the Device object.
 using System;
 using System.Collections.Generic;
 
@@ -7,15 +7,11 @@ namespace Plugin.PushNotification
 {
     public class PushNotificationTokenEventArgs : EventArgs
     {
-        public PushNotificationTokenEventArgs(string token) { Token = token; }
-
         public string Token { get; }
     }
 
     public class PushNotificationDataEventArgs : EventArgs
     {
-        public PushNotificationDataEventArgs(IDictionary<string, object> data) { Data = data; }
-
         public IDictionary<string, object> Data { get; }
     }
 
@@ -62,19 +58,6 @@ namespace Plugin.PushNotification
         public event PushNotificationDataEventHandler OnNotificationReceived;
 
         public event PushNotificationResponseEventHandler OnNotificationOpened;
-
-        /// <summary>Acts as the push service handing out a (new) token; raises OnTokenRefresh.</summary>
-        public void RefreshToken(string token)
-        {
-            Token = token;
-            OnTokenRefresh?.Invoke(this, new PushNotificationTokenEventArgs(token));
-        }
-
-        /// <summary>Acts as a notification arriving; raises OnNotificationReceived.</summary>
-        public void ReceiveNotification(IDictionary<string, object> data)
-        {
-            OnNotificationReceived?.Invoke(this, new PushNotificationDataEventArgs(data ?? new Dictionary<string, object>()));
-        }
 
         /// <summary>Acts as the user tapping a notification; raises OnNotificationOpened.</summary>
         public void OpenNotification(IDictionary<string, object> data)

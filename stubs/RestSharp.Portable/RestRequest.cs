@@ -35,10 +35,6 @@ namespace RestSharp.Portable
 
         public RestRequest() { }
 
-        public RestRequest(string resource) : base(resource) { }
-
-        public RestRequest(string resource, Method method) : base(resource, ToRestSharp(method)) { }
-
         public new Method Method
         {
             get => FromRestSharp(base.Method);

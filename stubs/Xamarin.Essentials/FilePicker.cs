@@ -1,8 +1,6 @@
 // Stands in for Xamarin.Essentials FilePicker, MediaPicker and FileResult: hand on to the Microsoft.Maui.Essentials
 // stand-ins, which return only a file a test names (FilePicker.NextPick / MediaPicker.NextPhoto there), else nothing.
 // FileResult derives from the Maui FileResult, so the app can pass it where that is expected.
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using MauiMedia = Microsoft.Maui.Media;
 using MauiStorage = Microsoft.Maui.Storage;
@@ -11,38 +9,19 @@ namespace Xamarin.Essentials
 {
     public class FileResult : MauiStorage.FileResult
     {
-        public FileResult(string fullPath) : base(fullPath) { }
-
         public FileResult(string fullPath, string contentType) : base(fullPath, contentType) { }
 
         internal static FileResult From(MauiStorage.FileResult file) => file == null ? null : new FileResult(file.FullPath, file.ContentType);
     }
 
-    public class FilePickerFileType
-    {
-        public static FilePickerFileType Images { get; } = new FilePickerFileType();
-        public static FilePickerFileType Png { get; } = new FilePickerFileType();
-        public static FilePickerFileType Pdf { get; } = new FilePickerFileType();
-    }
-
     public class PickOptions
     {
-        public static PickOptions Default => new PickOptions();
-
-        public static PickOptions Images => new PickOptions { FileTypes = FilePickerFileType.Images };
-
-        public string PickerTitle { get; set; }
-
-        public FilePickerFileType FileTypes { get; set; }
     }
 
     public static class FilePicker
     {
         public static async Task<FileResult> PickAsync(PickOptions options = null) =>
             FileResult.From(await MauiStorage.FilePicker.PickAsync());
-
-        public static async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null) =>
-            (await MauiStorage.FilePicker.PickMultipleAsync()).Select(FileResult.From).ToList();
     }
 
     public class MediaPickerOptions
@@ -56,8 +35,5 @@ namespace Xamarin.Essentials
 
         public static async Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null) =>
             FileResult.From(await MauiMedia.MediaPicker.CapturePhotoAsync());
-
-        public static async Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null) =>
-            FileResult.From(await MauiMedia.MediaPicker.PickPhotoAsync());
     }
 }

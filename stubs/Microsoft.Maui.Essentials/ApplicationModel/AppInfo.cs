@@ -1,6 +1,5 @@
 // Stands in for Microsoft.Maui.ApplicationModel.AppInfo (Microsoft.Maui.Essentials). The values come from the Android
 // stand-in's manifest when it is loaded, else from the entry assembly; a test may set them.
-using System;
 using System.Reflection;
 
 namespace Microsoft.Maui.ApplicationModel
@@ -9,13 +8,7 @@ namespace Microsoft.Maui.ApplicationModel
     {
         private static readonly AssemblyName _entry = (Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName();
 
-        private static string _packageName, _name, _versionString, _buildString;
-
-        public static string PackageName
-        {
-            get => _packageName ?? HostInfo.Manifest("Package") as string ?? _entry.Name;
-            set => _packageName = value;
-        }
+        private static string _name, _versionString, _buildString;
 
         public static string Name
         {
@@ -28,8 +21,6 @@ namespace Microsoft.Maui.ApplicationModel
             get => _versionString ?? HostInfo.Manifest("VersionName") as string ?? (_entry.Version == null ? "1.0.0" : _entry.Version.ToString(3));
             set => _versionString = value;
         }
-
-        public static Version Version => Version.TryParse(VersionString, out var v) ? v : new Version(0, 0);
 
         public static string BuildString
         {

@@ -9,11 +9,7 @@ namespace Microsoft.Maui.ApplicationModel
 
     public static class Browser
     {
-        public static Task<bool> OpenAsync(string uri) => OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
-
         public static Task<bool> OpenAsync(string uri, BrowserLaunchMode launchMode) => OpenAsync(new Uri(uri), launchMode);
-
-        public static Task<bool> OpenAsync(Uri uri) => OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
 
         public static Task<bool> OpenAsync(Uri uri, BrowserLaunchMode launchMode)
         {

@@ -1,7 +1,6 @@
 // Stands in for Microsoft.Maui.ApplicationModel.MainThread (Microsoft.Maui.Essentials), which throws on plain net10.0.
 // Work is handed to a settable dispatcher (the Android stand-in's main looper sets it); with none set it runs inline.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Microsoft.Maui.ApplicationModel
@@ -66,11 +65,6 @@ namespace Microsoft.Maui.ApplicationModel
                 catch (Exception e) { tcs.TrySetException(e); }
             });
             return tcs.Task;
-        }
-
-        public static Task<SynchronizationContext> GetMainThreadSynchronizationContextAsync()
-        {
-            return InvokeOnMainThreadAsync(() => SynchronizationContext.Current);
         }
     }
 }

@@ -23,27 +23,12 @@ namespace Microsoft.Maui.ApplicationModel
             public virtual Task<PermissionStatus> RequestAsync() => Task.FromResult(PermissionStatus.Granted);
 
             public virtual bool ShouldShowRationale() => false;
-
-            public virtual void EnsureDeclared() { }
         }
 
-        public class Battery : BasePermission { }
         public class CalendarRead : BasePermission { }
         public class CalendarWrite : BasePermission { }
         public class Camera : BasePermission { }
-        public class ContactsRead : BasePermission { }
-        public class ContactsWrite : BasePermission { }
-        public class Flashlight : BasePermission { }
         public class LocationWhenInUse : BasePermission { }
         public class LocationAlways : BasePermission { }
-        public class Media : BasePermission { }
-        public class Microphone : BasePermission { }
-        public class NetworkState : BasePermission { }
-        public class Phone : BasePermission { }
-        public class Photos : BasePermission { }
-        public class PostNotifications : BasePermission { }
-        public class StorageRead : BasePermission { }
-        public class StorageWrite : BasePermission { }
-        public class Vibrate : BasePermission { }
     }
 }

@@ -60,25 +60,5 @@ namespace Microsoft.Maui.ApplicationModel
         public static string CurrentBuild => AppInfo.BuildString;
 
         public static IReadOnlyList<string> VersionHistory { get { EnsureTracked(); lock (_lock) return _versions.ToArray(); } }
-
-        public static IReadOnlyList<string> BuildHistory { get { EnsureTracked(); lock (_lock) return _builds.ToArray(); } }
-
-        public static string PreviousVersion => Previous(VersionHistory, CurrentVersion);
-
-        public static string PreviousBuild => Previous(BuildHistory, CurrentBuild);
-
-        public static string FirstInstalledVersion => VersionHistory.FirstOrDefault();
-
-        public static string FirstInstalledBuild => BuildHistory.FirstOrDefault();
-
-        public static bool IsFirstLaunchForVersion(string version) => CurrentVersion == version && IsFirstLaunchForCurrentVersion;
-
-        public static bool IsFirstLaunchForBuild(string build) => CurrentBuild == build && IsFirstLaunchForCurrentBuild;
-
-        private static string Previous(IReadOnlyList<string> history, string current)
-        {
-            var index = history.ToList().IndexOf(current);
-            return index > 0 ? history[index - 1] : null;
-        }
     }
 }

@@ -42,7 +42,5 @@ namespace Microsoft.Maui.Devices
             }
             set => _mainDisplayInfo = value;
         }
-
-        public static bool KeepScreenOn { get; set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stands in for Microsoft.Maui.Media.MediaPicker (Microsoft.Maui.Essentials): no camera or gallery here; capture and
-// pick return the file a test names in NextPhoto, else nothing (as when the user cancels).
+// Stands in for Microsoft.Maui.Media.MediaPicker (Microsoft.Maui.Essentials): no camera or gallery here; a capture
+// returns the file a test names in NextPhoto, else nothing (as when the user cancels).
 using System.Threading.Tasks;
 using Microsoft.Maui.Storage;
 
@@ -14,7 +14,7 @@ namespace Microsoft.Maui.Media
     {
         public static bool IsCaptureSupported { get; set; } = true;
 
-        /// <summary>Path of the photo the next capture/pick returns (then cleared). Null: cancelled.</summary>
+        /// <summary>Path of the photo the next capture returns (then cleared). Null: cancelled.</summary>
         public static string NextPhoto { get; set; }
 
         private static Task<FileResult> Take(string what)
@@ -26,11 +26,5 @@ namespace Microsoft.Maui.Media
         }
 
         public static Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null) => Take("capture photo");
-
-        public static Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null) => Take("pick photo");
-
-        public static Task<FileResult> CaptureVideoAsync(MediaPickerOptions options = null) => Take("capture video");
-
-        public static Task<FileResult> PickVideoAsync(MediaPickerOptions options = null) => Take("pick video");
     }
 }

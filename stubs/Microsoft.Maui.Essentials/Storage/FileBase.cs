@@ -23,11 +23,6 @@ namespace Microsoft.Maui.Storage
             _contentType = contentType;
         }
 
-        protected FileBase(FileBase file) : this(file.FullPath, file.ContentType)
-        {
-            _fileName = file._fileName;
-        }
-
         public string FullPath { get; }
 
         public string ContentType
@@ -48,10 +43,6 @@ namespace Microsoft.Maui.Storage
     public class ReadOnlyFile : FileBase
     {
         public ReadOnlyFile(string fullPath) : base(fullPath) { }
-
-        public ReadOnlyFile(string fullPath, string contentType) : base(fullPath, contentType) { }
-
-        public ReadOnlyFile(FileBase file) : base(file) { }
     }
 
     public class FileResult : FileBase
@@ -59,8 +50,6 @@ namespace Microsoft.Maui.Storage
         public FileResult(string fullPath) : base(fullPath) { }
 
         public FileResult(string fullPath, string contentType) : base(fullPath, contentType) { }
-
-        public FileResult(FileBase file) : base(file) { }
     }
 
     internal static class ContentTypes

@@ -1,28 +1,11 @@
 // Stands in for Microsoft.Maui.Storage.FilePicker (Microsoft.Maui.Essentials): there is no picker UI; it returns the
 // file a test (or the user of the host) names in NextPick, else nothing (as when the user cancels).
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Microsoft.Maui.Storage
 {
     public class PickOptions
     {
-        public static PickOptions Default => new PickOptions();
-
-        public static PickOptions Images => new PickOptions();
-
-        public string PickerTitle { get; set; }
-
-        public FilePickerFileType FileTypes { get; set; }
-    }
-
-    public class FilePickerFileType
-    {
-        public static FilePickerFileType Images { get; } = new FilePickerFileType();
-        public static FilePickerFileType Png { get; } = new FilePickerFileType();
-        public static FilePickerFileType Jpeg { get; } = new FilePickerFileType();
-        public static FilePickerFileType Pdf { get; } = new FilePickerFileType();
-        public static FilePickerFileType Videos { get; } = new FilePickerFileType();
     }
 
     public static class FilePicker
@@ -36,12 +19,6 @@ namespace Microsoft.Maui.Storage
             NextPick = null;
             DeviceLog.Write("FilePicker", path == null ? "pick: nothing chosen" : "pick " + path);
             return Task.FromResult(path == null ? null : new FileResult(path));
-        }
-
-        public static async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null)
-        {
-            var file = await PickAsync(options);
-            return file == null ? new FileResult[0] : new[] { file };
         }
     }
 }

@@ -62,18 +62,6 @@ namespace Microsoft.Maui.Storage
             }
         }
 
-        public static void Clear() => Clear(null);
-
-        public static void Clear(string sharedName)
-        {
-            lock (_lock)
-            {
-                var all = Load();
-                if (all.Remove(Name(sharedName)))
-                    Save(all);
-            }
-        }
-
         public static T Get<T>(string key, T defaultValue) => Get(key, defaultValue, null);
 
         public static T Get<T>(string key, T defaultValue, string sharedName)

@@ -63,7 +63,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     public interface IMvxAndroidBindingContext : IMvxBindingContext, IMvxLayoutInflaterHolder
     {
         IMvxLayoutInflaterHolder LayoutInflaterHolder { get; set; }
-        View BindingInflate(int resourceId, ViewGroup viewGroup);
         View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
     }
 
@@ -82,8 +81,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         public LayoutInflater LayoutInflater
             => LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(Context ?? global::Android.AndroidHost.CurrentActivity ?? (Context)global::Android.AndroidHost.Application);
-
-        public virtual View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
 
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
             => InflateAndBind(this, LayoutInflater, resourceId, viewGroup, attachToRoot);
@@ -128,15 +125,6 @@ namespace MvvmCross.Platforms.Android.Binding.Target
         public virtual Type TargetType => typeof(object);
 
         public override Type TargetValueType => TargetType;
-
-        protected IMvxAndroidGlobals AndroidGlobals => Mvx.IoCProvider.TryResolve<IMvxAndroidGlobals>(out var globals) ? globals : null;
-    }
-
-    public abstract class MvxAndroidTargetBinding<TTarget, TValue> : MvxConvertingTargetBinding<TTarget, TValue> where TTarget : class
-    {
-        protected MvxAndroidTargetBinding(TTarget target) : base(target)
-        {
-        }
     }
 
     /// <summary>View visibility from MvxVisibility, ViewStates or a truthy value; "Hidden" inverts.</summary>

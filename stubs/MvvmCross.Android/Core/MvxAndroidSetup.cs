@@ -29,8 +29,6 @@ namespace MvvmCross.Platforms.Android
 {
     public interface IMvxAndroidGlobals
     {
-        string ExecutableNamespace { get; }
-        Assembly ExecutableAssembly { get; }
         Context ApplicationContext { get; }
     }
 
@@ -143,10 +141,6 @@ namespace MvvmCross.Platforms.Android.Core
         }
 
         public Context ApplicationContext => _applicationContext ?? AndroidHost.Application;
-
-        public virtual string ExecutableNamespace => GetType().Namespace;
-
-        public virtual Assembly ExecutableAssembly => GetType().Assembly;
 
         /// <summary>The assemblies searched for activities, fragments and views (the app's and the platform's).</summary>
         protected IEnumerable<Assembly> AndroidViewAssemblies => GetViewAssemblies();

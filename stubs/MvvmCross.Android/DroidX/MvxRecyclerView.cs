@@ -192,11 +192,6 @@ namespace MvvmCross.DroidX.RecyclerView
             BindingContext = bindingContext ?? new MvxAndroidBindingContext(global::Android.AndroidHost.CurrentActivity, null);
         }
 
-        protected MvxRecyclerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-            BindingContext = new MvxAndroidBindingContext(global::Android.AndroidHost.CurrentActivity, null);
-        }
-
         public IMvxAndroidBindingContext BindingContext { get; set; }
 
         // holders made before a command is bound get it too (bindings may set ItemsSource first)
@@ -401,16 +396,6 @@ namespace MvvmCross.DroidX.RecyclerView
             }
         }
 
-        public IMvxTemplateSelector ItemTemplateSelector
-        {
-            get => Adapter?.ItemTemplateSelector;
-            set
-            {
-                if (Adapter != null)
-                    Adapter.ItemTemplateSelector = value;
-            }
-        }
-
         public ICommand ItemClick
         {
             get => Adapter?.ItemClick;
@@ -418,16 +403,6 @@ namespace MvvmCross.DroidX.RecyclerView
             {
                 if (Adapter != null)
                     Adapter.ItemClick = value;
-            }
-        }
-
-        public ICommand ItemLongClick
-        {
-            get => Adapter?.ItemLongClick;
-            set
-            {
-                if (Adapter != null)
-                    Adapter.ItemLongClick = value;
             }
         }
     }

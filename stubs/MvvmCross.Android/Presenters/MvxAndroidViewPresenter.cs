@@ -98,14 +98,6 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
         {
         }
 
-        public MvxViewPagerFragmentPresentationAttribute(string title, int viewPagerResourceId, Type activityHostViewModelType = null, bool addToBackStack = false,
-            Type fragmentHostViewType = null, bool isCacheableFragment = false)
-            : base(activityHostViewModelType, int.MinValue, addToBackStack, fragmentHostViewType: fragmentHostViewType, isCacheableFragment: isCacheableFragment)
-        {
-            Title = title;
-            ViewPagerResourceId = viewPagerResourceId;
-        }
-
         /// <summary>A page of the pager with that id inside the given host fragment.</summary>
         public MvxViewPagerFragmentPresentationAttribute(int viewPagerResourceId, Type fragmentHostViewType = null)
             : base(fragmentHostViewType: fragmentHostViewType)

@@ -5,7 +5,6 @@
 // inflates through BindingInflate, so the layout's MvxBind attributes are bound.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -29,10 +28,6 @@ namespace MvvmCross.Platforms.Android.Views.Base
     public abstract class MvxEventSourceActivity : AppCompatActivity
     {
         protected MvxEventSourceActivity()
-        {
-        }
-
-        protected MvxEventSourceActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
     }
@@ -94,11 +89,6 @@ namespace MvvmCross.Platforms.Android.Views
         private bool _viewCreatedSent;
 
         protected MvxActivity()
-        {
-            BindingContext = new MvxAndroidBindingContext(this, this);
-        }
-
-        protected MvxActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
             BindingContext = new MvxAndroidBindingContext(this, this);
         }
@@ -217,10 +207,6 @@ namespace MvvmCross.Platforms.Android.Views
         {
         }
 
-        protected MvxActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
         public new TViewModel ViewModel
         {
             get => (TViewModel)base.ViewModel;
@@ -239,10 +225,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected MvxStartActivity(int resourceId = 0)
         {
             _resourceId = resourceId;
-        }
-
-        protected MvxStartActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
         }
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -283,10 +265,6 @@ namespace MvvmCross.Platforms.Android.Views
         protected MvxSplashScreenActivity(int resourceId = 0) : base(resourceId)
         {
         }
-
-        protected MvxSplashScreenActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
     }
 
     /// <summary>Keeps one view model across an activity re-creation (keyed in the saved bundle).</summary>
@@ -322,7 +300,6 @@ namespace MvvmCross.Platforms.Android.Views
     public interface IMvxChildViewModelCache
     {
         int Cache(IMvxViewModel viewModel);
-        bool Exists(Type viewModelType);
         IMvxViewModel Get(int index);
         void Remove(int index);
     }
@@ -340,12 +317,6 @@ namespace MvvmCross.Platforms.Android.Views
                 _cache[index] = viewModel;
                 return index;
             }
-        }
-
-        public bool Exists(Type viewModelType)
-        {
-            lock (_cache)
-                return _cache.Values.Any(v => v?.GetType() == viewModelType);
         }
 
         public IMvxViewModel Get(int index)

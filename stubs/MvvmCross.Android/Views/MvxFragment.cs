@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using AndroidX.Fragment.App;
 using MvvmCross.Binding.BindingContext;
@@ -26,10 +25,6 @@ namespace MvvmCross.Platforms.Android.Views.Fragments.EventSource
         public MvxEventSourceFragment()
         {
         }
-
-        protected MvxEventSourceFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
     }
 }
 
@@ -37,7 +32,6 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
 {
     public interface IMvxFragmentView : IMvxBindingContextOwner, IMvxView
     {
-        string UniqueImmutableCacheTag { get; }
     }
 
     public interface IMvxFragmentView<TViewModel> : IMvxFragmentView, IMvxView<TViewModel> where TViewModel : class, IMvxViewModel
@@ -47,11 +41,6 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
     public class MvxFragment : MvxEventSourceFragment, IMvxFragmentView, IMvxLayoutInflaterHolder
     {
         public MvxFragment()
-        {
-            BindingContext = new MvxAndroidBindingContext(null, this);
-        }
-
-        protected MvxFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
             BindingContext = new MvxAndroidBindingContext(null, this);
         }
@@ -77,8 +66,6 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
                 OnViewModelSet();
             }
         }
-
-        public virtual string UniqueImmutableCacheTag => Tag;
 
         LayoutInflater IMvxLayoutInflaterHolder.LayoutInflater => Activity?.LayoutInflater ?? (Context == null ? null : LayoutInflater.From(Context));
 
@@ -182,10 +169,6 @@ namespace MvvmCross.Platforms.Android.Views.Fragments
         {
         }
 
-        protected MvxFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
         public new TViewModel ViewModel
         {
             get => (TViewModel)base.ViewModel;
@@ -228,10 +211,6 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
     /// <summary>One page of a view-pager presentation: title, tag, fragment type and the request of its view model.</summary>
     public class MvxViewPagerFragmentInfo
     {
-        public MvxViewPagerFragmentInfo(string title, Type fragmentType, MvxViewModelRequest request) : this(title, null, fragmentType, request)
-        {
-        }
-
         public MvxViewPagerFragmentInfo(string title, string tag, Type fragmentType, MvxViewModelRequest request)
         {
             Title = title;
@@ -252,10 +231,6 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
     /// <summary>Pages built from MvxViewPagerFragmentInfo: each page's fragment is created once, with its view model loaded from the request.</summary>
     public class MvxCachingFragmentStatePagerAdapter : FragmentStatePagerAdapter
     {
-        protected MvxCachingFragmentStatePagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
         public MvxCachingFragmentStatePagerAdapter(Context context, FragmentManager fragmentManager, List<MvxViewPagerFragmentInfo> fragmentsInfo) : base(fragmentManager)
         {
             Context = context;

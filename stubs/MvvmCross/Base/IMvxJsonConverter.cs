@@ -1,8 +1,6 @@
 // Stands in for MvvmCross (MvvmCross.Base text serializer contracts and MvvmCross.Plugin.Json):
 // JSON handed on to Newtonsoft.Json.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using MvvmCross.Plugin;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -13,12 +11,10 @@ namespace MvvmCross.Base
     {
         T DeserializeObject<T>(string inputText);
         string SerializeObject(object toSerialise);
-        object DeserializeObject(Type type, string inputText);
     }
 
     public interface IMvxJsonConverter : IMvxTextSerializer
     {
-        T DeserializeObject<T>(Stream stream);
     }
 }
 
@@ -35,15 +31,6 @@ namespace MvvmCross.Plugin.Json
         public T DeserializeObject<T>(string inputText) => JsonConvert.DeserializeObject<T>(inputText, Settings);
 
         public string SerializeObject(object toSerialise) => JsonConvert.SerializeObject(toSerialise, Formatting.None, Settings);
-
-        public object DeserializeObject(Type type, string inputText) => JsonConvert.DeserializeObject(inputText, type, Settings);
-
-        public T DeserializeObject<T>(Stream stream)
-        {
-            using (var reader = new StreamReader(stream))
-            using (var jsonReader = new JsonTextReader(reader))
-                return JsonSerializer.Create(Settings).Deserialize<T>(jsonReader);
-        }
     }
 
     /// <summary>Registers MvxJsonConverter as IMvxJsonConverter / IMvxTextSerializer.</summary>

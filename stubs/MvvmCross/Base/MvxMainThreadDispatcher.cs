@@ -117,8 +117,6 @@ namespace MvvmCross.Base
             }
         }
 
-        public static bool IsOnMainThread => (Current as IMvxMainThreadDispatcher)?.IsOnMainThread ?? true;
-
         /// <summary>Runs the action on the main thread: inline when already there, else queued.</summary>
         public static void Run(Action action, bool maskExceptions = true)
         {
@@ -134,15 +132,11 @@ namespace MvvmCross.Base
         }
 
         public static Task RunAsync(Action action, bool maskExceptions = true) => Current.ExecuteOnMainThreadAsync(action, maskExceptions);
-
-        public static Task RunAsync(Func<Task> action, bool maskExceptions = true) => Current.ExecuteOnMainThreadAsync(action, maskExceptions);
     }
 
     /// <summary>Base for objects that marshal work to the main thread.</summary>
     public abstract class MvxMainThreadDispatchingObject
     {
-        protected IMvxMainThreadAsyncDispatcher AsyncDispatcher => MvxMainThreadDispatcher.Current;
-
         protected void InvokeOnMainThread(Action action, bool maskExceptions = true)
             => MvxMainThreadDispatcher.Run(action, maskExceptions);
 

@@ -1,6 +1,6 @@
 // Stands in for MvvmCross (MvvmCross.Binding.BindingContext): the binding context that owns a
 // view's bindings and its data context, and the fluent binding sets
-// (CreateBindingSet / Bind / For / To / WithConversion / OneWay / TwoWay / OneTime / Apply).
+// (CreateBindingSet / Bind / For / To / WithConversion / OneWay / TwoWay / Apply).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +23,6 @@ namespace MvvmCross.Binding.BindingContext
         event EventHandler DataContextChanged;
         void DelayBind(Action action);
         void RegisterBinding(object target, IMvxUpdateableBinding binding);
-        void RegisterBindingsWithClearKey(object clearKey, IEnumerable<KeyValuePair<object, IMvxUpdateableBinding>> bindings);
-        void ClearBindings(object clearKey);
         void ClearAllBindings();
     }
 
@@ -93,21 +91,6 @@ namespace MvvmCross.Binding.BindingContext
                 binding.DataContext = _dataContext;
         }
 
-        public virtual void RegisterBindingsWithClearKey(object clearKey, IEnumerable<KeyValuePair<object, IMvxUpdateableBinding>> bindings)
-        {
-            foreach (var pair in bindings)
-                RegisterBinding(clearKey ?? pair.Key, pair.Value);
-        }
-
-        public virtual void ClearBindings(object clearKey)
-        {
-            foreach (var pair in _bindings.Where(b => Equals(b.Key, clearKey)).ToList())
-            {
-                _bindings.Remove(pair);
-                pair.Value.Dispose();
-            }
-        }
-
         public virtual void ClearAllBindings()
         {
             var all = _bindings.ToList();
@@ -122,7 +105,7 @@ namespace MvvmCross.Binding.BindingContext
         {
             if (target == null)
                 return null;
-            var targetName = description.TargetName ?? MvxBindingSingletonCache.DefaultBindingNameLookup.DefaultFor(target.GetType());
+            var targetName = description.TargetName;
             if (string.IsNullOrEmpty(targetName))
             {
                 MvxLog.Warn($"binding: no target property given for {target.GetType().FullName}");
@@ -148,10 +131,6 @@ namespace MvvmCross.Binding.BindingContext
             => new MvxFluentBindingDescriptionSet<TTarget, TSource>(null, bindingContext);
 
         public static void DelayBind(this IMvxBindingContextOwner owner, Action action) => owner.BindingContext.DelayBind(action);
-
-        public static void ClearAllBindings(this IMvxBindingContextOwner owner) => owner.BindingContext?.ClearAllBindings();
-
-        public static void ClearBindings(this IMvxBindingContextOwner owner, object clearKey) => owner.BindingContext?.ClearBindings(clearKey);
     }
 
     /// <summary>Collects binding lines and creates them all on Apply.</summary>
@@ -168,8 +147,6 @@ namespace MvvmCross.Binding.BindingContext
         protected TOwningTarget Owner { get; }
 
         public IMvxBindingContext BindingContext { get; }
-
-        public MvxFluentBindingDescription<TOwningTarget, TSource> Bind() => Bind(Owner);
 
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
         {
@@ -216,9 +193,6 @@ namespace MvvmCross.Binding.BindingContext
         private readonly TTarget _target;
         private readonly MvxBindingDescription _description = new MvxBindingDescription();
         private string _converterName;
-        private bool _hasCommandParameter;
-        private object _commandParameter;
-        private object _clearBindingKey;
 
         public MvxFluentBindingDescription(IMvxFluentBindingSet<TSource> owningSet, TTarget target)
         {
@@ -238,19 +212,7 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
-        public MvxFluentBindingDescription<TTarget, TSource> To(string sourcePropertyPath)
-        {
-            _description.SourcePath = sourcePropertyPath;
-            return this;
-        }
-
         public MvxFluentBindingDescription<TTarget, TSource> To(Expression<Func<TSource, object>> sourceProperty)
-        {
-            _description.SourcePath = MvxPropertyPath.FromExpression(sourceProperty);
-            return this;
-        }
-
-        public MvxFluentBindingDescription<TTarget, TSource> To<TOtherSource>(Expression<Func<TOtherSource, object>> sourceProperty)
         {
             _description.SourcePath = MvxPropertyPath.FromExpression(sourceProperty);
             return this;
@@ -275,26 +237,6 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFluentBindingDescription<TTarget, TSource> WithConversion<TValueConverter>(object converterParameter = null) where TValueConverter : IMvxValueConverter
             => WithConversion((IMvxValueConverter)Activator.CreateInstance(typeof(TValueConverter)), converterParameter);
 
-        public MvxFluentBindingDescription<TTarget, TSource> WithFallback(object fallback)
-        {
-            _description.FallbackValue = fallback;
-            _description.HasFallbackValue = true;
-            return this;
-        }
-
-        public MvxFluentBindingDescription<TTarget, TSource> CommandParameter(object parameter)
-        {
-            _hasCommandParameter = true;
-            _commandParameter = parameter;
-            return this;
-        }
-
-        public MvxFluentBindingDescription<TTarget, TSource> WithClearBindingKey(object clearBindingKey)
-        {
-            _clearBindingKey = clearBindingKey;
-            return this;
-        }
-
         public MvxFluentBindingDescription<TTarget, TSource> Mode(MvxBindingMode mode)
         {
             _description.Mode = mode;
@@ -303,8 +245,6 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TTarget, TSource> OneWay() => Mode(MvxBindingMode.OneWay);
         public MvxFluentBindingDescription<TTarget, TSource> TwoWay() => Mode(MvxBindingMode.TwoWay);
-        public MvxFluentBindingDescription<TTarget, TSource> OneTime() => Mode(MvxBindingMode.OneTime);
-        public MvxFluentBindingDescription<TTarget, TSource> OneWayToSource() => Mode(MvxBindingMode.OneWayToSource);
 
         /// <summary>Starts the next line of the same set (lets lines be chained).</summary>
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
@@ -326,23 +266,8 @@ namespace MvvmCross.Binding.BindingContext
                 if (_description.Converter == null)
                     MvxLog.Warn($"binding: value converter '{_converterName}' not found");
             }
-            if (_hasCommandParameter)
-            {
-                if (_description.Converter != null)
-                    MvxLog.Warn("binding: CommandParameter together with a converter; the converter is replaced");
-                _description.Converter = new MvxCommandParameterValueConverter(_commandParameter);
-            }
-            var key = _clearBindingKey ?? clearBindingKey;
             if (context is MvxBindingContext mvxContext)
-            {
-                mvxContext.Bind(_target, _description, key);
-                return;
-            }
-            // Another context implementation: build the binding here and register it with it.
-            var targetName = _description.TargetName ?? MvxBindingSingletonCache.DefaultBindingNameLookup.DefaultFor(_target.GetType());
-            _description.TargetName = targetName;
-            if (targetName != null && MvxBindingSingletonCache.TargetBindingFactory.TryCreateBinding(_target, targetName, out var targetBinding) && targetBinding != null)
-                context.RegisterBinding(key ?? _target, new MvxFullBinding(_description, targetBinding));
+                mvxContext.Bind(_target, _description, clearBindingKey);
         }
     }
 

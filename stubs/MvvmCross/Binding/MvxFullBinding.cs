@@ -328,8 +328,6 @@ namespace MvvmCross.Binding.Bindings
             }
         }
 
-        public IMvxTargetBinding TargetBinding => _targetBinding;
-
         public object DataContext
         {
             get => _dataContext;
@@ -422,7 +420,7 @@ namespace MvvmCross.Binding.Bindings
         }
     }
 
-    /// <summary>Wraps a bound command so that it runs with a fixed parameter (CommandParameter(...)).</summary>
+    /// <summary>Wraps a bound command so that it runs with a fixed parameter (the CommandParameter= binding option).</summary>
     public class MvxWrappingCommand : ICommand
     {
         private readonly ICommand _wrapped;

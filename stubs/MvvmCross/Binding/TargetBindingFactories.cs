@@ -55,29 +55,6 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
             => target is TTarget typed ? _targetBindingCreator(typed) : null;
     }
 
-    /// <summary>Creates a binding class taking (object target, PropertyInfo property) for a named property.</summary>
-    public class MvxSimplePropertyInfoTargetBindingFactory : IMvxPluginTargetBindingFactory
-    {
-        private readonly Type _bindingType;
-        private readonly Type _targetType;
-        private readonly string _targetName;
-
-        public MvxSimplePropertyInfoTargetBindingFactory(Type bindingType, Type targetType, string targetName)
-        {
-            _bindingType = bindingType;
-            _targetType = targetType;
-            _targetName = targetName;
-        }
-
-        public IEnumerable<MvxTypeAndNamePair> SupportedTypes => new[] { new MvxTypeAndNamePair(_targetType, _targetName) };
-
-        public IMvxTargetBinding CreateBinding(object target, string targetName)
-        {
-            var property = target?.GetType().GetProperty(targetName, BindingFlags.Instance | BindingFlags.Public);
-            return property == null ? null : (IMvxTargetBinding)Activator.CreateInstance(_bindingType, target, property);
-        }
-    }
-
     public class MvxTargetBindingFactoryRegistry : IMvxTargetBindingFactoryRegistry
     {
         private readonly Dictionary<(Type, string), IMvxPluginTargetBindingFactory> _factories = new Dictionary<(Type, string), IMvxPluginTargetBindingFactory>();
@@ -165,8 +142,5 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
     {
         public static void RegisterCustomBindingFactory<TView>(this IMvxTargetBindingFactoryRegistry registry, string customName, Func<TView, IMvxTargetBinding> creator) where TView : class
             => registry.RegisterFactory(new MvxCustomBindingFactory<TView>(customName, creator));
-
-        public static void RegisterPropertyInfoBindingFactory(this IMvxTargetBindingFactoryRegistry registry, Type bindingType, Type targetType, string targetName)
-            => registry.RegisterFactory(new MvxSimplePropertyInfoTargetBindingFactory(bindingType, targetType, targetName));
     }
 }

@@ -106,8 +106,6 @@ namespace MvvmCross.Binding.Bindings.Target
         public override void SetValue(object value) => SetValue((TValue)value.MakeSafeValue(typeof(TValue)));
 
         protected abstract void SetValue(TValue value);
-
-        protected virtual void FireValueChanged(TValue newValue) => base.FireValueChanged(newValue);
     }
 
     /// <summary>Coerces the value to TargetValueType and hands it to SetValueImpl when the target is alive.</summary>
@@ -133,21 +131,6 @@ namespace MvvmCross.Binding.Bindings.Target
         protected virtual object MakeSafeValue(object value) => value.MakeSafeValue(TargetValueType);
 
         protected abstract void SetValueImpl(object target, object value);
-    }
-
-    public abstract class MvxConvertingTargetBinding<TTarget, TValue> : MvxConvertingTargetBinding where TTarget : class
-    {
-        protected MvxConvertingTargetBinding(TTarget target) : base(target)
-        {
-        }
-
-        protected new TTarget Target => (TTarget)base.Target;
-
-        public override Type TargetValueType => typeof(TValue);
-
-        protected sealed override void SetValueImpl(object target, object value) => SetValueImpl((TTarget)target, (TValue)value);
-
-        protected abstract void SetValueImpl(TTarget target, TValue value);
     }
 
     /// <summary>Sets a property by reflection; reports changes back when the target has a "{Name}Changed" event or raises PropertyChanged.</summary>
@@ -221,25 +204,12 @@ namespace MvvmCross.Binding.Bindings.Target
         }
     }
 
-    public class MvxPropertyInfoTargetBinding<TView> : MvxPropertyInfoTargetBinding where TView : class
-    {
-        public MvxPropertyInfoTargetBinding(object target, PropertyInfo targetPropertyInfo) : base(target, targetPropertyInfo)
-        {
-        }
-
-        protected TView View => Target as TView;
-    }
-
     /// <summary>Binds an ICommand to an event of the target (e.g. Click): raising the event executes the command if it can execute.</summary>
     public class MvxEventNameTargetBinding : MvxTargetBinding
     {
         private readonly EventInfo _event;
         private readonly Delegate _handler;
         private ICommand _currentCommand;
-
-        public MvxEventNameTargetBinding(object target, string targetEventName) : this(target, target?.GetType().GetEvent(targetEventName, BindingFlags.Instance | BindingFlags.Public))
-        {
-        }
 
         public MvxEventNameTargetBinding(object target, EventInfo targetEvent) : base(target)
         {

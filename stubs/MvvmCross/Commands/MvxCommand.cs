@@ -106,14 +106,6 @@ namespace MvvmCross.Commands
         protected abstract bool CanExecuteImpl(object parameter);
         protected abstract Task ExecuteAsyncImpl(object parameter);
 
-        public void Cancel()
-        {
-            lock (_syncRoot)
-            {
-                _cts?.Cancel();
-            }
-        }
-
         public bool CanExecute() => CanExecute(null);
 
         public bool CanExecute(object parameter)
@@ -187,20 +179,10 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
-        public MvxAsyncCommand(Func<CancellationToken, Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : base(allowConcurrentExecutions)
-        {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
-        }
-
         protected override bool CanExecuteImpl(object parameter) => _canExecute == null || _canExecute();
         protected override Task ExecuteAsyncImpl(object parameter) => _execute(CancelToken) ?? Task.CompletedTask;
 
         public Task ExecuteAsync(object parameter = null) => ExecuteAsync(parameter, false);
-
-        public static MvxAsyncCommand<T> CreateCommand<T>(Func<T, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
-            => new MvxAsyncCommand<T>(execute, canExecute, allowConcurrentExecutions);
     }
 
     public class MvxAsyncCommand<T> : MvxAsyncCommandBase, IMvxAsyncCommand<T>
@@ -213,13 +195,6 @@ namespace MvvmCross.Commands
         {
             if (execute == null) throw new ArgumentNullException(nameof(execute));
             _execute = (p, _) => execute(p);
-            _canExecute = canExecute;
-        }
-
-        public MvxAsyncCommand(Func<T, CancellationToken, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : base(allowConcurrentExecutions)
-        {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
             _canExecute = canExecute;
         }
 

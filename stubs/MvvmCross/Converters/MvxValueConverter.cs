@@ -74,10 +74,6 @@ namespace MvvmCross.Converters
         }
     }
 
-    public abstract class MvxValueConverter<TFrom> : MvxValueConverter<TFrom, object>
-    {
-    }
-
     public interface IMvxValueConverterLookup
     {
         IMvxValueConverter Find(string converterName);
@@ -86,11 +82,6 @@ namespace MvvmCross.Converters
     public interface IMvxValueConverterRegistry
     {
         void AddOrOverwrite(string name, IMvxValueConverter converter);
-    }
-
-    public interface IMvxNamedInstanceRegistry<T>
-    {
-        void AddOrOverwrite(string name, T instance);
     }
 
     public class MvxValueConverterRegistry : IMvxValueConverterRegistry, IMvxValueConverterLookup

@@ -6,10 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Base;
-using MvvmCross.Binding;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Converters;
 using MvvmCross.IoC;
@@ -39,11 +37,6 @@ namespace MvvmCross.Core
         IEnumerable<Assembly> GetViewModelAssemblies();
     }
 
-    public interface IMvxSetupMonitor
-    {
-        Task InitializationComplete();
-    }
-
     public abstract class MvxSetup : IMvxSetup
     {
         private static Type _registeredSetupType;
@@ -54,8 +47,6 @@ namespace MvvmCross.Core
             _registeredSetupType = typeof(TMvxSetup);
             ExtraViewAssemblies = assemblies ?? Array.Empty<Assembly>();
         }
-
-        public static Type RegisteredSetupType => _registeredSetupType;
 
         protected static Assembly[] ExtraViewAssemblies { get; private set; } = Array.Empty<Assembly>();
 
@@ -239,12 +230,8 @@ namespace MvvmCross.Core
             var converters = new MvxValueConverterRegistry();
             iocProvider.RegisterSingleton<IMvxValueConverterRegistry>(converters);
             iocProvider.RegisterSingleton<IMvxValueConverterLookup>(converters);
-            var names = new MvxBindingNameRegistry();
-            iocProvider.RegisterSingleton<IMvxBindingNameRegistry>(names);
-            iocProvider.RegisterSingleton<IMvxBindingNameLookup>(names);
             FillTargetFactories(targets);
             FillValueConverters(converters);
-            FillBindingNames(names);
         }
 
         /// <summary>Platforms register their target bindings here (later registrations win for the same type and name).</summary>
@@ -257,10 +244,6 @@ namespace MvvmCross.Core
             registry.AddOrOverwrite("Visibility", new MvxVisibilityValueConverter());
             registry.AddOrOverwrite("InvertedVisibility", new MvxInvertedVisibilityValueConverter());
             registry.Fill(ValueConverterAssemblies);
-        }
-
-        protected virtual void FillBindingNames(IMvxBindingNameRegistry registry)
-        {
         }
     }
 
@@ -286,18 +269,6 @@ namespace MvvmCross.Core
 
         protected IMvxSetup Setup { get; set; }
 
-        public bool IsInitialized => Setup?.State == MvxSetupState.Initialized;
-
-        public virtual TMvxSetup PlatformSetup<TMvxSetup>() where TMvxSetup : class, IMvxSetup
-        {
-            lock (LockObject)
-            {
-                if (Setup == null)
-                    CreateSetup();
-                return Setup as TMvxSetup;
-            }
-        }
-
         protected virtual void CreateSetup() => Setup = MvxSetup.Instance();
 
         public virtual void EnsureInitialized()
@@ -311,13 +282,6 @@ namespace MvvmCross.Core
                 Setup.InitializePrimary();
                 Setup.InitializeSecondary();
             }
-        }
-
-        public virtual async Task InitializeAndMonitor(IMvxSetupMonitor setupMonitor)
-        {
-            EnsureInitialized();
-            if (setupMonitor != null)
-                await setupMonitor.InitializationComplete().ConfigureAwait(true);
         }
 
         /// <summary>Forgets the current singleton (and so its setup state).</summary>

@@ -13,9 +13,7 @@ namespace MvvmCross.Exceptions
 
     public class MvxIoCResolveException : MvxException
     {
-        public MvxIoCResolveException() { }
         public MvxIoCResolveException(string message) : base(message) { }
         public MvxIoCResolveException(string messageFormat, params object[] args) : base(messageFormat, args) { }
-        public MvxIoCResolveException(Exception innerException, string messageFormat, params object[] args) : base(innerException, messageFormat, args) { }
     }
 }

@@ -12,34 +12,18 @@ namespace MvvmCross.IoC
         object Resolve(Type type);
         bool TryResolve<T>(out T resolved) where T : class;
         bool TryResolve(Type type, out object resolved);
-        T GetSingleton<T>() where T : class;
-        object GetSingleton(Type type);
-        T Create<T>() where T : class;
-        object Create(Type type);
 
-        void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
-        void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class;
-        void RegisterType(Type t, Func<object> constructor);
-        void RegisterType(Type tFrom, Type tTo);
         void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class;
         void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class;
         void RegisterSingleton(Type tInterface, object theObject);
         void RegisterSingleton(Type tInterface, Func<object> theConstructor);
 
         T IoCConstruct<T>() where T : class;
-        T IoCConstruct<T>(IDictionary<string, object> arguments) where T : class;
-        T IoCConstruct<T>(params object[] arguments) where T : class;
         object IoCConstruct(Type type);
         object IoCConstruct(Type type, IDictionary<string, object> arguments);
-        object IoCConstruct(Type type, params object[] arguments);
 
         TInterface ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
         void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
         void LazyConstructAndRegisterSingleton(Type tInterface, Type tType);
-
-        void CallbackWhenRegistered<T>(Action action);
-        void CallbackWhenRegistered(Type type, Action action);
-
-        IMvxIoCProvider CreateChildContainer();
     }
 }

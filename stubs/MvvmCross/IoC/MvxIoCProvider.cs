@@ -1,5 +1,5 @@
 // Stands in for MvvmCross (MvvmCross.IoC.MvxIoCProvider): a small working IoC container with
-// singletons, lazy singletons, dynamic registrations, constructor and property injection.
+// singletons, lazy singletons, constructor and property injection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,28 +101,13 @@ namespace MvvmCross.IoC
             }
         }
 
-        private sealed class DynamicResolver : Resolver
-        {
-            private readonly Func<object> _factory;
-            public DynamicResolver(Func<object> factory) { _factory = factory; }
-            public override object Resolve() => _factory();
-        }
-
         private readonly Dictionary<Type, Resolver> _resolvers = new Dictionary<Type, Resolver>();
-        private readonly Dictionary<Type, List<Action>> _waiters = new Dictionary<Type, List<Action>>();
         private readonly object _lock = new object();
-        private readonly MvxIoCProvider _parent;
         private IMvxIocOptions _options;
-        [ThreadStatic] private static HashSet<Type> _dynamicUnderConstruction;
 
-        public MvxIoCProvider(IMvxIocOptions options = null) : this(options, null)
-        {
-        }
-
-        protected MvxIoCProvider(IMvxIocOptions options, MvxIoCProvider parent)
+        public MvxIoCProvider(IMvxIocOptions options = null)
         {
             _options = options ?? new MvxIocOptions();
-            _parent = parent;
         }
 
         public IMvxIocOptions Options => _options;
@@ -131,35 +116,14 @@ namespace MvvmCross.IoC
         {
             lock (_lock)
             {
-                if (_resolvers.TryGetValue(type, out var r))
-                    return r;
+                return _resolvers.TryGetValue(type, out var r) ? r : null;
             }
-            return _parent?.FindResolver(type);
         }
 
         private bool TryFindResolver(Type type, out Resolver resolver)
         {
             resolver = FindResolver(type);
-            if (resolver != null)
-                return true;
-            // A closed generic is resolvable when its open definition was registered with RegisterType(open, openImpl).
-            if (type.IsGenericType)
-            {
-                var open = FindResolver(type.GetGenericTypeDefinition());
-                if (open is OpenGenericResolver og)
-                {
-                    var closed = og.Implementation.MakeGenericType(type.GetGenericArguments());
-                    resolver = new DynamicResolver(() => IoCConstruct(closed));
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        private sealed class OpenGenericResolver : Resolver
-        {
-            public Type Implementation;
-            public override object Resolve() => throw new MvxIoCResolveException("Cannot resolve an open generic type");
+            return resolver != null;
         }
 
         public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
@@ -191,72 +155,10 @@ namespace MvvmCross.IoC
             return true;
         }
 
-        public T GetSingleton<T>() where T : class => (T)GetSingleton(typeof(T));
-
-        public object GetSingleton(Type type)
-        {
-            var resolver = FindResolver(type);
-            if (resolver is SingletonResolver || resolver is LazySingletonResolver)
-                return resolver.Resolve();
-            throw new MvxIoCResolveException("No singleton registered for {0}", type.FullName);
-        }
-
-        public T Create<T>() where T : class => (T)Create(typeof(T));
-
-        public object Create(Type type)
-        {
-            var resolver = FindResolver(type);
-            if (resolver is DynamicResolver)
-                return resolver.Resolve();
-            throw new MvxIoCResolveException("No type registered for {0}", type.FullName);
-        }
-
         private void Register(Type type, Resolver resolver)
         {
-            List<Action> waiters = null;
             lock (_lock)
-            {
                 _resolvers[type] = resolver;
-                if (_waiters.TryGetValue(type, out waiters))
-                    _waiters.Remove(type);
-            }
-            if (waiters != null)
-                foreach (var action in waiters)
-                    action();
-        }
-
-        public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-            => RegisterType(typeof(TFrom), typeof(TTo));
-
-        public void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-            => Register(typeof(TInterface), new DynamicResolver(() => constructor()));
-
-        public void RegisterType(Type t, Func<object> constructor)
-            => Register(t, new DynamicResolver(constructor));
-
-        public void RegisterType(Type tFrom, Type tTo)
-        {
-            if (tTo.IsGenericTypeDefinition)
-            {
-                Register(tFrom, new OpenGenericResolver { Implementation = tTo });
-                return;
-            }
-            Register(tFrom, new DynamicResolver(() => ConstructDynamic(tTo)));
-        }
-
-        private object ConstructDynamic(Type type)
-        {
-            _dynamicUnderConstruction ??= new HashSet<Type>();
-            if (_options.TryToDetectDynamicCircularReferences && !_dynamicUnderConstruction.Add(type))
-                throw new MvxIoCResolveException("Circular reference detected while constructing {0}", type.FullName);
-            try
-            {
-                return IoCConstruct(type);
-            }
-            finally
-            {
-                _dynamicUnderConstruction.Remove(type);
-            }
         }
 
         public void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class
@@ -296,62 +198,9 @@ namespace MvvmCross.IoC
         public void LazyConstructAndRegisterSingleton(Type tInterface, Type tType)
             => RegisterSingleton(tInterface, () => IoCConstruct(tType));
 
-        public void CallbackWhenRegistered<T>(Action action) => CallbackWhenRegistered(typeof(T), action);
-
-        public void CallbackWhenRegistered(Type type, Action action)
-        {
-            lock (_lock)
-            {
-                if (!_resolvers.ContainsKey(type))
-                {
-                    if (!_waiters.TryGetValue(type, out var list))
-                        _waiters[type] = list = new List<Action>();
-                    list.Add(action);
-                    return;
-                }
-            }
-            action();
-        }
-
-        public IMvxIoCProvider CreateChildContainer() => new MvxIoCProvider(_options, this);
-
         public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 
-        public T IoCConstruct<T>(IDictionary<string, object> arguments) where T : class => (T)IoCConstruct(typeof(T), arguments);
-
-        public T IoCConstruct<T>(params object[] arguments) where T : class => (T)IoCConstruct(typeof(T), arguments);
-
         public object IoCConstruct(Type type) => IoCConstruct(type, (IDictionary<string, object>)null);
-
-        public object IoCConstruct(Type type, params object[] arguments)
-        {
-            if (arguments == null || arguments.Length == 0)
-                return IoCConstruct(type, (IDictionary<string, object>)null);
-            // Positional extra arguments: matched by assignable type, remaining parameters resolved.
-            foreach (var ctor in OrderedConstructors(type))
-            {
-                var parameters = ctor.GetParameters();
-                var pool = arguments.ToList();
-                var values = new object[parameters.Length];
-                var ok = true;
-                for (var i = 0; i < parameters.Length && ok; i++)
-                {
-                    var match = pool.FirstOrDefault(a => a != null && parameters[i].ParameterType.IsInstanceOfType(a));
-                    if (match != null)
-                    {
-                        pool.Remove(match);
-                        values[i] = match;
-                    }
-                    else
-                    {
-                        ok = TryGetParameterValue(parameters[i], out values[i]);
-                    }
-                }
-                if (ok && pool.Count == 0)
-                    return Finish(ctor, values);
-            }
-            throw new MvxIoCResolveException("Failed to construct {0} with the given arguments", type.FullName);
-        }
 
         public object IoCConstruct(Type type, IDictionary<string, object> arguments)
         {

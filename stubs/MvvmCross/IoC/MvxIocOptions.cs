@@ -23,25 +23,17 @@ namespace MvvmCross.IoC
 
         public static IMvxPropertyInjectorOptions MvxInject { get; } =
             new MvxPropertyInjectorOptions { InjectIntoProperties = MvxPropertyInjection.MvxInjectInterfaceProperties };
-
-        public static IMvxPropertyInjectorOptions All { get; } =
-            new MvxPropertyInjectorOptions { InjectIntoProperties = MvxPropertyInjection.AllInterfaceProperties };
     }
 
     public interface IMvxIocOptions
     {
-        bool TryToDetectSingletonCircularReferences { get; }
-        bool TryToDetectDynamicCircularReferences { get; }
         bool CheckDisposeIfPropertyInjectionFails { get; }
         IMvxPropertyInjectorOptions PropertyInjectorOptions { get; }
     }
 
     public class MvxIocOptions : IMvxIocOptions
     {
-        public bool TryToDetectSingletonCircularReferences { get; set; } = true;
-        public bool TryToDetectDynamicCircularReferences { get; set; } = true;
         public bool CheckDisposeIfPropertyInjectionFails { get; set; } = true;
-        public Type PropertyInjectorType { get; set; }
         public IMvxPropertyInjectorOptions PropertyInjectorOptions { get; set; } = new MvxPropertyInjectorOptions();
     }
 

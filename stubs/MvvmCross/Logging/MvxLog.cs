@@ -8,7 +8,6 @@ namespace MvvmCross.Logging
         /// <summary>Where messages go; defaults to standard error. Set to null to silence.</summary>
         public static Action<string> Writer { get; set; } = m => Console.Error.WriteLine(m);
 
-        public static void Trace(string message) { }
         public static void Warn(string message) => Writer?.Invoke("[mvx] " + message);
         public static void Error(string message) => Writer?.Invoke("[mvx] ERROR " + message);
     }

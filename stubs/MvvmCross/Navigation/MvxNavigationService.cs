@@ -41,10 +41,6 @@ namespace MvvmCross.Navigation
         Task<TResult> Navigate<TViewModel, TResult>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default) where TViewModel : IMvxViewModelResult<TResult>;
         Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default) where TViewModel : IMvxViewModel<TParameter, TResult>;
 
-        Task<bool> CanNavigate(string path);
-        Task<bool> CanNavigate(Type viewModelType);
-        Task<bool> CanNavigate<TViewModel>() where TViewModel : IMvxViewModel;
-
         Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default);
         Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result, CancellationToken cancellationToken = default);
         Task<bool> ChangePresentation(MvxPresentationHint hint, CancellationToken cancellationToken = default);
@@ -253,10 +249,6 @@ namespace MvvmCross.Navigation
 
         public virtual Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default) where TViewModel : IMvxViewModel<TParameter, TResult>
             => NavigateForResult<TParameter, TResult>(typeof(TViewModel), param, presentationBundle, cancellationToken);
-
-        public virtual Task<bool> CanNavigate(string path) => Task.FromResult(ResolvePath(path) != null);
-        public virtual Task<bool> CanNavigate(Type viewModelType) => Task.FromResult(viewModelType != null && typeof(IMvxViewModel).IsAssignableFrom(viewModelType));
-        public virtual Task<bool> CanNavigate<TViewModel>() where TViewModel : IMvxViewModel => CanNavigate(typeof(TViewModel));
 
         // ----- closing and presentation changes -----
 

@@ -1,12 +1,9 @@
 // Stands in for MvvmCross (MvvmCross.Plugin.Messenger): a publish/subscribe hub. Subscriptions are
 // weak by default (the token keeps the handler alive); disposing the token unsubscribes. Deliveries
-// run on the publishing thread, on the main thread (through the dispatcher) or on the thread pool.
-using MvvmCross.Logging;
+// run on the publishing thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
-using MvvmCross.Base;
 using MvvmCross.IoC;
 
 namespace MvvmCross.Plugin.Messenger
@@ -52,30 +49,17 @@ namespace MvvmCross.Plugin.Messenger
     public interface IMvxMessenger
     {
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
-        MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
-        MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage;
         void Unsubscribe<TMessage>(MvxSubscriptionToken mvxSubscriptionId) where TMessage : MvxMessage;
-        bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
-        int CountSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
-        bool HasSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage;
-        int CountSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage;
-        IList<string> GetSubscriptionTagsFor<TMessage>() where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
         void Publish(MvxMessage message);
         void Publish(MvxMessage message, Type messageType);
-        void RequestPurge(Type messageType);
-        void RequestPurgeAll();
     }
 
     public class MvxMessengerHub : IMvxMessenger
     {
-        private enum Delivery { Publisher, MainThread, ThreadPool }
-
         private sealed class Subscription
         {
             public Guid Id;
-            public string Tag;
-            public Delivery Delivery;
             public Action<object> Strong;
             public WeakReference<Delegate> Weak;
             public Func<Delegate, Action<object>> Wrap;
@@ -92,19 +76,10 @@ namespace MvvmCross.Plugin.Messenger
         private readonly object _lock = new object();
 
         public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage
-            => SubscribeInternal(deliveryAction, reference, tag, Delivery.Publisher);
-
-        public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage
-            => SubscribeInternal(deliveryAction, reference, tag, Delivery.MainThread);
-
-        public MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null) where TMessage : MvxMessage
-            => SubscribeInternal(deliveryAction, reference, tag, Delivery.ThreadPool);
-
-        private MvxSubscriptionToken SubscribeInternal<TMessage>(Action<TMessage> deliveryAction, MvxReference reference, string tag, Delivery delivery) where TMessage : MvxMessage
         {
             if (deliveryAction == null)
                 throw new ArgumentNullException(nameof(deliveryAction));
-            var subscription = new Subscription { Id = Guid.NewGuid(), Tag = tag, Delivery = delivery };
+            var subscription = new Subscription { Id = Guid.NewGuid() };
             if (reference == MvxReference.Strong)
                 subscription.Strong = m => deliveryAction((TMessage)m);
             else
@@ -154,18 +129,6 @@ namespace MvvmCross.Plugin.Messenger
             }
         }
 
-        public bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage => CountSubscriptionsFor<TMessage>() > 0;
-
-        public int CountSubscriptionsFor<TMessage>() where TMessage : MvxMessage => Alive(typeof(TMessage)).Count;
-
-        public bool HasSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage => CountSubscriptionsForTag<TMessage>(tag) > 0;
-
-        public int CountSubscriptionsForTag<TMessage>(string tag) where TMessage : MvxMessage
-            => Alive(typeof(TMessage)).Count(s => s.Tag == tag);
-
-        public IList<string> GetSubscriptionTagsFor<TMessage>() where TMessage : MvxMessage
-            => Alive(typeof(TMessage)).Select(s => s.Tag).ToList();
-
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage => Publish(message, typeof(TMessage));
 
         public void Publish(MvxMessage message) => Publish(message, message?.GetType());
@@ -179,36 +142,9 @@ namespace MvvmCross.Plugin.Messenger
             foreach (var subscription in Alive(messageType))
             {
                 var action = subscription.GetAction();
-                if (action == null)
-                    continue;
-                switch (subscription.Delivery)
-                {
-                    case Delivery.MainThread:
-                        MvxMainThreadDispatcher.Run(() => action(message));
-                        break;
-                    case Delivery.ThreadPool:
-                        Task.Run(() =>
-                        {
-                            try { action(message); }
-                            catch (Exception ex) { MvxLog.Warn("Exception in message delivery: " + ex); }
-                        });
-                        break;
-                    default:
-                        action(message);
-                        break;
-                }
+                if (action != null)
+                    action(message);
             }
-        }
-
-        public void RequestPurge(Type messageType) => Alive(messageType);
-
-        public void RequestPurgeAll()
-        {
-            List<Type> types;
-            lock (_lock)
-                types = _subscriptions.Keys.ToList();
-            foreach (var type in types)
-                Alive(type);
         }
     }
 

@@ -2,7 +2,6 @@
 // implementing IMvxPlugin whose Load registers their services in IoC.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using MvvmCross.IoC;
 
 namespace MvvmCross.Plugin
@@ -14,12 +13,8 @@ namespace MvvmCross.Plugin
 
     public interface IMvxPluginManager
     {
-        IEnumerable<Type> LoadedPlugins { get; }
-        bool IsPluginLoaded(Type type);
         void EnsurePluginLoaded(Type type, bool forceLoad = false);
         void EnsurePluginLoaded<TType>(bool forceLoad = false) where TType : IMvxPlugin;
-        bool TryEnsurePluginLoaded(Type type, bool forceLoad = false);
-        bool TryEnsurePluginLoaded<TType>(bool forceLoad = false) where TType : IMvxPlugin;
     }
 
     public class MvxPluginManager : IMvxPluginManager
@@ -32,10 +27,6 @@ namespace MvvmCross.Plugin
             _ioc = ioc;
         }
 
-        public IEnumerable<Type> LoadedPlugins => _loaded.ToList();
-
-        public bool IsPluginLoaded(Type type) => _loaded.Contains(type);
-
         public void EnsurePluginLoaded(Type type, bool forceLoad = false)
         {
             if (!forceLoad && _loaded.Contains(type))
@@ -46,20 +37,5 @@ namespace MvvmCross.Plugin
         }
 
         public void EnsurePluginLoaded<TType>(bool forceLoad = false) where TType : IMvxPlugin => EnsurePluginLoaded(typeof(TType), forceLoad);
-
-        public bool TryEnsurePluginLoaded(Type type, bool forceLoad = false)
-        {
-            try
-            {
-                EnsurePluginLoaded(type, forceLoad);
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
-        public bool TryEnsurePluginLoaded<TType>(bool forceLoad = false) where TType : IMvxPlugin => TryEnsurePluginLoaded(typeof(TType), forceLoad);
     }
 }

@@ -1,7 +1,6 @@
 // Stands in for MvvmCross (MvvmCross.ViewModels / MvvmCross.Presenters.Hints): presentation hints
 // that the navigation service hands to the view presenter.
 using System;
-using System.Collections.Generic;
 using MvvmCross.ViewModels;
 
 namespace MvvmCross.ViewModels
@@ -15,10 +14,6 @@ namespace MvvmCross.ViewModels
         protected MvxPresentationHint(MvxBundle body)
         {
             Body = body ?? new MvxBundle();
-        }
-
-        protected MvxPresentationHint(IDictionary<string, string> hints) : this(new MvxBundle(hints))
-        {
         }
 
         public MvxBundle Body { get; private set; }
@@ -45,24 +40,7 @@ namespace MvvmCross.Presenters.Hints
             ViewModel = viewModel;
         }
 
-        public MvxPagePresentationHint(Type viewModel, MvxBundle body) : base(body)
-        {
-            ViewModel = viewModel;
-        }
-
         public Type ViewModel { get; set; }
-    }
-
-    public class MvxPopPresentationHint : MvxPresentationHint
-    {
-        public MvxPopPresentationHint(Type viewModelToPopTo, bool animated = true)
-        {
-            ViewModelToPopTo = viewModelToPopTo;
-            Animated = animated;
-        }
-
-        public Type ViewModelToPopTo { get; }
-        public bool Animated { get; }
     }
 
     public class MvxPopToRootPresentationHint : MvxPresentationHint
@@ -73,15 +51,5 @@ namespace MvvmCross.Presenters.Hints
         }
 
         public bool Animated { get; }
-    }
-
-    public class MvxRemovePresentationHint : MvxPresentationHint
-    {
-        public MvxRemovePresentationHint(Type viewModelToRemove)
-        {
-            ViewModelToRemove = viewModelToRemove;
-        }
-
-        public Type ViewModelToRemove { get; }
     }
 }

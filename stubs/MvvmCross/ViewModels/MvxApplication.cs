@@ -16,15 +16,12 @@ namespace MvvmCross.ViewModels
         void LoadPlugins(IMvxPluginManager pluginManager);
         void Initialize();
         Task<object> Startup(object hint);
-        void Reset();
     }
 
     public interface IMvxAppStart
     {
-        void Start(object hint = null);
         Task StartAsync(object hint = null);
         bool IsStarted { get; }
-        void ResetStart();
     }
 
     public abstract class MvxApplication : IMvxApplication
@@ -39,10 +36,6 @@ namespace MvvmCross.ViewModels
 
         public virtual Task<object> Startup(object hint) => Task.FromResult(hint);
 
-        public virtual void Reset()
-        {
-        }
-
         /// <summary>Creatable classes of the app's own assembly (the assembly of the derived class).</summary>
         protected virtual IEnumerable<Type> CreatableTypes() => CreatableTypes(GetType().Assembly);
 
@@ -54,12 +47,6 @@ namespace MvvmCross.ViewModels
                 throw new ArgumentNullException(nameof(appStart));
             Mvx.IoCProvider.RegisterSingleton<IMvxAppStart>(appStart);
         }
-
-        protected virtual void RegisterAppStart<TViewModel>() where TViewModel : IMvxViewModel
-            => Mvx.IoCProvider.ConstructAndRegisterSingleton<IMvxAppStart, MvxAppStart<TViewModel>>();
-
-        protected void RegisterCustomAppStart<TMvxAppStart>() where TMvxAppStart : class, IMvxAppStart
-            => Mvx.IoCProvider.ConstructAndRegisterSingleton<IMvxAppStart, TMvxAppStart>();
     }
 
     public abstract class MvxAppStart : IMvxAppStart
@@ -77,9 +64,6 @@ namespace MvvmCross.ViewModels
 
         public virtual bool IsStarted => _startHasCommenced != 0;
 
-        /// <summary>Blocking start (runs the asynchronous start to its end).</summary>
-        public void Start(object hint = null) => StartAsync(hint).GetAwaiter().GetResult();
-
         public async Task StartAsync(object hint = null)
         {
             if (Interlocked.CompareExchange(ref _startHasCommenced, 1, 0) == 1)
@@ -92,23 +76,5 @@ namespace MvvmCross.ViewModels
             => Application == null ? hint : await Application.Startup(hint).ConfigureAwait(true);
 
         protected abstract Task NavigateToFirstViewModel(object hint = null);
-
-        public virtual void ResetStart()
-        {
-            Reset();
-            Interlocked.Exchange(ref _startHasCommenced, 0);
-        }
-
-        protected virtual void Reset() => Application?.Reset();
-    }
-
-    public class MvxAppStart<TViewModel> : MvxAppStart where TViewModel : IMvxViewModel
-    {
-        public MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
-            : base(application, navigationService)
-        {
-        }
-
-        protected override Task NavigateToFirstViewModel(object hint = null) => NavigationService.Navigate<TViewModel>();
     }
 }

@@ -15,7 +15,6 @@ namespace MvvmCross.ViewModels
         Task RaisePropertyChanged<T>(Expression<Func<T>> property);
         Task RaisePropertyChanged(string whichProperty);
         Task RaisePropertyChanged(PropertyChangedEventArgs changedArgs);
-        Task RaiseAllPropertiesChanged();
     }
 
     public abstract class MvxNotifyPropertyChanged : MvxMainThreadDispatchingObject, IMvxNotifyPropertyChanged
@@ -27,8 +26,6 @@ namespace MvvmCross.ViewModels
 
         public bool ShouldAlwaysRaiseInpcOnUserInterfaceThread() => _shouldAlwaysRaiseInpcOnUserInterfaceThread;
 
-        public void ShouldAlwaysRaiseInpcOnUserInterfaceThread(bool value) => _shouldAlwaysRaiseInpcOnUserInterfaceThread = value;
-
         public bool ShouldRaisePropertyChanging { get; set; } = true;
 
         public Task RaisePropertyChanged<T>(Expression<Func<T>> property)
@@ -36,9 +33,6 @@ namespace MvvmCross.ViewModels
 
         public virtual Task RaisePropertyChanged([CallerMemberName] string whichProperty = "")
             => RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
-
-        public virtual Task RaiseAllPropertiesChanged()
-            => RaisePropertyChanged(new PropertyChangedEventArgs(string.Empty));
 
         public virtual Task RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
         {

@@ -97,12 +97,6 @@ namespace MvvmCross.ViewModels
         public static MvxNotifyTask Create(Func<Task> asyncAction, Action<Exception> onException = null)
             => new MvxNotifyTask(RunSafely(asyncAction), onException);
 
-        public static MvxNotifyTask<TResult> Create<TResult>(Task<TResult> task, TResult defaultResult = default, Action<Exception> onException = null)
-            => new MvxNotifyTask<TResult>(task, defaultResult, onException);
-
-        public static MvxNotifyTask<TResult> Create<TResult>(Func<Task<TResult>> asyncAction, TResult defaultResult = default, Action<Exception> onException = null)
-            => new MvxNotifyTask<TResult>(RunSafely(asyncAction), defaultResult, onException);
-
         // A delegate that throws before its first await yields a faulted task, not a thrown exception.
         private static Task RunSafely(Func<Task> asyncAction)
         {
@@ -115,34 +109,5 @@ namespace MvvmCross.ViewModels
                 return Task.FromException(ex);
             }
         }
-
-        private static Task<T> RunSafely<T>(Func<Task<T>> asyncAction)
-        {
-            try
-            {
-                return asyncAction() ?? Task.FromResult(default(T));
-            }
-            catch (Exception ex)
-            {
-                return Task.FromException<T>(ex);
-            }
-        }
-    }
-
-    public class MvxNotifyTask<TResult> : MvxNotifyTask
-    {
-        private readonly TResult _defaultResult;
-
-        internal MvxNotifyTask(Task<TResult> task, TResult defaultResult, Action<Exception> onException)
-            : base(task, onException)
-        {
-            _defaultResult = defaultResult;
-        }
-
-        public new Task<TResult> Task => (Task<TResult>)base.Task;
-
-        public TResult Result => Task.Status == TaskStatus.RanToCompletion ? Task.Result : _defaultResult;
-
-        protected override void RaiseResult(Action<string> raise) => raise(nameof(Result));
     }
 }

@@ -28,11 +28,6 @@ namespace MvvmCross.ViewModels
 
     public class MvxViewModelRequest<TViewModel> : MvxViewModelRequest where TViewModel : IMvxViewModel
     {
-        public MvxViewModelRequest(IMvxBundle parameterBundle = null, IMvxBundle presentationBundle = null)
-            : base(typeof(TViewModel), parameterBundle, presentationBundle)
-        {
-        }
-
         public static MvxViewModelRequest GetDefaultRequest() => GetDefaultRequest(typeof(TViewModel));
     }
 

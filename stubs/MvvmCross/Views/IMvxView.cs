@@ -69,9 +69,7 @@ namespace MvvmCross.Views
     public interface IMvxViewsContainer
     {
         void Add(Type viewModelType, Type viewType);
-        void Add<TViewModel, TView>() where TViewModel : IMvxViewModel where TView : IMvxView;
         void AddAll(IDictionary<Type, Type> viewModelViewLookup);
-        Type GetViewType(Type viewModelType);
         bool TryGetViewType(Type viewModelType, out Type viewType);
         Type GetViewModelType(Type viewType);
     }
@@ -87,9 +85,6 @@ namespace MvvmCross.Views
             _viewModelToView[viewModelType] = viewType;
             _viewToViewModel[viewType] = viewModelType;
         }
-
-        public void Add<TViewModel, TView>() where TViewModel : IMvxViewModel where TView : IMvxView
-            => Add(typeof(TViewModel), typeof(TView));
 
         public void AddAll(IDictionary<Type, Type> viewModelViewLookup)
         {
@@ -107,19 +102,8 @@ namespace MvvmCross.Views
             return false;
         }
 
-        public Type GetViewType(Type viewModelType)
-        {
-            if (TryGetViewType(viewModelType, out var viewType))
-                return viewType;
-            throw new Exceptions.MvxException("View type not found for {0}", viewModelType?.FullName);
-        }
-
         public Type GetViewModelType(Type viewType)
             => viewType != null && _viewToViewModel.TryGetValue(viewType, out var vm) ? vm : MvxViewModelViewLookup.FindViewModelType(viewType, null);
-
-        /// <summary>Scans the view assemblies (and view model assemblies for naming) and adds what it finds.</summary>
-        public void AddFromAssemblies(IEnumerable<Assembly> viewAssemblies, IEnumerable<Assembly> viewModelAssemblies)
-            => AddAll(MvxViewModelViewLookup.Build(viewAssemblies, viewModelAssemblies));
     }
 
     /// <summary>Explicitly names the view model a view is for.</summary>

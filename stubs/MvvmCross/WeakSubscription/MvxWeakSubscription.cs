@@ -2,9 +2,7 @@
 // subscriber alive; disposing the returned object unsubscribes.
 using System;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Reflection;
-using System.Windows.Input;
 
 namespace MvvmCross.WeakSubscription
 {
@@ -94,41 +92,9 @@ namespace MvvmCross.WeakSubscription
         private void Handle(object sender, NotifyCollectionChangedEventArgs e) => OnSourceEvent(sender, e);
     }
 
-    public class MvxNotifyPropertyChangedEventSubscription : MvxWeakEventSubscription<INotifyPropertyChanged, PropertyChangedEventArgs>
-    {
-        public MvxNotifyPropertyChangedEventSubscription(INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> handler)
-            : base(source, handler)
-        {
-            Subscribe();
-        }
-
-        protected override void AddEventHandler(INotifyPropertyChanged source) => source.PropertyChanged += Handle;
-        protected override void RemoveEventHandler(INotifyPropertyChanged source) => source.PropertyChanged -= Handle;
-        private void Handle(object sender, PropertyChangedEventArgs e) => OnSourceEvent(sender, e);
-    }
-
-    public class MvxCanExecuteChangedEventSubscription : MvxWeakEventSubscription<ICommand, EventArgs>
-    {
-        public MvxCanExecuteChangedEventSubscription(ICommand source, EventHandler<EventArgs> handler)
-            : base(source, handler)
-        {
-            Subscribe();
-        }
-
-        protected override void AddEventHandler(ICommand source) => source.CanExecuteChanged += Handle;
-        protected override void RemoveEventHandler(ICommand source) => source.CanExecuteChanged -= Handle;
-        private void Handle(object sender, EventArgs e) => OnSourceEvent(sender, e);
-    }
-
     public static class MvxWeakSubscriptionExtensions
     {
         public static MvxNotifyCollectionChangedEventSubscription WeakSubscribe(this INotifyCollectionChanged source, EventHandler<NotifyCollectionChangedEventArgs> eventHandler)
             => new MvxNotifyCollectionChangedEventSubscription(source, eventHandler);
-
-        public static MvxNotifyPropertyChangedEventSubscription WeakSubscribe(this INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> eventHandler)
-            => new MvxNotifyPropertyChangedEventSubscription(source, eventHandler);
-
-        public static MvxCanExecuteChangedEventSubscription WeakSubscribe(this ICommand source, EventHandler<EventArgs> eventHandler)
-            => new MvxCanExecuteChangedEventSubscription(source, eventHandler);
     }
 }

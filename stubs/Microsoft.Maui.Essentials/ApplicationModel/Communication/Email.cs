@@ -2,36 +2,17 @@
 // there is no mail app or dialer here; they log what they would open and return.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace Microsoft.Maui.ApplicationModel.Communication
 {
-    public enum EmailBodyFormat { PlainText = 0, Html = 1 }
-
-    public class EmailAttachment : Microsoft.Maui.Storage.FileBase
-    {
-        public EmailAttachment(string fullPath) : base(fullPath) { }
-    }
-
     public class EmailMessage
     {
         public EmailMessage() { }
 
-        public EmailMessage(string subject, string body, params string[] to)
-        {
-            Subject = subject;
-            Body = body;
-            To = to?.ToList() ?? new List<string>();
-        }
-
         public string Subject { get; set; }
         public string Body { get; set; }
-        public EmailBodyFormat BodyFormat { get; set; }
         public List<string> To { get; set; } = new List<string>();
-        public List<string> Cc { get; set; } = new List<string>();
-        public List<string> Bcc { get; set; } = new List<string>();
-        public List<EmailAttachment> Attachments { get; set; } = new List<EmailAttachment>();
     }
 
     public interface IEmail
@@ -56,11 +37,7 @@ namespace Microsoft.Maui.ApplicationModel.Communication
 
         public static IEmail Default { get; set; } = new DeviceEmail();
 
-        public static Task ComposeAsync() => Default.ComposeAsync(null);
-
         public static Task ComposeAsync(EmailMessage message) => Default.ComposeAsync(message);
-
-        public static Task ComposeAsync(string subject, string body, params string[] to) => Default.ComposeAsync(new EmailMessage(subject, body, to));
     }
 
     public interface IPhoneDialer
@@ -83,7 +60,5 @@ namespace Microsoft.Maui.ApplicationModel.Communication
         }
 
         public static IPhoneDialer Default { get; set; } = new DeviceDialer();
-
-        public static void Open(string number) => Default.Open(number);
     }
 }

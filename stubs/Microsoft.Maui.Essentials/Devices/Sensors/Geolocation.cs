@@ -1,7 +1,6 @@
 // Stands in for Microsoft.Maui.Devices.Sensors.Geolocation (Microsoft.Maui.Essentials): no GPS here; there is no
 // fix unless a test gives one in CurrentLocation.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Microsoft.Maui.Devices.Sensors
@@ -12,34 +11,16 @@ namespace Microsoft.Maui.Devices.Sensors
     {
         public Location() { Timestamp = DateTimeOffset.UtcNow; }
 
-        public Location(double latitude, double longitude) : this()
-        {
-            Latitude = latitude;
-            Longitude = longitude;
-        }
-
-        public Location(double latitude, double longitude, double altitude) : this(latitude, longitude)
-        {
-            Altitude = altitude;
-        }
-
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double? Altitude { get; set; }
-        public double? Accuracy { get; set; }
         public DateTimeOffset Timestamp { get; set; }
-        public bool IsFromMockProvider { get; set; }
 
         public override string ToString() => $"Latitude: {Latitude}, Longitude: {Longitude}";
     }
 
     public class GeolocationRequest
     {
-        public GeolocationRequest() { }
-
         public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
-
-        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) : this(accuracy) { Timeout = timeout; }
 
         public TimeSpan Timeout { get; set; }
         public GeolocationAccuracy DesiredAccuracy { get; set; }
@@ -52,10 +33,6 @@ namespace Microsoft.Maui.Devices.Sensors
 
         public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(CurrentLocation);
 
-        public static Task<Location> GetLocationAsync() => Task.FromResult(CurrentLocation);
-
         public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(CurrentLocation);
-
-        public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(CurrentLocation);
     }
 }
