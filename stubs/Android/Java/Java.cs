@@ -144,7 +144,9 @@ namespace Java.Lang
         public const int MinValue = int.MinValue;
         readonly int _value;
         public Integer(int value) { _value = value; }
-        public static Integer ValueOf(int value) => new Integer(value);
+        // as Java does, the small values are cached: ValueOf gives the same object for the same value in -128..127
+        static readonly Integer[] Cache = Enumerable.Range(-128, 256).Select(i => new Integer(i)).ToArray();
+        public static Integer ValueOf(int value) => value >= -128 && value <= 127 ? Cache[value + 128] : new Integer(value);
         public static Integer ValueOf(string value) => new Integer(int.Parse(value));
         public static int ParseInt(string value) => int.Parse(value);
         public override int IntValue() => _value;

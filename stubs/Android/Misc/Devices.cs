@@ -1,7 +1,8 @@
 // Stands in for the device parts of Mono.Android: Android.Net.Uri (a parsed URI), Android.Webkit (WebView keeps the
-// URL/HTML it was given and reports page start/finish to its client), Android.Hardware.Camera2 (no camera: the camera
-// list is empty), Android.Locations (no fix unless one is set), Android.Media, Android.Provider.Settings,
-// Android.Renderscripts (no-op blur).
+// URL/HTML it was given and reports page start/finish to its client), Android.Hardware.Camera2 (a plain camera: one
+// facing back with a flash, one facing front; each still capture delivers a blank placeholder JPEG of its reader's
+// size), Android.Locations (no fix unless one is set), Android.Media (ImageReader hands on the captured images),
+// Android.Provider.Settings, Android.Renderscripts (no-op blur).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -252,7 +253,9 @@ namespace Android.Hardware.Camera2
         public static Key SensorOrientation { get; } = new Key("android.sensor.orientation");
         public static Key FlashInfoAvailable { get; } = new Key("android.flash.info.available");
         public static Key ScalerStreamConfigurationMap { get; } = new Key("android.scaler.streamConfigurationMap");
-        public Java.Lang.Object Get(Key key) => null;
+        readonly Dictionary<Key, Java.Lang.Object> _values;
+        internal CameraCharacteristics(Dictionary<Key, Java.Lang.Object> values) { _values = values; }
+        public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
     }
 
     public class CaptureRequest : CameraMetadata
@@ -268,12 +271,15 @@ namespace Android.Hardware.Camera2
         public sealed class Builder : Java.Lang.Object
         {
             readonly Dictionary<Key, Java.Lang.Object> _values = new Dictionary<Key, Java.Lang.Object>();
-            public void AddTarget(Android.Views.Surface outputTarget) { }
-            public void RemoveTarget(Android.Views.Surface outputTarget) { }
+            readonly HashSet<Android.Views.Surface> _targets = new HashSet<Android.Views.Surface>();
+            public void AddTarget(Android.Views.Surface outputTarget) => _targets.Add(outputTarget);
+            public void RemoveTarget(Android.Views.Surface outputTarget) => _targets.Remove(outputTarget);
             public void Set(Key key, Java.Lang.Object value) => _values[key] = value;
             public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
-            public CaptureRequest Build() => new CaptureRequest();
+            public CaptureRequest Build() => new CaptureRequest { Targets = _targets.ToList() };
         }
+
+        internal IList<Android.Views.Surface> Targets { get; private set; } = new List<Android.Views.Surface>();
     }
 
     public class CaptureResult : CameraMetadata
@@ -340,13 +346,91 @@ namespace Android.Hardware.Camera2
 
     public class CaptureFailure : Java.Lang.Object { }
 
-    /// <summary>No camera on this host: the id list is empty and opening reports an error.</summary>
+    /// <summary>
+    /// The host's cameras: "0" faces back (with a flash), "1" faces front. Opening succeeds; callbacks run on the
+    /// given handler's looper (the calling thread's, or the main one, without a handler).
+    /// </summary>
     public sealed class CameraManager : Java.Lang.Object
     {
-        public string[] GetCameraIdList() => new string[0];
-        public CameraCharacteristics GetCameraCharacteristics(string cameraId) => throw new CameraAccessException("no camera on this host");
-        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) =>
-            AndroidHost.Post(() => callback.OnError(null, CameraError.CameraDisabled));
+        internal static readonly Size[] OutputSizes = { new Size(1920, 1080), new Size(1280, 720), new Size(640, 480) };
+
+        public string[] GetCameraIdList() => new[] { "0", "1" };
+
+        public CameraCharacteristics GetCameraCharacteristics(string cameraId)
+        {
+            if (cameraId != "0" && cameraId != "1") throw new CameraAccessException("no camera " + cameraId);
+            var back = cameraId == "0";
+            return new CameraCharacteristics(new Dictionary<CameraCharacteristics.Key, Java.Lang.Object>
+            {
+                [CameraCharacteristics.LensFacing] = Java.Lang.Integer.ValueOf((int)(back ? LensFacing.Back : LensFacing.Front)),
+                [CameraCharacteristics.FlashInfoAvailable] = Java.Lang.Boolean.ValueOf(back),
+                [CameraCharacteristics.SensorOrientation] = Java.Lang.Integer.ValueOf(back ? 90 : 270),
+                [CameraCharacteristics.ScalerStreamConfigurationMap] = new StreamConfigurationMap(OutputSizes)
+            });
+        }
+
+        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler)
+        {
+            if (cameraId != "0" && cameraId != "1") throw new CameraAccessException("no camera " + cameraId);
+            AndroidHost.Trace("camera: " + cameraId + (cameraId == "0" ? " (back)" : " (front)"));
+            var device = new HostCameraDevice(cameraId, callback, handler);
+            HostCameraDevice.Run(handler, () => callback.OnOpened(device));
+        }
+    }
+
+    /// <summary>An opened camera: its sessions take capture requests; a still capture aimed at an image reader's surface hands the reader a blank JPEG.</summary>
+    sealed class HostCameraDevice : CameraDevice
+    {
+        readonly CameraDevice.StateCallback _callback;
+        readonly Handler _handler;
+        bool _closed;
+        internal HostCameraDevice(string id, CameraDevice.StateCallback callback, Handler handler) { Id = id; _callback = callback; _handler = handler; }
+        public override string Id { get; }
+
+        internal static void Run(Handler handler, Action action)
+        {
+            if (handler != null) handler.Post(action);
+            else (Looper.MyLooper() ?? Looper.MainLooper).Enqueue(action, 0);
+        }
+
+        public override void Close()
+        {
+            if (_closed) return;
+            _closed = true;
+            Run(_handler, () => _callback.OnClosed(this));
+        }
+
+        public override CaptureRequest.Builder CreateCaptureRequest(CameraTemplate templateType) => new CaptureRequest.Builder();
+
+        public override void CreateCaptureSession(IList<Android.Views.Surface> outputs, CameraCaptureSession.StateCallback callback, Handler handler)
+        {
+            var session = new Session(this, outputs.ToList());
+            Run(handler, () => callback.OnConfigured(session));
+        }
+
+        sealed class Session : CameraCaptureSession
+        {
+            readonly HostCameraDevice _device;
+            readonly List<Android.Views.Surface> _outputs;
+            int _sequence;
+            bool _closed;
+            public Session(HostCameraDevice device, List<Android.Views.Surface> outputs) { _device = device; _outputs = outputs; }
+
+            public override int Capture(CaptureRequest request, CaptureCallback listener, Handler handler)
+            {
+                if (_closed || _device._closed) throw new InvalidOperationException("The capture session has been closed");
+                foreach (var target in request.Targets.Where(_outputs.Contains))
+                    target.Reader?.Deliver();
+                if (listener != null) Run(handler, () => listener.OnCaptureCompleted(this, request, new TotalCaptureResult()));
+                return ++_sequence;
+            }
+
+            // the preview shows nothing here: a repeating request produces no frames
+            public override int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler) => ++_sequence;
+            public override void StopRepeating() { }
+            public override void AbortCaptures() { }
+            public override void Close() => _closed = true;
+        }
     }
 }
 
@@ -354,8 +438,10 @@ namespace Android.Hardware.Camera2.Params
 {
     public sealed class StreamConfigurationMap : Java.Lang.Object
     {
-        public Size[] GetOutputSizes(int format) => new Size[0];
-        public Size[] GetOutputSizes(Java.Lang.Class klass) => new Size[0];
+        readonly Size[] _sizes;
+        internal StreamConfigurationMap(Size[] sizes) { _sizes = sizes; }
+        public Size[] GetOutputSizes(int format) => _sizes.ToArray();
+        public Size[] GetOutputSizes(Java.Lang.Class klass) => _sizes.ToArray();
     }
 }
 
@@ -374,26 +460,49 @@ namespace Android.Media
         public void SaveAttributes() { }
     }
 
+    /// <summary>A captured image: one plane holding its encoded bytes (a JPEG).</summary>
     public class Image : Java.Lang.Object
     {
+        readonly byte[] _data;
+        internal Image(int width, int height, byte[] data) { Width = width; Height = height; _data = data; }
         public abstract class Plane : Java.Lang.Object { public abstract Java.Nio.ByteBuffer Buffer { get; } }
-        public int Width => 0;
-        public int Height => 0;
-        public Plane[] GetPlanes() => new Plane[0];
+        sealed class BytesPlane : Plane { internal byte[] Data; public override Java.Nio.ByteBuffer Buffer => Java.Nio.ByteBuffer.Wrap(Data); }
+        public int Width { get; }
+        public int Height { get; }
+        public Plane[] GetPlanes() => new Plane[] { new BytesPlane { Data = _data } };
         public void Close() { }
     }
 
+    /// <summary>Receives what a camera captures into its surface: keeps up to maxImages images and tells its listener on its handler.</summary>
     public class ImageReader : Java.Lang.Object
     {
-        ImageReader(int w, int h) { Width = w; Height = h; }
+        readonly Queue<Image> _images = new Queue<Image>();
+        readonly int _maxImages;
+        readonly ImageFormatType _format;
+        IOnImageAvailableListener _listener;
+        Handler _handler;
+        ImageReader(int w, int h, ImageFormatType format, int maxImages) { Width = w; Height = h; _format = format; _maxImages = maxImages; Surface = new Android.Views.Surface(this); }
         public int Width { get; }
         public int Height { get; }
-        public Android.Views.Surface Surface => new Android.Views.Surface(null);
-        public static ImageReader NewInstance(int width, int height, ImageFormatType format, int maxImages) => new ImageReader(width, height);
-        public void SetOnImageAvailableListener(IOnImageAvailableListener listener, Handler handler) { }
-        public Image AcquireNextImage() => null;
-        public Image AcquireLatestImage() => null;
-        public void Close() { }
+        public Android.Views.Surface Surface { get; }
+        public static ImageReader NewInstance(int width, int height, ImageFormatType format, int maxImages) => new ImageReader(width, height, format, maxImages);
+        public void SetOnImageAvailableListener(IOnImageAvailableListener listener, Handler handler) { _listener = listener; _handler = handler; }
+
+        /// <summary>A capture into this reader: a blank placeholder image of the reader's size (missing art is blank).</summary>
+        internal void Deliver()
+        {
+            lock (_images)
+            {
+                if (_images.Count >= _maxImages) return; // the reader is full: the frame is dropped
+                _images.Enqueue(new Image(Width, Height, BlankImage.Encode(Width, Height, _format == ImageFormatType.Jpeg ? Bitmap.CompressFormat.Jpeg : Bitmap.CompressFormat.Png, 90)));
+            }
+            var listener = _listener;
+            if (listener != null) Android.Hardware.Camera2.HostCameraDevice.Run(_handler, () => listener.OnImageAvailable(this));
+        }
+
+        public Image AcquireNextImage() { lock (_images) return _images.Count > 0 ? _images.Dequeue() : null; }
+        public Image AcquireLatestImage() { lock (_images) { Image last = null; while (_images.Count > 0) last = _images.Dequeue(); return last; } }
+        public void Close() { lock (_images) _images.Clear(); _listener = null; }
         public interface IOnImageAvailableListener { void OnImageAvailable(ImageReader reader); }
     }
 

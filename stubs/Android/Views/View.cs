@@ -349,7 +349,10 @@ namespace Android.Views
                 LayoutChange?.Invoke(this, args);
                 foreach (var li in _layoutListeners.ToList()) li.OnLayoutChange(this, l, t, r, b, ol, ot, or, ob);
             }
+            LaidOut();
         }
+        /// <summary>After each layout of this view (a texture view then makes its surface available).</summary>
+        internal virtual void LaidOut() { }
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         public bool IsLayoutRequested => _layoutRequested;

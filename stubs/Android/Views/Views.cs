@@ -1,7 +1,8 @@
 // Stands in for the rest of Mono.Android's Android.Views: ViewTreeObserver (listeners fired by the plain layout pass),
 // MotionEvent/KeyEvent (values), Window (flags and attributes kept, decor view holding the content), IWindowManager,
 // Display, WindowInsets, ViewPropertyAnimator (applies end values at once), ContextThemeWrapper, GestureDetector,
-// ViewConfiguration, OrientationEventListener, Surface/TextureView, and Android.Views.InputMethods.
+// ViewConfiguration, OrientationEventListener, Surface/TextureView (its surface available once attached and laid out),
+// and Android.Views.InputMethods.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -437,6 +438,9 @@ namespace Android.Views
     public class Surface : Java.Lang.Object
     {
         public Surface(SurfaceTexture surfaceTexture) { }
+        internal Surface(Android.Media.ImageReader reader) { Reader = reader; }
+        /// <summary>The image reader this surface feeds (a camera capture aimed at it lands there), if any.</summary>
+        internal Android.Media.ImageReader Reader { get; }
         public bool IsValid => true;
         public void Release() { }
     }
@@ -447,9 +451,40 @@ namespace Android.Views
         public TextureView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public TextureView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         protected TextureView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool IsAvailable => false;
-        public SurfaceTexture SurfaceTexture => null;
+        SurfaceTexture _surface;
+        int _surfaceWidth, _surfaceHeight;
+        public bool IsAvailable => _surface != null;
+        public SurfaceTexture SurfaceTexture => _surface;
         public ISurfaceTextureListener SurfaceTextureListener { get; set; }
+
+        /// <summary>As on a device when the view is drawn: once attached and laid out with a size, the surface becomes available (then follows size changes).</summary>
+        internal override void LaidOut()
+        {
+            AndroidHost.Post(() =>
+            {
+                if (!IsAttachedToWindow || Width <= 0 || Height <= 0) return;
+                if (_surface == null)
+                {
+                    _surface = new SurfaceTexture(0);
+                    (_surfaceWidth, _surfaceHeight) = (Width, Height);
+                    SurfaceTextureListener?.OnSurfaceTextureAvailable(_surface, Width, Height);
+                }
+                else if (_surfaceWidth != Width || _surfaceHeight != Height)
+                {
+                    (_surfaceWidth, _surfaceHeight) = (Width, Height);
+                    SurfaceTextureListener?.OnSurfaceTextureSizeChanged(_surface, Width, Height);
+                }
+            });
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            if (_surface == null) return;
+            var surface = _surface;
+            _surface = null;
+            if (SurfaceTextureListener?.OnSurfaceTextureDestroyed(surface) != false) surface.Release();
+        }
         public void SetTransform(Matrix transform) { }
         public Bitmap GetBitmap(int width, int height) => Bitmap.CreateBitmap(width, height, Bitmap.Config.Argb8888);
 

@@ -37,9 +37,7 @@ namespace MeltaVo.Tests.Host
             using var app = OnboardingFlow.Start();
             var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
             onboarding["step"] = "ONLINE";
-            app.LogIn("jan.jansen", "Welkom123!");
-            OnboardingFlow.OpenFromHomeCard(app);
-            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            var overview = OnboardingFlow.LogInToOverview(app);
             OnboardingFlow.ReturnsToOverview(app, overview, () =>
             {
                 app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_personalinformation_title"));
@@ -98,9 +96,7 @@ namespace MeltaVo.Tests.Host
             var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
             onboarding["step"] = "ONLINE";
             onboarding["doneSteps"] = new JsonObject { ["PERSONAL_INFORMATION"] = true, ["LBV"] = true };
-            app.LogIn("jan.jansen", "Welkom123!");
-            OnboardingFlow.OpenFromHomeCard(app);
-            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            var overview = OnboardingFlow.LogInToOverview(app);
             OnboardingFlow.ReturnsToOverview(app, overview, () =>
             {
                 app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_vud_title"));
@@ -146,9 +142,7 @@ namespace MeltaVo.Tests.Host
             var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
             onboarding["step"] = "ONLINE";
             onboarding["doneSteps"] = new JsonObject { ["PERSONAL_INFORMATION"] = true, ["LBV"] = true, ["VUD"] = true };
-            app.LogIn("jan.jansen", "Welkom123!");
-            OnboardingFlow.OpenFromHomeCard(app);
-            var overview = app.WaitFor<OnlineOnboardingOverviewActivity>();
+            var overview = OnboardingFlow.LogInToOverview(app);
             app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_sign_title"));
 
             app.WaitFor<SignTabBarActivity>();

@@ -153,6 +153,14 @@ namespace MeltaVo.Tests.Host
             return app;
         }
 
+        /// <summary>jan.jansen logged in, and from Home the onboarding card, to the overview of a process in its online phase.</summary>
+        public static OnlineOnboardingOverviewActivity LogInToOverview(HostApp app)
+        {
+            app.LogIn("jan.jansen", "Welkom123!");
+            OpenFromHomeCard(app);
+            return app.WaitFor<OnlineOnboardingOverviewActivity>();
+        }
+
         /// <summary>From Home: the onboarding card, the introduction and the steps, to the preboarding checks.</summary>
         public static PreboardingTabBarActivity OpenPreboardingChecks(HostApp app)
         {

@@ -135,7 +135,8 @@ namespace MeltaVo.Tests.Host
         {
             app.Click(formButton);
             var bubble = (ViewGroup)formButton.Parent;
-            Assert.Equal(LinearDropdownState.Expanded, bubble.FindViewById<LinearDropdownLayout>(Id.content).State);
+            var content = bubble.FindViewById<LinearDropdownLayout>(Id.content);
+            app.RunUntil(() => content.State == LinearDropdownState.Expanded, "the form open");
             return bubble;
         }
 

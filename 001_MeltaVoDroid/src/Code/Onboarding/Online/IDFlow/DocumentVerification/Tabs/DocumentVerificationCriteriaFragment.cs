@@ -58,11 +58,12 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.Tabs
 
         /// <summary>
         /// Runs on every layout pass once the first image has a width. All three containers get
-        /// height = width / 1.4, for example a 280 px width gives 200 px.
+        /// height = width / 1.4, for example a 280 px width gives 200 px; only while container one's
+        /// height differs, so the layout the new parameters cause does not set them again and loop.
         /// </summary>
         private void OnGlobalLayoutChanged(object sender, System.EventArgs e)
         {
-            if (_imageViewOne.Width != 0)
+            if (_imageViewOne.Width != 0 && _imageContainerOne.LayoutParameters.Height != (int)(_imageViewOne.Width / 1.4))
             {
                 var cardRatio = 1.4;
                 int widthInPixels = _imageViewOne.Width;
