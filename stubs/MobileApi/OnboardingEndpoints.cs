@@ -155,11 +155,8 @@ namespace MobileApi
                     Obj(Ob(c), "files")[side.ToUpperInvariant()] = Convert.ToBase64String(ms.ToArray());
                     return new JsonObject { ["uploadIdentificationFileResult"] = "SUCCESS" };
                 });
-                app.Get("onboarding/identification/" + side, c => new JsonObject
-                {
-                    ["data"] = Str(Obj(Ob(c), "files")[side.ToUpperInvariant()]) ?? throw new ApiError("No file")
-                });
             }
+            app.Get("onboarding/identification/front", c => new JsonObject { ["data"] = Str(Obj(Ob(c), "files")["FRONT"]) ?? throw new ApiError("No file") });
 
             app.Post("onboarding/identification/submit", c =>
             {
@@ -306,6 +303,7 @@ namespace MobileApi
                 if (!AdminSteps.Contains(step)) return new JsonObject { ["adminSubmitResult"] = "ERROR" };
                 if (step == "PERSONAL_INFORMATION" && (Str(Admin(c, "profile")["socialSecurityNumber"]) == null || Str(Admin(c, "bank")["bankAccountNumber"]) == null))
                     return new JsonObject { ["adminSubmitResult"] = "ERROR" };
+                if (step == "LBV" && Obj(Ob(c), "admin")["lbv"] == null) return new JsonObject { ["adminSubmitResult"] = "ERROR" };
                 if (step == "SIGN" && Str(Ob(c)["signMethod"]) == null) return new JsonObject { ["adminSubmitResult"] = "ERROR" };
                 Complete(c, step);
                 if (AdminSteps.SkipLast(1).All(s => Bool(Done(c)[s]))) Complete(c, "VERIFY_INFORMATION");

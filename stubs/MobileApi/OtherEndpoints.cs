@@ -167,6 +167,7 @@ namespace MobileApi
             app.Post("chat/contact/get", c =>
             {
                 var info = Obj(c.Store.Root, "supportContact").DeepClone().AsObject();
+                if (c.User == null || !Bool(c.User["isStudent"])) info.Remove("goSupport");
                 if (c.User != null && Bool(c.User["isEmployee"]))
                     info["placements"] = Arr(c.UserList("placements").Select(p => (JsonNode)new JsonObject
                     {

@@ -66,7 +66,7 @@ namespace MobileApi
             {
                 var found = Search(c);
                 var size = c.I("size", 20);
-                return new JsonObject { ["total"] = found.Count, ["items"] = Views(c, found.Skip(c.I("from")).Take(size <= 0 ? 20 : size)) };
+                return new JsonObject { ["total"] = found.Count, ["items"] = Views(c, found.Skip(c.I("start")).Take(size <= 0 ? 20 : size)) };
             }, open: true);
 
             app.Post("vacancy/facets/get", c => new JsonObject { ["facets"] = Copy(List(c.Store.Root, "vacancyFacets")) }, open: true);
@@ -84,8 +84,6 @@ namespace MobileApi
             }, open: true);
 
             app.Get("vacancy/getV2", c => new JsonObject { ["vacancy"] = Vacancy(c, c.Q("vacancyId")) is JsonObject v ? View(c, v) : null }, open: true);
-
-            app.Get("vacancy/relatedV2", c => new JsonObject { ["total"] = 0, ["items"] = Views(c, Related(c, c.Q("vacancyId"))) }, open: true);
 
             app.Post("vacancy/personalizedV2", c =>
             {

@@ -136,28 +136,6 @@ namespace MobileApi
                 return new JsonObject { ["resultType"] = errors.Count == 0 ? "SUCCESS" : "NOT_ALL_CONFIRMED", ["errorShiftIdentifiers"] = errors };
             });
 
-            app.Post("shifts/offer", c =>
-            {
-                var shift = ShiftBy(c, "id", c.S("shiftId"));
-                shift["isOffered"] = true;
-                shift["offerDate"] = Stamp(DateTime.Now);
-                Allow(shift, "OFFER", false);
-                Allow(shift, "REVOKE_OFFER", true);
-                return new JsonObject { ["resultType"] = "SUCCESS" };
-            });
-
-            app.Post("shifts/revokeOffer", c =>
-            {
-                var shift = ShiftBy(c, "id", c.S("shiftId"));
-                if (!Bool(shift["isOffered"])) return new JsonObject { ["resultType"] = "ERROR" };
-                if (Date(shift["startDate"]) < DateTime.Now.AddDays(1)) return new JsonObject { ["resultType"] = "DEADLINEPASSED" };
-                shift["isOffered"] = false;
-                shift["offerDate"] = null;
-                Allow(shift, "REVOKE_OFFER", false);
-                Allow(shift, "OFFER", true);
-                return new JsonObject { ["resultType"] = "SUCCESS" };
-            });
-
             app.Post("shifts/export", c =>
             {
                 var from = c.Body["startDate"] == null ? DateTime.Today : Date(c.Body["startDate"]);
@@ -344,15 +322,7 @@ namespace MobileApi
                 var monday = Monday(DateTime.Today);
                 return new JsonObject
                 {
-                    ["weeks"] = Arr(Enumerable.Range(0, 6).Select(i =>
-                    {
-                        var m = monday.AddDays(-7 * i);
-                        var week = WeekModel(m);
-                        var mine = Declarations(c, ISOWeek.GetYear(m), ISOWeek.GetWeekOfYear(m)).ToList();
-                        week["allDeclarationsSubmitted"] = mine.Count > 0 && mine.All(d => Bool(d["submitted"]));
-                        week["declarationsAllowed"] = Bool(c.User["isEmployee"]);
-                        return (JsonNode)week;
-                    }))
+                    ["weeks"] = Arr(Enumerable.Range(0, 6).Select(i => (JsonNode)WeekModel(monday.AddDays(-7 * i))))
                 };
             });
 
