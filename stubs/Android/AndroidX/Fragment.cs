@@ -18,17 +18,12 @@ using AndroidX.Lifecycle;
 namespace AndroidX.Lifecycle
 {
     public interface ILifecycleOwner { AndroidX.Lifecycle.Lifecycle Lifecycle { get; } }
-    public interface IViewModelStoreOwner { }
 
     public class Lifecycle : Java.Lang.Object
     {
         public enum State { Destroyed, Initialized, Created, Started, Resumed }
         public State CurrentState { get; internal set; } = State.Initialized;
-        public void AddObserver(ILifecycleObserver observer) { }
-        public void RemoveObserver(ILifecycleObserver observer) { }
     }
-
-    public interface ILifecycleObserver { }
 }
 
 namespace AndroidX.Core.App
@@ -42,10 +37,7 @@ namespace AndroidX.Core.App
 
     public static class ActivityCompat
     {
-        public static void RequestPermissions(global::Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
         public static bool ShouldShowRequestPermissionRationale(global::Android.App.Activity activity, string permission) => false;
-        public static void FinishAffinity(global::Android.App.Activity activity) => activity.FinishAffinity();
-        public static void StartActivity(global::Android.App.Activity activity, Intent intent, Bundle options) => activity.StartActivity(intent);
     }
 }
 
@@ -55,10 +47,8 @@ namespace AndroidX.Activity
     {
         internal OnBackPressedDispatcher Owner;
         protected OnBackPressedCallback(bool enabled) { Enabled = enabled; }
-        protected OnBackPressedCallback(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool Enabled { get; set; }
         public abstract void HandleOnBackPressed();
-        public void Remove() { Owner?.RemoveCallback(this); Owner = null; }
     }
 
     public sealed class OnBackPressedDispatcher : Java.Lang.Object
@@ -68,9 +58,6 @@ namespace AndroidX.Activity
         public OnBackPressedDispatcher() { }
         public OnBackPressedDispatcher(Action fallbackOnBackPressed) { _fallback = fallbackOnBackPressed; }
         public void AddCallback(OnBackPressedCallback onBackPressedCallback) { onBackPressedCallback.Owner = this; _callbacks.Add(onBackPressedCallback); }
-        public void AddCallback(ILifecycleOwner owner, OnBackPressedCallback onBackPressedCallback) => AddCallback(onBackPressedCallback);
-        internal void RemoveCallback(OnBackPressedCallback callback) => _callbacks.Remove(callback);
-        public bool HasEnabledCallbacks => _callbacks.Any(c => c.Enabled);
         /// <summary>The back key: the last enabled callback handles it, else the activity's default (pop fragments / finish).</summary>
         public void OnBackPressed()
         {
@@ -126,9 +113,6 @@ namespace AndroidX.Fragment.App
             else Finish();
         }
         public virtual void OnAttachFragment(Fragment fragment) { }
-        public void SupportFinishAfterTransition() => Finish();
-        public void SupportPostponeEnterTransition() { }
-        public void SupportStartPostponedEnterTransition() { }
     }
 
     public class Fragment : Java.Lang.Object, ILifecycleOwner, Android.Content.IComponentCallbacks
@@ -140,7 +124,6 @@ namespace AndroidX.Fragment.App
         View _view;
 
         public Fragment() { }
-        public Fragment(int contentLayoutId) { ContentLayoutId = contentLayoutId; }
         protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         internal int ContentLayoutId;
@@ -153,36 +136,17 @@ namespace AndroidX.Fragment.App
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         internal int ContainerId;
-        public Fragment ParentFragment => Manager?.ParentFragment;
-        public FragmentManager FragmentManager => Manager;
-        public FragmentManager ParentFragmentManager => Manager ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not associated with a fragment manager.");
         public FragmentManager ChildFragmentManager => _child ??= new FragmentManager(null, this);
         public bool IsAdded => Manager != null && !IsRemoving && FragmentState >= FState.Attached;
         public bool IsDetached { get; internal set; }
         public bool IsHidden { get; internal set; }
         public bool IsRemoving { get; internal set; }
-        public bool IsResumed => FragmentState == FState.Resumed;
         public bool IsInLayout { get; internal set; }
         public bool IsVisible => IsAdded && !IsHidden && _view != null && _view.IsAttachedToWindow && _view.Visibility == ViewStates.Visible;
         public bool IsMenuVisible { get; private set; } = true;
-        public bool IsStateSaved => false;
-        public bool UserVisibleHint { get; set; } = true;
-        public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; private set; }
-        public Fragment TargetFragment { get; private set; }
-        public int TargetRequestCode { get; private set; }
-        public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
-        public ILifecycleOwner ViewLifecycleOwner => this;
         public Java.Lang.Object Host => Activity;
 
-        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
         public Context RequireContext() => Context ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to a context.");
-        public View RequireView() => _view ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " did not return a View from onCreateView() or this was called before onCreateView().");
-        public Bundle RequireArguments() => Arguments ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " does not have any arguments.");
-        public Fragment RequireParentFragment() => ParentFragment ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " is not a child Fragment.");
-        public string GetString(int resId) => Resources.GetString(resId);
-        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
-        public Java.Lang.ICharSequence GetText(int resId) => Resources.GetText(resId);
 
         public static Fragment Instantiate(Context context, string fname) => Instantiate(context, fname, null);
         public static Fragment Instantiate(Context context, string fname, Bundle args)
@@ -215,24 +179,11 @@ namespace AndroidX.Fragment.App
         public virtual void OnDetach() { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnHiddenChanged(bool hidden) { }
-        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public virtual void OnLowMemory() { }
-        public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual Android.Views.Animations.Animation OnCreateAnimation(int transit, bool enter, int nextAnim) => null;
-        public virtual Android.Animation.Animator OnCreateAnimator(int transit, bool enter, int nextAnim) => null;
         public virtual void SetMenuVisibility(bool menuVisible) => IsMenuVisible = menuVisible;
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
-        public void SetTargetFragment(Fragment fragment, int requestCode) { TargetFragment = fragment; TargetRequestCode = requestCode; }
-        public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartActivityForResult(intent, requestCode);
         public void RequestPermissions(string[] permissions, int requestCode) =>
             AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public void PostponeEnterTransition() { }
-        public void StartPostponedEnterTransition() { }
 
         internal void SetView(View v) => _view = v;
         internal FragmentManager ChildManagerOrNull => _child;
@@ -259,35 +210,18 @@ namespace AndroidX.Fragment.App
         public IList<Fragment> Fragments => _added.Where(f => !f.IsRemoving).ToList();
         public int BackStackEntryCount => _backStack.Count;
         public IBackStackEntry GetBackStackEntryAt(int index) => _backStack[index];
-        public bool IsDestroyed => HostState == Fragment.FState.Initializing && (_activity?.IsDestroyed ?? _parent == null);
-        public bool IsStateSaved => false;
-        public Fragment PrimaryNavigationFragment { get; internal set; }
         public FragmentFactory FragmentFactory { get; set; } = new FragmentFactory();
         public event EventHandler BackStackChanged;
 
         public FragmentTransaction BeginTransaction() => new BackStackRecord(this);
         public Fragment FindFragmentById(int id) => _added.LastOrDefault(f => f.Id == id || id != 0 && AndroidHost.Resources.SameResource(f.ContainerId, id)) ?? _added.Select(f => f.ChildManagerOrNull?.FindFragmentById(id)).FirstOrDefault(f => f != null);
         public Fragment FindFragmentByTag(string tag) => tag == null ? null : _added.LastOrDefault(f => f.Tag == tag) ?? _added.Select(f => f.ChildManagerOrNull?.FindFragmentByTag(tag)).FirstOrDefault(f => f != null);
-        public void AddOnBackStackChangedListener(IOnBackStackChangedListener listener) => _listeners.Add(listener);
-        public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener listener) => _listeners.Remove(listener);
-        public void RegisterFragmentLifecycleCallbacks(FragmentLifecycleCallbacks cb, bool recursive) => _lifecycleCallbacks.Add((cb, recursive));
-        public void UnregisterFragmentLifecycleCallbacks(FragmentLifecycleCallbacks cb) => _lifecycleCallbacks.RemoveAll(x => x.cb == cb);
         readonly List<BackStackRecord> _pending = new List<BackStackRecord>();
         internal void Enqueue(BackStackRecord r) { _pending.Add(r); AndroidHost.Post(() => RunPending(r)); }
         void RunPending(BackStackRecord r) { if (_pending.Remove(r)) r.RunNow(); }
-        /// <summary>Runs this manager's committed, not yet executed transactions now.</summary>
-        public bool ExecutePendingTransactions()
-        {
-            bool any = false;
-            while (_pending.Count > 0) { var r = _pending[0]; _pending.RemoveAt(0); r.RunNow(); any = true; }
-            return any;
-        }
-        public void PutFragment(Bundle bundle, string key, Fragment fragment) => bundle.PutString(key, fragment.Tag);
-        public Fragment GetFragment(Bundle bundle, string key) => FindFragmentByTag(bundle.GetString(key));
 
         public void PopBackStack() => AndroidHost.Post(() => PopBackStackImmediate());
         public void PopBackStack(string name, int flags) => AndroidHost.Post(() => PopBackStackImmediate(name, flags));
-        public void PopBackStack(int id, int flags) => AndroidHost.Post(() => PopBackStackImmediate(id, flags));
         public bool PopBackStackImmediate()
         {
             if (_backStack.Count == 0) return false;
@@ -317,11 +251,6 @@ namespace AndroidX.Fragment.App
             }
             NotifyBackStackChanged();
             return true;
-        }
-        public bool PopBackStackImmediate(int id, int flags)
-        {
-            var i = _backStack.FindIndex(r => r.Id == id);
-            return i >= 0 && PopBackStackImmediate(_backStack[i].Name, flags);
         }
 
         void NotifyBackStackChanged()
@@ -583,7 +512,6 @@ namespace AndroidX.Fragment.App
             public virtual void OnFragmentResumed(FragmentManager fm, Fragment f) { }
             public virtual void OnFragmentPaused(FragmentManager fm, Fragment f) { }
             public virtual void OnFragmentStopped(FragmentManager fm, Fragment f) { }
-            public virtual void OnFragmentSaveInstanceState(FragmentManager fm, Fragment f, Bundle outState) { }
             public virtual void OnFragmentViewDestroyed(FragmentManager fm, Fragment f) { }
             public virtual void OnFragmentDestroyed(FragmentManager fm, Fragment f) { }
             public virtual void OnFragmentDetached(FragmentManager fm, Fragment f) { }
@@ -597,11 +525,6 @@ namespace AndroidX.Fragment.App
 
     public abstract class FragmentTransaction : Java.Lang.Object
     {
-        public const int TransitNone = 0;
-        public const int TransitFragmentOpen = 4097;
-        public const int TransitFragmentClose = 8194;
-        public const int TransitFragmentFade = 4099;
-
         internal enum OpCmd { Add, Replace, Remove, Hide, Show, Detach, Attach }
         internal sealed class Op { public OpCmd Cmd; public Fragment Fragment; public int ContainerId; public string Tag; public readonly List<Fragment> Removed = new List<Fragment>(); }
         internal readonly List<Op> Ops = new List<Op>();
@@ -619,25 +542,11 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add(Fragment fragment, string tag) => Push(OpCmd.Add, fragment, 0, tag);
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Push(OpCmd.Add, fragment, containerViewId);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Push(OpCmd.Add, fragment, containerViewId, tag);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Push(OpCmd.Replace, fragment, containerViewId);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Push(OpCmd.Replace, fragment, containerViewId, tag);
         public FragmentTransaction Remove(Fragment fragment) => Push(OpCmd.Remove, fragment);
-        public FragmentTransaction Hide(Fragment fragment) => Push(OpCmd.Hide, fragment);
-        public FragmentTransaction Show(Fragment fragment) => Push(OpCmd.Show, fragment);
         public FragmentTransaction Detach(Fragment fragment) => Push(OpCmd.Detach, fragment);
         public FragmentTransaction Attach(Fragment fragment) => Push(OpCmd.Attach, fragment);
         public FragmentTransaction AddToBackStack(string name) { AddToBackStackRequested = true; Name = name; return this; }
-        public FragmentTransaction DisallowAddToBackStack() => this;
-        public bool IsAddToBackStackAllowed => true;
-        public bool IsEmpty => Ops.Count == 0;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetTransitionStyle(int styleRes) => this;
-        public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
-        public FragmentTransaction SetPrimaryNavigationFragment(Fragment fragment) => this;
-        public FragmentTransaction AddSharedElement(View sharedElement, string name) => this;
-        public FragmentTransaction RunOnCommit(Action runnable) { _onCommit.Add(runnable); return this; }
         internal readonly List<Action> _onCommit = new List<Action>();
 
         public abstract int Commit();
@@ -674,30 +583,21 @@ namespace AndroidX.Fragment.App
 
     public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
     {
-        public const int StyleNormal = 0;
-        public const int StyleNoTitle = 1;
-        public const int StyleNoFrame = 2;
-        public const int StyleNoInput = 3;
         Dialog _dialog;
         bool _dismissed;
 
         public DialogFragment() { }
-        protected DialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Dialog Dialog => _dialog;
         public bool Cancelable { get; set; } = true;
         public bool ShowsDialog { get; set; } = true;
         public int Theme { get; private set; }
-        public void SetStyle(int style, int theme) => Theme = theme;
-        public Dialog RequireDialog() => _dialog ?? throw new Java.Lang.IllegalStateException("DialogFragment " + this + " does not have a Dialog.");
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(RequireContext(), Theme);
         public virtual void OnCancel(IDialogInterface dialog) { }
         public virtual void OnDismiss(IDialogInterface dialog) { if (!_dismissed) DismissInternal(); }
 
         public void Show(FragmentManager manager, string tag) { _dismissed = false; manager.BeginTransaction().Add(this, tag).Commit(); }
-        public int Show(FragmentTransaction transaction, string tag) { _dismissed = false; return transaction.Add(this, tag).Commit(); }
-        public void ShowNow(FragmentManager manager, string tag) { _dismissed = false; manager.BeginTransaction().Add(this, tag).CommitNow(); }
         public virtual void Dismiss() => DismissInternal();
         public virtual void DismissAllowingStateLoss() => DismissInternal();
         void DismissInternal()
@@ -724,14 +624,11 @@ namespace AndroidX.Fragment.App
 
     public abstract class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
-        public const int BehaviorSetUserVisibleHint = 0;
-        public const int BehaviorResumeOnlyCurrentFragment = 1;
         readonly FragmentManager _fm;
         FragmentTransaction _cur;
         Fragment _primary;
 
         protected FragmentPagerAdapter(FragmentManager fm) { _fm = fm; }
-        protected FragmentPagerAdapter(FragmentManager fm, int behavior) { _fm = fm; }
         protected FragmentPagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract Fragment GetItem(int position);
@@ -773,16 +670,12 @@ namespace AndroidX.Fragment.App
 
     public abstract class FragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
-        public const int BehaviorSetUserVisibleHint = 0;
-        public const int BehaviorResumeOnlyCurrentFragment = 1;
         readonly FragmentManager _fm;
         readonly Dictionary<int, Fragment> _fragments = new Dictionary<int, Fragment>();
         FragmentTransaction _cur;
         Fragment _primary;
 
         protected FragmentStatePagerAdapter(FragmentManager fm) { _fm = fm; }
-        protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) { _fm = fm; }
-        protected FragmentStatePagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract Fragment GetItem(int position);
 
@@ -828,34 +721,6 @@ namespace AndroidX.AppCompat.App
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         public AppCompatActivity() { }
-        protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public ActionBar SupportActionBar { get; private set; }
-        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBar = new ActionBar();
-        public bool SupportRequestWindowFeature(int featureId) => true;
-        public virtual bool OnSupportNavigateUp() { OnBackPressed(); return true; }
-        public AppCompatDelegate Delegate { get; } = new AppCompatDelegate();
-    }
-
-    public class AppCompatDelegate : Java.Lang.Object
-    {
-        public const int ModeNightNo = 1;
-        public const int ModeNightYes = 2;
-        public const int ModeNightFollowSystem = -1;
-        public static int DefaultNightMode { get; set; } = ModeNightFollowSystem;
-        public static bool CompatVectorFromResourcesEnabled { get; set; }
-        public int LocalNightMode { get; set; }
-    }
-
-    public class ActionBar : Java.Lang.Object
-    {
-        public string Title { get; set; }
-        public bool IsShowing { get; private set; } = true;
-        public void Show() => IsShowing = true;
-        public void Hide() => IsShowing = false;
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public float Elevation { get; set; }
     }
 
     public class AppCompatDialog : Dialog
@@ -864,39 +729,9 @@ namespace AndroidX.AppCompat.App
         public AppCompatDialog(Context context, int theme) : base(context, theme) { }
     }
 
-    public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
-    {
-        public AppCompatDialogFragment() { }
-        protected AppCompatDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public override Dialog OnCreateDialog(Bundle savedInstanceState) => new AppCompatDialog(RequireContext(), Theme);
-    }
-
     public class AlertDialog : AppCompatDialog
     {
         protected AlertDialog(Context context) : base(context) { }
-        protected AlertDialog(Context context, int themeResId) : base(context, themeResId) { }
         public string Message { get; private set; }
-        internal readonly Dictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
-        public void SetMessage(string message) => Message = message;
-        public void PerformButtonClick(int which) { if (Buttons.TryGetValue(which, out var b)) b.handler?.Invoke(this, new DialogClickEventArgs(which)); Dismiss(); }
-
-        public class Builder : Java.Lang.Object
-        {
-            readonly AlertDialog _dialog;
-            public Builder(Context context) { _dialog = new AlertDialog(context); }
-            public Builder(Context context, int themeResId) { _dialog = new AlertDialog(context, themeResId); }
-            public Context Context => _dialog.Context;
-            public Builder SetTitle(string title) { _dialog.SetTitle(title); return this; }
-            public Builder SetTitle(int titleId) { _dialog.SetTitle(titleId); return this; }
-            public Builder SetMessage(string message) { _dialog.SetMessage(message); return this; }
-            public Builder SetCancelable(bool cancelable) { _dialog.SetCancelable(cancelable); return this; }
-            public Builder SetView(View view) { _dialog.SetContentView(view); return this; }
-            public Builder SetView(int layoutResId) { _dialog.SetContentView(layoutResId); return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[-1] = (text, handler); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[-2] = (text, handler); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[-3] = (text, handler); return this; }
-            public AlertDialog Create() => _dialog;
-            public AlertDialog Show() { _dialog.Show(); return _dialog; }
-        }
     }
 }

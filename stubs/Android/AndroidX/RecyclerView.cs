@@ -18,11 +18,7 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int NoPosition = -1;
         public const long NoId = -1;
-        public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
-        public const int ScrollStateSettling = 2;
         public const int Horizontal = 0;
-        public const int Vertical = 1;
 
         Adapter _adapter;
         LayoutManager _layout;
@@ -46,32 +42,17 @@ namespace AndroidX.RecyclerView.Widget
             if (_adapter != null) { _adapter.RegisterAdapterDataObserver(_observer); _adapter.OnAttachedToRecyclerView(this); }
             Rebuild();
         }
-        public void SwapAdapter(Adapter adapter, bool removeAndRecycleExistingViews) => SetAdapter(adapter);
         public LayoutManager GetLayoutManager() => _layout;
         public virtual void SetLayoutManager(LayoutManager layout) { _layout = layout; if (layout != null) layout.RecyclerView = this; ScheduleRebuild(); }
-        public ItemAnimator GetItemAnimator() => _animator;
         public void SetItemAnimator(ItemAnimator animator) => _animator = animator;
         public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
-        public void AddItemDecoration(ItemDecoration decor, int index) => _decorations.Insert(Math.Min(index, _decorations.Count), decor);
-        public void RemoveItemDecoration(ItemDecoration decor) => _decorations.Remove(decor);
-        public int ItemDecorationCount => _decorations.Count;
-        public ItemDecoration GetItemDecorationAt(int index) => _decorations[index];
         public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
         public void RemoveOnScrollListener(OnScrollListener listener) => _scrollListeners.Remove(listener);
         public void ClearOnScrollListeners() => _scrollListeners.Clear();
-        public bool HasFixedSize { get; private set; }
-        public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
-        public int ScrollState { get; private set; }
         public bool IsComputingLayout { get; private set; }
-        public bool IsAnimating => false;
-        public void SetItemViewCacheSize(int size) { }
-        public RecycledViewPool GetRecycledViewPool() => new RecycledViewPool();
-        public void SetRecycledViewPool(RecycledViewPool pool) { }
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
         public event EventHandler<ScrollEventArgs> ScrollEvent;
 
         public virtual void OnScrolled(int dx, int dy) { }
-        public virtual void OnScrollStateChanged(int state) { }
 
         void DispatchScrolled(int dx, int dy)
         {
@@ -87,19 +68,11 @@ namespace AndroidX.RecyclerView.Widget
             else DispatchScrolled(0, 0);
         }
         public void SmoothScrollBy(int dx, int dy) { ScrollBy(dx, dy); DispatchScrolled(dx, dy); }
-        public void SmoothScrollBy(int dx, int dy, Android.Views.Animations.IInterpolator interpolator) => SmoothScrollBy(dx, dy);
         public override void ScrollBy(int x, int y) { base.ScrollBy(x, y); }
         public override bool CanScrollVertically(int direction) => _layout?.CanScrollVertically() == true && (direction < 0 ? ScrollY > 0 : _holders.Count > 0);
-        public void StopScroll() { }
 
         public int GetChildAdapterPosition(View child) { var h = GetChildViewHolder(child); return h?.AdapterPosition ?? NoPosition; }
-        public int GetChildLayoutPosition(View child) => GetChildAdapterPosition(child);
         public ViewHolder GetChildViewHolder(View child) => _holders.FirstOrDefault(h => h.ItemView == child);
-        public ViewHolder FindContainingViewHolder(View view) { for (var v = view; v != null; v = v.Parent as View) { var h = GetChildViewHolder(v); if (h != null) return h; } return null; }
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.AdapterPosition == position);
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-        public ViewHolder FindViewHolderForItemId(long id) => _holders.FirstOrDefault(h => h.ItemId == id);
-        public View FindChildViewUnder(float x, float y) => null;
         /// <summary>The view holders currently bound, in adapter order.</summary>
         public IReadOnlyList<ViewHolder> ViewHolders => _holders;
 
@@ -178,10 +151,8 @@ namespace AndroidX.RecyclerView.Widget
             public Observer(RecyclerView rv) { _rv = rv; }
             public override void OnChanged() => _rv.Rebuild();
             public override void OnItemRangeChanged(int positionStart, int itemCount) => _rv.ItemsChanged(positionStart, itemCount);
-            public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => _rv.ItemsChanged(positionStart, itemCount);
             public override void OnItemRangeInserted(int positionStart, int itemCount) => _rv.ScheduleRebuild();
             public override void OnItemRangeRemoved(int positionStart, int itemCount) => _rv.ScheduleRebuild();
-            public override void OnItemRangeMoved(int fromPosition, int toPosition, int itemCount) => _rv.ScheduleRebuild();
         }
 
         public class ScrollEventArgs : EventArgs
@@ -189,7 +160,6 @@ namespace AndroidX.RecyclerView.Widget
             public ScrollEventArgs(RecyclerView rv, int dx, int dy) { RecyclerView = rv; Dx = dx; Dy = dy; }
             public RecyclerView RecyclerView { get; } public int Dx { get; } public int Dy { get; }
         }
-        public class ScrollStateChangedEventArgs : EventArgs { public int NewState { get; set; } }
 
         // ---- nested types ----
 
@@ -201,14 +171,8 @@ namespace AndroidX.RecyclerView.Widget
             protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public View ItemView { get; set; }
             public int AdapterPosition => Position;
-            public int BindingAdapterPosition => Position;
-            public int AbsoluteAdapterPosition => Position;
-            public int LayoutPosition => Position;
-            public int OldPosition => Position;
             public int ItemViewType { get; internal set; }
             public long ItemId { get; internal set; } = NoId;
-            public bool IsRecyclable { get; set; } = true;
-            public void SetIsRecyclable(bool recyclable) => IsRecyclable = recyclable;
             public override string ToString() => GetType().Name + "{position=" + Position + "}";
         }
 
@@ -225,41 +189,32 @@ namespace AndroidX.RecyclerView.Widget
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => NoId;
             public bool HasStableIds { get; private set; }
-            public virtual void SetHasStableIds(bool hasStableIds) => HasStableIds = hasStableIds;
             public virtual void OnViewAttachedToWindow(Java.Lang.Object holder) { }
             public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder) { }
             public virtual void OnViewRecycled(Java.Lang.Object holder) { }
-            public virtual bool OnFailedToRecycleView(Java.Lang.Object holder) => false;
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
             public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
             public ViewHolder CreateViewHolder(ViewGroup parent, int viewType) => OnCreateViewHolder(parent, viewType);
             public void BindViewHolder(ViewHolder holder, int position) { holder.Position = position; OnBindViewHolder(holder, position, new List<Java.Lang.Object>()); }
-            public bool HasObservers => _observers.Count > 0;
             public virtual void RegisterAdapterDataObserver(AdapterDataObserver observer) { if (!_observers.Contains(observer)) _observers.Add(observer); }
             public virtual void UnregisterAdapterDataObserver(AdapterDataObserver observer) => _observers.Remove(observer);
             void Each(Action<AdapterDataObserver> a) { foreach (var o in _observers.ToList()) a(o); }
             public void NotifyDataSetChanged() => Each(o => o.OnChanged());
             public void NotifyItemChanged(int position) => Each(o => o.OnItemRangeChanged(position, 1));
-            public void NotifyItemChanged(int position, Java.Lang.Object payload) => Each(o => o.OnItemRangeChanged(position, 1, payload));
             public void NotifyItemRangeChanged(int positionStart, int itemCount) => Each(o => o.OnItemRangeChanged(positionStart, itemCount));
-            public void NotifyItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => Each(o => o.OnItemRangeChanged(positionStart, itemCount, payload));
             public void NotifyItemInserted(int position) => Each(o => o.OnItemRangeInserted(position, 1));
             public void NotifyItemRangeInserted(int positionStart, int itemCount) => Each(o => o.OnItemRangeInserted(positionStart, itemCount));
             public void NotifyItemRemoved(int position) => Each(o => o.OnItemRangeRemoved(position, 1));
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Each(o => o.OnItemRangeRemoved(positionStart, itemCount));
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Each(o => o.OnItemRangeMoved(fromPosition, toPosition, 1));
         }
 
         public abstract class AdapterDataObserver : Java.Lang.Object
         {
             protected AdapterDataObserver() { }
-            protected AdapterDataObserver(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public virtual void OnChanged() { }
             public virtual void OnItemRangeChanged(int positionStart, int itemCount) { }
-            public virtual void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => OnItemRangeChanged(positionStart, itemCount);
             public virtual void OnItemRangeInserted(int positionStart, int itemCount) { }
             public virtual void OnItemRangeRemoved(int positionStart, int itemCount) { }
-            public virtual void OnItemRangeMoved(int fromPosition, int toPosition, int itemCount) { }
         }
 
         public class LayoutParams : MarginLayoutParams
@@ -268,39 +223,23 @@ namespace AndroidX.RecyclerView.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public LayoutParams(MarginLayoutParams source) : base(source) { }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-            public int ViewAdapterPosition => NoPosition;
         }
 
         public sealed class Recycler : Java.Lang.Object
         {
-            public View GetViewForPosition(int position) => null;
         }
 
         public class State : Java.Lang.Object
         {
             internal int ItemCountValue;
             internal bool StructureChanged;
-            public int ItemCount => ItemCountValue;
             public bool DidStructureChange() => StructureChanged;
-            public bool IsPreLayout => false;
-            public bool WillRunPredictiveAnimations() => false;
-            public int TargetScrollPosition => NoPosition;
-        }
-
-        public class RecycledViewPool : Java.Lang.Object
-        {
-            public void SetMaxRecycledViews(int viewType, int max) { }
-            public void Clear() { }
         }
 
         public abstract class ItemDecoration : Java.Lang.Object
         {
             protected ItemDecoration() { }
-            protected ItemDecoration(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public virtual void GetItemOffsets(Rect outRect, View view, RecyclerView parent, State state) => outRect.Set(0, 0, 0, 0);
-            public virtual void OnDraw(Canvas c, RecyclerView parent, State state) { }
-            public virtual void OnDrawOver(Canvas c, RecyclerView parent, State state) { }
         }
 
         public abstract class OnScrollListener : Java.Lang.Object
@@ -311,17 +250,12 @@ namespace AndroidX.RecyclerView.Widget
             public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
 
-        public interface IOnItemTouchListener { bool OnInterceptTouchEvent(RecyclerView rv, MotionEvent e); void OnTouchEvent(RecyclerView rv, MotionEvent e); void OnRequestDisallowInterceptTouchEvent(bool disallowIntercept); }
-        public void AddOnItemTouchListener(IOnItemTouchListener listener) { }
-        public void RemoveOnItemTouchListener(IOnItemTouchListener listener) { }
-
         public abstract class LayoutManager : Java.Lang.Object
         {
             internal RecyclerView RecyclerView;
             protected LayoutManager() { }
             protected LayoutManager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             internal virtual bool OverridesLayout => GetType().GetMethod(nameof(OnLayoutChildren))?.DeclaringType != typeof(LayoutManager) && !(this is LinearLayoutManager && GetType().GetMethod(nameof(OnLayoutChildren))?.DeclaringType == typeof(LinearLayoutManager));
-            public abstract LayoutParams GenerateDefaultLayoutParams();
             public virtual bool CanScrollVertically() => false;
             public virtual bool CanScrollHorizontally() => false;
             public int ChildCount => RecyclerView?.ChildCount ?? 0;
@@ -334,9 +268,7 @@ namespace AndroidX.RecyclerView.Widget
             public int PaddingTop => RecyclerView?.PaddingTop ?? 0;
             public int PaddingBottom => RecyclerView?.PaddingBottom ?? 0;
             public bool IsSmoothScrolling { get; private set; }
-            public bool IsAutoMeasureEnabled { get; set; } = true;
             public virtual void OnLayoutChildren(Recycler recycler, State state) { }
-            public virtual void OnLayoutCompleted(State state) { }
             public virtual void ScrollToPosition(int position) { }
             public virtual void SmoothScrollToPosition(RecyclerView recyclerView, State state, int position) { }
             public void StartSmoothScroll(SmoothScroller smoothScroller)
@@ -345,17 +277,6 @@ namespace AndroidX.RecyclerView.Widget
                 IsSmoothScrolling = true;
                 AndroidHost.Post(() => { IsSmoothScrolling = false; RecyclerView?.ScrollToPosition(smoothScroller.TargetPosition); });
             }
-            public virtual int ScrollVerticallyBy(int dy, Recycler recycler, State state) => 0;
-            public virtual int ScrollHorizontallyBy(int dx, Recycler recycler, State state) => 0;
-            public View FindViewByPosition(int position) => RecyclerView?.FindViewHolderForAdapterPosition(position)?.ItemView;
-            public int GetPosition(View view) => RecyclerView?.GetChildAdapterPosition(view) ?? NoPosition;
-            public int GetDecoratedTop(View child) => child.Top;
-            public int GetDecoratedBottom(View child) => child.Bottom;
-            public int GetDecoratedLeft(View child) => child.Left;
-            public int GetDecoratedRight(View child) => child.Right;
-            public int GetDecoratedMeasuredHeight(View child) => child.MeasuredHeight;
-            public int GetDecoratedMeasuredWidth(View child) => child.MeasuredWidth;
-            public void RequestLayout() => RecyclerView?.RequestLayout();
             public virtual bool SupportsPredictiveItemAnimations() => false;
             public virtual IParcelable OnSaveInstanceState() => null;
             public virtual void OnRestoreInstanceState(IParcelable state) { }
@@ -367,8 +288,6 @@ namespace AndroidX.RecyclerView.Widget
             protected SmoothScroller() { }
             public int TargetPosition { get; set; } = NoPosition;
             public virtual RecyclerView.LayoutManager LayoutManager => AttachedLayoutManager;
-            public bool IsRunning => false;
-            public bool IsPendingInitialRun => false;
             public virtual PointF ComputeScrollVectorForPosition(int targetPosition) => (LayoutManager as IScrollVectorProvider)?.ComputeScrollVectorForPosition(targetPosition);
             public interface IScrollVectorProvider { PointF ComputeScrollVectorForPosition(int targetPosition); }
         }
@@ -376,8 +295,6 @@ namespace AndroidX.RecyclerView.Widget
         public abstract class ItemAnimator : Java.Lang.Object
         {
             protected ItemAnimator() { }
-            protected ItemAnimator(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-            public long AddDuration { get; set; } = 120;
             public long RemoveDuration { get; set; } = 120;
             public long MoveDuration { get; set; } = 250;
             public long ChangeDuration { get; set; } = 250;
@@ -389,29 +306,22 @@ namespace AndroidX.RecyclerView.Widget
             public abstract void EndAnimations();
             public abstract bool IsRunning { get; }
             public abstract void RunPendingAnimations();
-            public virtual bool CanReuseUpdatedViewHolder(ViewHolder viewHolder) => true;
             public void DispatchAnimationFinished(ViewHolder viewHolder) => OnAnimationFinished(viewHolder);
             public void DispatchAnimationStarted(ViewHolder viewHolder) => OnAnimationStarted(viewHolder);
             public void DispatchAnimationsFinished() { }
             public virtual void OnAnimationFinished(ViewHolder viewHolder) { }
             public virtual void OnAnimationStarted(ViewHolder viewHolder) { }
-            public ItemHolderInfo ObtainHolderInfo() => new ItemHolderInfo();
 
             public class ItemHolderInfo : Java.Lang.Object
             {
                 public int Left { get; set; }
                 public int Top { get; set; }
-                public int Right { get; set; }
-                public int Bottom { get; set; }
-                public int ChangeFlags { get; set; }
-                public ItemHolderInfo SetFrom(ViewHolder holder) { var v = holder.ItemView; Left = v.Left; Top = v.Top; Right = v.Right; Bottom = v.Bottom; return this; }
             }
         }
     }
 
     public abstract class SimpleItemAnimator : RecyclerView.ItemAnimator
     {
-        public bool SupportsChangeAnimations { get; set; } = true;
         public override bool AnimateAppearance(RecyclerView.ViewHolder viewHolder, ItemHolderInfo preLayoutInfo, ItemHolderInfo postLayoutInfo) { DispatchAnimationFinished(viewHolder); return false; }
         public override bool AnimateChange(RecyclerView.ViewHolder oldHolder, RecyclerView.ViewHolder newHolder, ItemHolderInfo preLayoutInfo, ItemHolderInfo postLayoutInfo) { DispatchAnimationFinished(oldHolder); return false; }
         public override bool AnimateDisappearance(RecyclerView.ViewHolder viewHolder, ItemHolderInfo preLayoutInfo, ItemHolderInfo postLayoutInfo) { DispatchAnimationFinished(viewHolder); return false; }
@@ -430,7 +340,6 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int Horizontal = 0;
         public const int Vertical = 1;
-        public const int InvalidOffset = int.MinValue;
         int _scrolledTo;
         public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
@@ -438,13 +347,9 @@ namespace AndroidX.RecyclerView.Widget
         protected LinearLayoutManager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
-        public bool StackFromEnd { get; set; }
-        public int InitialPrefetchItemCount { get; set; }
-        public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() => new RecyclerView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
         public override bool CanScrollVertically() => Orientation == Vertical;
         public override bool CanScrollHorizontally() => Orientation == Horizontal;
         public override void ScrollToPosition(int position) => _scrolledTo = Math.Max(0, position);
-        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
         public override void SmoothScrollToPosition(RecyclerView recyclerView, RecyclerView.State state, int position)
         {
             var s = new LinearSmoothScroller(recyclerView.Context) { TargetPosition = position };
@@ -456,28 +361,18 @@ namespace AndroidX.RecyclerView.Widget
             return Orientation == Horizontal ? new PointF(dir, 0) : new PointF(0, dir);
         }
         public int FindFirstVisibleItemPosition() => ItemCount == 0 ? RecyclerView.NoPosition : Math.Min(_scrolledTo, ItemCount - 1);
-        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
         public int FindLastVisibleItemPosition() => ItemCount - 1;
-        public int FindLastCompletelyVisibleItemPosition() => ItemCount - 1;
         public override void OnLayoutChildren(RecyclerView.Recycler recycler, RecyclerView.State state) { }
     }
 
     public class GridLayoutManager : LinearLayoutManager
     {
         public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-        public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
         public int SpanCount { get; set; }
-        public SpanSizeLookup GetSpanSizeLookup() => _lookup;
-        public void SetSpanSizeLookup(SpanSizeLookup lookup) => _lookup = lookup;
-        SpanSizeLookup _lookup;
-        public abstract class SpanSizeLookup : Java.Lang.Object { public abstract int GetSpanSize(int position); }
     }
 
     public class StaggeredGridLayoutManager : RecyclerView.LayoutManager
     {
-        public StaggeredGridLayoutManager(int spanCount, int orientation) { SpanCount = spanCount; }
-        public int SpanCount { get; set; }
-        public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() => new RecyclerView.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
     }
 
     public class LinearSmoothScroller : RecyclerView.SmoothScroller
@@ -488,10 +383,8 @@ namespace AndroidX.RecyclerView.Widget
         public LinearSmoothScroller(Context context) { }
         protected LinearSmoothScroller(IntPtr javaReference, JniHandleOwnership transfer) { }
         protected virtual int VerticalSnapPreference => SnapToAny;
-        protected virtual int HorizontalSnapPreference => SnapToAny;
         protected virtual float CalculateSpeedPerPixel(DisplayMetrics displayMetrics) => 25f / (160f * displayMetrics.Density);
         protected virtual int CalculateTimeForScrolling(int dx) => (int)Math.Ceiling(Math.Abs(dx) * CalculateSpeedPerPixel(DisplayMetrics.Current()));
-        protected virtual int CalculateTimeForDeceleration(int dx) => (int)Math.Ceiling(CalculateTimeForScrolling(dx) / .3356);
         public virtual int CalculateDtToFit(int viewStart, int viewEnd, int boxStart, int boxEnd, int snapPreference)
         {
             switch (snapPreference)
@@ -521,38 +414,29 @@ namespace AndroidX.RecyclerView.Widget
 
     public abstract class OrientationHelper : Java.Lang.Object
     {
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
         protected readonly RecyclerView.LayoutManager LayoutManagerValue;
         OrientationHelper(RecyclerView.LayoutManager lm) { LayoutManagerValue = lm; }
         public abstract int StartAfterPadding { get; }
         public abstract int EndAfterPadding { get; }
-        public abstract int TotalSpace { get; }
         public abstract int GetDecoratedStart(View view);
         public abstract int GetDecoratedEnd(View view);
-        public abstract int GetDecoratedMeasurement(View view);
         public static OrientationHelper CreateHorizontalHelper(RecyclerView.LayoutManager layoutManager) => new H(layoutManager);
         public static OrientationHelper CreateVerticalHelper(RecyclerView.LayoutManager layoutManager) => new V(layoutManager);
-        public static OrientationHelper CreateOrientationHelper(RecyclerView.LayoutManager layoutManager, int orientation) => orientation == Horizontal ? new H(layoutManager) : (OrientationHelper)new V(layoutManager);
         sealed class H : OrientationHelper
         {
             public H(RecyclerView.LayoutManager lm) : base(lm) { }
             public override int StartAfterPadding => LayoutManagerValue.PaddingLeft;
             public override int EndAfterPadding => LayoutManagerValue.Width - LayoutManagerValue.PaddingRight;
-            public override int TotalSpace => EndAfterPadding - StartAfterPadding;
             public override int GetDecoratedStart(View view) => view.Left;
             public override int GetDecoratedEnd(View view) => view.Right;
-            public override int GetDecoratedMeasurement(View view) => view.MeasuredWidth;
         }
         sealed class V : OrientationHelper
         {
             public V(RecyclerView.LayoutManager lm) : base(lm) { }
             public override int StartAfterPadding => LayoutManagerValue.PaddingTop;
             public override int EndAfterPadding => LayoutManagerValue.Height - LayoutManagerValue.PaddingBottom;
-            public override int TotalSpace => EndAfterPadding - StartAfterPadding;
             public override int GetDecoratedStart(View view) => view.Top;
             public override int GetDecoratedEnd(View view) => view.Bottom;
-            public override int GetDecoratedMeasurement(View view) => view.MeasuredHeight;
         }
     }
 
@@ -580,9 +464,7 @@ namespace AndroidX.ViewPager.Widget
         public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
         public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
-        public virtual float GetPageWidth(int position) => 1f;
         public virtual IParcelable SaveState() => null;
-        public virtual void RestoreState(IParcelable state, Java.Lang.ClassLoader loader) { }
         public virtual void NotifyDataSetChanged() { foreach (var o in _observers.ToList()) o.OnChanged(); }
         public virtual void RegisterDataSetObserver(Android.Database.DataSetObserver observer) => _observers.Add(observer);
         public virtual void UnregisterDataSetObserver(Android.Database.DataSetObserver observer) => _observers.Remove(observer);
@@ -630,15 +512,6 @@ namespace AndroidX.ViewPager.Widget
 
         public int CurrentItem { get => _current; set => SetCurrentItem(value, true); }
         public int OffscreenPageLimit { get => _offscreen; set { _offscreen = Math.Max(1, value); Populate(); } }
-        public int PageMargin { get; set; }
-        public void SetPageMarginDrawable(Android.Graphics.Drawables.Drawable d) { }
-        public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer) { }
-        public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
-        public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Remove(listener);
-        public void ClearOnPageChangeListeners() => _listeners.Clear();
-        public bool BeginFakeDrag() => false;
-        public void EndFakeDrag() { }
-        public bool ArrowScroll(int direction) => false;
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
@@ -713,18 +586,8 @@ namespace AndroidX.ViewPager.Widget
 
         public interface IOnPageChangeListener
         {
-            void OnPageScrollStateChanged(int state);
             void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
             void OnPageSelected(int position);
-        }
-
-        public interface IPageTransformer { void TransformPage(View page, float position); }
-
-        public class SimpleOnPageChangeListener : Java.Lang.Object, IOnPageChangeListener
-        {
-            public virtual void OnPageScrollStateChanged(int state) { }
-            public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
-            public virtual void OnPageSelected(int position) { }
         }
 
         public class PageSelectedEventArgs : EventArgs { public PageSelectedEventArgs(int position) { Position = position; } public int Position { get; } }
@@ -733,7 +596,7 @@ namespace AndroidX.ViewPager.Widget
             public PageScrolledEventArgs(int position, float positionOffset, int positionOffsetPixels) { Position = position; PositionOffset = positionOffset; PositionOffsetPixels = positionOffsetPixels; }
             public int Position { get; } public float PositionOffset { get; } public int PositionOffsetPixels { get; }
         }
-        public class PageScrollStateChangedEventArgs : EventArgs { public PageScrollStateChangedEventArgs(int state) { State = state; } public int State { get; } }
+        public class PageScrollStateChangedEventArgs : EventArgs { public int State { get; } }
         public class AdapterChangeEventArgs : EventArgs
         {
             public AdapterChangeEventArgs(ViewPager viewPager, PagerAdapter oldAdapter, PagerAdapter newAdapter) { ViewPager = viewPager; OldAdapter = oldAdapter; NewAdapter = newAdapter; }

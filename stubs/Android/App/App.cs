@@ -1,6 +1,6 @@
 // Stands in for Mono.Android's Android.App: Application (activity lifecycle callbacks), Activity (lifecycle run by the
 // host's activity stack, content view built by the LayoutInflater, RunOnUiThread on the main looper), dialogs (state
-// kept, nothing shown), NotificationManager, and the [Activity]/[Application]/[IntentFilter]/[MetaData]/[Service] attributes.
+// kept, nothing shown), NotificationManager, and the [Activity]/[Application]/[IntentFilter] attributes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,14 +29,10 @@ namespace Android.App
 
         public virtual void OnCreate() { }
         public virtual void OnTerminate() { }
-        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public virtual void OnLowMemory() { }
-        public virtual void OnTrimMemory(TrimMemory level) { }
 
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Add(callback); }
         public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Remove(callback); }
-        public void RegisterComponentCallbacks(IComponentCallbacks callback) { }
-        public void UnregisterComponentCallbacks(IComponentCallbacks callback) { }
 
         internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
         {
@@ -73,37 +69,25 @@ namespace Android.App
         public View CurrentFocus => Window.CurrentFocus;
         public string Title { get => TitleFormatted?.ToString(); set => TitleFormatted = value == null ? null : new Java.Lang.String(value); }
         public Java.Lang.ICharSequence TitleFormatted { get; set; }
-        public void SetTitle(int titleId) => Title = Resources.GetString(titleId);
         public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
         public bool IsChangingConfigurations => false;
         public bool IsTaskRoot { get { var list = AndroidHost.Activities; return list.Count > 0 && list[0] == this; } }
         public Activity Parent => null;
-        public ComponentName ComponentName => new ComponentName(this, GetType());
-        public ComponentName CallingActivity => CallerActivity?.ComponentName;
-        public string LocalClassName => GetType().Name;
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public MenuInflater MenuInflater => new MenuInflater(this);
-        public FragmentManager FragmentManager => null;
-        public bool HasWindowFocus => State == ActivityState.Resumed;
         public Result ResultCode { get; private set; } = Result.Canceled;
         public Intent ResultData { get; private set; }
-        public int TaskId => 1;
         internal Activity CallerActivity;
         internal int RequestCode = -1;
         internal ActivityState State;
-        internal bool IsResumedState => State == ActivityState.Resumed;
         internal enum ActivityState { Initialized, Created, Started, Resumed, Paused, Stopped, Destroyed }
 
-        /// <summary>The window's root (the decor view holding android.R.id.content).</summary>
-        public View DecorView => Window.DecorView;
         /// <summary>The pending transition asked for by OverridePendingTransition (enter, exit anim ids).</summary>
         public (int enter, int exit) LastPendingTransition { get; private set; }
 
         // ---- lifecycle (run by the host's activity stack) ----
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
-        protected virtual void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState) => OnCreate(savedInstanceState);
         protected virtual void OnPostCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
         protected virtual void OnRestart() { }
@@ -113,22 +97,14 @@ namespace Android.App
         protected virtual void OnStop() => Application?.Dispatch(c => c.OnActivityStopped(this));
         protected virtual void OnDestroy() => Application?.Dispatch(c => c.OnActivityDestroyed(this));
         protected virtual void OnSaveInstanceState(Bundle outState) => Application?.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
-        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
-        protected virtual void OnUserLeaveHint() { }
-        protected virtual void OnTitleChanged(Java.Lang.ICharSequence title, Android.Graphics.Color color) { }
         public virtual void OnAttachedToWindow() { }
         public virtual void OnDetachedFromWindow() { }
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
-        public virtual void OnLowMemory() { }
-        public virtual void OnTrimMemory(TrimMemory level) { }
         public virtual void OnContentChanged() { }
         public virtual void OnUserInteraction() { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual bool OnTouchEvent(MotionEvent e) => false;
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) { if (keyCode == Keycode.Back) { OnBackPressed(); return true; } return false; }
         public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
@@ -182,12 +158,8 @@ namespace Android.App
             _contentSet = true;
             OnContentChanged();
         }
-        public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) { view.LayoutParameters = @params; SetContentView(view); }
-        public virtual void AddContentView(View view, ViewGroup.LayoutParams @params) => ((DecorView)Window.DecorView).Content.AddView(view, @params);
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
         public View FindViewById(int id) => Window.DecorView.FindViewById(id);
-        public bool RequestWindowFeature(WindowFeatures featureId) => true;
-        public override void SetTheme(int resid) => base.SetTheme(resid);
         internal override string ThemeStyleName()
         {
             if (ThemeResId != 0) return AndroidHost.Resources.GetEntryName(ThemeResId);
@@ -201,25 +173,14 @@ namespace Android.App
             if (Looper.IsMainThread && Looper.MainLooper.Thread != null) action();
             else AndroidHost.Post(action);
         }
-        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
 
         // ---- navigation ----
         public virtual void Finish() => ActivityThread.Finish(this);
         public void FinishAffinity() { foreach (var a in AndroidHost.Activities.Where(a => a != this)) ActivityThread.Finish(a); ActivityThread.Finish(this); }
-        public void FinishAndRemoveTask() => FinishAffinity();
-        public void FinishActivity(int requestCode) { foreach (var a in AndroidHost.Activities.Where(a => a.CallerActivity == this && a.RequestCode == requestCode)) ActivityThread.Finish(a); }
         public virtual void OnBackPressed() => Finish();
         public bool MoveTaskToBack(bool nonRoot) { Log.Info("Activity", "MoveTaskToBack: the app goes to the background"); AndroidHost.MoveToBackground(); return true; }
         public virtual void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.Start(intent, this, requestCode);
-        public virtual void StartActivityForResult(Intent intent, int requestCode, Bundle options) => ActivityThread.Start(intent, this, requestCode);
-        public void SetResult(Result resultCode) { ResultCode = resultCode; }
-        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public void OverridePendingTransition(int enterAnim, int exitAnim) => LastPendingTransition = (enterAnim, exitAnim);
-        public void Recreate() { PerformPause(); PerformStop(); PerformDestroy(); PerformCreate(null); PerformStart(); PerformResume(); }
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public ISharedPreferences GetPreferences(FileCreationMode mode) => GetSharedPreferences(GetType().Name, mode);
 
         // ---- input ----
         public virtual bool DispatchTouchEvent(MotionEvent ev)
@@ -376,19 +337,10 @@ namespace Android.App
         public string Name { get; set; }
         public string Theme { get; set; }
         public string Icon { get; set; }
-        public string RoundIcon { get; set; }
-        public string TaskAffinity { get; set; }
-        public string ParentActivity { get; set; }
         public bool MainLauncher { get; set; }
         public bool Exported { get; set; }
         public bool NoHistory { get; set; }
         public bool Enabled { get; set; } = true;
-        public bool AlwaysRetainTaskState { get; set; }
-        public bool ClearTaskOnLaunch { get; set; }
-        public bool ExcludeFromRecents { get; set; }
-        public bool HardwareAccelerated { get; set; }
-        public bool ResizeableActivity { get; set; }
-        public bool FinishOnTaskLaunch { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
         public SoftInput WindowSoftInputMode { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
@@ -400,17 +352,10 @@ namespace Android.App
     {
         public ApplicationAttribute() { }
         public bool Debuggable { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool LargeHeap { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
-        public bool SupportsRtl { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
-        public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public string Name { get; set; }
-        public string NetworkSecurityConfig { get; set; }
-        public Type BackupAgent { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -419,68 +364,15 @@ namespace Android.App
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
         public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-        public string DataPath { get; set; }
-        public string DataPathPrefix { get; set; }
-        public string DataPathPattern { get; set; }
-        public string DataMimeType { get; set; }
-        public string[] DataSchemes { get; set; }
-        public string[] DataHosts { get; set; }
-        public string[] DataPathPrefixes { get; set; }
-        public string[] DataPaths { get; set; }
-        public bool AutoVerify { get; set; }
-        public int Priority { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ServiceAttribute : Attribute
-    {
-        public ServiceAttribute() { }
-        public string Name { get; set; }
-        public bool Exported { get; set; }
-        public bool Enabled { get; set; } = true;
-        public string Permission { get; set; }
-        public string Process { get; set; }
-        public string Label { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class UsesPermissionAttribute : Attribute
-    {
-        public UsesPermissionAttribute() { }
-        public UsesPermissionAttribute(string name) { Name = name; }
-        public string Name { get; set; }
-        public int MaxSdkVersion { get; set; }
     }
 
     public abstract class Service : ContextWrapper
     {
         protected Service() : base(AndroidHost.Application) { }
-        protected Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Application Application => AndroidHost.Application;
-        public virtual void OnCreate() { }
-        public virtual void OnDestroy() { }
-        public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
-        public abstract IBinder OnBind(Intent intent);
-        public void StopSelf() { }
-        public void StartForeground(int id, Notification notification) { }
-        public void StopForeground(bool removeNotification) { }
     }
-
-    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
-    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
 
     /// <summary>A dialog: content view, window and showing state kept; nothing is drawn.</summary>
     public class Dialog : Java.Lang.Object, IDialogInterface
@@ -490,7 +382,6 @@ namespace Android.App
 
         public Dialog(Context context) { Context = context; }
         public Dialog(Context context, int themeResId) { Context = context; ThemeResId = themeResId; }
-        protected Dialog(Context context, bool cancelable, IDialogInterfaceOnCancelListener cancelListener) { Context = context; Cancelable = cancelable; }
         protected Dialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context Context { get; }
@@ -502,12 +393,10 @@ namespace Android.App
         public bool Cancelable { get; private set; } = true;
         public Java.Lang.ICharSequence TitleFormatted { get; private set; }
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
-        public View CurrentFocus => Window.CurrentFocus;
 
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
         public event EventHandler ShowEvent;
-        public event EventHandler<DialogKeyEventArgs> KeyPress;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -515,19 +404,13 @@ namespace Android.App
         public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
         public virtual void OnAttachedToWindow() { }
         public virtual void OnDetachedFromWindow() { }
-        public virtual bool OnTouchEvent(MotionEvent e) => false;
-        public virtual bool DispatchTouchEvent(MotionEvent ev) => Window.DecorView.DispatchTouchEvent(ev) || OnTouchEvent(ev);
 
-        public void SetTitle(int titleId) => TitleFormatted = new Java.Lang.String(Context.Resources.GetString(titleId));
         public void SetTitle(string title) => TitleFormatted = title == null ? null : new Java.Lang.String(title);
-        public void SetTitle(Java.Lang.ICharSequence title) => TitleFormatted = title;
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetContentView(int layoutResID) { var content = ((DecorView)Window.DecorView).Content; content.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, content, true); }
         public virtual void SetContentView(View view) { var content = ((DecorView)Window.DecorView).Content; content.RemoveAllViews(); content.AddView(view); }
-        public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) { view.LayoutParameters = @params; SetContentView(view); }
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
-        public View FindViewById(int id) => Window.DecorView.FindViewById(id);
         public bool RequestWindowFeature(int featureId) => true;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => _dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => _cancelListener = listener;
@@ -568,8 +451,6 @@ namespace Android.App
             CancelEvent?.Invoke(this, EventArgs.Empty);
             Dismiss();
         }
-
-        public class DialogKeyEventArgs : EventArgs { public bool Handled { get; set; } }
     }
 
     public class AlertDialog : Dialog
@@ -577,47 +458,11 @@ namespace Android.App
         protected AlertDialog(Context context) : base(context) { }
         protected AlertDialog(Context context, int themeResId) : base(context, themeResId) { }
         public string Message { get; private set; }
-        internal readonly Dictionary<DialogButtonType, (string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new Dictionary<DialogButtonType, (string, EventHandler<DialogClickEventArgs>)>();
-        public void SetMessage(string message) => Message = message;
-        public Button GetButton(int whichButton) => new Button(Context) { Text = Buttons.TryGetValue((DialogButtonType)whichButton, out var b) ? b.text : null };
-        /// <summary>Clicks a dialog button (as the user would).</summary>
-        public void PerformButtonClick(DialogButtonType which)
-        {
-            if (Buttons.TryGetValue(which, out var b)) b.handler?.Invoke(this, new DialogClickEventArgs((int)which));
-            Dismiss();
-        }
-
-        public class Builder : Java.Lang.Object
-        {
-            readonly AlertDialog _dialog;
-            public Builder(Context context) { _dialog = new AlertDialog(context); }
-            public Builder(Context context, int themeResId) { _dialog = new AlertDialog(context, themeResId); }
-            public Context Context => _dialog.Context;
-            public Builder SetTitle(string title) { _dialog.SetTitle(title); return this; }
-            public Builder SetTitle(int titleId) { _dialog.SetTitle(titleId); return this; }
-            public Builder SetMessage(string message) { _dialog.SetMessage(message); return this; }
-            public Builder SetMessage(int messageId) { _dialog.SetMessage(Context.Resources.GetString(messageId)); return this; }
-            public Builder SetCancelable(bool cancelable) { _dialog.SetCancelable(cancelable); return this; }
-            public Builder SetView(View view) { _dialog.SetContentView(view); return this; }
-            public Builder SetView(int layoutResId) { _dialog.SetContentView(layoutResId); return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[DialogButtonType.Positive] = (text, handler); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[DialogButtonType.Negative] = (text, handler); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog.Buttons[DialogButtonType.Neutral] = (text, handler); return this; }
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(Context.Resources.GetString(textId), handler);
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(Context.Resources.GetString(textId), handler);
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { _dialog.SetOnDismissListener(listener); return this; }
-            public AlertDialog Create() => _dialog;
-            public AlertDialog Show() { _dialog.Show(); return _dialog; }
-        }
     }
-
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
 
     public class DatePickerDialog : AlertDialog
     {
         readonly EventHandler<DateSetEventArgs> _callback;
-        public DatePickerDialog(Context context) : base(context) { DatePicker = new DatePicker(context); }
-        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : this(context, 0, callBack, year, monthOfYear, dayOfMonth) { }
         public DatePickerDialog(Context context, int theme, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context, theme)
         {
             _callback = callBack;
@@ -625,18 +470,10 @@ namespace Android.App
             DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
         }
         public DatePicker DatePicker { get; }
-        public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
         public void UpdateDate(DateTime date) => DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day);
-        /// <summary>Confirms the date currently in the picker (as the OK button does).</summary>
-        public void ConfirmDate()
-        {
-            _callback?.Invoke(this, new DateSetEventArgs(DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth));
-            Dismiss();
-        }
 
         public class DateSetEventArgs : EventArgs
         {
-            public DateSetEventArgs(int year, int monthOfYear, int dayOfMonth) { Year = year; MonthOfYear = monthOfYear; DayOfMonth = dayOfMonth; }
             public int Year { get; } public int MonthOfYear { get; } public int DayOfMonth { get; }
             public DateTime Date => new DateTime(Year, MonthOfYear + 1, DayOfMonth);
         }
@@ -646,74 +483,24 @@ namespace Android.App
     {
         readonly EventHandler<TimeSetEventArgs> _callback;
         int _hour, _minute;
-        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : this(context, 0, callBack, hourOfDay, minute, is24HourView) { }
         public TimePickerDialog(Context context, int themeResId, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context, themeResId)
         { _callback = callBack; _hour = hourOfDay; _minute = minute; }
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { _hour = hourOfDay; _minute = minuteOfHour; }
-        public void ConfirmTime() { _callback?.Invoke(this, new TimeSetEventArgs(_hour, _minute)); Dismiss(); }
 
         public class TimeSetEventArgs : EventArgs
         {
-            public TimeSetEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
             public int HourOfDay { get; } public int Minute { get; }
         }
     }
 
     public class Notification : Java.Lang.Object
     {
-        public class Builder : Java.Lang.Object
-        {
-            public Builder(Context context) { }
-            public Builder(Context context, string channelId) { }
-            public Notification Build() => new Notification();
-        }
-    }
-
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-
-    public class NotificationChannel : Java.Lang.Object
-    {
-        public NotificationChannel(string id, Java.Lang.ICharSequence name, NotificationImportance importance) { Id = id; Name = name?.ToString(); Importance = importance; }
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
-        public string Id { get; }
-        public new string Name { get; }
-        public NotificationImportance Importance { get; }
-        public string Description { get; set; }
-        public bool ShouldVibrate { get; set; }
-        public bool ShouldShowLights { get; set; }
-        public void EnableVibration(bool vibration) { }
-        public void EnableLights(bool lights) { }
     }
 
     /// <summary>Notifications: posted ones are kept (by id) so a test can look; nothing is shown.</summary>
     public class NotificationManager : Java.Lang.Object
     {
         readonly Dictionary<int, Notification> _posted = new Dictionary<int, Notification>();
-        readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
-        public IReadOnlyDictionary<int, Notification> Posted => _posted;
-        public bool AreNotificationsEnabled() => true;
-        public void Notify(int id, Notification notification) => _posted[id] = notification;
-        public void Notify(string tag, int id, Notification notification) => _posted[id] = notification;
-        public void Cancel(int id) => _posted.Remove(id);
         public void CancelAll() => _posted.Clear();
-        public void CreateNotificationChannel(NotificationChannel channel) => _channels[channel.Id] = channel;
-        public NotificationChannel GetNotificationChannel(string channelId) => _channels.TryGetValue(channelId, out var c) ? c : null;
-        public void DeleteNotificationChannel(string channelId) => _channels.Remove(channelId);
     }
-
-    public class PendingIntent : Java.Lang.Object
-    {
-        PendingIntent(Intent intent) { Intent = intent; }
-        public Intent Intent { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public void Send() => ActivityThread.Start(Intent, null);
-        public void Cancel() { }
-    }
-
-    [Flags] public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864, Mutable = 33554432 }
-
-    public class FragmentManager : Java.Lang.Object { public const int PopBackStackInclusive = 1; }
 
 }

@@ -19,16 +19,7 @@ namespace Android.Content.Res
     public sealed class Configuration : Java.Lang.Object
     {
         public Orientation Orientation { get; set; } = Orientation.Portrait;
-        public float FontScale { get; set; } = 1f;
-        public int ScreenWidthDp { get; set; } = (int)(AndroidHost.ScreenWidthPixels / AndroidHost.Density);
-        public int ScreenHeightDp { get; set; } = (int)(AndroidHost.ScreenHeightPixels / AndroidHost.Density);
-        public int DensityDpi { get; set; } = (int)(160 * AndroidHost.Density);
-        public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
-        public UiMode UiMode { get; set; } = UiMode.NightNo | UiMode.TypeNormal;
-        public void SetLocale(Java.Util.Locale locale) => Locale = locale;
     }
-
-    [Flags] public enum UiMode { NightMask = 48, NightNo = 16, NightYes = 32, TypeNormal = 1 }
 
     public class Resources : Java.Lang.Object
     {
@@ -36,14 +27,12 @@ namespace Android.Content.Res
         public static Resources System => _system ??= new Resources();
 
         public Resources() { }
-        protected Resources(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         static ResourceTable T => AndroidHost.Resources;
 
         public virtual DisplayMetrics DisplayMetrics { get; } = DisplayMetrics.Current();
         public virtual Configuration Configuration { get; } = new Configuration();
 
-        public Theme NewTheme() => new Theme(this);
         internal Theme ThemeFor(string styleName) => new Theme(this, styleName);
 
         string ValueOrThrow(int id)
@@ -53,37 +42,6 @@ namespace Android.Content.Res
             return v;
         }
 
-        public string GetString(int id) => ValueOrThrow(id) ?? "";
-        public string GetString(int id, params Java.Lang.Object[] formatArgs) => JavaFormat(GetString(id), formatArgs?.Select(a => (object)a?.ToString()).ToArray());
-        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
-        public string GetQuantityString(int id, int quantity, params Java.Lang.Object[] formatArgs) => GetString(id, formatArgs);
-        public string[] GetStringArray(int id) => T.GetArray(id).ToArray();
-        public int[] GetIntArray(int id) => T.GetArray(id).Select(s => int.TryParse(s, out var i) ? i : 0).ToArray();
-
-        /// <summary>Android's %1$s / %d / %s formatting.</summary>
-        internal static string JavaFormat(string format, object[] args)
-        {
-            if (args == null || args.Length == 0 || format == null) return format;
-            var sb = new global::System.Text.StringBuilder();
-            int next = 0;
-            for (int i = 0; i < format.Length; i++)
-            {
-                var c = format[i];
-                if (c != '%' || i + 1 >= format.Length) { sb.Append(c); continue; }
-                if (format[i + 1] == '%') { sb.Append('%'); i++; continue; }
-                int j = i + 1, index = -1;
-                int k = j;
-                while (k < format.Length && char.IsDigit(format[k])) k++;
-                if (k < format.Length && format[k] == '$' && k > j) { index = int.Parse(format.Substring(j, k - j)) - 1; j = k + 1; }
-                while (j < format.Length && !char.IsLetter(format[j])) j++;
-                if (j >= format.Length) { sb.Append(c); continue; }
-                if (index < 0) index = next++;
-                sb.Append(index < args.Length ? Convert.ToString(args[index], CultureInfo.CurrentCulture) : "");
-                i = j;
-            }
-            return sb.ToString();
-        }
-
         public Color GetColor(int id) => GetColor(id, null);
         public Color GetColor(int id, Theme theme)
         {
@@ -91,16 +49,9 @@ namespace Android.Content.Res
             return ResourceTable.TryParseColor(v, out var argb) ? new Color(argb) : Color.Black;
         }
 
-        public ColorStateList GetColorStateList(int id) => GetColorStateList(id, null);
-        public ColorStateList GetColorStateList(int id, Theme theme) => ColorStateList.ValueOf(GetColor(id, theme));
-
         public float GetDimension(int id) => ResourceTable.TryParseDimension(ValueOrThrow(id), out var px) ? px : 0f;
         public int GetDimensionPixelSize(int id) { var f = GetDimension(id); var r = (int)(f + 0.5f); return r == 0 && f > 0 ? 1 : r; }
-        public int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
         public int GetInteger(int id) => int.TryParse(ValueOrThrow(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : 0;
-        public bool GetBoolean(int id) => string.Equals(ValueOrThrow(id), "true", StringComparison.OrdinalIgnoreCase);
-        public float GetFloat(int id) => float.TryParse(ValueOrThrow(id), NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : 0f;
-        public void GetValue(int id, TypedValue outValue, bool resolveRefs) { outValue.ResourceId = id; outValue.String = T.GetValue(id); }
 
         public Drawable GetDrawable(int id) => GetDrawable(id, null);
         public Drawable GetDrawable(int id, Theme theme)
@@ -124,18 +75,6 @@ namespace Android.Content.Res
             return T.GetId(type, name) != 0 ? T.GetId(type, name) : T.GetId(type, name.Replace('.', '_'));
         }
 
-        public string GetResourceEntryName(int resid) => T.GetName(resid)?.name ?? throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
-        public string GetResourceName(int resid) { var n = T.GetName(resid) ?? throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x")); return AndroidHost.Manifest.Package + ":" + n.type + "/" + n.name; }
-        public string GetResourceTypeName(int resid) => T.GetName(resid)?.type;
-
-        public global::System.IO.Stream OpenRawResource(int id)
-        {
-            var file = T.GetFile(id) ?? throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
-            return global::System.IO.File.OpenRead(file);
-        }
-
-        public void UpdateConfiguration(Configuration config, DisplayMetrics metrics) { }
-
         public class NotFoundException : Java.Lang.RuntimeException
         {
             public NotFoundException() { }
@@ -145,7 +84,6 @@ namespace Android.Content.Res
         public sealed class Theme : Java.Lang.Object
         {
             readonly Resources _resources;
-            internal Theme(Resources resources) { _resources = resources; }
             internal Theme(Resources resources, string styleName) { _resources = resources; StyleName = styleName; }
             public Resources Resources => _resources;
             /// <summary>The style this theme applies (e.g. "AppTheme"); its items answer theme attributes.</summary>
@@ -170,11 +108,6 @@ namespace Android.Content.Res
                 else { outValue.Type = DataType.String; }
                 return true;
             }
-            public TypedArray ObtainStyledAttributes(int[] attrs) => TypedArray.Obtain(null, null, attrs, 0, 0, this);
-            public TypedArray ObtainStyledAttributes(int resid, int[] attrs) => TypedArray.Obtain(null, null, attrs, 0, resid, this);
-            public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => TypedArray.Obtain(null, set, attrs, defStyleAttr, defStyleRes, this);
-            public void SetTo(Theme other) => StyleName = other?.StyleName;
-            public void ApplyStyle(int resId, bool force) { if (StyleName == null || force) StyleName = AndroidHost.Resources.GetEntryName(resId); }
         }
     }
 
@@ -200,7 +133,6 @@ namespace Android.Content.Res
         public static ColorStateList ValueOf(Color color) => new ColorStateList(new[] { new int[0] }, new[] { color.ToArgb() });
 
         public int DefaultColor => _colors.Length > 0 ? _colors[_colors.Length - 1] : 0;
-        public bool IsStateful => _states.Length > 1;
 
         public int GetColorForState(int[] stateSet, int defaultColor)
         {
@@ -213,7 +145,6 @@ namespace Android.Content.Res
             return defaultColor;
         }
 
-        public ColorStateList WithAlpha(int alpha) => new ColorStateList(_states, _colors.Select(c => (c & 0x00FFFFFF) | (alpha << 24)).ToArray());
         public override string ToString() => "ColorStateList{" + string.Join(",", _colors.Select(c => "#" + c.ToString("X8"))) + "}";
     }
 
@@ -225,9 +156,6 @@ namespace Android.Content.Res
 
         TypedArray(int[] attrs, string[] values) { _attrs = attrs; _values = values; }
 
-        public int Length() => _values.Length;
-        public int IndexCount => _values.Count(v => v != null);
-        public int GetIndex(int at) { int n = -1; for (int i = 0; i < _values.Length; i++) if (_values[i] != null && ++n == at) return i; return -1; }
         public Resources Resources => Resources.System;
 
         static ResourceTable T => AndroidHost.Resources;
@@ -302,12 +230,8 @@ namespace Android.Content.Res
         string Resolved(int index) => T.Resolve(Raw(index));
 
         public bool HasValue(int index) => Raw(index) != null;
-        public bool HasValueOrEmpty(int index) => Raw(index) != null;
 
         public string GetString(int index) => Resolved(index);
-        public string GetNonResourceString(int index) => Raw(index);
-        public Java.Lang.ICharSequence GetText(int index) { var s = Resolved(index); return s == null ? null : new Java.Lang.String(s); }
-        public string[] GetTextArray(int index) => null;
 
         public bool GetBoolean(int index, bool defValue) { var v = Resolved(index); return v == null ? defValue : string.Equals(v, "true", StringComparison.OrdinalIgnoreCase); }
 
@@ -336,12 +260,6 @@ namespace Android.Content.Res
 
         public int GetInteger(int index, int defValue) => GetInt(index, defValue);
 
-        public float GetFloat(int index, float defValue)
-        {
-            var v = Resolved(index);
-            return v != null && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defValue;
-        }
-
         public Color GetColor(int index, int defValue) => ResourceTable.TryParseColor(Resolved(index), out var argb) ? new Color(argb) : new Color(defValue);
 
         public ColorStateList GetColorStateList(int index) => ResourceTable.TryParseColor(Resolved(index), out var argb) ? ColorStateList.ValueOf(new Color(argb)) : null;
@@ -349,14 +267,6 @@ namespace Android.Content.Res
         public float GetDimension(int index, float defValue) => ResourceTable.TryParseDimension(Resolved(index), out var px) ? px : defValue;
         public int GetDimensionPixelSize(int index, int defValue) => ResourceTable.TryParseDimension(Resolved(index), out var px) ? (int)(px + 0.5f) : defValue;
         public int GetDimensionPixelOffset(int index, int defValue) => ResourceTable.TryParseDimension(Resolved(index), out var px) ? (int)px : defValue;
-        public int GetLayoutDimension(int index, int defValue)
-        {
-            var v = Resolved(index);
-            if (v == "match_parent" || v == "fill_parent") return -1;
-            if (v == "wrap_content") return -2;
-            return GetDimensionPixelSize(index, defValue);
-        }
-        public float GetFraction(int index, int @base, int pbase, float defValue) => defValue;
 
         public int GetResourceId(int index, int defValue)
         {
@@ -388,14 +298,6 @@ namespace Android.Content.Res
             else if (tv.String == "true" || tv.String == "false") { tv.Type = DataType.IntBoolean; tv.Data = tv.String == "true" ? -1 : 0; }
             else tv.Type = tv.ResourceId != 0 ? DataType.Reference : DataType.String;
             return tv;
-        }
-
-        public bool GetValue(int index, TypedValue outValue)
-        {
-            var tv = PeekValue(index);
-            if (tv == null || outValue == null) return false;
-            outValue.Type = tv.Type; outValue.Data = tv.Data; outValue.String = tv.String; outValue.ResourceId = tv.ResourceId;
-            return true;
         }
 
         public void Recycle() { }
@@ -462,7 +364,6 @@ namespace Android.Content.PM
     }
 
     [Flags] public enum PackageInfoFlags { None = 0, Activities = 1, MetaData = 128, Signatures = 64, Permissions = 4096 }
-    [Flags] public enum ApplicationInfoFlags { None = 0, Debuggable = 2 }
 
     public class PackageItemInfo : Java.Lang.Object
     {
@@ -475,7 +376,6 @@ namespace Android.Content.PM
     public class ApplicationInfo : PackageItemInfo
     {
         public string DataDir { get; set; }
-        public ApplicationInfoFlags Flags { get; set; }
         public int TargetSdkVersion { get; set; } = 33;
     }
 
@@ -484,21 +384,12 @@ namespace Android.Content.PM
         public string PackageName { get; set; }
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
-        public long LongVersionCode => VersionCode;
         public ApplicationInfo ApplicationInfo { get; set; }
     }
-
-    public class ResolveInfo : Java.Lang.Object { }
 
     public class PackageManager : Java.Lang.Object
     {
         internal static readonly PackageManager Instance = new PackageManager();
-
-        public class NameNotFoundException : Android.Util.AndroidException
-        {
-            public NameNotFoundException() { }
-            public NameNotFoundException(string name) : base(name) { }
-        }
 
         /// <summary>The application's info; MetaData holds the manifest's &lt;meta-data&gt; (values typed as Android does: booleans, ints, else strings).</summary>
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
@@ -521,8 +412,6 @@ namespace Android.Content.PM
             return info;
         }
 
-        public ApplicationInfo GetApplicationInfo(string packageName, ApplicationInfoFlags flags) => GetApplicationInfo(packageName, (PackageInfoFlags)(int)flags);
-
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             var m = AndroidHost.Manifest;
@@ -530,13 +419,5 @@ namespace Android.Content.PM
         }
 
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
-        public Intent GetLaunchIntentForPackage(string packageName) => null;
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
-        public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) => null;
-        public bool HasSystemFeature(string name) => false;
-        public Java.Lang.ICharSequence GetApplicationLabel(ApplicationInfo info) => new Java.Lang.String(AndroidHost.Manifest.ApplicationLabel);
-
-        public const string FeatureCamera = "android.hardware.camera";
-        public const string FeatureFingerprint = "android.hardware.fingerprint";
     }
 }

@@ -11,20 +11,14 @@ namespace Android.Graphics.Drawables
     public abstract class Drawable : Java.Lang.Object
     {
         protected Drawable() { }
-        protected Drawable(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public interface ICallback
         {
-            void InvalidateDrawable(Drawable who);
-            void ScheduleDrawable(Drawable who, Java.Lang.IRunnable what, long when);
-            void UnscheduleDrawable(Drawable who, Java.Lang.IRunnable what);
         }
 
         public abstract class ConstantState : Java.Lang.Object
         {
             public abstract Drawable NewDrawable();
-            public virtual Drawable NewDrawable(Resources res) => NewDrawable();
-            public virtual int ChangingConfigurations => 0;
         }
 
         internal sealed class SimpleConstantState : ConstantState
@@ -35,52 +29,32 @@ namespace Android.Graphics.Drawables
         }
 
         Rect _bounds = new Rect();
-        public Rect Bounds { get => new Rect(_bounds); set => _bounds = new Rect(value); }
         public virtual int IntrinsicWidth => -1;
         public virtual int IntrinsicHeight => -1;
         public virtual int MinimumWidth => Math.Max(0, IntrinsicWidth);
         public virtual int MinimumHeight => Math.Max(0, IntrinsicHeight);
         public virtual int Alpha { get; set; } = 255;
-        public virtual int Opacity => -3;
         public ICallback Callback { get; set; }
         public ColorFilter ColorFilter { get; private set; }
         public ColorStateList TintList { get; private set; }
-        public int Level { get; private set; }
-        public bool IsVisible { get; private set; } = true;
         public virtual int[] GetState() => _state;
         int[] _state = new int[0];
 
         public virtual void SetBounds(int left, int top, int right, int bottom) => _bounds.Set(left, top, right, bottom);
-        public void SetBounds(Rect bounds) => _bounds = new Rect(bounds);
-        public Rect CopyBounds() => new Rect(_bounds);
         public virtual void Draw(Canvas canvas) { }
         public virtual Drawable Mutate() => this;
         public virtual ConstantState GetConstantState() => new SimpleConstantState(() => (Drawable)MemberwiseClone());
         public virtual void SetAlpha(int alpha) => Alpha = alpha;
-        public virtual void SetColorFilter(ColorFilter colorFilter) => ColorFilter = colorFilter;
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
-        public void SetColorFilter(int color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(new Color(color), mode);
-        public void ClearColorFilter() => ColorFilter = null;
         public virtual void SetTint(int tintColor) => TintList = ColorStateList.ValueOf(new Color(tintColor));
         public virtual void SetTintList(ColorStateList tint) => TintList = tint;
-        public virtual void SetTintMode(PorterDuff.Mode tintMode) { }
         public virtual bool SetState(int[] stateSet) { _state = stateSet ?? new int[0]; return true; }
-        public bool SetLevel(int level) { Level = level; return true; }
-        public virtual bool SetVisible(bool visible, bool restart) { var changed = IsVisible != visible; IsVisible = visible; return changed; }
-        public void InvalidateSelf() => Callback?.InvalidateDrawable(this);
-        public virtual bool IsStateful => false;
-        public virtual bool GetPadding(Rect padding) { padding?.Set(0, 0, 0, 0); return false; }
-        public static Drawable CreateFromPath(string pathName) => new BitmapDrawable(BitmapFactory.DecodeFile(pathName));
-        public static Drawable CreateFromStream(System.IO.Stream stream, string srcName) => new BitmapDrawable(BitmapFactory.DecodeStream(stream));
     }
-
-    public interface IAnimatable { bool IsRunning { get; } void Start(); void Stop(); }
 
     public class ColorDrawable : Drawable
     {
         public ColorDrawable() { }
         public ColorDrawable(Color color) { Color = color; }
-        public ColorDrawable(int color) { Color = new Color(color); }
         public Color Color { get; set; }
         public override string ToString() => "ColorDrawable(#" + Color.ToArgb().ToString("X8") + ")";
     }
@@ -90,14 +64,10 @@ namespace Android.Graphics.Drawables
         public BitmapDrawable() { }
         public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
         public BitmapDrawable(Resources res, Bitmap bitmap) { Bitmap = bitmap; }
-        public BitmapDrawable(Resources res, string filepath) { Bitmap = BitmapFactory.DecodeFile(filepath); }
         public Bitmap Bitmap { get; private set; }
         public Android.Views.GravityFlags Gravity { get; set; }
-        public Paint Paint { get; } = new Paint();
         public override int IntrinsicWidth => Bitmap?.Width ?? -1;
         public override int IntrinsicHeight => Bitmap?.Height ?? -1;
-        public void SetTileModeXY(Shader.TileMode xmode, Shader.TileMode ymode) { }
-        public void SetAntiAlias(bool aa) { }
     }
 
     public class GradientDrawable : Drawable
@@ -105,7 +75,6 @@ namespace Android.Graphics.Drawables
         public enum Orientation { TopBottom, TrBl, RightLeft, BrTl, BottomTop, BlTr, LeftRight, TlBr }
 
         public GradientDrawable() { }
-        public GradientDrawable(Orientation orientation, int[] colors) { GradientOrientation = orientation; Colors = colors; }
 
         public ShapeType Shape { get; private set; } = ShapeType.Rectangle;
         public Orientation GradientOrientation { get; private set; } = Orientation.TopBottom;
@@ -115,8 +84,6 @@ namespace Android.Graphics.Drawables
         public float[] CornerRadii { get; private set; }
         public int StrokeWidth { get; private set; }
         public ColorStateList StrokeColor { get; private set; }
-        public float GradientRadius { get; set; }
-        public GradientType GradientType { get; set; }
         int _w = -1, _h = -1;
         public override int IntrinsicWidth => _w;
         public override int IntrinsicHeight => _h;
@@ -124,38 +91,21 @@ namespace Android.Graphics.Drawables
         public void SetShape(ShapeType shape) => Shape = shape;
         public void SetColor(int argb) { Color = ColorStateList.ValueOf(new Color(argb)); Colors = null; }
         public void SetColor(Color argb) { Color = ColorStateList.ValueOf(argb); Colors = null; }
-        public void SetColor(ColorStateList colorStateList) { Color = colorStateList; Colors = null; }
         public void SetColors(int[] colors) => Colors = colors;
-        public void SetColors(int[] colors, float[] offsets) => Colors = colors;
         public void SetOrientation(Orientation orientation) => GradientOrientation = orientation;
         public void SetCornerRadius(float radius) { CornerRadius = radius; CornerRadii = null; }
         public void SetCornerRadii(float[] radii) => CornerRadii = radii;
         public void SetStroke(int width, int color) { StrokeWidth = width; StrokeColor = ColorStateList.ValueOf(new Color(color)); }
         public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = ColorStateList.ValueOf(color); }
-        public void SetStroke(int width, ColorStateList colorStateList) { StrokeWidth = width; StrokeColor = colorStateList; }
-        public void SetStroke(int width, int color, float dashWidth, float dashGap) => SetStroke(width, color);
-        public void SetStroke(int width, Color color, float dashWidth, float dashGap) => SetStroke(width, color);
-        public void SetSize(int width, int height) { _w = width; _h = height; }
-        public void SetGradientType(GradientType gradient) => GradientType = gradient;
-        public void SetGradientRadius(float gradientRadius) => GradientRadius = gradientRadius;
-        public void SetGradientCenter(float x, float y) { }
-        public void SetDither(bool dither) { }
     }
 
     public enum ShapeType { Rectangle = 0, Oval = 1, Line = 2, Ring = 3 }
-    public enum GradientType { LinearGradient = 0, RadialGradient = 1, SweepGradient = 2 }
 
     public class LayerDrawable : Drawable
     {
         readonly List<Drawable> _layers;
         public LayerDrawable(Drawable[] layers) { _layers = (layers ?? new Drawable[0]).ToList(); }
-        public int NumberOfLayers => _layers.Count;
-        public Drawable GetDrawable(int index) => _layers[index];
         public void SetLayerInset(int index, int l, int t, int r, int b) { }
-        public bool SetDrawableByLayerId(int id, Drawable drawable) => false;
-        public Drawable FindDrawableByLayerId(int id) => null;
-        public int AddLayer(Drawable dr) { _layers.Add(dr); return _layers.Count - 1; }
-        public void SetId(int index, int id) { }
     }
 
     public class RippleDrawable : LayerDrawable
@@ -164,7 +114,6 @@ namespace Android.Graphics.Drawables
         public ColorStateList Color { get; private set; }
         public Drawable Content { get; }
         public Drawable Mask { get; }
-        public void SetColor(ColorStateList color) => Color = color;
     }
 
     public class DrawableWrapper : Drawable
@@ -177,7 +126,6 @@ namespace Android.Graphics.Drawables
     {
         public InsetDrawable(Drawable drawable, int inset) : base(drawable) { }
         public InsetDrawable(Drawable drawable, int insetLeft, int insetTop, int insetRight, int insetBottom) : base(drawable) { }
-        public InsetDrawable(Drawable drawable, float inset) : base(drawable) { }
     }
 
     public class DrawableContainer : Drawable { }
@@ -186,9 +134,7 @@ namespace Android.Graphics.Drawables
     {
         readonly List<(int[] states, Drawable drawable)> _states = new List<(int[], Drawable)>();
         public void AddState(int[] stateSet, Drawable drawable) => _states.Add((stateSet ?? new int[0], drawable));
-        public int StateCount => _states.Count;
         public Drawable Current => _states.Where(s => s.states.All(x => x > 0 ? GetState().Contains(x) : !GetState().Contains(-x))).Select(s => s.drawable).FirstOrDefault();
-        public override bool IsStateful => true;
     }
 
     public class ShapeDrawable : Drawable
@@ -200,9 +146,6 @@ namespace Android.Graphics.Drawables
         int _w = -1, _h = -1;
         public override int IntrinsicWidth => _w;
         public override int IntrinsicHeight => _h;
-        public void SetIntrinsicWidth(int width) => _w = width;
-        public void SetIntrinsicHeight(int height) => _h = height;
-        public void SetPadding(int left, int top, int right, int bottom) { }
     }
 
 }
@@ -211,8 +154,6 @@ namespace Android.Graphics.Drawables.Shapes
 {
     public abstract class Shape : Java.Lang.Object
     {
-        public virtual void Draw(Canvas canvas, Paint paint) { }
-        public void Resize(float width, float height) { Width = width; Height = height; }
         public float Width { get; private set; }
         public float Height { get; private set; }
     }

@@ -168,15 +168,6 @@ namespace Android
         /// <summary>The user leaves the app (home key): the top activity pauses and every activity stops. Runs on the main looper.</summary>
         public static void MoveToBackground() => Post(() => { foreach (var a in Activities.Reverse()) { a.PerformPause(); a.PerformStop(); } });
 
-        /// <summary>The user comes back to the app: the top activity restarts and resumes. Runs on the main looper.</summary>
-        public static void BringToForeground() => Post(() =>
-        {
-            var top = CurrentActivity;
-            if (top == null || top.IsResumedState) return;
-            top.PerformRestart();
-            top.PerformResume();
-        });
-
         /// <summary>Queues work on the main thread.</summary>
         public static void Post(Action action, long delayMillis = 0) => Looper.MainLooper.Enqueue(action, delayMillis);
 

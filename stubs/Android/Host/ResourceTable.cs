@@ -235,8 +235,6 @@ namespace Android
             return name != null && name.StartsWith("android:") ? FrameworkValue(type, name.Substring(8)) : null;
         }
 
-        public IList<string> GetArray(int id) { var n = GetName(id); return n != null && _arrays.TryGetValue(n.Value.name, out var a) ? a.Select(Resolve).ToList() : new List<string>(); }
-
         /// <summary>Follows "@type/name" references to their value; "?attr" references and unknown ones give null.</summary>
         public string Resolve(string raw, int depth = 0)
         {

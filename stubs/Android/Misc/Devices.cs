@@ -20,37 +20,13 @@ namespace Android.Net
     {
         public int DescribeContents() => 0;
         public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteString(ToString());
-        public static readonly Uri Empty = new StringUri("");
         public abstract string Scheme { get; }
         public abstract string Path { get; }
         public abstract string Host { get; }
         public abstract string Query { get; }
         public abstract string Fragment { get; }
-        public abstract string EncodedPath { get; }
-        public abstract IList<string> PathSegments { get; }
-        public abstract string LastPathSegment { get; }
-        public abstract string GetQueryParameter(string key);
         public abstract ICollection<string> QueryParameterNames { get; }
-        public bool IsAbsolute => Scheme != null;
         public static Uri Parse(string uriString) => new StringUri(uriString);
-        public static Uri FromFile(Java.IO.File file) => new StringUri(new System.Uri(file.AbsolutePath).AbsoluteUri);
-        public static Uri FromParts(string scheme, string ssp, string fragment) => new StringUri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : ""));
-        public static string Encode(string s) => System.Uri.EscapeDataString(s ?? "");
-        public static string Decode(string s) => System.Uri.UnescapeDataString(s ?? "");
-        public static Uri WithAppendedPath(Uri baseUri, string pathSegment) => Parse(baseUri.ToString().TrimEnd('/') + "/" + Encode(pathSegment));
-        public Builder BuildUpon() => new Builder(ToString());
-
-        public sealed class Builder : Java.Lang.Object
-        {
-            string _value;
-            public Builder() { _value = ""; }
-            internal Builder(string value) { _value = value; }
-            public Builder Scheme(string scheme) { _value = scheme + "://" + _value; return this; }
-            public Builder Authority(string authority) { _value += authority; return this; }
-            public Builder AppendPath(string newSegment) { _value = _value.TrimEnd('/') + "/" + Encode(newSegment); return this; }
-            public Builder AppendQueryParameter(string key, string value) { _value += (_value.Contains('?') ? "&" : "?") + Encode(key) + "=" + Encode(value); return this; }
-            public Uri Build() => Parse(_value);
-        }
 
         sealed class StringUri : Uri
         {
@@ -63,12 +39,9 @@ namespace Android.Net
             }
             public override string Scheme => _u?.Scheme ?? (_s.Contains(':') ? _s.Substring(0, _s.IndexOf(':')) : null);
             public override string Path => _u == null ? _s : _u.IsFile ? _u.LocalPath : System.Uri.UnescapeDataString(_u.AbsolutePath);
-            public override string EncodedPath => _u?.AbsolutePath ?? _s;
             public override string Host => _u?.Host;
             public override string Query => _u == null || _u.Query.Length == 0 ? null : System.Uri.UnescapeDataString(_u.Query.Substring(1));
             public override string Fragment => _u == null || _u.Fragment.Length == 0 ? null : _u.Fragment.Substring(1);
-            public override IList<string> PathSegments => (_u?.AbsolutePath ?? _s).Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
-            public override string LastPathSegment => PathSegments.LastOrDefault();
             Dictionary<string, string> Params()
             {
                 var d = new Dictionary<string, string>();
@@ -81,101 +54,56 @@ namespace Android.Net
                 }
                 return d;
             }
-            public override string GetQueryParameter(string key) => Params().TryGetValue(key, out var v) ? v : null;
             public override ICollection<string> QueryParameterNames => Params().Keys;
             public override string ToString() => _s;
             public override bool Equals(object obj) => obj is Uri u && u.ToString() == _s;
             public override int GetHashCode() => _s.GetHashCode();
         }
     }
-
-    public class ConnectivityManager : Java.Lang.Object
-    {
-        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
-    }
-
-    public class NetworkInfo : Java.Lang.Object
-    {
-        public bool IsConnected => true;
-        public bool IsConnectedOrConnecting => true;
-    }
 }
 
 namespace Android.Webkit
 {
     public interface IValueCallback { void OnReceiveValue(Java.Lang.Object value); }
-    public interface IWebResourceRequest { Android.Net.Uri Url { get; } bool IsForMainFrame { get; } string Method { get; } }
+    public interface IWebResourceRequest { Android.Net.Uri Url { get; } string Method { get; } }
 
     public class WebResourceError : Java.Lang.Object
     {
-        public WebResourceError(ClientError errorCode, string description) { ErrorCode = errorCode; Description = description; }
         public ClientError ErrorCode { get; }
         public string Description { get; }
-        public Java.Lang.ICharSequence DescriptionFormatted => new Java.Lang.String(Description ?? "");
     }
 
     public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8, FileNotFound = -14 }
 
-    public class WebResourceResponse : Java.Lang.Object
-    {
-        public WebResourceResponse(string mimeType, string encoding, System.IO.Stream data) { }
-    }
-
     public sealed class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
-        public bool DomStorageEnabled { get; set; }
         public bool AllowFileAccess { get; set; }
-        public bool AllowContentAccess { get; set; }
         public bool AllowFileAccessFromFileURLs { get; set; }
         public bool AllowUniversalAccessFromFileURLs { get; set; }
         public bool BuiltInZoomControls { get; set; }
         public bool DisplayZoomControls { get; set; }
         public bool LoadWithOverviewMode { get; set; }
-        public bool UseWideViewPort { get; set; }
-        public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
-        public bool MediaPlaybackRequiresUserGesture { get; set; }
         public string DefaultTextEncodingName { get; set; }
-        public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 13) MeltaVoHost";
-        public int TextZoom { get; set; } = 100;
-        public CacheModes CacheMode { get; set; }
-        public MixedContentHandling MixedContentMode { get; set; }
         public bool SupportZoom { get; private set; }
         public void SetSupportZoom(bool support) => SupportZoom = support;
-        public void SetSupportMultipleWindows(bool support) { }
-        public void SetGeolocationEnabled(bool flag) { }
-        public void SetAppCacheEnabled(bool flag) { }
     }
-
-    public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1, CacheOnly = 3 }
-    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
 
     public class WebViewClient : Java.Lang.Object
     {
         public WebViewClient() { }
-        protected WebViewClient(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
         public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
-        public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl) { }
-        public virtual void OnReceivedHttpError(WebView view, IWebResourceRequest request, WebResourceResponse errorResponse) { }
-        public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => false;
-        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-        public virtual WebResourceResponse ShouldInterceptRequest(WebView view, IWebResourceRequest request) => null;
     }
 
     public class WebChromeClient : Java.Lang.Object
     {
         public WebChromeClient() { }
-        protected WebChromeClient(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual void OnProgressChanged(WebView view, int newProgress) { }
-        public virtual void OnReceivedTitle(WebView view, string title) { }
         public virtual bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams) => false;
         public abstract class FileChooserParams : Java.Lang.Object
         {
-            public abstract Intent CreateIntent();
-            public abstract string[] GetAcceptTypes();
-            public abstract bool IsCaptureEnabled { get; }
             public abstract FileChooserMode Mode { get; }
         }
     }
@@ -188,21 +116,15 @@ namespace Android.Webkit
         WebViewClient _client = new WebViewClient();
         WebChromeClient _chrome;
         readonly Stack<string> _history = new Stack<string>();
-        public WebView(Context context) : base(context) { }
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public WebView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        protected WebView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
         public string LoadedData { get; private set; }
         public string Title { get; private set; }
         public int Progress { get; private set; }
-        public WebViewClient WebViewClient => _client;
-        public WebChromeClient WebChromeClient => _chrome;
         public void SetWebViewClient(WebViewClient client) => _client = client ?? new WebViewClient();
         public void SetWebChromeClient(WebChromeClient client) => _chrome = client;
         public void LoadUrl(string url) => Load(url, null);
-        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => Load(url, null);
         public void LoadData(string data, string mimeType, string encoding) => Load("data:" + mimeType, data);
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load(baseUrl ?? "about:blank", data);
         void Load(string url, string data)
@@ -220,21 +142,7 @@ namespace Android.Webkit
                 _client.OnPageFinished(this, url);
             });
         }
-        public void EvaluateJavascript(string script, IValueCallback resultCallback) => resultCallback?.OnReceiveValue(new Java.Lang.String("null"));
-        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
-        public bool CanGoBack() => _history.Count > 0;
-        public void GoBack() { if (_history.Count > 0) Load(_history.Pop(), null); }
-        public void Reload() { if (Url != null) Load(Url, LoadedData); }
-        public void StopLoading() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() => _history.Clear();
-        public void OnPause() { }
-        public void OnResume() { }
-        public void Destroy() { }
-        public static void SetWebContentsDebuggingEnabled(bool enabled) { }
     }
-
-    public class JavascriptInterfaceAttribute : Attribute { }
 
 }
 
@@ -263,19 +171,15 @@ namespace Android.Hardware.Camera2
         public sealed class Key : Java.Lang.Object { internal Key(string name) { Name = name; } public new string Name { get; } }
         public static Key ControlAeMode { get; } = new Key("android.control.aeMode");
         public static Key ControlAfMode { get; } = new Key("android.control.afMode");
-        public static Key ControlAfTrigger { get; } = new Key("android.control.afTrigger");
         public static Key ControlAePrecaptureTrigger { get; } = new Key("android.control.aePrecaptureTrigger");
         public static Key JpegOrientation { get; } = new Key("android.jpeg.orientation");
-        public static Key FlashMode { get; } = new Key("android.flash.mode");
 
         public sealed class Builder : Java.Lang.Object
         {
             readonly Dictionary<Key, Java.Lang.Object> _values = new Dictionary<Key, Java.Lang.Object>();
             readonly HashSet<Android.Views.Surface> _targets = new HashSet<Android.Views.Surface>();
             public void AddTarget(Android.Views.Surface outputTarget) => _targets.Add(outputTarget);
-            public void RemoveTarget(Android.Views.Surface outputTarget) => _targets.Remove(outputTarget);
             public void Set(Key key, Java.Lang.Object value) => _values[key] = value;
-            public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
             public CaptureRequest Build() => new CaptureRequest { Targets = _targets.ToList() };
         }
 
@@ -298,7 +202,6 @@ namespace Android.Hardware.Camera2
     public enum ControlAEState { Inactive = 0, Searching = 1, Converged = 2, Locked = 3, FlashRequired = 4, Precapture = 5 }
     public enum ControlAFMode { Off = 0, Auto = 1, ContinuousVideo = 3, ContinuousPicture = 4 }
     public enum ControlAFState { Inactive = 0, PassiveScan = 1, PassiveFocused = 2, ActiveScan = 3, FocusedLocked = 4, NotFocusedLocked = 5 }
-    public enum ControlAFTrigger { Idle = 0, Start = 1, Cancel = 2 }
     public enum LensFacing { Front = 0, Back = 1, External = 2 }
 
     public abstract class CameraDevice : Java.Lang.Object
@@ -325,7 +228,6 @@ namespace Android.Hardware.Camera2
         public abstract int Capture(CaptureRequest request, CaptureCallback listener, Handler handler);
         public abstract int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler);
         public abstract void StopRepeating();
-        public abstract void AbortCaptures();
         public abstract void Close();
 
         public abstract class CaptureCallback : Java.Lang.Object
@@ -333,7 +235,6 @@ namespace Android.Hardware.Camera2
             protected CaptureCallback() { }
             public virtual void OnCaptureCompleted(CameraCaptureSession session, CaptureRequest request, TotalCaptureResult result) { }
             public virtual void OnCaptureProgressed(CameraCaptureSession session, CaptureRequest request, CaptureResult partialResult) { }
-            public virtual void OnCaptureFailed(CameraCaptureSession session, CaptureRequest request, CaptureFailure failure) { }
         }
 
         public abstract class StateCallback : Java.Lang.Object
@@ -343,8 +244,6 @@ namespace Android.Hardware.Camera2
             public abstract void OnConfigureFailed(CameraCaptureSession session);
         }
     }
-
-    public class CaptureFailure : Java.Lang.Object { }
 
     /// <summary>
     /// The host's cameras: "0" faces back (with a flash), "1" faces front. Opening succeeds; callbacks run on the
@@ -428,7 +327,6 @@ namespace Android.Hardware.Camera2
             // the preview shows nothing here: a repeating request produces no frames
             public override int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler) => ++_sequence;
             public override void StopRepeating() { }
-            public override void AbortCaptures() { }
             public override void Close() => _closed = true;
         }
     }
@@ -452,12 +350,10 @@ namespace Android.Media
     public class ExifInterface : Java.Lang.Object
     {
         public const string TagOrientation = "Orientation";
-        public ExifInterface(string filename) { }
-        public ExifInterface(System.IO.Stream inputStream) { }
-        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
-        public string GetAttribute(string tag) => null;
-        public void SetAttribute(string tag, string value) { }
-        public void SaveAttributes() { }
+        readonly int _orientation;
+        // SkiaSharp reads the image's EXIF orientation (1 = normal, as without the tag)
+        public ExifInterface(string filename) { using var codec = SkiaSharp.SKCodec.Create(filename); _orientation = codec == null ? 0 : (int)codec.EncodedOrigin; }
+        public int GetAttributeInt(string tag, int defaultValue) => tag == TagOrientation && _orientation > 1 ? _orientation : defaultValue;
     }
 
     /// <summary>A captured image: one plane holding its encoded bytes (a JPEG).</summary>
@@ -501,20 +397,8 @@ namespace Android.Media
         }
 
         public Image AcquireNextImage() { lock (_images) return _images.Count > 0 ? _images.Dequeue() : null; }
-        public Image AcquireLatestImage() { lock (_images) { Image last = null; while (_images.Count > 0) last = _images.Dequeue(); return last; } }
         public void Close() { lock (_images) _images.Clear(); _listener = null; }
         public interface IOnImageAvailableListener { void OnImageAvailable(ImageReader reader); }
-    }
-
-    public class MediaPlayer : Java.Lang.Object
-    {
-        public bool IsPlaying { get; private set; }
-        public void SetDataSource(string path) { }
-        public void Prepare() { }
-        public void Start() => IsPlaying = true;
-        public void Pause() => IsPlaying = false;
-        public void Stop() => IsPlaying = false;
-        public void Release() { }
     }
 
 }
@@ -525,11 +409,9 @@ namespace Java.Nio
     {
         readonly byte[] _data;
         public ByteBuffer(byte[] data) { _data = data ?? new byte[0]; }
-        public int Remaining() => _data.Length;
         public int Capacity() => _data.Length;
         public ByteBuffer Get(byte[] dst) { Array.Copy(_data, dst, Math.Min(dst.Length, _data.Length)); return this; }
         public static ByteBuffer Wrap(byte[] array) => new ByteBuffer(array);
-        public static ByteBuffer Allocate(int capacity) => new ByteBuffer(new byte[capacity]);
     }
 }
 
@@ -537,50 +419,32 @@ namespace Android.Locations
 {
     public enum Accuracy { NoRequirement = 0, Fine = 1, Coarse = 2, High = 3, Medium = 2, Low = 1 }
     public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
-    public enum Power { NoRequirement = 0, Low = 1, Medium = 2, High = 3 }
 
     public class Location : Java.Lang.Object
     {
-        public Location(string provider) { Provider = provider; }
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
-        public float Accuracy { get; set; }
         public long Time { get; set; }
-        public float DistanceTo(Location dest)
-        {
-            double R = 6371000, dLat = (dest.Latitude - Latitude) * Math.PI / 180, dLon = (dest.Longitude - Longitude) * Math.PI / 180;
-            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(Latitude * Math.PI / 180) * Math.Cos(dest.Latitude * Math.PI / 180) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-            return (float)(R * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a)));
-        }
     }
 
     public class Address : Java.Lang.Object
     {
-        public Address(Java.Util.Locale locale) { }
         public string Locality { get; set; }
         public string PostalCode { get; set; }
         public string Thoroughfare { get; set; }
-        public string SubThoroughfare { get; set; }
         public string CountryName { get; set; }
         public string CountryCode { get; set; }
         public string AdminArea { get; set; }
-        public string SubLocality { get; set; }
         public string FeatureName { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public string GetAddressLine(int index) => string.Join(" ", new[] { Thoroughfare, SubThoroughfare, PostalCode, Locality }.Where(s => !string.IsNullOrEmpty(s)));
-        public int MaxAddressLineIndex => 0;
     }
 
     public class Criteria : Java.Lang.Object
     {
         public Criteria() { }
         public Accuracy Accuracy { get; set; }
-        public Power PowerRequirement { get; set; }
-        public bool AltitudeRequired { get; set; }
-        public bool CostAllowed { get; set; }
     }
 
     /// <summary>Geocoding: answers from the addresses a test adds (LocationManager.KnownAddresses), else none.</summary>
@@ -588,13 +452,9 @@ namespace Android.Locations
     {
         public Geocoder(Context context) { }
         public Geocoder(Context context, Java.Util.Locale locale) { }
-        public static bool IsPresent => true;
         public IList<Address> GetFromLocation(double latitude, double longitude, int maxResults) =>
             LocationManager.KnownAddresses.OrderBy(a => Math.Abs(a.Latitude - latitude) + Math.Abs(a.Longitude - longitude)).Take(maxResults).ToList();
         public Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults) => Task.FromResult(GetFromLocation(latitude, longitude, maxResults));
-        public IList<Address> GetFromLocationName(string locationName, int maxResults) =>
-            LocationManager.KnownAddresses.Where(a => (a.GetAddressLine(0) ?? "").IndexOf(locationName ?? "", StringComparison.OrdinalIgnoreCase) >= 0).Take(maxResults).ToList();
-        public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults) => Task.FromResult(GetFromLocationName(locationName, maxResults));
     }
 
     public interface ILocationListener
@@ -608,25 +468,16 @@ namespace Android.Locations
     /// <summary>No GPS here: the last known location is the one a test sets (LocationManager.CurrentLocation), else none.</summary>
     public class LocationManager : Java.Lang.Object
     {
-        public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
         public const string PassiveProvider = "passive";
         public static Location CurrentLocation { get; set; }
         public static List<Address> KnownAddresses { get; } = new List<Address>();
         readonly List<ILocationListener> _listeners = new List<ILocationListener>();
         public IList<string> GetProviders(bool enabledOnly) => new List<string> { PassiveProvider };
-        public IList<string> GetProviders(Criteria criteria, bool enabledOnly) => GetProviders(enabledOnly);
-        public IList<string> AllProviders => new List<string> { PassiveProvider, NetworkProvider, GpsProvider };
-        public string GetBestProvider(Criteria criteria, bool enabledOnly) => PassiveProvider;
-        public bool IsProviderEnabled(string provider) => CurrentLocation != null;
-        public bool IsLocationEnabled => CurrentLocation != null;
         public Location GetLastKnownLocation(string provider) => CurrentLocation;
         public void RequestSingleUpdate(string provider, ILocationListener listener, Looper looper)
         {
             if (CurrentLocation != null) AndroidHost.Post(() => listener.OnLocationChanged(CurrentLocation));
         }
-        public void RequestSingleUpdate(Criteria criteria, ILocationListener listener, Looper looper) => RequestSingleUpdate(PassiveProvider, listener, looper);
-        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) { _listeners.Add(listener); RequestSingleUpdate(provider, listener, null); }
         public void RemoveUpdates(ILocationListener listener) => _listeners.Remove(listener);
     }
 }
@@ -635,11 +486,6 @@ namespace Android.Provider
 {
     public static class Settings
     {
-        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-        public const string ActionAppNotificationSettings = "android.settings.APP_NOTIFICATION_SETTINGS";
-        public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
-
         public class NameValueTable : Java.Lang.Object { }
 
         public sealed class Secure : NameValueTable
@@ -657,7 +503,6 @@ namespace Android.Provider
 
         public sealed class System : NameValueTable
         {
-            public static string GetString(ContentResolver resolver, string name) => null;
         }
     }
 
@@ -665,7 +510,7 @@ namespace Android.Provider
 
 namespace Android.Renderscripts
 {
-    public class BaseObj : Java.Lang.Object { public void Destroy() { } }
+    public class BaseObj : Java.Lang.Object { }
     public class RenderScript : BaseObj { public static RenderScript Create(Context ctx) => new RenderScript(); }
     public class Element : BaseObj { public static Element U8_4(RenderScript rs) => new Element(); }
     public class Type : BaseObj { }
@@ -675,11 +520,9 @@ namespace Android.Renderscripts
         Bitmap _bitmap;
         public Type Type { get; } = new Type();
         public enum MipmapControl { MipmapNone = 0, MipmapFull = 1, MipmapOnSyncToTexture = 2 }
-        public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b) => new Allocation { _bitmap = b };
         public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b, MipmapControl mips, AllocationUsage usage) => new Allocation { _bitmap = b };
         public static Allocation CreateTyped(RenderScript rs, Type type) => new Allocation();
         public void CopyTo(Bitmap b) { }
-        public void CopyFrom(Bitmap b) => _bitmap = b;
     }
     public class Script : BaseObj { }
     public class ScriptIntrinsic : Script { }

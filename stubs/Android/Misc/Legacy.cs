@@ -8,16 +8,13 @@ using Android.Content;
 
 namespace Android.Preferences
 {
-    public static class PreferenceManager
-    {
-        public static ISharedPreferences GetDefaultSharedPreferences(Context context) => context.GetSharedPreferences(context.PackageName + "_preferences", FileCreationMode.Private);
-    }
+    public static class PreferenceManager { }
 }
 
-namespace Android.Nfc { public sealed class NfcAdapter : Java.Lang.Object { public static NfcAdapter GetDefaultAdapter(Context context) => null; } }
+namespace Android.Nfc { public sealed class NfcAdapter : Java.Lang.Object { } }
 namespace Android.Icu.Util { public abstract class Calendar : Java.Lang.Object { } }
 namespace Java.Time.Format { public sealed class DateTimeFormatter : Java.Lang.Object { } }
-namespace Java.Lang.Ref { public class WeakReference : Java.Lang.Object { public WeakReference(Java.Lang.Object referent) { _ref = new System.WeakReference(referent); } readonly System.WeakReference _ref; public Java.Lang.Object Get() => _ref.Target as Java.Lang.Object; } }
+namespace Java.Lang.Ref { public class WeakReference : Java.Lang.Object { } }
 namespace Java.Util.Jar { public class Attributes : Java.Lang.Object { } }
 namespace AndroidX.CustomView.Widget { public abstract class ExploreByTouchHelper : Java.Lang.Object { } }
 namespace Android.Provider { public sealed class ContactsContract : Java.Lang.Object { public sealed class CommonDataKinds : Java.Lang.Object { } } }
@@ -33,7 +30,6 @@ namespace Android.OS
         readonly long _millisInFuture, _interval;
         long _stopAt;
         bool _cancelled;
-        protected CountDownTimer(long millisInFuture, long countDownInterval) { _millisInFuture = millisInFuture; _interval = Math.Max(1, countDownInterval); }
         public abstract void OnTick(long millisUntilFinished);
         public abstract void OnFinish();
         public CountDownTimer Start()

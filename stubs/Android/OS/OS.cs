@@ -28,21 +28,12 @@ namespace Android.OS
     {
         readonly List<object> _values = new List<object>();
         int _read;
-        public static Parcel Obtain() => new Parcel();
-        public void Recycle() { _values.Clear(); _read = 0; }
-        public void SetDataPosition(int pos) { _read = pos; }
         object Next() => _read < _values.Count ? _values[_read++] : null;
         public void WriteInt(int val) => _values.Add(val);
         public int ReadInt() => Next() is int i ? i : 0;
-        public void WriteLong(long val) => _values.Add(val);
-        public long ReadLong() => Next() is long i ? i : 0;
-        public void WriteFloat(float val) => _values.Add(val);
-        public float ReadFloat() => Next() is float i ? i : 0;
         public void WriteString(string val) => _values.Add(val);
-        public string ReadString() => Next() as string;
         public void WriteIntArray(int[] val) => _values.Add(val?.ToArray());
         public void ReadIntArray(int[] val) { if (Next() is int[] a) Array.Copy(a, val, Math.Min(a.Length, val.Length)); }
-        public int[] CreateIntArray() => Next() as int[];
         public void WriteFloatArray(float[] val) => _values.Add(val?.ToArray());
         public void ReadFloatArray(float[] val) { if (Next() is float[] a) Array.Copy(a, val, Math.Min(a.Length, val.Length)); }
         public void WriteBooleanArray(bool[] val) => _values.Add(val?.ToArray());
@@ -50,7 +41,6 @@ namespace Android.OS
         public void WriteStringArray(string[] val) => _values.Add(val?.ToArray());
         public void ReadStringArray(string[] val) { if (Next() is string[] a) Array.Copy(a, val, Math.Min(a.Length, val.Length)); }
         public void WriteParcelable(IParcelable p, ParcelableWriteFlags flags) => _values.Add(p);
-        public Java.Lang.Object ReadParcelable(Java.Lang.ClassLoader loader) => Next() as Java.Lang.Object;
     }
 
     /// <summary>A key/value bag, as Android's Bundle.</summary>
@@ -62,26 +52,16 @@ namespace Android.OS
         public bool ContainsKey(string key) => key != null && Map.ContainsKey(key);
         public ICollection<string> KeySet() => Map.Keys.ToList();
         public void Remove(string key) { if (key != null) Map.Remove(key); }
-        public void Clear() => Map.Clear();
         public Java.Lang.Object Get(string key) => Map.TryGetValue(key, out var v) ? ToJava(v) : null;
         internal object GetRaw(string key) => key != null && Map.TryGetValue(key, out var v) ? v : null;
-        internal void PutRaw(string key, object value) { Map[key] = value; }
         public void PutString(string key, string value) => Map[key] = value;
         public string GetString(string key) => GetRaw(key) as string;
         public string GetString(string key, string defaultValue) => GetRaw(key) as string ?? defaultValue;
         public void PutInt(string key, int value) => Map[key] = value;
         public int GetInt(string key) => GetRaw(key) is int i ? i : 0;
-        public int GetInt(string key, int defaultValue) => GetRaw(key) is int i ? i : defaultValue;
-        public void PutLong(string key, long value) => Map[key] = value;
-        public long GetLong(string key) => GetRaw(key) is long i ? i : 0;
-        public long GetLong(string key, long defaultValue) => GetRaw(key) is long i ? i : defaultValue;
-        public void PutDouble(string key, double value) => Map[key] = value;
-        public double GetDouble(string key) => GetRaw(key) is double i ? i : 0;
         public void PutBoolean(string key, bool value) => Map[key] = value;
         public bool GetBoolean(string key) => GetRaw(key) is bool b && b;
         public bool GetBoolean(string key, bool defaultValue) => GetRaw(key) is bool b ? b : defaultValue;
-        public void PutStringArray(string key, string[] value) => Map[key] = value;
-        public string[] GetStringArray(string key) => GetRaw(key) as string[];
 
         static Java.Lang.Object ToJava(object v) => v switch
         {
@@ -105,27 +85,13 @@ namespace Android.OS
         public void PutBundle(string key, Bundle value) => Map[key] = value;
         public Bundle GetBundle(string key) => GetRaw(key) as Bundle;
         public void PutParcelable(string key, IParcelable value) => Map[key] = value;
-        public Java.Lang.Object GetParcelable(string key) => GetRaw(key) as Java.Lang.Object;
-        public T GetParcelable<T>(string key) where T : class => GetRaw(key) as T;
         public void PutParcelableArray(string key, IParcelable[] value) => Map[key] = value;
-        public IParcelable[] GetParcelableArray(string key) => GetRaw(key) as IParcelable[];
         public void PutParcelableArrayList(string key, IList<IParcelable> value) => Map[key] = value;
-        public IList<T> GetParcelableArrayList<T>(string key) where T : class => (GetRaw(key) as System.Collections.IEnumerable)?.Cast<T>().ToList();
         public System.Collections.IList GetParcelableArrayList(string key) => (GetRaw(key) as System.Collections.IEnumerable)?.Cast<object>().ToList();
-        public void PutSerializable(string key, Java.IO.ISerializable value) => Map[key] = value;
-        public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
-        public IList<string> GetStringArrayList(string key) => GetRaw(key) as IList<string>;
-        public void PutIntArray(string key, int[] value) => Map[key] = value;
-        public int[] GetIntArray(string key) => GetRaw(key) as int[];
-        public void PutFloat(string key, float value) => Map[key] = value;
-        public float GetFloat(string key) => GetRaw(key) is float f ? f : 0f;
-        public void PutCharSequence(string key, Java.Lang.ICharSequence value) => Map[key] = value?.ToString();
         public int DescribeContents() => 0;
         public void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) => dest.WriteParcelable(this, flags);
         public override string ToString() => "Bundle[" + string.Join(", ", Map.Select(kv => kv.Key + "=" + kv.Value)) + "]";
     }
-
-    public class PersistableBundle : BaseBundle { }
 
     /// <summary>
     /// A message loop. The main looper is a queue that the host drives on its main thread
@@ -165,8 +131,6 @@ namespace Android.OS
             return main.Thread == System.Threading.Thread.CurrentThread ? main : null;
         }
 
-        public static void Prepare() { if (_current == null) _current = new Looper(System.Threading.Thread.CurrentThread); }
-
         public static void PrepareMainLooper()
         {
             MainLooper.Thread = System.Threading.Thread.CurrentThread;
@@ -194,24 +158,10 @@ namespace Android.OS
             _signal.Set();
         }
 
-        internal void EnqueueAtFront(Action action)
-        {
-            lock (_queue) _queue.Add(new Item { Due = long.MinValue, Seq = _seq++, Action = action });
-            _signal.Set();
-        }
-
         internal void RemoveAll(object token, Action action = null)
         {
             lock (_queue) _queue.RemoveAll(i => (token == null || i.Token == token) && (action == null || i.Action == action));
         }
-
-        internal bool HasItems(object token)
-        {
-            lock (_queue) return _queue.Any(i => i.Token == token);
-        }
-
-        /// <summary>Number of queued items (due or not).</summary>
-        public int PendingCount { get { lock (_queue) return _queue.Count; } }
 
         /// <summary>Milliseconds until the next queued item is due (0 when one is due; -1 when the queue is empty).</summary>
         public long NextDueIn
@@ -264,13 +214,6 @@ namespace Android.OS
 
         internal bool WaitForWork(int millis) => _signal.WaitOne(millis);
 
-        /// <summary>Runs the loop on the calling thread until Quit (or the token is cancelled).</summary>
-        public static void Loop()
-        {
-            var looper = MyLooper() ?? MainLooper;
-            looper.RunLoop(CancellationToken.None);
-        }
-
         internal void RunLoop(CancellationToken token)
         {
             _quit = false;
@@ -282,13 +225,11 @@ namespace Android.OS
             }
         }
 
-        public void Quit() { _quit = true; _signal.Set(); }
         public void QuitSafely() { Enqueue(() => _quit = true, 0); }
 
         /// <summary>After the app ends no thread is the main thread any more (work then runs where it is posted from).</summary>
         internal static void ReleaseMainLooper() { if (_main != null) _main.Thread = null; _current = null; }
 
-        internal static Looper ForThread(Thread thread, Looper looper) { looper.Thread = thread; return looper; }
         internal static Looper NewForCurrentThread() { var l = new Looper(System.Threading.Thread.CurrentThread); _current = l; return l; }
     }
 
@@ -312,49 +253,19 @@ namespace Android.OS
     {
         public Handler() : this(Looper.MyLooper() ?? Looper.MainLooper) { }
         public Handler(Looper looper) { Looper = looper ?? Looper.MainLooper; }
-        public Handler(Action<Message> handler) : this() { _handler = handler; }
-        public Handler(Looper looper, ICallback callback) : this(looper) { _callback = callback; }
-        public Handler(IntPtr javaReference, JniHandleOwnership transfer) : this() { }
-
-        readonly Action<Message> _handler;
-        readonly ICallback _callback;
-
-        public interface ICallback { bool HandleMessage(Message msg); }
 
         public Looper Looper { get; }
 
         public bool Post(Action action) { Looper.Enqueue(action, 0, this); return true; }
-        public bool Post(Java.Lang.IRunnable r) { Looper.Enqueue(r.Run, 0, this); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Looper.Enqueue(action, delayMillis, this); return true; }
-        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { Looper.Enqueue(r.Run, delayMillis, this); return true; }
-        public bool PostAtFrontOfQueue(Action action) { Looper.EnqueueAtFront(action); return true; }
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.RemoveAll(this);
-        public void RemoveCallbacks(Action action) => Looper.RemoveAll(this, action);
-        public void RemoveCallbacks(Java.Lang.IRunnable r) => Looper.RemoveAll(this, r == null ? null : (Action)r.Run);
-        public void RemoveMessages(int what) => Looper.RemoveAll(this);
-
-        public bool SendEmptyMessage(int what) => SendMessage(new Message { What = what });
-        public bool SendEmptyMessageDelayed(int what, long delayMillis) { var m = new Message { What = what }; Looper.Enqueue(() => DispatchMessage(m), delayMillis, this); return true; }
-        public bool SendMessage(Message msg) { Looper.Enqueue(() => DispatchMessage(msg), 0, this); return true; }
-        public Message ObtainMessage(int what) => new Message { What = what, Target = this };
-        public void DispatchMessage(Message msg)
-        {
-            if (_callback != null && _callback.HandleMessage(msg)) return;
-            if (_handler != null) _handler(msg); else HandleMessage(msg);
-        }
-        public virtual void HandleMessage(Message msg) { }
     }
 
     public sealed class Message : Java.Lang.Object
     {
         public int What { get; set; }
-        public int Arg1 { get; set; }
-        public int Arg2 { get; set; }
         public Java.Lang.Object Obj { get; set; }
         public Handler Target { get; set; }
         public Bundle Data { get; set; }
-        public static Message Obtain() => new Message();
-        public void SendToTarget() => Target?.SendMessage(this);
     }
 
     /// <summary>A thread with its own looper.</summary>
@@ -371,37 +282,24 @@ namespace Android.OS
             _looper.RunLoop(CancellationToken.None);
         }
         public bool QuitSafely() { Looper.QuitSafely(); return true; }
-        public bool Quit() { Looper.Quit(); return true; }
     }
 
     /// <summary>Runs RunInBackground on a worker thread, then OnPostExecute on the main looper.</summary>
     public abstract class AsyncTask<TParams, TProgress, TResult> : Java.Lang.Object
     {
         protected abstract TResult RunInBackground(params TParams[] @params);
-        protected virtual void OnPreExecute() { }
         protected virtual void OnPostExecute(TResult result) { }
-        public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
-        {
-            OnPreExecute();
-            System.Threading.Tasks.Task.Run(() => { var r = RunInBackground(@params); Looper.MainLooper.Enqueue(() => OnPostExecute(r), 0); });
-            return this;
-        }
     }
 
     public static class Build
     {
         public static string Device => "generic";
         public static string Model => "MeltaVo host";
-        public static string Manufacturer => "stand-in";
-        public static string Brand => "generic";
-        public static string Product => "generic";
-        public static string Serial => "unknown";
 
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
             public static string Release => "13";
-            public static int SdkIntValue => (int)SdkInt;
         }
     }
 
@@ -419,22 +317,10 @@ namespace Android.OS
     public static class Environment
     {
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(System.IO.Path.Combine(AndroidHost.DataDirectory, "external"));
-        public static string DirectoryDownloads => "Download";
-        public static string DirectoryPictures => "Pictures";
-        public static string DirectoryDocuments => "Documents";
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Path.Combine(AndroidHost.DataDirectory, "external", type ?? ""));
-    }
-
-    public sealed class CancellationSignal : Java.Lang.Object
-    {
-        public bool IsCanceled { get; private set; }
-        public void Cancel() => IsCanceled = true;
     }
 
     public class Vibrator : Java.Lang.Object
     {
-        public virtual bool HasVibrator => false;
-        public virtual void Vibrate(long milliseconds) { }
     }
 }
 

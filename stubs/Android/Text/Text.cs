@@ -20,10 +20,6 @@ namespace Android.Text
 
     public interface ISpanned : ICharSequence
     {
-        int GetSpanStart(Java.Lang.Object tag);
-        int GetSpanEnd(Java.Lang.Object tag);
-        SpanTypes GetSpanFlags(Java.Lang.Object tag);
-        Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type);
     }
 
     public interface ISpannable : ISpanned
@@ -34,13 +30,7 @@ namespace Android.Text
 
     public interface IEditable : ISpannable, IAppendable
     {
-        IEditable Append(ICharSequence text);
         IEditable Append(string text);
-        IEditable Append(char text);
-        IEditable Replace(int st, int en, ICharSequence text);
-        IEditable Insert(int where, ICharSequence text);
-        IEditable Delete(int st, int en);
-        void Clear();
     }
 
     [Flags]
@@ -54,8 +44,6 @@ namespace Android.Text
         protected SpannableStringInternal(string text) { Chars = new System.Text.StringBuilder(text ?? ""); }
         public char CharAt(int index) => Chars[index];
         public int Length() => Chars.Length;
-        public ICharSequence SubSequenceFormatted(int start, int end) => new SpannableString(Chars.ToString(start, end - start));
-        public string SubSequence(int start, int end) => Chars.ToString(start, end - start);
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
         {
             if (start < 0 || end > Chars.Length || start > end) throw new IndexOutOfBoundsException("setSpan (" + start + " ... " + end + ") ends beyond length " + Chars.Length);
@@ -63,12 +51,6 @@ namespace Android.Text
             Spans.Add((what, start, end, flags));
         }
         public void RemoveSpan(Java.Lang.Object what) => Spans.RemoveAll(s => s.what == what);
-        public int GetSpanStart(Java.Lang.Object tag) => Spans.Where(s => s.what == tag).Select(s => s.start).DefaultIfEmpty(-1).First();
-        public int GetSpanEnd(Java.Lang.Object tag) => Spans.Where(s => s.what == tag).Select(s => s.end).DefaultIfEmpty(-1).First();
-        public SpanTypes GetSpanFlags(Java.Lang.Object tag) => Spans.Where(s => s.what == tag).Select(s => s.flags).FirstOrDefault();
-        public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type) =>
-            Spans.Where(s => s.start < end && s.end > start && (type == null || type.Type.IsInstanceOfType(s.what))).Select(s => s.what).ToArray();
-        public T[] GetSpans<T>(int start, int end) where T : class => Spans.Where(s => s.start < end && s.end > start).Select(s => s.what).OfType<T>().ToArray();
         public override string ToString() => Chars.ToString();
         public IEnumerator<char> GetEnumerator() => Chars.ToString().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -77,16 +59,6 @@ namespace Android.Text
     public class SpannableString : SpannableStringInternal
     {
         public SpannableString(string source) : base(source) { }
-        public SpannableString(ICharSequence source) : base(source?.ToString())
-        {
-            if (source is SpannableStringInternal s) foreach (var span in s.GetSpans<Java.Lang.Object>(0, s.Length())) SetSpan(span, s.GetSpanStart(span), s.GetSpanEnd(span), s.GetSpanFlags(span));
-        }
-        public static SpannableString ValueOf(ICharSequence source) => source as SpannableString ?? new SpannableString(source);
-    }
-
-    public class SpannedString : SpannableString
-    {
-        public SpannedString(ICharSequence source) : base(source) { }
     }
 
     public class SpannableStringBuilder : SpannableStringInternal, IEditable
@@ -94,41 +66,19 @@ namespace Android.Text
         public SpannableStringBuilder() : base("") { }
         public SpannableStringBuilder(string text) : base(text) { }
         public SpannableStringBuilder(ICharSequence text) : base(text?.ToString()) { }
-        public IEditable Append(ICharSequence text) { Chars.Append(text?.ToString()); return this; }
         public IEditable Append(string text) { Chars.Append(text); return this; }
-        public IEditable Append(char text) { Chars.Append(text); return this; }
-        public SpannableStringBuilder Append(ICharSequence text, Java.Lang.Object what, SpanTypes flags)
-        {
-            var start = Chars.Length;
-            Chars.Append(text?.ToString());
-            SetSpan(what, start, Chars.Length, flags);
-            return this;
-        }
-        public IEditable Replace(int st, int en, ICharSequence text) { Chars.Remove(st, en - st); Chars.Insert(st, text?.ToString()); return this; }
-        public IEditable Insert(int where, ICharSequence text) { Chars.Insert(where, text?.ToString()); return this; }
-        public IEditable Delete(int st, int en) { Chars.Remove(st, en - st); return this; }
-        public void Clear() { Chars.Clear(); Spans.Clear(); }
     }
 
     public class TextPaint : Paint
     {
         public TextPaint() { }
         public TextPaint(PaintFlags flags) : base(flags) { }
-        public TextPaint(Paint p) : base(p) { }
-        public int LinkColor { get; set; }
-        public int BgColor { get; set; }
         public float Density { get; set; } = AndroidHost.Density;
-        public int[] DrawableState { get; set; }
     }
 
     public static class TextUtils
     {
         public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-        public static bool IsEmpty(ICharSequence str) => str == null || str.Length() == 0;
-        public static string Join(string delimiter, IEnumerable tokens) => string.Join(delimiter, tokens.Cast<object>());
-        public static bool Equals(string a, string b) => a == b;
-        public static string HtmlEncode(string s) => System.Net.WebUtility.HtmlEncode(s);
-        public static ICharSequence Ellipsize(ICharSequence text, TextPaint p, float avail, TruncateAt where) => text;
 
         public sealed class TruncateAt : Java.Lang.Enum
         {
@@ -201,12 +151,10 @@ namespace Android.Text
     public static class Html
     {
         public interface ITagHandler { void HandleTag(bool opening, string tag, IEditable output, Org.Xml.Sax.IXMLReader xmlReader); }
-        public interface IImageGetter { Drawable GetDrawable(string source); }
+        public interface IImageGetter { }
 
         static readonly HashSet<string> Known = new HashSet<string> { "br", "p", "div", "b", "strong", "i", "em", "u", "a", "span", "font", "big", "small", "sup", "sub", "h1", "h2", "h3", "h4", "h5", "h6", "ul", "ol", "blockquote", "tt", "strike", "del", "s", "img" };
 
-        public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlOptions.ModeLegacy, null, null);
-        public static ISpanned FromHtml(string source, FromHtmlOptions flags) => FromHtml(source, flags, null, null);
         public static ISpanned FromHtml(string source, IImageGetter imageGetter, ITagHandler tagHandler) => FromHtml(source, FromHtmlOptions.ModeLegacy, imageGetter, tagHandler);
         public static ISpanned FromHtml(string source, FromHtmlOptions flags, IImageGetter imageGetter, ITagHandler tagHandler)
         {
@@ -236,15 +184,11 @@ namespace Android.Text
             return output;
         }
 
-        public static string ToHtml(ISpanned text, ToHtmlOptions option) => System.Net.WebUtility.HtmlEncode(text?.ToString());
-        public static string EscapeHtml(ICharSequence text) => System.Net.WebUtility.HtmlEncode(text?.ToString());
     }
 
-    public enum ToHtmlOptions { ParagraphLinesConsecutive = 0, ParagraphLinesIndividual = 1 }
+    public class Selection { }
 
-    public class Selection { public static void SetSelection(ISpannable text, int index) { } }
-
-    public class Editable { public class Factory : Java.Lang.Object { public static Factory Instance { get; } = new Factory(); public IEditable NewEditable(ICharSequence source) => new SpannableStringBuilder(source); } }
+    public class Editable { public class Factory : Java.Lang.Object { public static Factory Instance { get; } = new Factory(); } }
 }
 
 namespace Android.Text.Style
@@ -259,13 +203,11 @@ namespace Android.Text.Style
 
     public abstract class MetricAffectingSpan : CharacterStyle, IUpdateLayout
     {
-        public virtual void UpdateMeasureState(TextPaint textPaint) { }
     }
 
     public abstract class ClickableSpan : CharacterStyle, IUpdateAppearance
     {
         protected ClickableSpan() { }
-        protected ClickableSpan(IntPtr javaReference, JniHandleOwnership transfer) { }
         public abstract void OnClick(View widget);
         public override void UpdateDrawState(TextPaint ds) { ds.UnderlineText = true; }
     }
@@ -273,16 +215,13 @@ namespace Android.Text.Style
     public class ForegroundColorSpan : CharacterStyle, IUpdateAppearance, Android.Text.IParcelableSpan
     {
         public ForegroundColorSpan(Color color) { ForegroundColor = color; }
-        public ForegroundColorSpan(int color) { ForegroundColor = new Color(color); }
         public Color ForegroundColor { get; }
     }
 
     public class AbsoluteSizeSpan : MetricAffectingSpan
     {
         public AbsoluteSizeSpan(int size) { Size = size; }
-        public AbsoluteSizeSpan(int size, bool dip) { Size = size; Dip = dip; }
         public int Size { get; }
-        public bool Dip { get; }
     }
 
     public class StyleSpan : MetricAffectingSpan
@@ -295,8 +234,6 @@ namespace Android.Text.Style
 
     public abstract class ReplacementSpan : MetricAffectingSpan
     {
-        public abstract int GetSize(Paint paint, ICharSequence text, int start, int end, Paint.FontMetricsInt fm);
-        public abstract void Draw(Canvas canvas, ICharSequence text, int start, int end, float x, int top, int y, int bottom, Paint paint);
     }
 
     public abstract class DynamicDrawableSpan : ReplacementSpan
@@ -305,8 +242,6 @@ namespace Android.Text.Style
         protected DynamicDrawableSpan(SpanAlign verticalAlignment) { VerticalAlignment = verticalAlignment; }
         public SpanAlign VerticalAlignment { get; }
         public abstract Drawable Drawable { get; }
-        public override int GetSize(Paint paint, ICharSequence text, int start, int end, Paint.FontMetricsInt fm) => Drawable?.Bounds.Width() ?? 0;
-        public override void Draw(Canvas canvas, ICharSequence text, int start, int end, float x, int top, int y, int bottom, Paint paint) { }
     }
 
     public enum SpanAlign { Bottom = 0, Baseline = 1, Center = 2 }
@@ -315,9 +250,6 @@ namespace Android.Text.Style
     {
         readonly Drawable _drawable;
         public ImageSpan(Drawable drawable) { _drawable = drawable; }
-        public ImageSpan(Drawable drawable, SpanAlign verticalAlignment) : base(verticalAlignment) { _drawable = drawable; }
-        public ImageSpan(Android.Content.Context context, int resourceId) { _drawable = context.Resources.GetDrawable(resourceId); }
-        public ImageSpan(Android.Content.Context context, Bitmap bitmap) { _drawable = new BitmapDrawable(bitmap); }
         public override Drawable Drawable => _drawable;
     }
 }
@@ -326,53 +258,25 @@ namespace Android.Graphics
 {
     public partial class Paint
     {
-        public class FontMetricsInt : Java.Lang.Object
-        {
-            public int Ascent { get; set; }
-            public int Descent { get; set; }
-            public int Top { get; set; }
-            public int Bottom { get; set; }
-            public int Leading { get; set; }
-        }
     }
 }
 
 namespace Android.Text.Method
 {
     public interface IMovementMethod { }
-    public interface ITransformationMethod { }
-    public interface IKeyListener { }
 
     public class BaseMovementMethod : Java.Lang.Object, IMovementMethod { }
-    public class ScrollingMovementMethod : BaseMovementMethod { public static IMovementMethod Instance { get; } = new ScrollingMovementMethod(); }
+    public class ScrollingMovementMethod : BaseMovementMethod { }
 
     /// <summary>Clicks on a ClickableSpan through TextView.ClickSpan.</summary>
     public class LinkMovementMethod : ScrollingMovementMethod
     {
-        public static new IMovementMethod Instance { get; } = new LinkMovementMethod();
-    }
-
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-        public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod();
-    }
-
-    public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-        public static HideReturnsTransformationMethod Instance { get; } = new HideReturnsTransformationMethod();
+        public static IMovementMethod Instance { get; } = new LinkMovementMethod();
     }
 
 }
 
 namespace Android.Text.Format
 {
-    public static class DateFormat
-    {
-        public static bool Is24HourFormat(Android.Content.Context context) => true;
-    }
-
-    public static class DateUtils
-    {
-        public static bool IsToday(long when) => DateTimeOffset.FromUnixTimeMilliseconds(when).LocalDateTime.Date == DateTime.Today;
-    }
+    public static class DateFormat { }
 }

@@ -16,19 +16,7 @@ namespace Android.Util
         public static int Info(string tag, string msg) { Write("I", tag, msg); return 0; }
         public static int Warn(string tag, string msg) { Write("W", tag, msg); return 0; }
         public static int Error(string tag, string msg) { Write("E", tag, msg); return 0; }
-        public static int Wtf(string tag, string msg) { Write("F", tag, msg); return 0; }
-        public static int Verbose(string tag, string format, params object[] args) => Verbose(tag, string.Format(format, args));
-        public static int Debug(string tag, string format, params object[] args) => Debug(tag, string.Format(format, args));
-        public static int Info(string tag, string format, params object[] args) => Info(tag, string.Format(format, args));
-        public static int Warn(string tag, string format, params object[] args) => Warn(tag, string.Format(format, args));
-        public static int Error(string tag, string format, params object[] args) => Error(tag, string.Format(format, args));
-        public static int Error(string tag, string msg, Java.Lang.Throwable tr) => Error(tag, msg + "\n" + tr);
-        public static int Warn(string tag, string msg, Java.Lang.Throwable tr) => Warn(tag, msg + "\n" + tr);
-        public static int Debug(string tag, string msg, Java.Lang.Throwable tr) => Debug(tag, msg + "\n" + tr);
-        public static bool IsLoggable(string tag, LogPriority level) => true;
     }
-
-    public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Warn = 5, Error = 6, Assert = 7 }
 
     public class AndroidException : Java.Lang.Exception
     {
@@ -38,19 +26,7 @@ namespace Android.Util
 
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
         string GetAttributeValue(string namespaceUri, string name);
-        int GetAttributeNameResource(int index);
-        int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue);
-        int GetAttributeResourceValue(int index, int defaultValue);
-        int GetAttributeIntValue(string namespaceUri, string attribute, int defaultValue);
-        bool GetAttributeBooleanValue(string namespaceUri, string attribute, bool defaultValue);
-        float GetAttributeFloatValue(string namespaceUri, string attribute, float defaultValue);
-        string IdAttribute { get; }
-        string ClassAttribute { get; }
-        int StyleAttribute { get; }
         string PositionDescription { get; }
     }
 
@@ -72,16 +48,6 @@ namespace Android.Util
             PositionDescription = (file ?? "layout") + ": <" + ElementName + ">";
         }
 
-        public XmlAttributeSet(IDictionary<string, string> attributes)
-        {
-            foreach (var kv in attributes)
-            {
-                if (kv.Key.StartsWith("android:")) _attrs.Add((AndroidNamespace, kv.Key.Substring(8), kv.Value));
-                else _attrs.Add(("", kv.Key, kv.Value));
-            }
-            PositionDescription = "attributes";
-        }
-
         public XElement Element { get; }
         public string ElementName { get; }
 
@@ -100,38 +66,8 @@ namespace Android.Util
         /// <summary>An android: attribute's value.</summary>
         public string Android(string name) => Find("android:" + name);
 
-        public int AttributeCount => _attrs.Count;
-        public string GetAttributeName(int index) => _attrs[index].name;
-        public string GetAttributeNamespace(int index) => _attrs[index].ns;
-        public string GetAttributeValue(int index) => _attrs[index].value;
         public string GetAttributeValue(string namespaceUri, string name) =>
             _attrs.Where(a => a.name == name && (namespaceUri == null || a.ns == namespaceUri)).Select(a => a.value).FirstOrDefault();
-        public int GetAttributeNameResource(int index) => AndroidHost.Resources.GetId("attr", _attrs[index].ns == AndroidNamespace ? "android:" + _attrs[index].name : _attrs[index].name);
-        public int GetAttributeResourceValue(string namespaceUri, string attribute, int defaultValue)
-        {
-            var v = GetAttributeValue(namespaceUri, attribute);
-            var id = v == null ? 0 : AndroidHost.Resources.GetReferenceId(v);
-            return id == 0 ? defaultValue : id;
-        }
-        public int GetAttributeResourceValue(int index, int defaultValue) { var id = AndroidHost.Resources.GetReferenceId(_attrs[index].value); return id == 0 ? defaultValue : id; }
-        public int GetAttributeIntValue(string namespaceUri, string attribute, int defaultValue)
-        {
-            var v = AndroidHost.Resources.Resolve(GetAttributeValue(namespaceUri, attribute));
-            return int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defaultValue;
-        }
-        public bool GetAttributeBooleanValue(string namespaceUri, string attribute, bool defaultValue)
-        {
-            var v = AndroidHost.Resources.Resolve(GetAttributeValue(namespaceUri, attribute));
-            return v == null ? defaultValue : string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
-        }
-        public float GetAttributeFloatValue(string namespaceUri, string attribute, float defaultValue)
-        {
-            var v = AndroidHost.Resources.Resolve(GetAttributeValue(namespaceUri, attribute));
-            return float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-        }
-        public string IdAttribute => Android("id");
-        public string ClassAttribute => Find("class");
-        public int StyleAttribute => AndroidHost.Resources.GetReferenceId(Find("style"));
         public string PositionDescription { get; }
     }
 
@@ -150,7 +86,6 @@ namespace Android.Util
         public int Data { get; set; }
         public int ResourceId { get; set; }
         public string String { get; set; }
-        public Java.Lang.ICharSequence StringFormatted => String == null ? null : new Java.Lang.String(String);
         public float Density { get; set; }
 
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
@@ -167,10 +102,6 @@ namespace Android.Util
                 _ => value,
             };
         }
-
-        public static float ComplexToDimension(int data, DisplayMetrics metrics) => data;
-        public static int ComplexToDimensionPixelSize(int data, DisplayMetrics metrics) => data;
-        public float GetDimension(DisplayMetrics metrics) => Data;
     }
 
     public class DisplayMetrics : Java.Lang.Object
@@ -205,20 +136,7 @@ namespace Android.Util
     {
         readonly SortedDictionary<int, int> _map = new SortedDictionary<int, int>();
         public SparseIntArray() { }
-        public SparseIntArray(int initialCapacity) { }
         public void Append(int key, int value) => _map[key] = value;
-        public void Put(int key, int value) => _map[key] = value;
         public int Get(int key) => _map.TryGetValue(key, out var v) ? v : 0;
-        public int Get(int key, int valueIfKeyNotFound) => _map.TryGetValue(key, out var v) ? v : valueIfKeyNotFound;
-        public int Size() => _map.Count;
-        public void Clear() => _map.Clear();
-    }
-
-    public class SparseArray : Java.Lang.Object
-    {
-        readonly SortedDictionary<int, Java.Lang.Object> _map = new SortedDictionary<int, Java.Lang.Object>();
-        public void Put(int key, Java.Lang.Object value) => _map[key] = value;
-        public Java.Lang.Object Get(int key) => _map.TryGetValue(key, out var v) ? v : null;
-        public int Size() => _map.Count;
     }
 }

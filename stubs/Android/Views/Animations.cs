@@ -9,7 +9,7 @@ using Android.Views;
 
 namespace Android.Animation
 {
-    public interface ITimeInterpolator { float GetInterpolation(float input); }
+    public interface ITimeInterpolator { }
     public interface ITypeEvaluator { Java.Lang.Object Evaluate(float fraction, Java.Lang.Object startValue, Java.Lang.Object endValue); }
 
     public abstract class Animator : Java.Lang.Object
@@ -21,21 +21,15 @@ namespace Android.Animation
         public event EventHandler AnimationStart;
         public event EventHandler AnimationEnd;
         public event EventHandler AnimationCancel;
-        public event EventHandler AnimationRepeat;
 
         public virtual long Duration { get; set; } = 300;
         public virtual long StartDelay { get; set; }
         public virtual ITimeInterpolator Interpolator { get; set; }
         public virtual bool IsRunning { get; protected set; }
-        public virtual bool IsStarted => IsRunning;
-        public virtual bool IsPaused => false;
         public virtual Animator SetDuration(long duration) { Duration = duration; return this; }
         public virtual void SetInterpolator(ITimeInterpolator value) => Interpolator = value;
-        public virtual void SetTarget(Java.Lang.Object target) { }
         public void AddListener(IAnimatorListener listener) => _listeners.Add(listener);
         public void RemoveListener(IAnimatorListener listener) => _listeners.Remove(listener);
-        public void RemoveAllListeners() => _listeners.Clear();
-        public IList<IAnimatorListener> Listeners => _listeners;
 
         public virtual void Start()
         {
@@ -61,9 +55,6 @@ namespace Android.Animation
             foreach (var l in _listeners.ToList()) l.OnAnimationEnd(this);
             AnimationEnd?.Invoke(this, EventArgs.Empty);
         }
-        public virtual void Pause() { }
-        public virtual void Resume() { }
-        public virtual Animator Clone() => (Animator)MemberwiseClone();
         internal virtual void ApplyEnd() { }
 
         public interface IAnimatorListener
@@ -78,7 +69,6 @@ namespace Android.Animation
     public class AnimatorListenerAdapter : Java.Lang.Object, Animator.IAnimatorListener
     {
         public AnimatorListenerAdapter() { }
-        protected AnimatorListenerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual void OnAnimationCancel(Animator animation) { }
         public virtual void OnAnimationEnd(Animator animation) { }
         public virtual void OnAnimationRepeat(Animator animation) { }
@@ -95,29 +85,18 @@ namespace Android.Animation
         readonly List<IAnimatorUpdateListener> _updateListeners = new List<IAnimatorUpdateListener>();
 
         public ValueAnimator() { }
-        protected ValueAnimator(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<AnimatorUpdateEventArgs> Update;
         public int RepeatCount { get; set; }
         public ValueAnimatorRepeatMode RepeatMode { get; set; } = ValueAnimatorRepeatMode.Restart;
         public float AnimatedFraction { get; private set; }
         public Java.Lang.Object AnimatedValue { get; private set; }
-        public Java.Lang.Object GetAnimatedValue(string propertyName) => AnimatedValue;
 
         public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { IntValues = values };
         public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { FloatValues = values };
-        public static ValueAnimator OfArgb(params int[] values) => new ValueAnimator { IntValues = values };
-        public static ValueAnimator OfObject(ITypeEvaluator evaluator, params Java.Lang.Object[] values) => new ValueAnimator { _objects = values, _evaluator = evaluator };
         Java.Lang.Object[] _objects; ITypeEvaluator _evaluator;
 
-        public void SetIntValues(params int[] values) => IntValues = values;
-        public void SetFloatValues(params float[] values) => FloatValues = values;
-        public void SetEvaluator(ITypeEvaluator value) => _evaluator = value;
         public new ValueAnimator SetDuration(long duration) { Duration = duration; return this; }
-        public void AddUpdateListener(IAnimatorUpdateListener listener) => _updateListeners.Add(listener);
-        public void RemoveUpdateListener(IAnimatorUpdateListener listener) => _updateListeners.Remove(listener);
-        public void RemoveAllUpdateListeners() => _updateListeners.Clear();
-        public long CurrentPlayTime { get; set; }
 
         public override void Start()
         {
@@ -168,11 +147,7 @@ namespace Android.Animation
         string _property;
         ObjectAnimator() { }
         public static ObjectAnimator OfFloat(Java.Lang.Object target, string propertyName, params float[] values) => new ObjectAnimator { _target = target, _property = propertyName, FloatValues = values };
-        public static ObjectAnimator OfInt(Java.Lang.Object target, string propertyName, params int[] values) => new ObjectAnimator { _target = target, _property = propertyName, IntValues = values };
-        public static ObjectAnimator OfArgb(Java.Lang.Object target, string propertyName, params int[] values) => new ObjectAnimator { _target = target, _property = propertyName, IntValues = values };
         public new ObjectAnimator SetDuration(long duration) { Duration = duration; return this; }
-        public override void SetTarget(Java.Lang.Object target) => _target = target;
-        public string PropertyName { get => _property; set => _property = value; }
         public Java.Lang.Object Target => _target;
 
         /// <summary>Sets the named property (View's alpha, translationX/Y, scaleX/Y, rotation, x, y, or a public setter) to the current value.</summary>
@@ -216,27 +191,12 @@ namespace Android.Animation
     {
         readonly List<Animator> _items = new List<Animator>();
         public AnimatorSet() { }
-        public IList<Animator> ChildAnimations => _items;
         public void PlayTogether(params Animator[] items) => _items.AddRange(items);
-        public void PlayTogether(ICollection<Animator> items) => _items.AddRange(items);
-        public void PlaySequentially(params Animator[] items) => _items.AddRange(items);
-        public void PlaySequentially(IList<Animator> items) => _items.AddRange(items);
-        public Builder Play(Animator anim) { _items.Add(anim); return new Builder(this); }
         public new AnimatorSet SetDuration(long duration) { Duration = duration; foreach (var a in _items) a.Duration = duration; return this; }
         public override void SetInterpolator(ITimeInterpolator value) { base.SetInterpolator(value); foreach (var a in _items) a.SetInterpolator(value); }
         public override void Start() { foreach (var a in _items) a.Start(); base.Start(); }
         internal override void ApplyEnd() { foreach (var a in _items) a.End(); }
         public override void Cancel() { foreach (var a in _items) a.Cancel(); base.Cancel(); }
-
-        public sealed class Builder : Java.Lang.Object
-        {
-            readonly AnimatorSet _set;
-            internal Builder(AnimatorSet set) { _set = set; }
-            public Builder With(Animator anim) { _set._items.Add(anim); return this; }
-            public Builder Before(Animator anim) { _set._items.Add(anim); return this; }
-            public Builder After(Animator anim) { _set._items.Add(anim); return this; }
-            public Builder After(long delay) => this;
-        }
     }
 
     public class ArgbEvaluator : Java.Lang.Object, ITypeEvaluator
@@ -257,28 +217,18 @@ namespace Android.Animation
         readonly HashSet<LayoutTransitionType> _enabled = new HashSet<LayoutTransitionType> { LayoutTransitionType.Appearing, LayoutTransitionType.Disappearing, LayoutTransitionType.ChangeAppearing, LayoutTransitionType.ChangeDisappearing };
         public LayoutTransition() { }
         public event EventHandler<EndTransitionEventArgs> EndTransition;
-        public event EventHandler<StartTransitionEventArgs> StartTransition;
         public void EnableTransitionType(LayoutTransitionType transitionType) => _enabled.Add(transitionType);
         public void DisableTransitionType(LayoutTransitionType transitionType) => _enabled.Remove(transitionType);
-        public bool IsTransitionTypeEnabled(LayoutTransitionType transitionType) => _enabled.Contains(transitionType);
-        public void SetDuration(long duration) { }
         public void SetDuration(LayoutTransitionType transitionType, long duration) { }
-        public void SetAnimateParentHierarchy(bool animateParentHierarchy) { }
-        public void SetStartDelay(LayoutTransitionType transitionType, long delay) { }
-        public void SetAnimator(LayoutTransitionType transitionType, Animator animator) { }
-        public bool IsRunning => false;
 
         public class EndTransitionEventArgs : EventArgs
         {
-            public EndTransitionEventArgs(LayoutTransition transition, ViewGroup container, View view, LayoutTransitionType transitionType) { Transition = transition; Container = container; View = view; TransitionType = transitionType; }
-            public LayoutTransition Transition { get; } public ViewGroup Container { get; } public View View { get; } public LayoutTransitionType TransitionType { get; }
+            public ViewGroup Container { get; } public View View { get; }
         }
-        public class StartTransitionEventArgs : EventArgs { }
     }
 
     public class StateListAnimator : Java.Lang.Object
     {
-        public void AddState(int[] specs, Animator animator) { }
     }
 
 }
@@ -289,63 +239,42 @@ namespace Android.Views.Animations
 
     public abstract class BaseInterpolator : Java.Lang.Object, IInterpolator
     {
-        public abstract float GetInterpolation(float input);
     }
 
-    public class LinearInterpolator : BaseInterpolator { public LinearInterpolator() { } public LinearInterpolator(Context c, Util.IAttributeSet a) { } public override float GetInterpolation(float input) => input; }
-    public class AccelerateInterpolator : BaseInterpolator { public AccelerateInterpolator() { } public AccelerateInterpolator(float factor) { } public override float GetInterpolation(float input) => input * input; }
-    public class DecelerateInterpolator : BaseInterpolator { public DecelerateInterpolator() { } public DecelerateInterpolator(float factor) { } public override float GetInterpolation(float input) => 1 - (1 - input) * (1 - input); }
-    public class AccelerateDecelerateInterpolator : BaseInterpolator { public AccelerateDecelerateInterpolator() { } public override float GetInterpolation(float input) => (float)(Math.Cos((input + 1) * Math.PI) / 2.0) + 0.5f; }
-    public class AnticipateInterpolator : BaseInterpolator { public AnticipateInterpolator() { } public AnticipateInterpolator(float tension) { } public override float GetInterpolation(float t) => t * t * (3f * t - 2f); }
-    public class OvershootInterpolator : BaseInterpolator { public OvershootInterpolator() { } public OvershootInterpolator(float tension) { } public override float GetInterpolation(float t) { t -= 1f; return t * t * (3f * t + 2f) + 1f; } }
-    public class BounceInterpolator : BaseInterpolator { public BounceInterpolator() { } public override float GetInterpolation(float t) => t; }
+    public class LinearInterpolator : BaseInterpolator { public LinearInterpolator() { } }
+    public class AccelerateDecelerateInterpolator : BaseInterpolator { public AccelerateDecelerateInterpolator() { } }
+    public class AnticipateInterpolator : BaseInterpolator { public AnticipateInterpolator() { } }
+    public class OvershootInterpolator : BaseInterpolator { public OvershootInterpolator() { } }
+    public class BounceInterpolator : BaseInterpolator { public BounceInterpolator() { } }
 
     public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
     public enum RepeatMode { Restart = 1, Reverse = 2 }
-    public enum ZAdjustment { Normal = 0, Top = 1, Bottom = -1 }
 
     /// <summary>A view animation: runs to its end on the next turn of the main looper; listener and events fire.</summary>
     public class Animation : Java.Lang.Object
     {
         public const int Infinite = -1;
         public Animation() { }
-        protected Animation(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<AnimationStartEventArgs> AnimationStart;
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
 
         public long Duration { get; set; }
-        public long StartOffset { get; set; }
         public IInterpolator Interpolator { get; set; }
         public int RepeatCount { get; set; }
         public RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
-        public bool FillAfter { get; set; }
-        public bool FillBefore { get; set; } = true;
-        public bool FillEnabled { get; set; }
-        public ZAdjustment ZAdjustment { get; set; }
         public bool HasStarted { get; private set; }
         public bool HasEnded { get; private set; }
-        IAnimationListener _listener;
-        public void SetAnimationListener(IAnimationListener listener) => _listener = listener;
-        public void SetInterpolator(Context context, int resID) { }
-        public void SetInterpolator(IInterpolator i) => Interpolator = i;
-        public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { }
-        public void Reset() { HasStarted = false; HasEnded = false; }
-        public void Start() { }
-        public void StartNow() { }
 
         internal void StartOn(View view)
         {
             HasStarted = true; HasEnded = false;
-            _listener?.OnAnimationStart(this);
             AnimationStart?.Invoke(this, new AnimationStartEventArgs(this));
             if (RepeatCount == Infinite) return;
             AndroidHost.Post(() =>
             {
                 if (HasEnded) return;
                 HasEnded = true;
-                _listener?.OnAnimationEnd(this);
                 AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
             }, 0);
         }
@@ -354,65 +283,21 @@ namespace Android.Views.Animations
         {
             if (!HasStarted || HasEnded) return;
             HasEnded = true;
-            _listener?.OnAnimationEnd(this);
             AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
-        }
-
-        public interface IAnimationListener
-        {
-            void OnAnimationEnd(Animation animation);
-            void OnAnimationRepeat(Animation animation);
-            void OnAnimationStart(Animation animation);
         }
 
         public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
-        public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
     }
 
     public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { FromAlpha = fromAlpha; ToAlpha = toAlpha; } public float FromAlpha { get; } public float ToAlpha { get; } }
-    public class TranslateAnimation : Animation
-    {
-        public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { }
-        public TranslateAnimation(Dimension fromXType, float fromXValue, Dimension toXType, float toXValue, Dimension fromYType, float fromYValue, Dimension toYType, float toYValue) { }
-    }
-    public class ScaleAnimation : Animation
-    {
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY) { }
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY, float pivotX, float pivotY) { }
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-    }
     public class RotateAnimation : Animation
     {
-        public RotateAnimation(float fromDegrees, float toDegrees) { }
-        public RotateAnimation(float fromDegrees, float toDegrees, float pivotX, float pivotY) { }
         public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-    }
-    public class AnimationSet : Animation
-    {
-        readonly List<Animation> _animations = new List<Animation>();
-        public AnimationSet(bool shareInterpolator) { }
-        public void AddAnimation(Animation a) => _animations.Add(a);
-        public IList<Animation> Animations => _animations;
-    }
-
-    public class LayoutAnimationController : Java.Lang.Object
-    {
-        public LayoutAnimationController(Animation animation) { }
-        public LayoutAnimationController(Animation animation, float delay) { }
     }
 
     public static class AnimationUtils
     {
         public static Animation LoadAnimation(Context context, int id) => new AlphaAnimation(1f, 1f) { Duration = 300 };
-        public static IInterpolator LoadInterpolator(Context context, int id) => new LinearInterpolator();
-        public static LayoutAnimationController LoadLayoutAnimation(Context context, int id) => new LayoutAnimationController(new AlphaAnimation(1f, 1f));
-        public static long CurrentAnimationTimeMillis() => Environment.TickCount64;
-    }
-
-    public class Transformation : Java.Lang.Object
-    {
-        public float Alpha { get; set; } = 1f;
-        public Android.Graphics.Matrix Matrix { get; } = new Android.Graphics.Matrix();
     }
 }

@@ -36,17 +36,13 @@ namespace Android.Views
 
         public LayoutInflater(Context context) { Context = context; }
         protected LayoutInflater(LayoutInflater original, Context newContext) { Context = newContext; Factory = original?.Factory; Factory2 = original?.Factory2; }
-        protected LayoutInflater(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context Context { get; }
         public IFactory Factory { get; set; }
         public IFactory2 Factory2 { get; set; }
-        public void SetFactory(IFactory factory) => Factory = factory;
-        public void SetFactory2(IFactory2 factory) => Factory2 = factory;
 
         public static LayoutInflater From(Context context) => context is ContextThemeWrapper t ? t.CachedInflater : new LayoutInflater(context);
         public static LayoutInflater FromContext(Context context) => From(context);
-        public virtual LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(this, newContext);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
@@ -65,9 +61,6 @@ namespace Android.Views
             var doc = XDocument.Load(file, LoadOptions.SetLineInfo);
             return Inflate(doc.Root, file, root, attachToRoot);
         }
-
-        public View Inflate(System.Xml.XmlReader parser, ViewGroup root) => Inflate(XDocument.Load(parser).Root, "xml", root, root != null);
-        public View Inflate(System.Xml.XmlReader parser, ViewGroup root, bool attachToRoot) => Inflate(XDocument.Load(parser).Root, "xml", root, attachToRoot);
 
         View Inflate(XElement element, string file, ViewGroup root, bool attachToRoot)
         {

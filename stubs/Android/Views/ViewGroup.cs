@@ -24,20 +24,14 @@ namespace Android.Views
         internal IReadOnlyList<View> Children => _children;
         public int ChildCount => _children.Count;
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-        public int IndexOfChild(View child) => _children.IndexOf(child);
         public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
         public Android.Animation.LayoutTransition LayoutTransition { get; set; }
         public bool ClipChildren { get; private set; } = true;
         public bool ClipToPadding { get; private set; } = true;
         public void SetClipChildren(bool clipChildren) => ClipChildren = clipChildren;
         public void SetClipToPadding(bool clipToPadding) => ClipToPadding = clipToPadding;
-        public bool MotionEventSplittingEnabled { get; set; }
-        public bool TouchscreenBlocksFocus { get; set; }
-        public bool AddStatesFromChildren { get; set; }
         public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
         public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
-        public void SetOnHierarchyChangeListener(IOnHierarchyChangeListener listener) => _hierarchyListener = listener;
-        IOnHierarchyChangeListener _hierarchyListener;
 
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, int index)
@@ -45,7 +39,6 @@ namespace Android.Views
             var lp = child.LayoutParameters ?? GenerateDefaultLayoutParams();
             AddView(child, index, lp);
         }
-        public virtual void AddView(View child, int width, int height) { var lp = GenerateDefaultLayoutParams(); lp.Width = width; lp.Height = height; AddView(child, -1, lp); }
         public virtual void AddView(View child, LayoutParams @params) => AddView(child, -1, @params);
         public virtual void AddView(View child, int index, LayoutParams @params)
         {
@@ -56,12 +49,10 @@ namespace Android.Views
             if (index < 0 || index > _children.Count) _children.Add(child); else _children.Insert(index, child);
             child._parent = this;
             OnViewAdded(child);
-            _hierarchyListener?.OnChildViewAdded(this, child);
             ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
             if (_attached) child.DispatchAttached();
             RequestLayout();
         }
-        protected bool AddViewInLayout(View child, int index, LayoutParams @params) { AddView(child, index, @params); return true; }
 
         public virtual void RemoveView(View view)
         {
@@ -76,22 +67,16 @@ namespace Android.Views
             if (_attached) child.DispatchDetached();
             child._parent = null;
             OnViewRemoved(child);
-            _hierarchyListener?.OnChildViewRemoved(this, child);
             ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(this, child));
             RequestLayout();
         }
-        public void RemoveViewInLayout(View view) => RemoveView(view);
-        public void RemoveViews(int start, int count) { for (int i = 0; i < count; i++) RemoveViewAt(start); }
         public virtual void RemoveAllViews() { while (_children.Count > 0) RemoveViewAt(_children.Count - 1); }
-        public void RemoveAllViewsInLayout() => RemoveAllViews();
         public virtual void OnViewAdded(View child) { }
         public virtual void OnViewRemoved(View child) { }
         public virtual void BringChildToFront(View child)
         {
             if (_children.Remove(child)) { _children.Add(child); RequestLayout(); }
         }
-        public void UpdateViewLayout(View view, LayoutParams @params) => view.LayoutParameters = @params;
-        void IViewManager.AddView(View view, LayoutParams @params) => AddView(view, @params);
 
         internal override View FindViewTraversal(int id)
         {
@@ -122,8 +107,6 @@ namespace Android.Views
             foreach (var c in _children) { var f = c.FindFocus(); if (f != null) return f; }
             return null;
         }
-
-        public View FocusedChild => _children.FirstOrDefault(c => c.FindFocus() != null);
 
         public override void ClearFocus()
         {
@@ -166,10 +149,6 @@ namespace Android.Views
         }
 
         public virtual bool RequestChildRectangleOnScreen(View child, Rect rectangle, bool immediate) => false;
-        public bool ShouldDelayChildPressedState() => false;
-        public void StartLayoutAnimation() { }
-        public Animations.LayoutAnimationController LayoutAnimation { get; set; }
-        public void SetLayoutAnimation(Animations.LayoutAnimationController controller) => LayoutAnimation = controller;
 
         // ---- layout params ----
         public virtual LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new MarginLayoutParams(Context, attrs);
@@ -190,24 +169,12 @@ namespace Android.Views
             return specMode == MeasureSpecMode.Unspecified ? MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified) : MeasureSpec.MakeMeasureSpec(size, MeasureSpecMode.AtMost);
         }
 
-        protected virtual void MeasureChild(View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec)
-        {
-            var lp = child.LayoutParameters ?? GenerateDefaultLayoutParams();
-            child.Measure(GetChildMeasureSpec(parentWidthMeasureSpec, PaddingLeft + PaddingRight, lp.Width),
-                          GetChildMeasureSpec(parentHeightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
-        }
-
         protected virtual void MeasureChildWithMargins(View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
         {
             var lp = child.LayoutParameters ?? GenerateDefaultLayoutParams();
             var m = lp as MarginLayoutParams;
             child.Measure(GetChildMeasureSpec(parentWidthMeasureSpec, PaddingLeft + PaddingRight + (m?.LeftMargin ?? 0) + (m?.RightMargin ?? 0) + widthUsed, lp.Width),
                           GetChildMeasureSpec(parentHeightMeasureSpec, PaddingTop + PaddingBottom + (m?.TopMargin ?? 0) + (m?.BottomMargin ?? 0) + heightUsed, lp.Height));
-        }
-
-        protected void MeasureChildren(int widthMeasureSpec, int heightMeasureSpec)
-        {
-            foreach (var c in _children) if (c.Visibility != ViewStates.Gone) MeasureChild(c, widthMeasureSpec, heightMeasureSpec);
         }
 
         /// <summary>Plain measure: children stacked (vertical) unless the group says otherwise; the group wraps them.</summary>
@@ -250,9 +217,6 @@ namespace Android.Views
             }
         }
 
-        // ---- nested types ----
-        public interface IOnHierarchyChangeListener { void OnChildViewAdded(View parent, View child); void OnChildViewRemoved(View parent, View child); }
-
         public class ChildViewAddedEventArgs : EventArgs
         {
             public ChildViewAddedEventArgs(View parent, View child) { Parent = parent; Child = child; }
@@ -267,7 +231,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -343,7 +306,6 @@ namespace Android.Views
             public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
             public int MarginEnd { get => RightMargin; set => RightMargin = value; }
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
-            public bool IsMarginRelative => false;
         }
     }
 }

@@ -26,7 +26,6 @@ namespace Android.Widget
         ICharSequence _text = new Java.Lang.String("");
         readonly List<ITextWatcher> _watchers = new List<ITextWatcher>();
         IInputFilter[] _filters = new IInputFilter[0];
-        IOnEditorActionListener _editorListener;
         ColorStateList _textColors = ColorStateList.ValueOf(Color.Black);
         bool _settingText;
 
@@ -94,10 +93,6 @@ namespace Android.Widget
         // ---- text ----
         public string Text { get => _text?.ToString() ?? ""; set => SetText(value == null ? null : new Java.Lang.String(value), BufferType.Normal); }
         public ICharSequence TextFormatted { get => _text; set => SetText(value, BufferType.Normal); }
-        public void SetText(string text, BufferType type) => SetText(text == null ? null : new Java.Lang.String(text), type);
-        public void SetText(int resid) => Text = Resources.GetString(resid);
-        public void SetText(int resid, BufferType type) => Text = Resources.GetString(resid);
-        public void SetText(char[] text, int start, int len) => Text = new string(text, start, len);
         public virtual void SetText(ICharSequence text, BufferType type)
         {
             text ??= new Java.Lang.String("");
@@ -125,41 +120,16 @@ namespace Android.Widget
             }
             RequestLayout();
         }
-        public void SetText(ICharSequence text) => SetText(text, BufferType.Normal);
-        public void Append(string text) => Text = Text + text;
-        public void Append(ICharSequence text) => Text = Text + text;
         protected virtual void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
-        public int Length() => _text?.Length() ?? 0;
-        public IEditable EditableText => _text as IEditable;
-
-        /// <summary>Types text as the keyboard would: input filters apply, then the text-change events.</summary>
-        public void TypeText(string text)
-        {
-            ICharSequence src = new Java.Lang.String(text ?? "");
-            var dest = new SpannableString(Text);
-            foreach (var f in _filters)
-            {
-                var r = f.FilterFormatted(src, 0, src.Length(), dest, dest.Length(), dest.Length());
-                if (r != null) src = r;
-            }
-            Text = Text + src;
-        }
-
-        /// <summary>The ClickableSpans in the text (a test can click a link with span.OnClick(textView)).</summary>
-        public IList<Android.Text.Style.ClickableSpan> ClickableSpans => (_text as SpannableStringInternal)?.GetSpans<Android.Text.Style.ClickableSpan>(0, Length()).ToList() ?? new List<Android.Text.Style.ClickableSpan>();
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
         public event EventHandler<EditorActionEventArgs> EditorAction;
-        public void AddTextChangedListener(ITextWatcher watcher) => _watchers.Add(watcher);
-        public void RemoveTextChangedListener(ITextWatcher watcher) => _watchers.Remove(watcher);
-        public void SetOnEditorActionListener(IOnEditorActionListener l) => _editorListener = l;
 
         /// <summary>The keyboard's action key (Done/Next/...): runs the editor action listener and EditorAction handlers.</summary>
         public virtual void OnEditorAction(ImeAction actionCode)
         {
-            if (_editorListener != null && _editorListener.OnEditorAction(this, actionCode, null)) return;
             if (EditorAction != null) { var e = new EditorActionEventArgs(false, actionCode, null); EditorAction(this, e); if (e.Handled) return; }
             if (actionCode == ImeAction.Done)
             {
@@ -170,16 +140,11 @@ namespace Android.Widget
 
         public string Hint { get => HintFormatted?.ToString(); set => HintFormatted = value == null ? null : new Java.Lang.String(value); }
         public ICharSequence HintFormatted { get; set; }
-        public void SetHint(int resid) => Hint = Resources.GetString(resid);
         public ColorStateList HintTextColors { get; private set; } = ColorStateList.ValueOf(Color.Gray);
         public int CurrentHintTextColor => HintTextColors.DefaultColor;
         public void SetHintTextColor(Color color) => HintTextColors = ColorStateList.ValueOf(color);
-        public void SetHintTextColor(ColorStateList colors) => HintTextColors = colors;
         public string Error { get; set; }
-        public void SetError(string error, Drawable icon) => Error = error;
 
-        // ---- appearance ----
-        public ColorStateList TextColors => _textColors;
         public int CurrentTextColor => _textColors.GetColorForState(DrawableState(), _textColors.DefaultColor);
         public virtual void SetTextColor(Color color) => _textColors = ColorStateList.ValueOf(color);
         public virtual void SetTextColor(ColorStateList colors) => _textColors = colors ?? ColorStateList.ValueOf(Color.Black);
@@ -190,9 +155,7 @@ namespace Android.Widget
         public int HighlightColor { get; private set; }
         public virtual float TextSize { get; set; } = 14f * AndroidHost.Density;
         public void SetTextSize(ComplexUnitType unit, float size) { TextSize = TypedValue.ApplyDimension(unit, size, null); RequestLayout(); }
-        public void SetTextSize(float size) => SetTextSize(ComplexUnitType.Sp, size);
         public Typeface Typeface { get; set; } = Typeface.Default;
-        public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
         public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
         public TextUtils.TruncateAt Ellipsize { get; set; }
@@ -200,7 +163,6 @@ namespace Android.Widget
         public int MinLines { get; set; }
         public void SetMaxLines(int maxLines) => MaxLines = maxLines;
         public void SetMinLines(int minLines) => MinLines = minLines;
-        public void SetLines(int lines) { MaxLines = lines; MinLines = lines; }
         public void SetSingleLine() => SetSingleLine(true);
         public void SetSingleLine(bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
         public int LineCount => Math.Max(1, Math.Min(MaxLines, Text.Split('\n').Length));
@@ -213,77 +175,29 @@ namespace Android.Widget
         public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
         public bool IncludeFontPadding { get; private set; } = true;
         public void SetIncludeFontPadding(bool includepad) => IncludeFontPadding = includepad;
-        public void SetShadowLayer(float radius, float dx, float dy, Color color) { }
-        public void SetTextAppearance(int resId) => ApplyStyle(resId);
-        public void SetTextAppearance(Context context, int resId) => ApplyStyle(resId);
-        void ApplyStyle(int resId)
-        {
-            var res = AndroidHost.Resources;
-            foreach (var kv in res.GetStyle(resId))
-            {
-                var v = res.Resolve(kv.Value);
-                switch (kv.Key)
-                {
-                    case "android:textColor": if (ResourceTable.TryParseColor(v, out var c)) _textColors = ColorStateList.ValueOf(new Color(c)); break;
-                    case "android:textSize": if (ResourceTable.TryParseDimension(v, out var s)) TextSize = s; break;
-                    case "android:textAllCaps": AllCaps = v == "true"; break;
-                }
-            }
-        }
         public PaintFlags PaintFlags { get => Paint.Flags; set => Paint.Flags = value; }
         public TextPaint Paint { get; } = new TextPaint();
-        public int AutoLinkMask { get; set; }
-        public bool LinksClickable { get; set; } = true;
         public IMovementMethod MovementMethod { get; set; }
-        public ITransformationMethod TransformationMethod { get; set; }
-        public IKeyListener KeyListener { get; set; }
         public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
         public bool TextIsSelectable { get; private set; }
-        public void SetHorizontallyScrolling(bool whether) { }
-        public void SetEms(int ems) { }
-        public void SetMaxEms(int maxems) { }
         public void SetMaxHeight(int maxPixels) => MaxHeight = maxPixels;
-        public void SetMaxWidth(int maxPixels) => MaxWidth = maxPixels;
-        public void SetMinHeight(int minPixels) => SetMinimumHeight(minPixels);
-        public void SetMinWidth(int minPixels) => SetMinimumWidth(minPixels);
         public void SetHeight(int pixels) { LayoutParameters ??= new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, pixels); SetMinimumHeight(pixels); MaxHeight = pixels; }
-        public void SetWidth(int pixels) { SetMinimumWidth(pixels); MaxWidth = pixels; }
         public int MaxHeight { get; private set; } = int.MaxValue;
-        public int MaxWidth { get; private set; } = int.MaxValue;
-        public bool FreezesText { get; set; }
-        public int TotalPaddingLeft => PaddingLeft;
-        public int TotalPaddingTop => PaddingTop;
-        public int ExtendedPaddingTop => PaddingTop;
         public Android.Text.Layout Layout => new Android.Text.Layout(this);
-        public TextAlignment TextAlignmentValue { get; set; }
 
         // ---- input ----
         InputTypes _inputType = InputTypes.ClassText;
         public InputTypes InputType { get => _inputType; set => _inputType = value; }
         public void SetRawInputType(InputTypes type) => _inputType = type;
         public ImeAction ImeOptions { get; set; }
-        public void SetImeActionLabel(ICharSequence label, ImeAction actionId) { }
         public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
-        public IInputFilter[] GetFilters() => _filters;
-        public bool IsCursorVisible { get; private set; } = true;
-        public void SetCursorVisible(bool visible) => IsCursorVisible = visible;
-        public int SelectionStart { get; protected set; }
-        public int SelectionEnd { get; protected set; }
-        public bool HasSelection => SelectionStart != SelectionEnd;
-        public void SetSelectAllOnFocus(bool selectAllOnFocus) { }
 
         // ---- compound drawables ----
         Drawable[] _compound = new Drawable[4];
         public Drawable[] GetCompoundDrawables() => (Drawable[])_compound.Clone();
-        public Drawable[] GetCompoundDrawablesRelative() => (Drawable[])_compound.Clone();
         public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) => _compound = new[] { left, top, right, bottom };
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => _compound = new[] { left, top, right, bottom };
-        public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) => _compound = new[] { D(left), D(top), D(right), D(bottom) };
-        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) => _compound = new[] { start, top, end, bottom };
-        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom) => _compound = new[] { D(start), D(top), D(end), D(bottom) };
-        Drawable D(int id) => id == 0 ? null : Resources.GetDrawable(id);
         public int CompoundDrawablePadding { get; set; }
-        public ColorStateList CompoundDrawableTintList { get; set; }
 
         internal override int ContentWidth() => (int)(Text.Split('\n').Select(l => l.Length).DefaultIfEmpty(0).Max() * TextSize * 0.5f);
         internal override int ContentHeight() => LineCount * LineHeight;
@@ -291,8 +205,6 @@ namespace Android.Widget
         public bool OnPreDraw() => true;
 
         public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
-
-        public interface IOnEditorActionListener { bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e); }
 
         public class EditorActionEventArgs : EventArgs
         {
@@ -310,22 +222,7 @@ namespace Android.Widget
         public EditText(Context context) : base(context) { Focusable = true; FocusableInTouchMode = true; Clickable = true; }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { Focusable = true; FocusableInTouchMode = true; Clickable = true; }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Focusable = true; FocusableInTouchMode = true; Clickable = true; }
-        public EditText(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { Focusable = true; FocusableInTouchMode = true; Clickable = true; }
         protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Focusable = true; FocusableInTouchMode = true; }
-        public void SetSelection(int index) { SelectionStart = SelectionEnd = Math.Max(0, Math.Min(index, Length())); }
-        public void SetSelection(int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
-        public void SelectAll() { SelectionStart = 0; SelectionEnd = Length(); }
-        public void ExtendSelection(int index) => SelectionEnd = index;
-    }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public IListAdapter Adapter { get; set; }
-        public int Threshold { get; set; } = 2;
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
     }
 
     public class Button : TextView
@@ -346,13 +243,11 @@ namespace Android.Widget
     public abstract class CompoundButton : Button, ICheckable
     {
         bool _checked;
-        IOnCheckedChangeListener _listener;
         bool _broadcasting;
 
         protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { Init(attrs); }
         protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Init(attrs); }
-        protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { Init(attrs); }
         protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         void Init(IAttributeSet attrs) { if (attrs is XmlAttributeSet x && AndroidHost.Resources.Resolve(x.Android("checked")) == "true") _checked = true; }
 
@@ -368,7 +263,6 @@ namespace Android.Widget
                 _broadcasting = true;
                 try
                 {
-                    _listener?.OnCheckedChanged(this, value);
                     CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
                     OnCheckedChangedInternal(value);
                 }
@@ -379,13 +273,7 @@ namespace Android.Widget
         public virtual void Toggle() => Checked = !Checked;
         public override bool PerformClick() { Toggle(); return base.PerformClick(); }
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener listener) => _listener = listener;
-        public Drawable ButtonDrawable { get; private set; }
-        public void SetButtonDrawable(Drawable drawable) => ButtonDrawable = drawable;
-        public void SetButtonDrawable(int resId) => ButtonDrawable = resId == 0 ? null : Resources.GetDrawable(resId);
         public ColorStateList ButtonTintList { get; set; }
-
-        public interface IOnCheckedChangeListener { void OnCheckedChanged(CompoundButton buttonView, bool isChecked); }
 
         public class CheckedChangeEventArgs : EventArgs
         {
@@ -406,42 +294,25 @@ namespace Android.Widget
     {
         public RadioButton(Context context) : base(context) { }
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected RadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public override void Toggle() { if (!Checked) Checked = true; }
         internal override void OnCheckedChangedInternal(bool isChecked) { if (isChecked) (Parent as RadioGroup)?.ChildChecked(this); }
     }
 
     public class Switch : CompoundButton
     {
-        public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-        public ColorStateList ThumbTintList { get; set; }
-        public ColorStateList TrackTintList { get; set; }
     }
 
     public class ToggleButton : CompoundButton
     {
-        public ToggleButton(Context context) : base(context) { }
         public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ToggleButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
     }
 
     public class CheckedTextView : TextView, ICheckable
     {
-        public CheckedTextView(Context context) : base(context) { }
         public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected CheckedTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual bool Checked { get; set; }
         public virtual void Toggle() => Checked = !Checked;
-        public void SetCheckMarkDrawable(Drawable d) { }
-        public void SetCheckMarkDrawable(int resId) { }
     }
 }
 
@@ -451,14 +322,14 @@ namespace Android.Text
     {
         readonly Android.Widget.TextView _view;
         internal Layout(Android.Widget.TextView view) { _view = view; }
-        public int LineCount => _view.LineCount;
-        public int GetEllipsisCount(int line) => 0;
-        public int GetLineEnd(int line) => _view.Length();
-        public int GetLineStart(int line) => 0;
-        public int GetLineForOffset(int offset) => 0;
-        public float GetLineWidth(int line) => _view.ContentWidth();
-        public int GetLineBottom(int line) => (line + 1) * _view.LineHeight;
-        public int GetLineTop(int line) => line * _view.LineHeight;
+        // characters of the line cut off by the ellipsis: those past the laid-out width, measured as the view measures text
+        public int GetEllipsisCount(int line)
+        {
+            var lines = _view.Text.Split('\n');
+            if (_view.Ellipsize == null || _view.Width <= 0 || _view.TextSize <= 0 || line < 0 || line >= Math.Min(lines.Length, _view.LineCount)) return 0;
+            int fits = (int)((_view.Width - _view.PaddingLeft - _view.PaddingRight) / (_view.TextSize * 0.5f));
+            return Math.Max(0, lines[line].Length - Math.Max(0, fits));
+        }
         public int Height => _view.LineCount * _view.LineHeight;
     }
 

@@ -19,7 +19,6 @@ namespace Android.Widget
     public enum ToastLength { Short = 0, Long = 1 }
     public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
     public enum SpinnerMode { Dialog = 0, Dropdown = 1 }
-    public enum ShowDividers { None = 0, Beginning = 1, Middle = 2, End = 4 }
 
     public enum LayoutRules
     {
@@ -37,10 +36,6 @@ namespace Android.Widget
         public View View { get; set; }
         public static Toast LastShown { get; private set; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
-        public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.Resources.GetString(resId), duration);
-        public void SetText(string s) => Text = s;
-        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public void Show() { LastShown = this; Log.Info("Toast", Text ?? View?.ToString()); }
         public void Cancel() { if (LastShown == this) LastShown = null; }
     }
@@ -52,8 +47,6 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool MeasureAllChildren { get; set; }
-        public GravityFlags ForegroundGravity { get; set; }
         protected override void OnLayout(bool changed, int left, int top, int right, int bottom) => LayoutChildrenPlain();
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
@@ -66,7 +59,6 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public LayoutParams(MarginLayoutParams source) : base(source) { }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { Gravity = ParseGravity(Attr(attrs, "layout_gravity")); }
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public GravityFlags Gravity { get; set; } = (GravityFlags)(-1);
         }
     }
@@ -90,14 +82,9 @@ namespace Android.Widget
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
         public GravityFlags Gravity { get; private set; } = GravityFlags.Start | GravityFlags.Top;
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
-        public void SetHorizontalGravity(GravityFlags gravity) => Gravity = gravity;
-        public void SetVerticalGravity(GravityFlags gravity) => Gravity = gravity;
         public float WeightSum { get; set; } = -1f;
-        public ShowDividers ShowDividers { get; set; }
         public Drawable DividerDrawable { get; private set; }
         public void SetDividerDrawable(Drawable divider) => DividerDrawable = divider;
-        public int DividerPadding { get; set; }
-        public bool BaselineAligned { get; set; } = true;
         internal override bool StacksChildren => true;
         internal override bool StacksHorizontally => Orientation == Orientation.Horizontal;
         protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutChildrenPlain();
@@ -112,13 +99,11 @@ namespace Android.Widget
             public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
             public LayoutParams(ViewGroup.LayoutParams p) : base(p) { }
             public LayoutParams(MarginLayoutParams source) : base(source) { }
-            public LayoutParams(LayoutParams source) : base(source) { Weight = source.Weight; Gravity = source.Gravity; }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs)
             {
                 Gravity = ParseGravity(Attr(attrs, "layout_gravity"));
                 if (float.TryParse(Attr(attrs, "layout_weight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var w)) Weight = w;
             }
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public float Weight { get; set; }
             public GravityFlags Gravity { get; set; } = (GravityFlags)(-1);
         }
@@ -132,7 +117,6 @@ namespace Android.Widget
         public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public GravityFlags Gravity { get; private set; }
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
         protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutChildrenPlain();
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
@@ -145,28 +129,18 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public LayoutParams(MarginLayoutParams source) : base(source) { }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public void AddRule(LayoutRules verb) => _rules[verb] = (int)LayoutRules.True;
             public void AddRule(LayoutRules verb, int subject) => _rules[verb] = subject;
-            public void RemoveRule(LayoutRules verb) => _rules.Remove(verb);
-            public int[] GetRules() => Enumerable.Range(0, 22).Select(i => _rules.TryGetValue((LayoutRules)i, out var v) ? v : 0).ToArray();
-            public int GetRule(LayoutRules verb) => _rules.TryGetValue(verb, out var v) ? v : 0;
-            public bool AlignWithParent { get; set; }
         }
     }
 
     public class TableRow : LinearLayout
     {
-        public TableRow(Context context) : base(context) { }
         public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public new class LayoutParams : LinearLayout.LayoutParams
         {
             public LayoutParams() : base(MatchParent, WrapContent) { }
-            public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(int w, int h, float initWeight) : base(w, h, initWeight) { }
-            public LayoutParams(int column) : base(MatchParent, WrapContent) { Column = column; }
-            public int Column { get; set; }
-            public int Span { get; set; } = 1;
         }
     }
 
@@ -181,38 +155,23 @@ namespace Android.Widget
     public class Space : View
     {
         public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Space(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Space(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
-        protected ScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool FillViewport { get; set; }
-        public bool SmoothScrollingEnabled { get; set; } = true;
         public bool FullScroll(FocusSearchDirection direction) { ScrollTo(0, direction == FocusSearchDirection.Down ? Math.Max(0, (GetChildAt(0)?.Height ?? 0) - Height) : 0); return true; }
         public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
         public override void ScrollTo(int x, int y) { int ox = ScrollX, oy = ScrollY; base.ScrollTo(x, y); if (ox != x || oy != y) OnScrollChanged(x, y, ox, oy); }
         public override bool CanScrollVertically(int direction) => direction < 0 ? ScrollY > 0 : (GetChildAt(0)?.Height ?? 0) > Height + ScrollY;
-        public void Fling(int velocityY) { }
     }
 
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context context) : base(context) { }
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public HorizontalScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected HorizontalScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool FullScroll(FocusSearchDirection direction) => true;
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
-        public bool FillViewport { get; set; }
         internal override bool StacksHorizontally => true;
     }
 
@@ -241,25 +200,14 @@ namespace Android.Widget
         public virtual void SetImageBitmap(Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable(Resources, bm); ImageResourceId = 0; }
         public virtual void SetImageResource(int resId) { Drawable = resId == 0 ? null : SafeDrawable(resId); ImageResourceId = resId; }
         Drawable SafeDrawable(int id) { try { return Resources.GetDrawable(id); } catch (Android.Content.Res.Resources.NotFoundException) { return new PlaceholderDrawable(id, null); } }
-        public virtual void SetImageURI(Android.Net.Uri uri) { Drawable = uri == null ? null : new BitmapDrawable(BitmapFactory.DecodeFile(uri.Path)); ImageResourceId = 0; }
         public void SetScaleType(ScaleType scaleType) => _scaleType = scaleType;
-        public ScaleType GetScaleType() => _scaleType;
         public Matrix ImageMatrix { get; set; } = new Matrix();
         public int ImageAlpha { get; set; } = 255;
-        public void SetAlpha(int alpha) => ImageAlpha = alpha;
-        public bool AdjustViewBounds { get; set; }
-        public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
-        public int MaxHeight { get; set; }
-        public int MaxWidth { get; set; }
         public ColorFilter ColorFilter { get; private set; }
         public void SetColorFilter(ColorFilter cf) => ColorFilter = cf;
         public void SetColorFilter(Color color) => ColorFilter = new PorterDuffColorFilter(color, PorterDuff.Mode.SrcAtop);
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
-        public void SetColorFilter(int color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(new Color(color), mode);
         public void ClearColorFilter() => ColorFilter = null;
-        public ColorStateList ImageTintList { get; set; }
-        public PorterDuff.Mode ImageTintMode { get; set; }
-        public bool CropToPadding { get; set; }
         internal override int ContentWidth() => Math.Max(0, Drawable?.IntrinsicWidth ?? 0);
         internal override int ContentHeight() => Math.Max(0, Drawable?.IntrinsicHeight ?? 0);
 
@@ -288,7 +236,6 @@ namespace Android.Widget
         public ImageButton(Context context) : base(context) { Clickable = true; Focusable = true; }
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; Focusable = true; }
         public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Clickable = true; Focusable = true; }
-        public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { Clickable = true; Focusable = true; }
         protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Clickable = true; }
     }
 
@@ -308,17 +255,10 @@ namespace Android.Widget
         public virtual int Progress { get => _progress; set => SetProgress(value, false); }
         internal virtual void SetProgress(int value, bool fromUser) { _progress = Math.Max(_min, Math.Min(_max, value)); OnProgressRefresh(fromUser); }
         internal virtual void OnProgressRefresh(bool fromUser) { }
-        public void SetProgress(int progress, bool animate, object unused = null) => Progress = progress;
         public virtual int SecondaryProgress { get => _secondary; set => _secondary = value; }
         public virtual int Max { get => _max; set { _max = value; if (_progress > _max) _progress = _max; } }
-        public virtual int Min { get => _min; set => _min = value; }
         public bool Indeterminate { get; set; }
         public Drawable IndeterminateDrawable { get; set; } = new ColorDrawable(Color.Transparent);
-        public Drawable ProgressDrawable { get; set; } = new ColorDrawable(Color.Transparent);
-        public ColorStateList ProgressTintList { get; set; }
-        public ColorStateList ProgressBackgroundTintList { get; set; }
-        public ColorStateList IndeterminateTintList { get; set; }
-        public void IncrementProgressBy(int diff) => Progress += diff;
     }
 
     public abstract class AbsSeekBar : ProgressBar
@@ -327,44 +267,18 @@ namespace Android.Widget
         protected AbsSeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AbsSeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AbsSeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public Drawable Thumb { get; set; }
-        public int ThumbOffset { get; set; }
-        public ColorStateList ThumbTintList { get; set; }
-        public int KeyProgressIncrement { get; set; } = 1;
-        public void SetThumb(Drawable thumb) => Thumb = thumb;
     }
 
     public class SeekBar : AbsSeekBar
     {
-        IOnSeekBarChangeListener _listener;
         public SeekBar(Context context) : base(context) { }
         public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public SeekBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected SeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
-        public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
-        public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener l) => _listener = l;
         internal override void OnProgressRefresh(bool fromUser)
         {
-            _listener?.OnProgressChanged(this, Progress, fromUser);
             ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
-        }
-        /// <summary>Moves the thumb as the user would (start tracking, progress, stop tracking).</summary>
-        public void UserSetProgress(int progress)
-        {
-            _listener?.OnStartTrackingTouch(this);
-            StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
-            SetProgress(progress, true);
-            _listener?.OnStopTrackingTouch(this);
-            StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
-        }
-
-        public interface IOnSeekBarChangeListener
-        {
-            void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser);
-            void OnStartTrackingTouch(SeekBar seekBar);
-            void OnStopTrackingTouch(SeekBar seekBar);
         }
 
         public class ProgressChangedEventArgs : EventArgs
@@ -372,20 +286,12 @@ namespace Android.Widget
             public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
             public SeekBar SeekBar { get; } public int Progress { get; } public bool FromUser { get; }
         }
-        public class StartTrackingTouchEventArgs : EventArgs { public StartTrackingTouchEventArgs(SeekBar s) { SeekBar = s; } public SeekBar SeekBar { get; } }
-        public class StopTrackingTouchEventArgs : EventArgs { public StopTrackingTouchEventArgs(SeekBar s) { SeekBar = s; } public SeekBar SeekBar { get; } }
     }
 
     public class RatingBar : AbsSeekBar
     {
         float _rating;
-        public RatingBar(Context context) : base(context) { }
         public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RatingBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected RatingBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public int NumStars { get; set; } = 5;
-        public float StepSize { get; set; } = 0.5f;
-        public bool IsIndicator { get; set; }
         public float Rating
         {
             get => _rating;
@@ -401,14 +307,10 @@ namespace Android.Widget
 
     public class RadioGroup : LinearLayout
     {
-        IOnCheckedChangeListener _listener;
         bool _updating;
-        public RadioGroup(Context context) : base(context) { Orientation = Orientation.Vertical; }
         public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { if (ViewGroup.LayoutParams.Attr(attrs, "orientation") == null) Orientation = Orientation.Vertical; }
-        protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public int CheckedRadioButtonId { get; private set; } = -1;
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener listener) => _listener = listener;
         public void Check(int id)
         {
             if (id != -1 && id == CheckedRadioButtonId) return;
@@ -420,7 +322,6 @@ namespace Android.Widget
             finally { _updating = false; }
             SetChecked(id);
         }
-        public void ClearCheck() => Check(-1);
         internal void ChildChecked(RadioButton rb)
         {
             if (_updating) return;
@@ -433,10 +334,8 @@ namespace Android.Widget
         void SetChecked(int id)
         {
             CheckedRadioButtonId = id;
-            _listener?.OnCheckedChanged(this, id);
             CheckedChange?.Invoke(this, new CheckedChangeEventArgs(this, id));
         }
-        public interface IOnCheckedChangeListener { void OnCheckedChanged(RadioGroup group, int checkedId); }
         public class CheckedChangeEventArgs : EventArgs
         {
             public CheckedChangeEventArgs(RadioGroup group, int checkedId) { Group = group; CheckedId = checkedId; }
@@ -450,28 +349,17 @@ namespace Android.Widget
     {
         int Count { get; }
         Java.Lang.Object GetItem(int position);
-        long GetItemId(int position);
-        int GetItemViewType(int position);
         View GetView(int position, View convertView, ViewGroup parent);
-        int ViewTypeCount { get; }
-        bool HasStableIds { get; }
-        bool IsEmpty { get; }
         void RegisterDataSetObserver(DataSetObserver observer);
         void UnregisterDataSetObserver(DataSetObserver observer);
     }
 
-    public interface IListAdapter : IAdapter { bool AreAllItemsEnabled(); bool IsEnabled(int position); }
+    public interface IListAdapter : IAdapter { }
     public interface ISpinnerAdapter : IAdapter { View GetDropDownView(int position, View convertView, ViewGroup parent); }
     public interface IFilterable { Filter Filter { get; } }
 
     public abstract class Filter : Java.Lang.Object
     {
-        public interface IFilterListener { void OnFilterComplete(int count); }
-        protected abstract FilterResults PerformFiltering(Java.Lang.ICharSequence constraint);
-        protected abstract void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results);
-        public void InvokeFilter(Java.Lang.ICharSequence constraint) => PublishResults(constraint, PerformFiltering(constraint));
-        public void InvokeFilter(string constraint) => InvokeFilter(new Java.Lang.String(constraint ?? ""));
-        public class FilterResults : Java.Lang.Object { public int Count { get; set; } public Java.Lang.Object Values { get; set; } }
     }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
@@ -481,27 +369,11 @@ namespace Android.Widget
         protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
-        public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-        public virtual int GetItemViewType(int position) => 0;
-        public virtual int ViewTypeCount => 1;
-        public virtual bool HasStableIds => false;
-        public virtual bool IsEmpty => Count == 0;
-        public virtual bool AreAllItemsEnabled() => true;
-        public virtual bool IsEnabled(int position) => true;
         public virtual void RegisterDataSetObserver(DataSetObserver observer) => _observers.Add(observer);
         public virtual void UnregisterDataSetObserver(DataSetObserver observer) => _observers.Remove(observer);
         public virtual void NotifyDataSetChanged() { foreach (var o in _observers.ToList()) o.OnChanged(); }
-        public virtual void NotifyDataSetInvalidated() { foreach (var o in _observers.ToList()) o.OnInvalidated(); }
-    }
-
-    public abstract class BaseAdapter<T> : BaseAdapter
-    {
-        protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public abstract T this[int position] { get; }
-        public override Java.Lang.Object GetItem(int position) => this[position] as Java.Lang.Object ?? new Java.Lang.JavaObjectWrapper(this[position]);
     }
 
     public class ArrayAdapter : BaseAdapter, IFilterable
@@ -513,13 +385,11 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, System.Collections.IList objects) { Context = context; _resource = resource; Items = objects.Cast<object>().ToList(); }
         public ArrayAdapter(Context context, int resource, int textViewResourceId, System.Collections.IList objects) : this(context, resource, objects) { TextViewResourceId = textViewResourceId; }
         public int TextViewResourceId { get; }
-        public ArrayAdapter(Context context, int resource, Java.Lang.Object[] objects) : this(context, resource, (System.Collections.IList)objects) { }
         public Context Context { get; }
         public override int Count => Items.Count;
         public override Java.Lang.Object GetItem(int position) => Items[position] as Java.Lang.Object ?? new Java.Lang.JavaObjectWrapper(Items[position]);
-        public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => CreateView(position, convertView, parent, _resource);
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => CreateView(position, convertView, parent, _dropDownResource != 0 ? _dropDownResource : _resource);
+        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => CreateView(position, convertView, parent, _resource);
         // the item's row from the given layout (its text view shows the item), a plain text view where the layout can't be had
         View CreateView(int position, View convertView, ViewGroup parent, int resource)
         {
@@ -534,22 +404,15 @@ namespace Android.Widget
             if (text != null) text.Text = Items[position]?.ToString();
             return view;
         }
-        int _dropDownResource;
-        public void Add(Java.Lang.Object obj) { Items.Add(obj); NotifyDataSetChanged(); }
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
-        public void SetDropDownViewResource(int resource) => _dropDownResource = resource;
         public virtual Filter Filter => null;
     }
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
         protected ArrayAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId) { }
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, int textViewResourceId, T[] objects) : base(context, resource, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, (System.Collections.IList)objects.ToList()) { }
-        public void Add(T obj) { Items.Add(obj); NotifyDataSetChanged(); }
         public void Insert(T obj, int index) { Items.Insert(index, obj); NotifyDataSetChanged(); }
         public void Remove(T obj) { Items.Remove(obj); NotifyDataSetChanged(); }
         public new T GetItem(int position) => (T)Items[position];
@@ -563,54 +426,27 @@ namespace Android.Widget
         protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
-        IOnItemClickListener _clickListener;
-        IOnItemSelectedListener _selectedListener;
-        public IOnItemClickListener OnItemClickListener { get => _clickListener; set => _clickListener = value; }
-        public IOnItemSelectedListener OnItemSelectedListener { get => _selectedListener; set => _selectedListener = value; }
         public View EmptyView { get; set; }
         public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
         public virtual Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 && RawAdapter != null && SelectedItemPosition < RawAdapter.Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
-        public long SelectedItemId => SelectedItemPosition;
         public int Count => RawAdapter?.Count ?? 0;
         public int FirstVisiblePosition => 0;
-        public int LastVisiblePosition => Count - 1;
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
         internal abstract IAdapter RawAdapter { get; }
 
-        /// <summary>Clicks the item at the position (as a tap on the row does).</summary>
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            bool handled = false;
-            if (_clickListener != null) { _clickListener.OnItemClick(this, view, position, id); handled = true; }
-            if (ItemClick != null) { ItemClick(this, new ItemClickEventArgs(this, view, position, id)); handled = true; }
-            return handled;
-        }
         internal void FireSelected(int position)
         {
             SelectedItemPosition = position;
             var view = position >= 0 && position < ChildCount ? GetChildAt(position) : null;
-            if (position < 0) { _selectedListener?.OnNothingSelected(this); NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this)); return; }
-            _selectedListener?.OnItemSelected(this, view, position, position);
+            if (position < 0) { NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this)); return; }
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, position));
         }
         protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutChildrenPlain();
 
-        public interface IOnItemClickListener { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemLongClickListener { bool OnItemLongClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemSelectedListener { void OnItemSelected(AdapterView parent, View view, int position, long id); void OnNothingSelected(AdapterView parent); }
-
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-        }
-        public class ItemLongClickEventArgs : EventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-            public bool Handled { get; set; } public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
+            public AdapterView Parent { get; } public View View { get; } public int Position { get; }
         }
         public class ItemSelectedEventArgs : EventArgs
         {
@@ -673,37 +509,13 @@ namespace Android.Widget
         protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-        public ChoiceMode ChoiceMode { get; set; }
-        public bool SmoothScrollbarEnabled { get; set; }
-        public bool FastScrollEnabled { get; set; }
-        public Drawable Selector { get; set; }
-        public void SetSelector(int resID) { }
-        public void SmoothScrollToPosition(int position) { }
-        public void SmoothScrollToPositionFromTop(int position, int offset) { }
-        public void SetItemChecked(int position, bool value) { }
-        public interface IOnScrollListener { void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount); void OnScrollStateChanged(AbsListView view, ScrollState scrollState); }
-        public void SetOnScrollListener(IOnScrollListener l) { }
-        public class ScrollEventArgs : EventArgs { public int FirstVisibleItem { get; set; } public int VisibleItemCount { get; set; } public int TotalItemCount { get; set; } }
-        public class ScrollStateChangedEventArgs : EventArgs { public ScrollState ScrollState { get; set; } }
+        public class ScrollEventArgs : EventArgs { }
     }
-
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
     public class ListView : AbsListView
     {
-        public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Drawable Divider { get; set; }
-        public int DividerHeight { get; set; }
-        public int HeaderViewsCount => 0;
-        public int FooterViewsCount => 0;
-        public void AddHeaderView(View v) { }
-        public void AddFooterView(View v) { }
-        public bool RemoveFooterView(View v) => true;
-        public void SetSelection(int position) => SelectedItemPosition = position;
         internal override bool StacksChildren => true;
     }
 
@@ -720,7 +532,6 @@ namespace Android.Widget
             SelectedItemPosition = position;
             AndroidHost.Post(() => { if (SelectedItemPosition == position) FireSelected(position); });
         }
-        public void SetSelection(int position, bool animate) => SetSelection(position);
         internal override void Populate()
         {
             base.Populate();
@@ -736,12 +547,6 @@ namespace Android.Widget
         public Spinner(Context context, IAttributeSet attrs, int defStyleAttr, SpinnerMode mode) : base(context, attrs, defStyleAttr) { Mode = mode; }
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public SpinnerMode Mode { get; }
-        public int DropDownWidth { get; set; }
-        public int DropDownVerticalOffset { get; set; }
-        public int DropDownHorizontalOffset { get; set; }
-        public string Prompt { get; set; }
-        public void SetPopupBackgroundDrawable(Drawable background) { }
-        public void SetPopupBackgroundResource(int resId) { }
         public bool IsPopupShowing { get; private set; }
         public override bool PerformClick() { IsPopupShowing = true; return base.PerformClick(); }
     }
@@ -750,24 +555,16 @@ namespace Android.Widget
     {
         public DatePicker(Context context) : base(context) { var n = DateTime.Today; Year = n.Year; Month = n.Month - 1; DayOfMonth = n.Day; }
         public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { var n = DateTime.Today; Year = n.Year; Month = n.Month - 1; DayOfMonth = n.Day; }
-        protected DatePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public int Year { get; private set; }
         public int Month { get; private set; }
         public int DayOfMonth { get; private set; }
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
-        public bool CalendarViewShown { get; set; }
-        public bool SpinnersShown { get; set; }
         public event EventHandler<DateChangedEventArgs> DateChanged;
         public void UpdateDate(int year, int month, int dayOfMonth)
         {
             Year = year; Month = month; DayOfMonth = dayOfMonth;
             DateChanged?.Invoke(this, new DateChangedEventArgs(year, month, dayOfMonth));
         }
-        public void UpdateDate(DateTime date) => UpdateDate(date.Year, date.Month - 1, date.Day);
-        public void Init(int year, int monthOfYear, int dayOfMonth, IOnDateChangedListener onDateChangedListener) { Year = year; Month = monthOfYear; DayOfMonth = dayOfMonth; }
         public DateTime DateTime => new DateTime(Year, Month + 1, DayOfMonth);
-        public interface IOnDateChangedListener { void OnDateChanged(DatePicker view, int year, int monthOfYear, int dayOfMonth); }
         public class DateChangedEventArgs : EventArgs
         {
             public DateChangedEventArgs(int year, int monthOfYear, int dayOfMonth) { Year = year; MonthOfYear = monthOfYear; DayOfMonth = dayOfMonth; }
@@ -779,16 +576,10 @@ namespace Android.Widget
     {
         public TimePicker(Context context) : base(context) { }
         public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected TimePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         int _hour, _minute;
         public int Hour { get => _hour; set { _hour = value; TimeChanged?.Invoke(this, new TimeChangedEventArgs(_hour, _minute)); } }
         public int Minute { get => _minute; set { _minute = value; TimeChanged?.Invoke(this, new TimeChangedEventArgs(_hour, _minute)); } }
-        public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.IntValue(); }
-        public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.IntValue(); }
-        public bool Is24HourView { get; private set; }
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView.BooleanValue();
         public event EventHandler<TimeChangedEventArgs> TimeChanged;
-        public interface IOnTimeChangedListener { void OnTimeChanged(TimePicker view, int hourOfDay, int minute); }
         public class TimeChangedEventArgs : EventArgs
         {
             public TimeChangedEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
@@ -799,16 +590,8 @@ namespace Android.Widget
     public class NumberPicker : LinearLayout
     {
         int _value;
-        public NumberPicker(Context context) : base(context) { }
         public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected NumberPicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public int MinValue { get; set; }
-        public int MaxValue { get; set; }
         public int Value { get => _value; set { var old = _value; _value = value; if (old != value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, value)); } }
-        public string[] GetDisplayedValues() => _displayed;
-        public void SetDisplayedValues(string[] displayedValues) => _displayed = displayedValues;
-        string[] _displayed;
-        public bool WrapSelectorWheel { get; set; }
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
         public class ValueChangeEventArgs : EventArgs
         {
@@ -817,65 +600,18 @@ namespace Android.Widget
         }
     }
 
-    public class PopupWindow : Java.Lang.Object
-    {
-        public PopupWindow() { }
-        public PopupWindow(Context context) { }
-        public PopupWindow(View contentView, int width, int height) { ContentView = contentView; Width = width; Height = height; }
-        public PopupWindow(View contentView, int width, int height, bool focusable) : this(contentView, width, height) { Focusable = focusable; }
-        public View ContentView { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
-        public bool Focusable { get; set; }
-        public bool OutsideTouchable { get; set; }
-        public bool IsShowing { get; private set; }
-        public float Elevation { get; set; }
-        public event EventHandler DismissEvent;
-        public void SetBackgroundDrawable(Drawable background) { }
-        public void ShowAsDropDown(View anchor) { IsShowing = true; ContentView?.DispatchAttached(); }
-        public void ShowAsDropDown(View anchor, int xoff, int yoff) => ShowAsDropDown(anchor);
-        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => ShowAsDropDown(parent);
-        public void Dismiss() { if (!IsShowing) return; IsShowing = false; ContentView?.DispatchDetached(); DismissEvent?.Invoke(this, EventArgs.Empty); }
-        public void Update() { }
-    }
-
     public class ListPopupWindow : Java.Lang.Object
     {
         public ListPopupWindow(Context context) { }
         public ListPopupWindow(Context context, IAttributeSet attrs) { }
-        public View AnchorView { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
         public bool Modal { get; set; }
-        public bool IsShowing { get; private set; }
-        public void SetAdapter(IListAdapter adapter) { }
-        public void Show() => IsShowing = true;
-        public void Dismiss() => IsShowing = false;
-    }
-
-    public class Scroller : Java.Lang.Object
-    {
-        public Scroller(Context context) { }
-        public Scroller(Context context, Android.Views.Animations.IInterpolator interpolator) { }
-        public bool IsFinished => true;
-        public int CurrX { get; private set; }
-        public int CurrY { get; private set; }
-        public void StartScroll(int startX, int startY, int dx, int dy) { CurrX = startX + dx; CurrY = startY + dy; }
-        public void StartScroll(int startX, int startY, int dx, int dy, int duration) => StartScroll(startX, startY, dx, dy);
-        public bool ComputeScrollOffset() => false;
-        public void ForceFinished(bool finished) { }
-        public void AbortAnimation() { }
     }
 
     public class VideoView : SurfaceView
     {
-        public VideoView(Context context) : base(context) { }
         public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public bool IsPlaying { get; private set; }
-        public void SetVideoPath(string path) { }
-        public void Start() => IsPlaying = true;
-        public void Pause() => IsPlaying = false;
-        public void StopPlayback() => IsPlaying = false;
     }
 }
 
@@ -887,17 +623,5 @@ namespace Android.Database
         protected DataSetObserver(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual void OnChanged() { }
         public virtual void OnInvalidated() { }
-    }
-
-    public interface ICursor : IDisposable
-    {
-        int Count { get; }
-        bool MoveToFirst();
-        bool MoveToNext();
-        int GetColumnIndex(string columnName);
-        string GetString(int columnIndex);
-        long GetLong(int columnIndex);
-        int GetInt(int columnIndex);
-        void Close();
     }
 }
