@@ -4,16 +4,13 @@ using System.Text.Json.Nodes;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
-using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.ViewModels.Support;
-using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Source.Layouts;
 using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Views.Support;
 using MeltaVo.Tests.Support;
-using MileFen.Core.Models.Molecules.FlyoutMenus;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using Xunit;
 using Id = MeltaVo.Droid.Resource.Id;
@@ -31,9 +28,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            var main = app.WaitFor<MainActivity>();
-            var item = ((MainViewModel)main.ViewModel).FlyoutMenuItems.OfType<NavigationItem>().Single(i => i.LeftImageResource == "basic_help");
-            app.Await(item.ClickCommand.ExecuteAsync());
+            app.OpenFlyoutItem("basic_help");
             var support = app.WaitFor<SupportView>();
             var viewModel = (SupportViewModel)support.ViewModel;
             WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
@@ -52,9 +47,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.LogIn("sanne.student", "Student123!");
-            var main = app.WaitFor<MainActivity>();
-            var item = ((MainViewModel)main.ViewModel).FlyoutMenuItems.OfType<NavigationItem>().Single(i => i.LeftImageResource == "basic_help");
-            app.Await(item.ClickCommand.ExecuteAsync());
+            app.OpenFlyoutItem("basic_help");
             var support = app.WaitFor<SupportView>();
             var viewModel = (SupportViewModel)support.ViewModel;
             WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
