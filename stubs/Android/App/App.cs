@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.App: Application (activity lifecycle callbacks), Activity (lifecycle run by the
 // host's activity stack, content view built by the LayoutInflater, RunOnUiThread on the main looper), dialogs (state
-// kept, nothing shown), NotificationManager, and the [Activity]/[Application]/[IntentFilter] attributes.
+// kept, nothing shown; a date or time picker answers through its positive button), NotificationManager, and the
+// [Activity]/[Application]/[IntentFilter] attributes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -458,6 +459,15 @@ namespace Android.App
         protected AlertDialog(Context context) : base(context) { }
         protected AlertDialog(Context context, int themeResId) : base(context, themeResId) { }
         public string Message { get; private set; }
+
+        Button _positive;
+        /// <summary>The dialog's button (DialogButtonType); a tap on the positive one gives the dialog's answer and closes it.</summary>
+        public Button GetButton(int whichButton) => whichButton == (int)DialogButtonType.Positive ? _positive : null;
+        protected void SetPositiveAnswer(Action answer)
+        {
+            _positive = new Button(Context);
+            _positive.Click += (sender, e) => { answer(); Dismiss(); };
+        }
     }
 
     public class DatePickerDialog : AlertDialog
@@ -468,12 +478,14 @@ namespace Android.App
             _callback = callBack;
             DatePicker = new DatePicker(context);
             DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
+            SetPositiveAnswer(() => _callback?.Invoke(this, new DateSetEventArgs(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
         }
         public DatePicker DatePicker { get; }
         public void UpdateDate(DateTime date) => DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day);
 
         public class DateSetEventArgs : EventArgs
         {
+            public DateSetEventArgs(DatePicker view, int year, int monthOfYear, int dayOfMonth) { Year = year; MonthOfYear = monthOfYear; DayOfMonth = dayOfMonth; }
             public int Year { get; } public int MonthOfYear { get; } public int DayOfMonth { get; }
             public DateTime Date => new DateTime(Year, MonthOfYear + 1, DayOfMonth);
         }
@@ -484,10 +496,15 @@ namespace Android.App
         readonly EventHandler<TimeSetEventArgs> _callback;
         int _hour, _minute;
         public TimePickerDialog(Context context, int themeResId, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context, themeResId)
-        { _callback = callBack; _hour = hourOfDay; _minute = minute; }
+        {
+            _callback = callBack; _hour = hourOfDay; _minute = minute;
+            SetPositiveAnswer(() => _callback?.Invoke(this, new TimeSetEventArgs(_hour, _minute)));
+        }
+        public void UpdateTime(int hourOfDay, int minuteOfHour) { _hour = hourOfDay; _minute = minuteOfHour; }
 
         public class TimeSetEventArgs : EventArgs
         {
+            public TimeSetEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
             public int HourOfDay { get; } public int Minute { get; }
         }
     }

@@ -36,6 +36,8 @@ namespace Android.Content
         void Dismiss();
     }
 
+    public enum DialogButtonType { Negative = -2, Neutral = -3, Positive = -1 }
+
     public interface IDialogInterfaceOnClickListener { }
     public interface IDialogInterfaceOnDismissListener { void OnDismiss(IDialogInterface dialog); }
     public interface IDialogInterfaceOnCancelListener { void OnCancel(IDialogInterface dialog); }
