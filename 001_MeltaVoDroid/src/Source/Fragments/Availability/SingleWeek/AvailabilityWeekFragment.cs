@@ -4,9 +4,11 @@ using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using AndroidX.RecyclerView.Widget;
 using MvvmCross.Plugin.Messenger;
 using MeltaVo.Core.Model.Entities.Availability;
 using MeltaVo.Core.SubViewModels.Availability;
+using MeltaVo.Droid.Source.Fragments.Availability.SingleDay;
 using MeltaVo.Droid.Source.Fragments.Availability.SingleWeek.MvxEventMessages;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
@@ -14,7 +16,8 @@ namespace MeltaVo.Droid.Source.Fragments.Availability.SingleWeek
 {
     /// <summary>
     /// One page of the availability week pager: the week title with previous and next buttons, and
-    /// the week's days as loaded by its AvailabilityWeekManager (reloaded on its refresh message).
+    /// the week's days with their intervals as loaded by its AvailabilityWeekManager (reloaded on its
+    /// refresh message).
     /// It reports its life cycle, the clicked options and the clicked day through the messenger.
     /// </summary>
     public class AvailabilityWeekFragment : Fragment
@@ -83,7 +86,15 @@ namespace MeltaVo.Droid.Source.Fragments.Availability.SingleWeek
                 week.AvailabilityFriday, week.AvailabilitySaturday, week.AvailabilitySunday })
             {
                 if (day == null) continue;
-                var row = new TextView(Context) { Text = day.DayTitleLabel };
+                // The day's title over its intervals (state, times and reason), shown as in the day dialog.
+                var row = new LinearLayout(Context) { Orientation = Android.Widget.Orientation.Vertical };
+                row.AddView(new TextView(Context) { Text = day.DayTitleLabel });
+                var intervals = new AvailabilityIntervalRecyclerAdapter(Context);
+                intervals.SetAvailabilityDay(day);
+                var intervalsView = new RecyclerView(Context);
+                intervalsView.SetLayoutManager(new LinearLayoutManager(Context));
+                intervalsView.SetAdapter(intervals);
+                row.AddView(intervalsView);
                 row.Click += (sender, e) => Publish(new MvxAvailabilityDayClickedMessage(this, this, day));
                 _daysLayout.AddView(row);
             }
