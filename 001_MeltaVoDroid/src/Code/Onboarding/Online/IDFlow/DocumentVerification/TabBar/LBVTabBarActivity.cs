@@ -116,6 +116,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBa
             set.Bind(this._header.NavigationBar).For(v => v.HideDivider).To(vm => vm.HideDivider);
             set.Bind(this._header.NavigationBar).For(v => v.TextAndButtonTintColor).To(vm => vm.HeaderTextAndButtonTintColor);
             set.Bind(this._header).For(v => v.BackgroundColor).To(vm => vm.HeaderBackgroundColor);
+            set.Bind(this._header).For(v => v.NavigationBarTitle).To(vm => vm.ScreenTitleText);
             // Bound to whether the quick support load is still running, which drives the blocking
             // loader.
             set.Bind(this).For(v => v.LoadingQuickSupportNotCompleted).To(vm => vm.LoadingQuickSupportTask.IsNotCompleted);
