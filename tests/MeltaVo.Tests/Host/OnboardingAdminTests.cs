@@ -42,12 +42,19 @@ namespace MeltaVo.Tests.Host
             {
                 app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_personalinformation_title"));
 
-                app.WaitFor<PersonalInformationTabBarActivity>();
-                app.Click(app.WaitForFragment<PersonalInformationIntroductionFragment>().View.FindViewById<View>(Resource.Id.personal_information_introduction_next_button));
+                var tabBar = app.WaitFor<PersonalInformationTabBarActivity>();
+                var introduction = app.WaitForFragment<PersonalInformationIntroductionFragment>().View;
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_introduction_title", TextType.Title), Texts(introduction));
+                app.Click(introduction.FindViewById<View>(Resource.Id.personal_information_introduction_next_button));
 
                 var profile = app.WaitForFragment<PersonalInformationProfileFragment>().View;
                 var firstName = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoFirstName);
                 app.RunUntil(() => firstName.Text == "Jan", "the profile");
+                Assert.Equal(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_firstname_label", TextType.Label), firstName.HintText);
+                Assert.Equal(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_header_title", TextType.Title), tabBar.FindViewById<Header>(Resource.Id.header).NavigationBarTitle);
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_lastname_label", TextType.Label), Texts(profile));
+                Assert.Contains("Jansen", Texts(profile));
+                Assert.Contains("Nederlandse", Texts(profile));
                 var bsn = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoBSN);
                 app.Type(bsn, "123456789");
                 app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
@@ -77,6 +84,9 @@ namespace MeltaVo.Tests.Host
                 var confirmation = app.WaitForFragment<PersonalInformationConfirmationFragment>().View;
                 app.RunUntil(() => confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_ssn).Text == "111222333", "the confirmation");
                 Assert.Equal("NL91ABNA0417164300", confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_bank).Text);
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_contact_label", TextType.Label), Texts(confirmation));
+                Assert.Contains("jan.jansen@example.nl", Texts(confirmation));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_button_yes_action", TextType.Action), Texts(confirmation));
                 app.Click(confirmation.FindViewById<View>(Resource.Id.continue_button));
             });
             OnboardingFlow.LeaveOverview(app);
@@ -102,7 +112,9 @@ namespace MeltaVo.Tests.Host
                 app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_vud_title"));
 
                 app.WaitFor<VUDTabBarActivity>();
-                app.Click(app.WaitForFragment<VUDIntroductionFragment>().View.FindViewById<View>(Resource.Id.vud_introduction_next_button));
+                var introduction = app.WaitForFragment<VUDIntroductionFragment>().View;
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_vud_introduction_title", TextType.Title), Texts(introduction));
+                app.Click(introduction.FindViewById<View>(Resource.Id.vud_introduction_next_button));
 
                 var explanation = app.WaitForFragment<VUDExplanationFragment>().View;
                 string[] Chapters() => OnboardingFlow.Rows(app.Current, Resource.Id.listItemTitle).Select(t => t.Text).Where(t => t.Length > 0).ToArray();
@@ -117,6 +129,7 @@ namespace MeltaVo.Tests.Host
                 var confirmation = app.WaitForFragment<VUDConfirmationFragment>().View;
                 app.Click(confirmation.FindViewById<View>(Resource.Id.vud_confirmation_show_preview));
                 var preview = app.WaitFor<VUDDocumentPreviewActivity>();
+                Assert.Equal(OnboardingFlow.Text(app, "onboarding_vud_preview_screentitle_title", TextType.Title), preview.FindViewById<Header>(Resource.Id.VUDDocumentPreviewHeader).NavigationBarTitle);
                 var previewModel = (VUDDocumentPreviewViewModel)preview.ViewModel;
                 app.RunUntil(() => previewModel.FilePathPreviewFile != null, "the preview");
                 var pdf = System.IO.File.ReadAllText(previewModel.FilePathPreviewFile);
@@ -146,8 +159,12 @@ namespace MeltaVo.Tests.Host
             app.Click(OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_sign_title"));
 
             app.WaitFor<SignTabBarActivity>();
-            app.Click(app.WaitForFragment<SignIntroductionFragment>().View.FindViewById<View>(Resource.Id.sign_introduction_button));
-            app.Click(app.WaitForFragment<SignIdinExplanationFragment>().View.FindViewById<View>(Resource.Id.sign_idin_explanation_button));
+            var introduction = app.WaitForFragment<SignIntroductionFragment>().View;
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_introduction_title", TextType.Title), Texts(introduction));
+            app.Click(introduction.FindViewById<View>(Resource.Id.sign_introduction_button));
+            var explanation = app.WaitForFragment<SignIdinExplanationFragment>().View;
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_explanation_bullet_one", TextType.Label), Texts(explanation));
+            app.Click(explanation.FindViewById<View>(Resource.Id.sign_idin_explanation_button));
 
             app.WaitForFragment<SignBankSelectionFragment>();
             app.RunUntil(() => OnboardingFlow.Rows(app.Current, Resource.Id.sign_bank_selection_cell_name).Count == 2, "the banks");
@@ -158,11 +175,16 @@ namespace MeltaVo.Tests.Host
             app.Click(app.WaitForFragment<SignBankLoginPossibilityFragment>().View.FindViewById<View>(Resource.Id.sign_bank_login_yes_button));
             var finish = app.WaitForFragment<SignFinishFragment>().View;
             Assert.Equal("Tweede Bank", finish.FindViewById<Android.Widget.TextView>(Resource.Id.sign_finish_bank).Text);
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_title", TextType.Title), Texts(finish));
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_button_bank_action", TextType.Action), Texts(finish));
             DeviceLog.Clear();
             app.Click(finish.FindViewById<View>(Resource.Id.sign_finish_button));
             app.RunUntil(() => DeviceLog.Entries.Any(e => e.StartsWith("Browser: open https://example.org/sign/ACC-1001?method=IDIN")), "the signing page");
             Assert.Equal("IDIN", (string)onboarding["signMethod"]);
             Assert.True((bool)onboarding["doneSteps"]["SIGN"]);
         }
+
+        /// <summary>The texts a screen's view shows (its text fields, buttons' and list items' labels).</summary>
+        internal static string[] Texts(View view) => HostApp.Descendants(view).OfType<Android.Widget.TextView>().Select(t => t.Text).ToArray();
     }
 }
