@@ -184,7 +184,7 @@ namespace MobileApi
                     ["radius"] = int.TryParse(Get("radius"), out var r) ? r : 0,
                     ["minHours"] = int.TryParse(Get("minHours"), out var mi) ? mi : 0,
                     ["maxHours"] = int.TryParse(Get("maxHours"), out var ma) ? ma : 0,
-                    ["facetValues"] = Arr(pairs.Where(p => facetCodes.Contains(p.key)).GroupBy(p => p.key.ToUpperInvariant()).Select(g => (JsonNode)new JsonObject
+                    ["facetValues"] = Arr(pairs.Where(p => facetCodes.Contains(p.key)).GroupBy(p => facetCodes.TryGetValue(p.key, out var code) ? code : p.key).Select(g => (JsonNode)new JsonObject
                     {
                         ["facetCode"] = g.Key, ["valueCodes"] = new JsonArray(g.SelectMany(p => p.value.Split(',')).Select(v => (JsonNode)v).ToArray())
                     }))

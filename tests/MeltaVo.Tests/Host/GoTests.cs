@@ -55,8 +55,7 @@ namespace MeltaVo.Tests.Host
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(0));
             app.Click(JobRow(overview.View, "Garderobemedewerker"));
             var detail = app.WaitFor<GoDetailActivity>();
-            var vm = (GoDetailViewModel)detail.ViewModel;
-            app.RunUntil(() => vm.GoJob?.Function == "Garderobemedewerker", "the job's detail");
+            app.RunUntil(() => detail.FindViewById<TitleLTextField>(R.Id.go_detail_function).Text == "Garderobemedewerker", "the job's detail");
             Microsoft.Maui.DeviceLog.Clear();
             app.Click(detail.FindViewById<View>(R.Id.callButton));
             Assert.Contains("PhoneDialer: dial 0880002222", Microsoft.Maui.DeviceLog.Entries);
@@ -91,6 +90,7 @@ namespace MeltaVo.Tests.Host
             app.Click((View)detail.FindViewById<SingleTextButtonBottomSheet>(R.Id.go_detail_bottomsheet).FirstTextButton);
 
             var request = app.WaitFor<GoRequestOnboardingActivity>();
+            Assert.Equal(OnboardingFlow.Text(app, "go_application_onboardingRequest_description_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), request.FindViewById<BodyMTextField>(R.Id.GoRequestOnboardingActivity_Description).Text);
             app.Click((View)request.FindViewById<SingleTextButtonBottomSheet>(R.Id.GoRequestOnboardingActivity_BottomSheet).FirstTextButton);
             Assert.Equal("REQUESTED", (string)go["onboardingRequest"]);
             Assert.Equal("GO-501", (string)go["onboardingJob"]);
@@ -155,6 +155,7 @@ namespace MeltaVo.Tests.Host
 
             var jobTypes = app.WaitForFragment<JobTypesSelectionTabFragment>();
             app.RunUntil(() => Selectors(jobTypes.View).Count() == 3, "the job types");
+            Assert.Equal(new[] { "Horeca", "Evenementen", "Logistiek" }, Selectors(jobTypes.View).Select(s => s.Text));
             app.Click(Selectors(jobTypes.View).First());
             Next();
 
@@ -225,7 +226,10 @@ namespace MeltaVo.Tests.Host
             Next();
 
             var mailing = app.WaitForFragment<MailingListTabFragment>();
-            app.Click(mailing.View.FindViewById<View>(R.Id.mailingListAllowSelector));
+            Assert.Equal(OnboardingFlow.Text(app, "go_registration_mailingList_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), mailing.View.FindViewById<BodyMTextField>(R.Id.mailingListBody).Text);
+            var allow = mailing.View.FindViewById<CheckBoxSelector>(R.Id.mailingListAllowSelector);
+            Assert.Equal(OnboardingFlow.Text(app, "go_registration_mailingList_selector_label", MeltaVo.Core.Code.Common.Services.Text.TextType.Label), allow.Text);
+            app.Click(allow);
             var email = mailing.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackEmail);
             app.Type(email, "jan.jansen@");
             Assert.True(next.IsDisabled);

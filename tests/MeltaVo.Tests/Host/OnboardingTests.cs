@@ -50,12 +50,16 @@ namespace MeltaVo.Tests.Host
             var remaining = intro.FindViewById<ListItem>(Resource.Id.activity_preboarding_introduction_experience_buttonListItem);
             app.RunUntil(() => remaining.Visibility == ViewStates.Visible, "the time left");
             Assert.False(string.IsNullOrEmpty(remaining.Text));
+            Assert.Equal(OnboardingFlow.Text(app, "onboarding_preboarding_title", TextType.Title), intro.FindViewById<TextView>(Resource.Id.activity_preboarding_introduction_experience_title).Text);
+            Assert.Equal(OnboardingFlow.Text(app, "onboarding_preboarding_body", TextType.Body), intro.FindViewById<TextView>(Resource.Id.activity_preboarding_introduction_experience_body).Text);
             app.Click(intro.FindViewById<View>(Resource.Id.activity_preboarding_introduction_experience_onboarding_button));
             var steps = app.WaitFor<PreboardingIntroStepsActivity>();
             app.Click(steps.FindViewById<View>(Resource.Id.loginButtonId));
             app.WaitFor<PreboardingTabBarActivity>();
 
-            app.Click(app.WaitForFragment<PreboardingSelectionFragment>().View.FindViewById<View>(Resource.Id.cardOnline));
+            var selection = app.WaitForFragment<PreboardingSelectionFragment>().View;
+            Assert.Equal(OnboardingFlow.Text(app, "preboarding_selection_card_online_action", TextType.Action), selection.FindViewById<TextView>(Resource.Id.cardOnlineTitle).Text);
+            app.Click(selection.FindViewById<View>(Resource.Id.cardOnline));
             var country = app.WaitForFragment<PreboardingDocumentIssuedCountryFragment>().View;
             var next = country.FindViewById<BaseDefaultButton>(Resource.Id.view_preboarding_country_selection_next_button);
             Assert.True(next.IsDisabled);
@@ -101,6 +105,7 @@ namespace MeltaVo.Tests.Host
             OnboardingFlow.OpenPreboardingChecks(app);
             var selection = app.WaitForFragment<PreboardingSelectionFragment>();
 
+            Assert.Equal(OnboardingFlow.Text(app, "preboarding_selection_card_offline_action", TextType.Action), selection.View.FindViewById<TextView>(Resource.Id.cardOfflineTitle).Text);
             app.Click(selection.View.FindViewById<View>(Resource.Id.cardOffline));
             var offline = app.WaitFor<PreboardingOfflineActivity>();
             var phone = offline.FindViewById<NavigationalListItem>(Resource.Id.listitemPhoneId);

@@ -17,6 +17,7 @@ using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ListItems;
+using MileFen.Droid.Source.Molecules.Selectors;
 using MeltaVo.Droid.Code.Vacancies.DirectApplyThankYou;
 using MeltaVo.Droid.Code.Vacancies.VacanciesDetail;
 using MeltaVo.Droid.Code.Vacancies.VacanciesDirectApplyForm;
@@ -55,7 +56,15 @@ namespace MeltaVo.Tests.Host
 
             app.Click(HostApp.ViewsOf<Header>(app.Current).First().NavigationSecondRightImageButton);
             var refine = app.WaitFor<VacanciesRefinedSearchActivity>();
+            var rows = HostApp.ViewsOf<CheckBoxSelector>(refine);
+            app.RunUntil(() => rows.Count() == 5, "the filter rows");
+            Assert.Equal("Branche", refine.FindViewById<TitleSTextField>(R.Id.jobDisciplineTitle).Text);
+            Assert.Equal(new[] { "Logistiek", "Horeca", "Productie", "MBO", "HBO" }, rows.Select(r => r.Text));
             var keyword = refine.FindViewById<InputField>(R.Id.searchFunctionInputfield);
+            keyword.EditText.Text = "kantoor";
+            app.Click(rows.First());
+            app.Click(refine.FindViewById<View>(R.Id.resetFilterButton));
+            app.RunUntil(() => keyword.Text == "" && !rows.First().IsChecked, "the reset filter");
             keyword.EditText.Text = "restaurant";
             app.Settle();
             app.Click(refine.FindViewById<ActionInputFieldWithFeedback>(R.Id.searchLocationControlWithFeedbackText).EditText);
@@ -129,6 +138,8 @@ namespace MeltaVo.Tests.Host
             Assert.False(send.IsDisabled);
             app.Click(send);
             var thanks = app.WaitFor<VacanciesDirectApplyThankYouActivity>();
+            Assert.Equal(OnboardingFlow.Text(app, "vacancies_directapplythankyou_thankyou_title", MeltaVo.Core.Code.Common.Services.Text.TextType.Title), thanks.FindViewById<TitleLTextField>(R.Id.vacanciesThankYouTitle).Text);
+            Assert.Equal(OnboardingFlow.Text(app, "vacancies_directapplythankyou_thankyou_body1_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), thanks.FindViewById<BodyMTextField>(R.Id.vacanciesThankYouBodyPartOne).Text);
             var application = user["applications"].AsArray().Last();
             Assert.Equal("V-101", (string)application["vacancyId"]);
             Assert.Equal("Ik werk al bij deze bakkerij via het uitzendbureau.", (string)application["motivation"]);
