@@ -35,7 +35,7 @@ namespace MeltaVo.Tests.Host
     public class GoTests
     {
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
-        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail, the help
+        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
         // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
         // detail; her jobs now hold it too.
         [Fact]
@@ -72,7 +72,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // Request Go onboarding, as sanne.student while the backend says she still needs onboarding: Subscribe on a job
-        // opens the onboarding request instead of applying; its button sends the request, which the backend keeps.
+        // opens the onboarding request, which explains itself, instead of applying; its button sends the request, which the
+        // backend keeps.
         [Fact]
         public void RequestOnboardingFromJob()
         {
@@ -122,8 +123,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // The sign-up wizard and its outcome, as jan.jansen: "not looking for flexible work" ends on the rejected
-        // page; then, through the nine tabs: a malformed postal code is marked and a good one accepted, a job type
-        // picked, its experience chosen and a too-short motivation marked, then the contact, personal and address
+        // page; then, through the nine tabs: a malformed postal code is marked and a good one accepted, the job types
+        // shown by name and one picked, its experience chosen and a too-short motivation marked, then the contact, personal and address
         // data, and the terms accepted; the backend keeps the registration and the assessment page shows, whose
         // button leads home.
         [Fact]
@@ -203,7 +204,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // The sign-up outcome for a region Go does not serve yet, as jan.jansen: after the job type the wizard turns to
-        // the mailing list; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
+        // the mailing list, which shows its text and its checkbox's label; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
         // result page shows, whose button leads to the vacancies.
         [Fact]
         public void SignupOutsideRegionJoinsMailingList()

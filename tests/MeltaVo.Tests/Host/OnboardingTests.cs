@@ -34,8 +34,8 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class OnboardingTests
     {
-        // Preboarding: the introduction shows the time left, the steps lead to the checks. Selection: the digital
-        // route. Document issued country: Next stays disabled until a country is chosen in the country search, where a
+        // Preboarding: the introduction shows its title, body and the time left, the steps lead to the checks. Selection:
+        // the cards show their titles; the digital route. Document issued country: Next stays disabled until a country is chosen in the country search, where a
         // country not offered is refused (the field shows the error and offers the missing-country route) and a
         // suggestion is taken. Terms: Start stays disabled until accepted. Start selects the online process in the
         // backend and the overview shows its timeline: the ID flow, then the admin flow.
@@ -95,7 +95,7 @@ namespace MeltaVo.Tests.Host
             OnboardingFlow.LeaveOverview(app);
         }
 
-        // The offline route: on the selection tab the user picks the appointment card; the offline screen selects the
+        // The offline route: on the selection tab the user picks the appointment card by its title; the offline screen selects the
         // offline process in the backend and shows the consultant; a tap on the phone number dials it, quit leads Home.
         [Fact]
         public void OfflineRouteShowsTheConsultant()

@@ -41,7 +41,8 @@ namespace MeltaVo.Tests.Host
     public class VacancyTests
     {
         // Search results, refine the search and pick a location, as a guest: the flyout's vacancies item shows the
-        // open vacancies newest first; the header's filter button opens the refined search, where a keyword and a
+        // open vacancies newest first; the header's filter button opens the refined search, which shows its filter rows
+        // by name under their section's title and whose reset clears a keyword and a ticked row; a keyword and a
         // city picked on the location page (an unknown city is marked first) narrow the search, and its result
         // button brings the narrowed list back.
         [Fact]
@@ -92,7 +93,7 @@ namespace MeltaVo.Tests.Host
         // jan.jansen: a result opens the detail with its title; share and the contact person's e-mail go to the
         // device; the star saves it, and the app's push sync puts it in the backend's saved list. Apply opens the
         // form with his e-mail; a malformed phone number keeps Apply disabled; the earlier motivation is picked on
-        // its page and sent, the thank-you page shows, and the backend holds the application with that motivation.
+        // its page and sent, the thank-you page shows its title and body, and the backend holds the application with that motivation.
         // A second direct application that day is refused with a toast and no form.
         [Fact]
         public void DetailSaveShareContactAndDirectApplyWithPreviousMotivation()
