@@ -35,7 +35,7 @@ namespace MeltaVo.Tests.Host
     public class GoTests
     {
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
-        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail, the help
+        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
         // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
         // detail; her jobs now hold it too.
         [Fact]
@@ -55,8 +55,7 @@ namespace MeltaVo.Tests.Host
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(0));
             app.Click(JobRow(overview.View, "Garderobemedewerker"));
             var detail = app.WaitFor<GoDetailActivity>();
-            var vm = (GoDetailViewModel)detail.ViewModel;
-            app.RunUntil(() => vm.GoJob?.Function == "Garderobemedewerker", "the job's detail");
+            app.RunUntil(() => detail.FindViewById<TitleLTextField>(R.Id.go_detail_function).Text == "Garderobemedewerker", "the job's detail");
             Microsoft.Maui.DeviceLog.Clear();
             app.Click(detail.FindViewById<View>(R.Id.callButton));
             Assert.Contains("PhoneDialer: dial 0880002222", Microsoft.Maui.DeviceLog.Entries);
@@ -73,7 +72,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // Request Go onboarding, as sanne.student while the backend says she still needs onboarding: Subscribe on a job
-        // opens the onboarding request instead of applying; its button sends the request, which the backend keeps.
+        // opens the onboarding request, which explains itself, instead of applying; its button sends the request, which the
+        // backend keeps.
         [Fact]
         public void RequestOnboardingFromJob()
         {
@@ -91,6 +91,7 @@ namespace MeltaVo.Tests.Host
             app.Click((View)detail.FindViewById<SingleTextButtonBottomSheet>(R.Id.go_detail_bottomsheet).FirstTextButton);
 
             var request = app.WaitFor<GoRequestOnboardingActivity>();
+            Assert.Equal(OnboardingFlow.Text(app, "go_application_onboardingRequest_description_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), request.FindViewById<BodyMTextField>(R.Id.GoRequestOnboardingActivity_Description).Text);
             app.Click((View)request.FindViewById<SingleTextButtonBottomSheet>(R.Id.GoRequestOnboardingActivity_BottomSheet).FirstTextButton);
             Assert.Equal("REQUESTED", (string)go["onboardingRequest"]);
             Assert.Equal("GO-501", (string)go["onboardingJob"]);
@@ -122,8 +123,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // The sign-up wizard and its outcome, as jan.jansen: "not looking for flexible work" ends on the rejected
-        // page; then, through the nine tabs: a malformed postal code is marked and a good one accepted, a job type
-        // picked, its experience chosen and a too-short motivation marked, then the contact, personal and address
+        // page; then, through the nine tabs: a malformed postal code is marked and a good one accepted, the job types
+        // shown by name and one picked, its experience chosen and a too-short motivation marked, then the contact, personal and address
         // data, and the terms accepted; the backend keeps the registration and the assessment page shows, whose
         // button leads home.
         [Fact]
@@ -155,6 +156,7 @@ namespace MeltaVo.Tests.Host
 
             var jobTypes = app.WaitForFragment<JobTypesSelectionTabFragment>();
             app.RunUntil(() => Selectors(jobTypes.View).Count() == 3, "the job types");
+            Assert.Equal(new[] { "Horeca", "Evenementen", "Logistiek" }, Selectors(jobTypes.View).Select(s => s.Text));
             app.Click(Selectors(jobTypes.View).First());
             Next();
 
@@ -202,7 +204,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // The sign-up outcome for a region Go does not serve yet, as jan.jansen: after the job type the wizard turns to
-        // the mailing list; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
+        // the mailing list, which shows its text and its checkbox's label; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
         // result page shows, whose button leads to the vacancies.
         [Fact]
         public void SignupOutsideRegionJoinsMailingList()
@@ -225,7 +227,10 @@ namespace MeltaVo.Tests.Host
             Next();
 
             var mailing = app.WaitForFragment<MailingListTabFragment>();
-            app.Click(mailing.View.FindViewById<View>(R.Id.mailingListAllowSelector));
+            Assert.Equal(OnboardingFlow.Text(app, "go_registration_mailingList_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), mailing.View.FindViewById<BodyMTextField>(R.Id.mailingListBody).Text);
+            var allow = mailing.View.FindViewById<CheckBoxSelector>(R.Id.mailingListAllowSelector);
+            Assert.Equal(OnboardingFlow.Text(app, "go_registration_mailingList_selector_label", MeltaVo.Core.Code.Common.Services.Text.TextType.Label), allow.Text);
+            app.Click(allow);
             var email = mailing.View.FindViewById<InputFieldWithFeedback>(R.Id.inputFieldWithFeedbackEmail);
             app.Type(email, "jan.jansen@");
             Assert.True(next.IsDisabled);

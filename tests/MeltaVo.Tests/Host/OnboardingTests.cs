@@ -34,8 +34,8 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class OnboardingTests
     {
-        // Preboarding: the introduction shows the time left, the steps lead to the checks. Selection: the digital
-        // route. Document issued country: Next stays disabled until a country is chosen in the country search, where a
+        // Preboarding: the introduction shows its title, body and the time left, the steps lead to the checks. Selection:
+        // the cards show their titles; the digital route. Document issued country: Next stays disabled until a country is chosen in the country search, where a
         // country not offered is refused (the field shows the error and offers the missing-country route) and a
         // suggestion is taken. Terms: Start stays disabled until accepted. Start selects the online process in the
         // backend and the overview shows its timeline: the ID flow, then the admin flow.
@@ -50,12 +50,16 @@ namespace MeltaVo.Tests.Host
             var remaining = intro.FindViewById<ListItem>(Resource.Id.activity_preboarding_introduction_experience_buttonListItem);
             app.RunUntil(() => remaining.Visibility == ViewStates.Visible, "the time left");
             Assert.False(string.IsNullOrEmpty(remaining.Text));
+            Assert.Equal(OnboardingFlow.Text(app, "onboarding_preboarding_title", TextType.Title), intro.FindViewById<TextView>(Resource.Id.activity_preboarding_introduction_experience_title).Text);
+            Assert.Equal(OnboardingFlow.Text(app, "onboarding_preboarding_body", TextType.Body), intro.FindViewById<TextView>(Resource.Id.activity_preboarding_introduction_experience_body).Text);
             app.Click(intro.FindViewById<View>(Resource.Id.activity_preboarding_introduction_experience_onboarding_button));
             var steps = app.WaitFor<PreboardingIntroStepsActivity>();
             app.Click(steps.FindViewById<View>(Resource.Id.loginButtonId));
             app.WaitFor<PreboardingTabBarActivity>();
 
-            app.Click(app.WaitForFragment<PreboardingSelectionFragment>().View.FindViewById<View>(Resource.Id.cardOnline));
+            var selection = app.WaitForFragment<PreboardingSelectionFragment>().View;
+            Assert.Equal(OnboardingFlow.Text(app, "preboarding_selection_card_online_action", TextType.Action), selection.FindViewById<TextView>(Resource.Id.cardOnlineTitle).Text);
+            app.Click(selection.FindViewById<View>(Resource.Id.cardOnline));
             var country = app.WaitForFragment<PreboardingDocumentIssuedCountryFragment>().View;
             var next = country.FindViewById<BaseDefaultButton>(Resource.Id.view_preboarding_country_selection_next_button);
             Assert.True(next.IsDisabled);
@@ -91,7 +95,7 @@ namespace MeltaVo.Tests.Host
             OnboardingFlow.LeaveOverview(app);
         }
 
-        // The offline route: on the selection tab the user picks the appointment card; the offline screen selects the
+        // The offline route: on the selection tab the user picks the appointment card by its title; the offline screen selects the
         // offline process in the backend and shows the consultant; a tap on the phone number dials it, quit leads Home.
         [Fact]
         public void OfflineRouteShowsTheConsultant()
@@ -101,6 +105,7 @@ namespace MeltaVo.Tests.Host
             OnboardingFlow.OpenPreboardingChecks(app);
             var selection = app.WaitForFragment<PreboardingSelectionFragment>();
 
+            Assert.Equal(OnboardingFlow.Text(app, "preboarding_selection_card_offline_action", TextType.Action), selection.View.FindViewById<TextView>(Resource.Id.cardOfflineTitle).Text);
             app.Click(selection.View.FindViewById<View>(Resource.Id.cardOffline));
             var offline = app.WaitFor<PreboardingOfflineActivity>();
             var phone = offline.FindViewById<NavigationalListItem>(Resource.Id.listitemPhoneId);

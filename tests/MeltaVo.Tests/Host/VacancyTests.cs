@@ -17,6 +17,7 @@ using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ListItems;
+using MileFen.Droid.Source.Molecules.Selectors;
 using MeltaVo.Droid.Code.Vacancies.DirectApplyThankYou;
 using MeltaVo.Droid.Code.Vacancies.VacanciesDetail;
 using MeltaVo.Droid.Code.Vacancies.VacanciesDirectApplyForm;
@@ -40,7 +41,8 @@ namespace MeltaVo.Tests.Host
     public class VacancyTests
     {
         // Search results, refine the search and pick a location, as a guest: the flyout's vacancies item shows the
-        // open vacancies newest first; the header's filter button opens the refined search, where a keyword and a
+        // open vacancies newest first; the header's filter button opens the refined search, which shows its filter rows
+        // by name under their section's title and whose reset clears a keyword and a ticked row; a keyword and a
         // city picked on the location page (an unknown city is marked first) narrow the search, and its result
         // button brings the narrowed list back.
         [Fact]
@@ -55,7 +57,15 @@ namespace MeltaVo.Tests.Host
 
             app.Click(HostApp.ViewsOf<Header>(app.Current).First().NavigationSecondRightImageButton);
             var refine = app.WaitFor<VacanciesRefinedSearchActivity>();
+            var rows = HostApp.ViewsOf<CheckBoxSelector>(refine);
+            app.RunUntil(() => rows.Count() == 5, "the filter rows");
+            Assert.Equal("Branche", refine.FindViewById<TitleSTextField>(R.Id.jobDisciplineTitle).Text);
+            Assert.Equal(new[] { "Logistiek", "Horeca", "Productie", "MBO", "HBO" }, rows.Select(r => r.Text));
             var keyword = refine.FindViewById<InputField>(R.Id.searchFunctionInputfield);
+            keyword.EditText.Text = "kantoor";
+            app.Click(rows.First());
+            app.Click(refine.FindViewById<View>(R.Id.resetFilterButton));
+            app.RunUntil(() => keyword.Text == "" && !rows.First().IsChecked, "the reset filter");
             keyword.EditText.Text = "restaurant";
             app.Settle();
             app.Click(refine.FindViewById<ActionInputFieldWithFeedback>(R.Id.searchLocationControlWithFeedbackText).EditText);
@@ -83,7 +93,7 @@ namespace MeltaVo.Tests.Host
         // jan.jansen: a result opens the detail with its title; share and the contact person's e-mail go to the
         // device; the star saves it, and the app's push sync puts it in the backend's saved list. Apply opens the
         // form with his e-mail; a malformed phone number keeps Apply disabled; the earlier motivation is picked on
-        // its page and sent, the thank-you page shows, and the backend holds the application with that motivation.
+        // its page and sent, the thank-you page shows its title and body, and the backend holds the application with that motivation.
         // A second direct application that day is refused with a toast and no form.
         [Fact]
         public void DetailSaveShareContactAndDirectApplyWithPreviousMotivation()
@@ -129,6 +139,8 @@ namespace MeltaVo.Tests.Host
             Assert.False(send.IsDisabled);
             app.Click(send);
             var thanks = app.WaitFor<VacanciesDirectApplyThankYouActivity>();
+            Assert.Equal(OnboardingFlow.Text(app, "vacancies_directapplythankyou_thankyou_title", MeltaVo.Core.Code.Common.Services.Text.TextType.Title), thanks.FindViewById<TitleLTextField>(R.Id.vacanciesThankYouTitle).Text);
+            Assert.Equal(OnboardingFlow.Text(app, "vacancies_directapplythankyou_thankyou_body1_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), thanks.FindViewById<BodyMTextField>(R.Id.vacanciesThankYouBodyPartOne).Text);
             var application = user["applications"].AsArray().Last();
             Assert.Equal("V-101", (string)application["vacancyId"]);
             Assert.Equal("Ik werk al bij deze bakkerij via het uitzendbureau.", (string)application["motivation"]);
