@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Views;
 using MeltaVo.Core.SubViewModels.TimeSheet;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Fragments.Timesheet;
@@ -15,11 +17,12 @@ namespace MeltaVo.Tests.Host
     {
         // Job: timesheet overview (issue 13), from the flyout's timesheet item. The start card shows the week to
         // start (timesheet/metadata), a card per week with the user's placement follows (timesheet/weeks), newest
-        // first; a tap on a card's more-info header opens its information.
+        // first; the placement's hours are a draft, so a tap on a card's more-info header opens the draft's description.
         [Fact]
         public void TimesheetOverviewListsWeeks()
         {
             using var app = HostApp.Start();
+            app.Store.FindUser("jan.jansen")["placements"][0]["hoursOverview"] = new JsonObject { ["status"] = "DRAFT", ["processStatusCode"] = "D", ["declarationNumber"] = 1 };
             app.LogIn("jan.jansen", "Welkom123!");
             app.OpenFlyoutItem("basic_clock");
             var screen = app.WaitForFragment<TimeSheetOverviewFragment>();
@@ -34,8 +37,14 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(viewModel.TimeSheetWeeks.Select(w => w.ToString()), cards.Select(c => c.WeekTextView.Text));
             Assert.True(viewModel.TimeSheetWeeks.Zip(viewModel.TimeSheetWeeks.Skip(1)).All(p => p.First.StartDate > p.Second.StartDate));
 
-            app.Click(cards[0].InformationHeader);
-            Assert.Equal(LinearDropdownState.Expanded, cards[0].InformationDropdown.State);
+            var open = cards[0];
+            var week = viewModel.TimeSheetWeeks[0];
+            Assert.Equal(ViewStates.Visible, open.BottomSection.Visibility);
+            Assert.Equal(week.MoreInfoText, open.InformationHeaderTextView.Text);
+            app.Click(open.InformationHeader);
+            Assert.Equal(LinearDropdownState.Expanded, open.InformationDropdown.State);
+            Assert.True(WorkFlows.IsWithin(open.InformationContentTextView, open.InformationDropdown));
+            Assert.Equal("timesheet_status_draft_description_message", open.InformationContentTextView.Text);
         }
     }
 }

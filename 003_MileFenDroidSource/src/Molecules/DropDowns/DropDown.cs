@@ -36,6 +36,7 @@ namespace MileFen.Droid.Source.Molecules.DropDowns
         public DropDown(Context context, IAttributeSet attributes) : base(context, attributes) { }
 
         public ITextField HintTextField => _hintTextField;
+        public string HintText { get => _hintTextField.Text; set => _hintTextField.Text = value; }
         public ITextField TextField => _textField;
         public IImageButton ImageButton => _imageButton;
         public IMvxAsyncCommand<object> SelectItemCommand { get; set; }

@@ -39,6 +39,7 @@ namespace MileFen.Droid.Source.Molecules.Selectors
 
         public IImageToggleButton ImageToggleButton => _imageToggleButton;
         public ITextField TitleTextField => _titleTextField;
+        public string Text { get => _titleTextField.Text; set => _titleTextField.Text = value; }
         public IMvxAsyncCommand ClickCommand { get; set; }
 
         public bool IsChecked { get => _imageToggleButton.IsChecked; set => _imageToggleButton.IsChecked = value; }
