@@ -31,6 +31,10 @@ namespace MeltaVo.Tests.Host
             app.Click((View)dialog.ButtonPositive);
         }
 
+        /// <summary>The texts the user sees inside the view (text fields that are shown).</summary>
+        public static List<string> Texts(View view)
+            => HostApp.Descendants(view).OfType<MileFen.Droid.Source.Atoms.TextFields.BaseTextField>().Where(t => t.IsShown).Select(t => t.Text).ToList();
+
         public static bool IsWithin(View view, View ancestor)
         {
             for (var v = view; v != null; v = v.Parent as View)

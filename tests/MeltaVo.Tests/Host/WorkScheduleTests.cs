@@ -52,6 +52,13 @@ namespace MeltaVo.Tests.Host
             var list = fragment.View.FindViewById<ListView>(R.Id.scheduleOverviewListView);
             app.RunUntil(() => WorkFlows.Rows<Shift>(list).Count() >= 3, "the shifts");
             Assert.Subset(WorkFlows.Rows<Shift>(list).Select(r => r.Item.Id).ToHashSet(), new HashSet<long> { 1001, 1002, 1004 });
+            var first = WorkFlows.Rows<Shift>(list).First(r => r.Item.Id == 1001);
+            Assert.Subset(WorkFlows.Texts(first.View).ToHashSet(), new HashSet<string> { first.Item.FormattedDate, "Bakkerij Utrecht", "Inpakker" });
+            var week = WorkFlows.Rows<Week>(list).First();
+            Assert.Single(WorkFlows.Texts(week.View), t => t == week.Item.FormattedTitle);
+            // an accepted shift offers no accept or decline
+            Assert.True(first.View.FindViewById<View>(R.Id.itemShiftViewPrimaryDefaultButton).IsShown);
+            Assert.False(WorkFlows.Row<Shift>(list, s => s.Id == 1002).FindViewById<View>(R.Id.itemShiftViewPrimaryDefaultButton).IsShown);
 
             app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1001).FindViewById<View>(R.Id.itemShiftViewPrimaryDefaultButton));
             WorkFlows.ConfirmDialog(app);
@@ -72,7 +79,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
-        // shifts are listed; one on a day already planned is refused (the detail stays open, nothing changes),
+        // shifts are listed with their customer, shown in the detail with task, location and the ways to reach them; one on a day already planned is refused (the detail stays open, nothing changes),
         // the other accepted after the dialog becomes a planned shift.
         [Fact]
         public void ExtraShiftsListDetailAndAccept()
@@ -90,6 +97,7 @@ namespace MeltaVo.Tests.Host
             var fragment = app.WaitForFragment<ScheduleExtraShiftsFragment>();
             var list = fragment.View.FindViewById<ListView>(R.Id.scheduleExtraShiftsListView);
             app.RunUntil(() => WorkFlows.Rows<ExtraShift>(list).Count() == 2, "the extra shifts");
+            Assert.Contains("Evenementenhal Utrecht", WorkFlows.Texts(WorkFlows.Row<ExtraShift>(list, s => s.ShiftId == 3001)));
 
             var detail = Accept(app, list, 3002);
             Assert.Same(detail, app.Current);
@@ -102,7 +110,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // Job: shift detail and history (issue 13). A tap on a shift in the schedule opens its detail
-        // (shifts/detail); the history panel, opened, lists the shift's history entries.
+        // (shifts/detail) with its date and changed time, company, task and location; the history panel, opened, lists the shift's history entries.
         [Fact]
         public void ShiftDetailWithHistory()
         {
@@ -116,7 +124,11 @@ namespace MeltaVo.Tests.Host
             var detail = app.WaitFor<ScheduleDetailActivity>();
             var viewModel = (ScheduleDetailViewModel)detail.ViewModel;
             app.RunUntil(() => viewModel.ShiftDetail != null, "the shift detail");
-            Assert.Equal("Distributiecentrum Amsterdam", viewModel.ShiftDetail.Company);
+            var shift = viewModel.ShiftDetail;
+            Assert.Equal(new[] { shift.FormattedDate, shift.FormattedTime, shift.FormattedOldTime }, WorkFlows.Texts(detail.FindViewById<View>(R.Id.containerDate)));
+            Assert.Equal(new[] { "Distributiecentrum Amsterdam" }, WorkFlows.Texts(detail.FindViewById<View>(R.Id.containerCompany)));
+            Assert.Equal(new[] { "Orderpicker" }, WorkFlows.Texts(detail.FindViewById<View>(R.Id.containerTask)));
+            Assert.Equal(new[] { "Amsterdam", "DC Amsterdam\nDamrak 10\n1012 LG Amsterdam" }, WorkFlows.Texts(detail.FindViewById<View>(R.Id.containerLocation)));
             var history = detail.FindViewById<ExpansionPanel>(R.Id.expansionPanelShiftHistory);
             app.Click(Enumerable.Range(0, history.ChildCount).Select(history.GetChildAt).First(v => v.Clickable));
             Assert.True(history.IsExpanded);
@@ -175,6 +187,10 @@ namespace MeltaVo.Tests.Host
         {
             app.Click(WorkFlows.Row<ExtraShift>(list, s => s.ShiftId == shiftId));
             var detail = app.WaitFor<ExtraShiftDetailActivity>();
+            var texts = WorkFlows.Texts(detail.Window.DecorView);
+            Assert.Subset(texts.ToHashSet(), new HashSet<string> { "Evenementenhal Utrecht", "Garderobe", "Utrecht" });
+            var buttons = HostApp.ViewsOf<SecondarySmallDefaultButton>(detail).Where(b => b.IsShown).Select(b => b.Text);
+            Assert.Equal(new[] { "shift_extrashift_detail_button_location_action", "shift_extrashift_detail_button_website_action", "shift_extrashift_detail_button_scheduler_action" }, buttons);
             app.Click(detail.FindViewById<View>(R.Id.buttonAccept));
             WorkFlows.ConfirmDialog(app);
             app.Await(((ExtraShiftDetailViewModel)detail.ViewModel).AcceptExtraShiftNotifyTask.Task);
