@@ -5,8 +5,10 @@ using MeltaVo.Core.Code.Settings.Common.Models;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Settings.SettingsAccount;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop;
+using MeltaVo.Core.Code.Settings.SettingsNotifications;
 using MeltaVo.Core.Code.Settings.SettingsOverview;
 using MeltaVo.Core.Code.Settings.SettingsSchedule;
+using MeltaVo.Core.Code.Settings.SettingsSecurity;
 using MeltaVo.Core.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Account;
@@ -46,9 +48,9 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class SettingsTests
     {
-        // Settings overview and notification preferences: the employee's overview lists its rows by role; on the
-        // notifications screen, finance and then "all" switched off stay off when the screen is opened again, and
-        // "all" off disables the rows under it.
+        // Settings overview and notification preferences: the employee's overview lists its rows by role and shows
+        // the app's version; on the notifications screen, finance and then "all" switched off stay off when the
+        // screen is opened again, "all" then says nothing is received, and "all" off disables the rows under it.
         [Fact]
         public void NotificationPreferencesAreKept()
         {
@@ -59,9 +61,16 @@ namespace MeltaVo.Tests.Host
                     SettingsOverViewMenuItemType.Language, SettingsOverViewMenuItemType.ScheduleSettings, SettingsOverViewMenuItemType.TermsAndConditions },
                 WorkFlows.Rows<SettingsOverViewMenuItem>(overview.View.FindViewById<ListView>(Id.fragment_settingsoverview_listview)).ToList().Select(r => r.Item.MenuItemType));
 
+            Assert.Contains(((SettingsOverviewSubViewModel)overview.ViewModel).VersionNumberText, WorkFlows.Texts(overview.View));
+
             var screen = OpenRow<SettingsNotificationsActivity>(app, SettingsOverViewMenuItemType.Notifications);
+            var notifications = (SettingsNotificationsViewModel)screen.ViewModel;
+            var all = Switch(screen, AppSettingCategoryType.AllNotifications, 0);
+            Assert.Equal(notifications.NotificationItems.OfType<AppSettingCategory>().Single(c => c.Category == AppSettingCategoryType.AllNotifications).Items[0].Name, all.Text);
+            Assert.Contains(notifications.AllNotificationsDoReceiveText, WorkFlows.Texts((View)all.Parent));
             app.Click(Switch(screen, AppSettingCategoryType.FinanceNotifications, 0));
-            app.Click(Switch(screen, AppSettingCategoryType.AllNotifications, 0));
+            app.Click(all);
+            Assert.Contains(notifications.AllNotificationsDontReceiveText, WorkFlows.Texts((View)all.Parent));
             app.Back();
 
             screen = OpenRow<SettingsNotificationsActivity>(app, SettingsOverViewMenuItemType.Notifications);
@@ -71,7 +80,7 @@ namespace MeltaVo.Tests.Host
             Assert.True(Switch(screen, AppSettingCategoryType.FinanceNotifications, 0).Disabled);
         }
 
-        // Account: the screen shows the user's name, e-mail and phone; editing the profile, confirmed, opens the
+        // Account: the screen shows the user's name, e-mail and phone under their labels; editing the profile, confirmed, opens the
         // profile page the backend hands out; logging out, confirmed, ends the session in the backend and shows Home
         // as a guest.
         [Fact]
@@ -83,6 +92,8 @@ namespace MeltaVo.Tests.Host
             var account = OpenRow<SettingsAccountActivity>(app, SettingsOverViewMenuItemType.Account);
             Assert.Equal(new[] { "jan.jansen", "jan.jansen@example.nl", "0612345678" },
                 new[] { Id.settingsaccount_username, Id.settingsaccount_email, Id.settingsaccount_phone_number }.Select(id => account.FindViewById<ListItem>(id).Text));
+            var labels = (SettingsAccountViewModel)account.ViewModel;
+            Assert.Subset(WorkFlows.Texts(account.Window.DecorView).ToHashSet(), new HashSet<string> { labels.UsernameLabelText, labels.EmailAddressLabelText, labels.TelephoneNumerLabelText });
 
             app.Click((View)account.FindViewById<MileFen.Droid.Source.Molecules.Headers.Header>(Id.header).NavigationSecondRightImageButton);
             WorkFlows.ConfirmDialog(app);
@@ -108,6 +119,7 @@ namespace MeltaVo.Tests.Host
             var delete = app.WaitFor<DeleteAccountActivity>();
             var viewModel = (DeleteAccountViewModel)delete.ViewModel;
             Assert.Equal("jan.jansen", delete.FindViewById<ActionInputFieldWithFeedback>(Id.input_user_name).Text);
+            Assert.Equal(viewModel.ConfirmCheckMarkSelectorText, delete.FindViewById<BaseImageToggleButtonSelector>(Id.delete_account_confirm).Text);
 
             app.Type(delete.FindViewById<ActionInputFieldWithFeedback>(Id.input_password), "Fout123!");
             app.Click(delete.FindViewById<View>(Id.delete_account_confirm));
@@ -135,6 +147,7 @@ namespace MeltaVo.Tests.Host
                 var security = OpenRow<SettingsSecurityActivity>(app, SettingsOverViewMenuItemType.PrivacyAndSecurity);
                 var biometrics = security.FindViewById<SwitchSelector>(Id.activity_settingssecurity_biometrics_switch);
                 Assert.False(biometrics.IsChecked);
+                Assert.Equal(((SettingsSecurityViewModel)security.ViewModel).BiometricsTitleText, biometrics.Text);
                 app.Click(biometrics);
                 Assert.True(app.Await(app.Resolve<IUserSettingService>().GetSettingForTouchId()));
 
@@ -169,7 +182,9 @@ namespace MeltaVo.Tests.Host
             var schedule = OpenRow<SettingsScheduleActivity>(app, SettingsOverViewMenuItemType.ScheduleSettings);
 
             app.Click(schedule.FindViewById<View>(Id.activity_settingsschedule_weeks));
-            var weeks = app.WaitFor<SettingsScheduleWeekActivity>().FindViewById<RadioGroup>(Id.activity_settingsscheduleweek_radiogroup);
+            var weeksScreen = app.WaitFor<SettingsScheduleWeekActivity>();
+            Assert.Contains(((SettingsScheduleWeekViewModel)weeksScreen.ViewModel).ExplanationText, WorkFlows.Texts(weeksScreen.Window.DecorView));
+            var weeks = weeksScreen.FindViewById<RadioGroup>(Id.activity_settingsscheduleweek_radiogroup);
             Assert.Equal(new[] { 1, 2, 4, 6 }, weeks.Items.Cast<ScheduleNumberOfWeeksSettingsItem>().Select(i => i.ScheduleNumberOfWeeks));
             Assert.Equal(2, ((ScheduleNumberOfWeeksSettingsItem)weeks.SelectedItem).ScheduleNumberOfWeeks);
             app.Click(HostApp.ViewsOf<BaseImageToggleButtonSelector>(app.Current).ElementAt(2));
@@ -183,7 +198,7 @@ namespace MeltaVo.Tests.Host
             var export = app.WaitFor<SettingsExportScheduleActivity>();
             var calendars = WorkFlows.Rows<AppSettingItem>(export.FindViewById<ListView>(Id.activity_settingsexportschedule_listview)).ToList().Where(r => !(r.Item is AppSettingCategory)).ToList();
             Assert.Equal(3, calendars.Count);
-            Assert.Equal(new[] { "Sport", "Werk" }, calendars.Take(2).Select(r => r.Item.Name));
+            Assert.Equal(new[] { "Sport", "Werk" }, calendars.Take(2).Select(r => Selector(r.View).Text));
             app.Click(Selector(calendars[1].View));
             WorkFlows.ConfirmDialog(app);
             Assert.Equal(work.ExternalID, app.Await(app.Resolve<IUserSettingService>().GetAsync(UserSettings.SelectedCalendar)));
