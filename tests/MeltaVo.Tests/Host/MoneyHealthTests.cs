@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Views;
+using MeltaVo.Core.Code.Health.HealthReportSick;
 using MeltaVo.Droid.Code.Health.HealthReportSick;
 using MeltaVo.Droid.Code.HolidayBalance;
 using MeltaVo.Tests.Support;
@@ -10,6 +12,7 @@ using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.BottomSheets;
 using MileFen.Droid.Source.Molecules.DatePickers;
 using MileFen.Droid.Source.Molecules.DropDowns;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.Selectors;
 using MileFen.Droid.Source.Molecules.TimePickers;
@@ -22,7 +25,7 @@ namespace MeltaVo.Tests.Host
     public class MoneyHealthTests
     {
         // Jobs: health overview, report sick (both steps) and report recovery, issue 14. The flyout's health
-        // item lists the user's reports and offers a sickness report; step one keeps Continue off while the
+        // item lists the user's reports and offers a sickness report; step one, titled per field, keeps Continue off while the
         // expected recovery lies before the first day, then sends the report; step two closes the flow. The
         // overview then offers the recovery: a day before the first sick day is refused by the backend and
         // marked on the date, today closes the report.
@@ -40,9 +43,14 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(ViewStates.Gone, overview.View.FindViewById(R.Id.health_overview_report_recovery).Visibility);
             app.Click(overview.View.FindViewById(R.Id.health_overview_report_sick_button));
 
-            app.WaitFor<HealthReportSickTabBarActivity>();
-            var stepOne = app.WaitForFragment<HealthReportSickStepOneFragment>().View;
+            var tabs = app.WaitFor<HealthReportSickTabBarActivity>();
+            Assert.Equal(((HealthReportSickTabBarViewModel)tabs.ViewModel).ScreenTitleText, tabs.FindViewById<Header>(R.Id.HealthReportSickTabBarActivity_Header).NavigationBarTitle);
+            var stepOneFragment = app.WaitForFragment<HealthReportSickStepOneFragment>();
+            var stepOne = stepOneFragment.View;
             var dropDown = stepOne.FindViewById<DropDown>(R.Id.HealthReportSickStepOneFragment_TypeDropDown);
+            var labels = (HealthReportSickStepOneViewModel)stepOneFragment.ViewModel;
+            Assert.Subset(WorkFlows.Texts(stepOne).ToHashSet(), new HashSet<string> { labels.SubtitleText, labels.FirstDateTitleText, labels.TimeTitleText,
+                labels.PhonenumberTitleText, labels.TypeTitleText, labels.TypeHintText, labels.ExpectedLastDateTitleText, labels.ConditionsTitleText });
             app.Click(dropDown.GetChildAt(0));
             app.Click(((ViewGroup)dropDown.GetChildAt(1)).GetChildAt(0));
             stepOne.FindViewById<DatePicker>(R.Id.HealthReportSickStepOneFragment_DatePicker).SelectedDate = DateTime.Today;
@@ -75,6 +83,8 @@ namespace MeltaVo.Tests.Host
 
             app.Click(overview.View.FindViewById(R.Id.health_overview_report_recovery_button));
             var recovery = app.WaitFor<HealthReportRecoveryActivity>();
+            var recoveryModel = (MeltaVo.Core.Code.Health.HealthReportRecovery.HealthReportRecoveryViewModel)recovery.ViewModel;
+            Assert.Subset(WorkFlows.Texts(recovery.Window.DecorView).ToHashSet(), new HashSet<string> { recoveryModel.SubtitleText, recoveryModel.RecoveryTimeTitle, recoveryModel.RecoveryDateTitle });
             var day = recovery.FindViewById<DatePicker>(R.Id.HealthReportRecoveryActivity_DatePicker);
             day.SelectedDate = DateTime.Today.AddDays(-5);
             recovery.FindViewById<TimePicker>(R.Id.HealthReportRecoveryActivity_TimePicker).SelectedTime = DateTime.Today.AddHours(10);
