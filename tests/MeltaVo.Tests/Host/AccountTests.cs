@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Content;
@@ -6,6 +7,8 @@ using Android.Views;
 using Android.Widget;
 using MeltaVo.Core.Code.Account;
 using MeltaVo.Core.Code.Account.CreateAccount;
+using MeltaVo.Core.Code.RequestLoginInformation;
+using MeltaVo.Core.Code.Unlock;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Account;
 using MeltaVo.Droid.Code.Account.CreateAccount;
@@ -17,6 +20,7 @@ using MeltaVo.Droid.Code.Unlock;
 using MeltaVo.Tests.Support;
 using MileFen.Core.Enums;
 using MileFen.Droid.Source.Molecules.Dialogs;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
 using Plugin.Fingerprint;
@@ -57,6 +61,7 @@ namespace MeltaVo.Tests.Host
             app.TypePincode("5678");
             var setupViewModel = (PincodeSetupViewModel)setup.ViewModel;
             Assert.Equal(PincodeFieldContentState.ErrorAll, setupViewModel.ContentState);
+            Assert.Contains(setupViewModel.ExplanationBodyText, WorkFlows.Texts(setup.Window.DecorView));
             Assert.False(app.Resolve<IUserService>().HasFullyRegisteredUser());
             app.RunUntil(() => !setupViewModel.BlockInput, "the error animation");
 
@@ -81,6 +86,8 @@ namespace MeltaVo.Tests.Host
             var form = app.WaitFor<CreateAccountFormActivity>();
             var viewModel = (CreateAccountFormViewModel)form.ViewModel;
             app.RunUntil(() => viewModel.PasswordCriteria.Count == 3, "the password requirements");
+            Assert.Equal(viewModel.ScreenTitle, form.FindViewById<Header>(Id.header).NavigationBarTitle);
+            Assert.Contains(viewModel.PrivacyStatementBody, WorkFlows.Texts(form.Window.DecorView));
             app.Type(form.FindViewById<BaseInputField>(Id.emailAddressInputField), "nieuw@example.nl");
             app.Type(form.FindViewById<BaseInputField>(Id.passwordInputField), "nieuw123");
             app.Type(form.FindViewById<BaseInputField>(Id.repeatPasswordInputField), "nieuw123");
@@ -126,6 +133,8 @@ namespace MeltaVo.Tests.Host
             app.Await(((MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
             app.Click(app.WaitFor<LoginActivity>().FindViewById<View>(Id.buttonForgotLogin));
             var start = app.WaitFor<RequestLoginInformationStartActivity>();
+            var texts = (RequestLoginInformationStartViewModel)start.ViewModel;
+            Assert.Subset(WorkFlows.Texts(start.Window.DecorView).ToHashSet(), new HashSet<string> { texts.RequestUsernameTitleText, texts.RequestNewPasswordTitleText });
             var email = start.FindViewById<BaseInputField>(Id.it_request_email_address);
             app.Type(email, "onbekend@example.nl");
             app.Click(start.FindViewById<View>(Id.bt_request_username));
@@ -155,11 +164,14 @@ namespace MeltaVo.Tests.Host
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
             app.Restart(ElapseFiveMinutes);
-            app.WaitFor<UnlockActivity>();
+            var unlock = (UnlockViewModel)app.WaitFor<UnlockActivity>().ViewModel;
+            Assert.Subset(WorkFlows.Texts(app.Current.Window.DecorView).ToHashSet(), new HashSet<string> { unlock.TitleText, unlock.SubtitleText });
             foreach (var wrong in new[] { "4321", "5678", "9999" })
                 app.TypePincode(wrong);
             var check = app.WaitFor<PasswordVerificationActivity>();
             Assert.Equal("jan.jansen", check.FindViewById<BaseInputField>(Id.etEmail).Text);
+            var checkModel = (PasswordVerificationViewModel)check.ViewModel;
+            Assert.Subset(WorkFlows.Texts(check.Window.DecorView).ToHashSet(), new HashSet<string> { checkModel.Title, checkModel.Body });
             app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Fout123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             Assert.Same(check, app.Current);
