@@ -20,7 +20,7 @@ namespace MeltaVo.Tests.Host
     {
         // Job: my agreements (view, download and share documents, external links), issue 14. The flyout's
         // agreements item lists the user's documents by group (one directly in its group, one in a sub-group)
-        // and the external links; a document's download button opens its PDF in the preview, its share button
+        // and the external links; a document's download button opens its PDF in the preview under its name, its share button
         // shares the file; an external link opens the URL the backend hands out for it.
         [Fact]
         public void DocumentsOpenShareAndExternalLink()
@@ -40,6 +40,7 @@ namespace MeltaVo.Tests.Host
             var preview = app.WaitFor<MyAgreementsPreviewActivity>();
             app.RunUntil(() => !string.IsNullOrEmpty(preview.AttachmentFilePath), "the PDF");
             Assert.StartsWith("%PDF", File.ReadAllText(preview.AttachmentFilePath));
+            Assert.Equal("Huisregels", preview.FindViewById<Header>(R.Id.MyAgreementPreviewHeader).NavigationBarTitle);
             app.Click(preview.FindViewById<Header>(R.Id.MyAgreementPreviewHeader).NavigationLeftImageButton as View);
             app.RunUntil(() => preview.IsFinishing, "the preview to close");
 

@@ -6,6 +6,8 @@ using Android.Views;
 using MeltaVo.Core.Code.Schedule.Common;
 using MeltaVo.Core.Code.Schedule.ExtraShiftDetail;
 using MeltaVo.Core.Code.Schedule.ScheduleDetail;
+using MeltaVo.Core.Code.Schedule.ScheduleExport;
+using MeltaVo.Core.Code.Schedule.ScheduleTabBar;
 using MeltaVo.Core.Code.Schedule.ScheduleTabs;
 using MeltaVo.Droid.Code.Schedule.ExtraShiftDetail;
 using MeltaVo.Droid.Code.Schedule.ScheduleDetail;
@@ -138,8 +140,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
-        // disabled until a start week and a number of weeks are picked; step two lists the phone's calendar and
-        // "new"; exporting into the new one writes the shifts/export events there.
+        // disabled until a start week and a number of weeks (each drop-down shows its hint) are picked; step two
+        // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there.
         [Fact]
         public void ExportScheduleToNewCalendar()
         {
@@ -149,12 +151,17 @@ namespace MeltaVo.Tests.Host
             app.LogIn("jan.jansen", "Welkom123!");
             app.OpenFlyoutItem("basic_calendar");
             var tabs = app.WaitFor<ScheduleTabBarActivity>();
+            Assert.Equal(((ScheduleTabBarViewModel)tabs.ViewModel).ScreenTitle, tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationBarTitle);
             app.WaitForFragment<ScheduleOverviewFragment>();
             app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
 
             app.WaitFor<ScheduleExportModalActivity>();
             var stepOne = app.WaitForFragment<ScheduleExportStepOneModalFragment>().View;
             var next = stepOne.FindViewById<BaseDefaultButton>(R.Id.buttonNext);
+            var stepOneModel = (ScheduleExportStepOneModalSubViewModal)app.WaitForFragment<ScheduleExportStepOneModalFragment>().ViewModel;
+            Assert.Contains(stepOneModel.StartWeekTitleText, WorkFlows.Texts(stepOne));
+            Assert.Equal(new[] { stepOneModel.StartWeekHintText, stepOneModel.AmountOfWeeksHintText },
+                new[] { R.Id.dropDownStartWeek, R.Id.dropDownNumberOfWeeks }.Select(id => stepOne.FindViewById<DropDown>(id).HintText));
             Assert.True(next.IsDisabled);
             Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownStartWeek), 0);
             Assert.True(next.IsDisabled);
