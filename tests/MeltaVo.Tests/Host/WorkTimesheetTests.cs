@@ -16,7 +16,7 @@ namespace MeltaVo.Tests.Host
     public class WorkTimesheetTests
     {
         // Job: timesheet overview (issue 13), from the flyout's timesheet item. The start card shows the week to
-        // start (timesheet/metadata), a card per week with the user's placement follows (timesheet/weeks), newest
+        // start (timesheet/metadata) and, tapped, why weeks may be missing; a card per week with the user's placement follows (timesheet/weeks), newest
         // first; the placement's hours are a draft, so a tap on a card's more-info header opens the draft's description.
         [Fact]
         public void TimesheetOverviewListsWeeks()
@@ -32,6 +32,10 @@ namespace MeltaVo.Tests.Host
 
             var header = list.ViewHolders.OfType<TimeSheetOverviewHeaderViewHolder>().Single();
             Assert.Contains(HostApp.ViewsOf<Android.Widget.TextView>(app.Current), t => t.Text == viewModel.SelectedStartWeekTitle && WorkFlows.IsWithin(t, header.ItemView));
+            app.Click(header.WeekSelectionMoreInfoQuestionTextView);
+            Assert.Equal(LinearDropdownState.Expanded, header.InformationDropdownLayout.State);
+            Assert.True(WorkFlows.IsWithin(header.WeekSelectionMoreInfoAnswerTextView, header.InformationDropdownLayout));
+            Assert.False(string.IsNullOrEmpty(header.WeekSelectionMoreInfoAnswerTextView.Text));
             var cards = list.ViewHolders.OfType<TimesheetViewHolder>().ToList();
             Assert.True(cards.Count >= 2);
             Assert.Equal(viewModel.TimeSheetWeeks.Select(w => w.ToString()), cards.Select(c => c.WeekTextView.Text));
