@@ -16,8 +16,9 @@ namespace MeltaVo.Tests.Host
     public class WorkTimesheetTests
     {
         // Job: timesheet overview (issue 13), from the flyout's timesheet item. The start card shows the week to
-        // start (timesheet/metadata) and, tapped, why weeks may be missing; a card per week with the user's placement follows (timesheet/weeks), newest
-        // first; the placement's hours are a draft, so a tap on a card's more-info header opens the draft's description.
+        // start (timesheet/metadata) and, tapped, why weeks may be missing; a card per week with the user's
+        // placement follows (timesheet/weeks), newest first; the placement's hours are a draft, so a tap on a
+        // card's more-info header opens the draft's description.
         [Fact]
         public void TimesheetOverviewListsWeeks()
         {
