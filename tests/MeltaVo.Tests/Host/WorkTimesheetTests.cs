@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Views;
 using MeltaVo.Core.SubViewModels.TimeSheet;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Fragments.Timesheet;
@@ -14,12 +16,14 @@ namespace MeltaVo.Tests.Host
     public class WorkTimesheetTests
     {
         // Job: timesheet overview (issue 13), from the flyout's timesheet item. The start card shows the week to
-        // start (timesheet/metadata), a card per week with the user's placement follows (timesheet/weeks), newest
-        // first; a tap on a card's more-info header opens its information.
+        // start (timesheet/metadata) and, tapped, why weeks may be missing; a card per week with the user's
+        // placement follows (timesheet/weeks), newest first; the placement's hours are a draft, so a tap on a
+        // card's more-info header opens the draft's description.
         [Fact]
         public void TimesheetOverviewListsWeeks()
         {
             using var app = HostApp.Start();
+            app.Store.FindUser("jan.jansen")["placements"][0]["hoursOverview"] = new JsonObject { ["status"] = "DRAFT", ["processStatusCode"] = "D", ["declarationNumber"] = 1 };
             app.LogIn("jan.jansen", "Welkom123!");
             app.OpenFlyoutItem("basic_clock");
             var screen = app.WaitForFragment<TimeSheetOverviewFragment>();
@@ -29,13 +33,23 @@ namespace MeltaVo.Tests.Host
 
             var header = list.ViewHolders.OfType<TimeSheetOverviewHeaderViewHolder>().Single();
             Assert.Contains(HostApp.ViewsOf<Android.Widget.TextView>(app.Current), t => t.Text == viewModel.SelectedStartWeekTitle && WorkFlows.IsWithin(t, header.ItemView));
+            app.Click(header.WeekSelectionMoreInfoQuestionTextView);
+            Assert.Equal(LinearDropdownState.Expanded, header.InformationDropdownLayout.State);
+            Assert.True(WorkFlows.IsWithin(header.WeekSelectionMoreInfoAnswerTextView, header.InformationDropdownLayout));
+            Assert.False(string.IsNullOrEmpty(header.WeekSelectionMoreInfoAnswerTextView.Text));
             var cards = list.ViewHolders.OfType<TimesheetViewHolder>().ToList();
             Assert.True(cards.Count >= 2);
             Assert.Equal(viewModel.TimeSheetWeeks.Select(w => w.ToString()), cards.Select(c => c.WeekTextView.Text));
             Assert.True(viewModel.TimeSheetWeeks.Zip(viewModel.TimeSheetWeeks.Skip(1)).All(p => p.First.StartDate > p.Second.StartDate));
 
-            app.Click(cards[0].InformationHeader);
-            Assert.Equal(LinearDropdownState.Expanded, cards[0].InformationDropdown.State);
+            var open = cards[0];
+            var week = viewModel.TimeSheetWeeks[0];
+            Assert.Equal(ViewStates.Visible, open.BottomSection.Visibility);
+            Assert.Equal(week.MoreInfoText, open.InformationHeaderTextView.Text);
+            app.Click(open.InformationHeader);
+            Assert.Equal(LinearDropdownState.Expanded, open.InformationDropdown.State);
+            Assert.True(WorkFlows.IsWithin(open.InformationContentTextView, open.InformationDropdown));
+            Assert.Equal("timesheet_status_draft_description_message", open.InformationContentTextView.Text);
         }
     }
 }
