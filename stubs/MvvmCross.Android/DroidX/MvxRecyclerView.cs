@@ -68,24 +68,24 @@ namespace MvvmCross.DroidX.RecyclerView
     {
         object DataContext { get; set; }
         int Id { get; set; }
-        ICommand Click { get; set; }
-        ICommand LongClick { get; set; }
+        event EventHandler<EventArgs> Click;
+        event EventHandler<EventArgs> LongClick;
         void OnAttachedToWindow();
         void OnDetachedFromWindow();
         void OnViewRecycled();
     }
 
-    /// <summary>A view holder whose bindings follow its item (the data context); item clicks run the adapter's commands.</summary>
+    /// <summary>
+    /// A view holder whose bindings follow its item (the data context); a tap on its item view goes to its
+    /// OnItemViewClick, which raises Click (the adapter runs its ItemClick command from there).
+    /// </summary>
     public class MvxRecyclerViewHolder : RecyclerViewWidget.ViewHolder, IMvxRecyclerViewHolder
     {
-        private bool _clickSubscribed;
-        private bool _longClickSubscribed;
-        private ICommand _click;
-        private ICommand _longClick;
-
         public MvxRecyclerViewHolder(View itemView, IMvxAndroidBindingContext context) : base(itemView)
         {
             BindingContext = context ?? new MvxAndroidBindingContext(itemView.Context, null);
+            itemView.Click += OnItemViewClick;
+            itemView.LongClick += OnItemViewLongClick;
         }
 
         protected MvxRecyclerViewHolder(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
@@ -106,48 +106,12 @@ namespace MvvmCross.DroidX.RecyclerView
 
         public int Id { get; set; } = -1;
 
-        public ICommand Click
-        {
-            get => _click;
-            set
-            {
-                _click = value;
-                if (_click != null && !_clickSubscribed && ItemView != null)
-                {
-                    ItemView.Click += OnItemViewClick;
-                    _clickSubscribed = true;
-                }
-            }
-        }
+        public event EventHandler<EventArgs> Click;
+        public event EventHandler<EventArgs> LongClick;
 
-        public ICommand LongClick
-        {
-            get => _longClick;
-            set
-            {
-                _longClick = value;
-                if (_longClick != null && !_longClickSubscribed && ItemView != null)
-                {
-                    ItemView.LongClick += OnItemViewLongClick;
-                    _longClickSubscribed = true;
-                }
-            }
-        }
+        protected virtual void OnItemViewClick(object sender, EventArgs e) => Click?.Invoke(this, e);
 
-        protected virtual void OnItemViewClick(object sender, EventArgs e) => Execute(Click);
-
-        protected virtual void OnItemViewLongClick(object sender, View.LongClickEventArgs e)
-        {
-            e.Handled = LongClick != null;
-            Execute(LongClick);
-        }
-
-        private void Execute(ICommand command)
-        {
-            var item = DataContext;
-            if (command != null && command.CanExecute(item))
-                command.Execute(item);
-        }
+        protected virtual void OnItemViewLongClick(object sender, View.LongClickEventArgs e) => LongClick?.Invoke(this, e);
 
         public virtual void OnAttachedToWindow()
         {
@@ -165,11 +129,11 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             if (disposing)
             {
-                if (_clickSubscribed && ItemView != null)
+                if (ItemView != null)
+                {
                     ItemView.Click -= OnItemViewClick;
-                if (_longClickSubscribed && ItemView != null)
                     ItemView.LongClick -= OnItemViewLongClick;
-                _clickSubscribed = _longClickSubscribed = false;
+                }
                 BindingContext?.ClearAllBindings();
             }
             base.Dispose(disposing);
@@ -194,22 +158,9 @@ namespace MvvmCross.DroidX.RecyclerView
 
         public IMvxAndroidBindingContext BindingContext { get; set; }
 
-        // holders made before a command is bound get it too (bindings may set ItemsSource first)
-        private readonly List<MvxRecyclerViewHolder> _holders = new List<MvxRecyclerViewHolder>();
-        private ICommand _itemClick;
-        private ICommand _itemLongClick;
+        public ICommand ItemClick { get; set; }
 
-        public ICommand ItemClick
-        {
-            get => _itemClick;
-            set { _itemClick = value; foreach (var holder in _holders) holder.Click = value; }
-        }
-
-        public ICommand ItemLongClick
-        {
-            get => _itemLongClick;
-            set { _itemLongClick = value; foreach (var holder in _holders) holder.LongClick = value; }
-        }
+        public ICommand ItemLongClick { get; set; }
 
         public virtual IEnumerable ItemsSource
         {
@@ -241,13 +192,7 @@ namespace MvvmCross.DroidX.RecyclerView
         {
             var itemBindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext?.LayoutInflaterHolder);
             var view = InflateViewForHolder(parent, viewType, itemBindingContext);
-            var holder = new MvxRecyclerViewHolder(view, itemBindingContext)
-            {
-                Click = ItemClick,
-                LongClick = ItemLongClick
-            };
-            _holders.Add(holder);
-            return holder;
+            return new MvxRecyclerViewHolder(view, itemBindingContext);
         }
 
         protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
@@ -264,8 +209,29 @@ namespace MvvmCross.DroidX.RecyclerView
                 viewHolder.DataContext = dataContext;
                 if (viewHolder.Id == -1)
                     viewHolder.Id = holder.AdapterPosition;
+                viewHolder.Click -= OnItemViewClick;
+                viewHolder.Click += OnItemViewClick;
+                viewHolder.LongClick -= OnItemViewLongClick;
+                viewHolder.LongClick += OnItemViewLongClick;
             }
             OnMvxViewHolderBound(holder, position, dataContext);
+        }
+
+        /// <summary>A tap on a holder's row: ItemClick with the holder's item.</summary>
+        protected virtual void OnItemViewClick(object sender, EventArgs e) => Execute(ItemClick, sender);
+
+        protected virtual void OnItemViewLongClick(object sender, EventArgs e)
+        {
+            if (e is View.LongClickEventArgs longClick)
+                longClick.Handled = ItemLongClick != null;
+            Execute(ItemLongClick, sender);
+        }
+
+        private static void Execute(ICommand command, object holder)
+        {
+            var item = (holder as IMvxRecyclerViewHolder)?.DataContext;
+            if (command != null && command.CanExecute(item))
+                command.Execute(item);
         }
 
         protected virtual void OnMvxViewHolderBound(RecyclerViewWidget.ViewHolder holder, int position, object dataContext)

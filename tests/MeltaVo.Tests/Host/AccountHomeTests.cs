@@ -133,6 +133,11 @@ namespace MeltaVo.Tests.Host
             var guestMenu = (MainViewModel)main.ViewModel;
             Assert.True(guestMenu.IsFlyoutMenuVisible);
             var guestItems = guestMenu.FlyoutMenuItems.OfType<NavigationItem>().Select(i => i.Title).ToList();
+            Assert.Equal(guestItems, FlyoutItems(main).Select(i => i.Text));
+            app.Back();
+            Assert.Empty(FlyoutItems(main));
+            app.Click(tabs[0]);
+            Assert.Equal(guestItems, FlyoutItems(main).Select(i => i.Text));
             app.Back();
             Assert.False(guestMenu.IsFlyoutMenuVisible);
 
@@ -150,8 +155,9 @@ namespace MeltaVo.Tests.Host
             app.WaitForFragment<InboxTabBarFragment>();
 
             app.Click(tabs[0]);
-            Assert.True(menu.IsFlyoutMenuVisible);
-            app.Await(lockItem.ClickCommand.ExecuteAsync());
+            Assert.Equal(items.Select(i => i.Title), FlyoutItems(main).Select(i => i.Text));
+            Assert.Equal("security_lock", FlyoutItems(main).Single(i => i.Text == lockItem.Title).LeftImageResource);
+            app.OpenFlyoutItem("security_lock");
             app.WaitFor<UnlockActivity>();
             app.TypePincode("1234");
             app.WaitFor<MainActivity>();

@@ -10,7 +10,9 @@ using Android.App;
 using Android.Views;
 using AndroidX.Fragment.App;
 using Microsoft.AspNetCore.Builder;
+using MileFen.Droid.Source.Common.Enums;
 using MileFen.Droid.Source.Molecules.InputFields;
+using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.PincodeFields;
 using MobileApi;
 using MvvmCross;
@@ -145,11 +147,11 @@ namespace MeltaVo.Tests.Support
                 => fragments.SelectMany(f => new[] { f }.Concat(All(f.ChildFragmentManager.Fragments)));
         }
 
-        /// <summary>Clicks the view as the user's tap does and runs what follows.</summary>
+        /// <summary>Taps the view as a finger does (a disabled view takes no tap) and runs what follows.</summary>
         public void Click(View view)
         {
             Assert.NotNull(view);
-            view.PerformClick();
+            if (view.Enabled) view.PerformClick();
             Settle();
         }
 
@@ -161,19 +163,22 @@ namespace MeltaVo.Tests.Support
         }
 
         /// <summary>
-        /// Runs the main screen's flyout item, found by its icon or its title key, as a tap on it does (the flyout
-        /// draws its items without a click of their own).
+        /// Taps the main screen's flyout item, found by its icon or its title key: the menu tab opens the flyout
+        /// (unless it shows), then the item's row in it.
         /// </summary>
         public void OpenFlyoutItem(string iconOrTitleKey)
         {
-            var main = (MeltaVo.Core.Code.Main.MainViewModel)WaitFor<MainActivity>().ViewModel;
+            var main = WaitFor<MainActivity>();
             var title = Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(iconOrTitleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
-            MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem Item() => main.FlyoutMenuItems?.OfType<MileFen.Core.Models.Molecules.FlyoutMenus.NavigationItem>()
-                .FirstOrDefault(i => i.LeftImageResource == iconOrTitleKey || string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
+            if (!((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).IsFlyoutMenuVisible) Click((View)main.FindViewById<MileFen.Droid.Source.Molecules.TabBars.TabBar>(MeltaVo.Droid.Resource.Id.tab_bar).ToggleButtons[0]);
+            NavigationalListItem Item() => FlyoutItems(main).FirstOrDefault(i => i.LeftImageResource == iconOrTitleKey || string.Equals(i.Text, title, StringComparison.OrdinalIgnoreCase));
             RunUntil(() => Item() != null, "flyout item " + iconOrTitleKey);
-            Await(Item().ClickCommand.ExecuteAsync());
-            Settle();
+            Click(Item());
         }
+
+        /// <summary>The item rows the flyout menu shows.</summary>
+        public static IEnumerable<NavigationalListItem> FlyoutItems(Activity main)
+            => ViewsOf<View>(main).Where(v => v.Tag is DepthTag { Name: "FlyoutMenu" }).SelectMany(Descendants).OfType<NavigationalListItem>();
 
         /// <summary>Types into an input field as the user does (any of the design system's fields).</summary>
         public void Type(BaseInputField field, string text)

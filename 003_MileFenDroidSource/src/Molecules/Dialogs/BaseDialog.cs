@@ -26,8 +26,8 @@ namespace MileFen.Droid.Source.Molecules.Dialogs
 {
     /// <summary>
     /// A dialog card (close button, title, body, optional list item and checkbox, buttons) shown
-    /// over a full-screen overlay added to the current activity. A button click runs its action;
-    /// the positive and negative actions get the checkbox state.
+    /// over a full-screen overlay added to the current activity. A button click runs its action
+    /// and closes the dialog; the positive and negative actions get the checkbox state.
     /// </summary>
     public abstract class BaseDialog : Container, IDialog
     {
@@ -177,8 +177,9 @@ namespace MileFen.Droid.Source.Molecules.Dialogs
 
         public Task FadeAway() => Hide();
 
-        private static async void RunAction(Task task)
+        private async void RunAction(Task task)
         {
+            await Hide();
             if (task == null) return;
             try
             {

@@ -8,6 +8,9 @@ using MileFen.Core.Colors;
 using MileFen.Core.Definitions.Molecules.Containers;
 using MileFen.Core.Definitions.Molecules.FlyoutMenus;
 using MileFen.Core.Enums;
+using MileFen.Core.Models.Molecules.FlyoutMenus;
+using MileFen.Core.Resources.Styles.FlyoutMenus;
+using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Common.Enums;
 using MileFen.Droid.Source.Extentions;
 using MileFen.Droid.Source.Molecules.Containers;
@@ -17,7 +20,8 @@ namespace MileFen.Droid.Source.Molecules.FlyoutMenus
 {
     /// <summary>
     /// The main menu that slides over the screen: a content container (filled by the screen)
-    /// and one list item per entry of Items, shown in the current activity while IsVisible.
+    /// and one row per entry of Items (a category's title as a header, an item as a list item
+    /// whose tap runs its ClickCommand), shown in the current activity while IsVisible.
     /// </summary>
     public class FlyoutMenu : Java.Lang.Object, IFlyoutMenu
     {
@@ -80,9 +84,22 @@ namespace MileFen.Droid.Source.Molecules.FlyoutMenus
                         view.RemoveViewFromParent();
                         _itemsContainer.AddView(view);
                     }
-                    else
+                    else if (item is NavigationItem navigationItem)
                     {
-                        _itemsContainer.AddView(new NavigationalListItem(_context) { Text = item?.ToString() });
+                        _itemsContainer.AddView(new NavigationalListItem(_context)
+                        {
+                            Text = navigationItem.Title,
+                            LeftImageResource = navigationItem.LeftImageResource,
+                            RightImageResource = navigationItem.RightImageResource,
+                            TextColor = FlyoutMenuStyles.NavigationItemStyle.NavigationItemTextColor,
+                            LeftImageTintColor = FlyoutMenuStyles.NavigationItemStyle.NavigationItemLeftIconColor,
+                            RightImageTintColor = FlyoutMenuStyles.NavigationItemStyle.NavigationItemRightIconColor,
+                            ClickCommand = navigationItem.ClickCommand
+                        });
+                    }
+                    else if (item is NavigationCategory category)
+                    {
+                        _itemsContainer.AddView(new TitleXSTextField(_context) { Text = category.Title, TextTintColor = FlyoutMenuStyles.NavigationCategoryStyle.NavigationCategoryTextColor });
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Android.Runtime;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
@@ -10,13 +9,11 @@ namespace MileFen.Droid.Source.Molecules.ListViews
 {
     /// <summary>
     /// Adapter of the list views: shows the items of ItemsSource, each in a ListViewViewHolder
-    /// inflated from the template selector's layout. A tap on a row goes to OnItemViewClick,
-    /// which runs ItemClick with the row's item (a long press: OnItemViewLongClick, ItemLongClick).
+    /// inflated from the template selector's layout. A tap on a row goes to the holder's
+    /// OnItemViewClick and then to the adapter's, which runs ItemClick with the row's item.
     /// </summary>
     public class ListViewAdapter : MvxRecyclerAdapter
     {
-        private readonly HashSet<RecyclerView.ViewHolder> _hookedHolders = new();
-
         public ListViewAdapter() : this(CreateCurrentBindingContext())
         {
         }
@@ -44,38 +41,6 @@ namespace MileFen.Droid.Source.Molecules.ListViews
             var layoutId = ItemTemplateSelector?.GetItemLayoutId(viewType) ?? 0;
             var view = itemBindingContext.BindingInflate(layoutId, parent, false);
             return new ListViewViewHolder(view, itemBindingContext);
-        }
-
-        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
-        {
-            base.OnBindViewHolder(holder, position);
-            if (holder?.ItemView != null && _hookedHolders.Add(holder))
-            {
-                holder.ItemView.Click += (sender, e) => OnItemViewClick(holder, e);
-                holder.ItemView.LongClick += (sender, e) => OnItemViewLongClick(holder, e);
-            }
-        }
-
-        protected virtual void OnItemViewClick(object sender, EventArgs e)
-        {
-            var item = (sender as IMvxRecyclerViewHolder)?.DataContext;
-            if (ItemClick != null && ItemClick.CanExecute(item))
-            {
-                ItemClick.Execute(item);
-            }
-        }
-
-        protected virtual void OnItemViewLongClick(object sender, EventArgs e)
-        {
-            var item = (sender as IMvxRecyclerViewHolder)?.DataContext;
-            if (e is View.LongClickEventArgs longClick)
-            {
-                longClick.Handled = ItemLongClick != null;
-            }
-            if (ItemLongClick != null && ItemLongClick.CanExecute(item))
-            {
-                ItemLongClick.Execute(item);
-            }
         }
     }
 }

@@ -16,7 +16,8 @@ namespace MileFen.Droid.Source.Molecules.TabBars
 {
     /// <summary>
     /// A row of toggle buttons of which one is checked: CurrentIndex. Checking another button
-    /// unchecks the others and runs ToggleButtonClickedCommand with its index.
+    /// unchecks the others; every tap on a button (the checked one too) runs
+    /// ToggleButtonClickedCommand with its index.
     /// </summary>
     public class TabBar : Container, ITabBar
     {
@@ -54,7 +55,7 @@ namespace MileFen.Droid.Source.Molecules.TabBars
             foreach (var button in _toggleButtons)
             {
                 button.CheckedStateChanged -= OnToggleButtonCheckedStateChanged;
-                if (button is View view) RemoveView(view);
+                if (button is View view) { view.Click -= OnToggleButtonClicked; RemoveView(view); }
             }
             _toggleButtons.Clear();
             if (toggleButtons == null) return;
@@ -65,6 +66,7 @@ namespace MileFen.Droid.Source.Molecules.TabBars
                 {
                     view.LayoutParameters = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.WrapContent, 1);
                     AddView(view);
+                    view.Click += OnToggleButtonClicked;
                 }
                 button.CheckedStateChanged += OnToggleButtonCheckedStateChanged;
             }
@@ -95,7 +97,11 @@ namespace MileFen.Droid.Source.Molecules.TabBars
             if (index < 0) return;
             CurrentIndex = index;
             NotifyPropertyChanged(nameof(CurrentIndex));
-            ToggleButtonClickedCommand?.ExecuteAsync(index);
+        }
+
+        private void OnToggleButtonClicked(object sender, EventArgs e)
+        {
+            if (sender is IToggleButton { IsDisabled: false } button) ToggleButtonClickedCommand?.ExecuteAsync(_toggleButtons.IndexOf(button));
         }
     }
 }
