@@ -1,6 +1,7 @@
 // Stands in for MvvmCross's Android presenter (MvvmCross.Platforms.Android.Presenters(.Attributes)): shows a view
 // model's activity (an intent carrying the request, so the activity gets its view model), fragments in the host
-// activity's container (showing the host first when another activity is on top), view-pager pages and dialog
+// activity's container (showing the host first, with the fragment request's presentation values, when another
+// activity is on top), view-pager pages and dialog
 // fragments, chosen by the presentation attribute on the view (or by the view's kind); closes them again; a page hint
 // brings the pager page of its view model to the front.
 using System;
@@ -270,12 +271,15 @@ namespace MvvmCross.Platforms.Android.Presenters
             activity.StartActivity(intent, bundle);
         }
 
+        /// <summary>The fragment request waiting for its host activity (the host is shown with its presentation values).</summary>
+        protected MvxViewModelRequest PendingRequest { get; set; }
+
         /// <summary>Starts the activity that hosts a fragment presentation (its view model loaded on its own).</summary>
         protected virtual void ShowHostActivity(MvxFragmentPresentationAttribute attribute)
         {
             var viewType = GetViewType(attribute.ActivityHostViewModelType);
             var hostAttribute = new MvxActivityPresentationAttribute { ViewType = viewType, ViewModelType = attribute.ActivityHostViewModelType };
-            var request = new MvxViewModelRequest(attribute.ActivityHostViewModelType);
+            var request = new MvxViewModelRequest(attribute.ActivityHostViewModelType) { PresentationValues = PendingRequest?.PresentationValues };
             _ = ShowActivity(viewType, hostAttribute, request);
         }
 
@@ -297,7 +301,7 @@ namespace MvvmCross.Platforms.Android.Presenters
         // ----- fragments -----
 
         /// <summary>True when the fragment can be shown now; otherwise the host activity is started and the show waits for it.</summary>
-        private bool EnsureHost(MvxFragmentPresentationAttribute attribute, Func<Task<bool>> show)
+        private bool EnsureHost(MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request, Func<Task<bool>> show)
         {
             attribute.ActivityHostViewModelType ??= CurrentActivityViewModelType;
             if (attribute.ActivityHostViewModelType == null || attribute.ActivityHostViewModelType == CurrentActivityViewModelType)
@@ -311,6 +315,7 @@ namespace MvvmCross.Platforms.Android.Presenters
                     AndroidHost.ActivityResumed += OnActivityResumed;
                 }
             }
+            PendingRequest = request;
             ShowHostActivity(attribute);
             return false;
         }
@@ -343,7 +348,7 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         protected virtual Task<bool> ShowFragment(Type view, MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request)
         {
-            if (!EnsureHost(attribute, () => ShowFragment(view, attribute, request)))
+            if (!EnsureHost(attribute, request, () => ShowFragment(view, attribute, request)))
                 return Task.FromResult(true);
             FragmentManager fragmentManager;
             if (attribute.FragmentHostViewType != null)
@@ -457,7 +462,7 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         protected virtual Task<bool> ShowViewPagerFragment(Type view, MvxViewPagerFragmentPresentationAttribute attribute, MvxViewModelRequest request)
         {
-            if (!EnsureHost(attribute, () => ShowViewPagerFragment(view, attribute, request)))
+            if (!EnsureHost(attribute, request, () => ShowViewPagerFragment(view, attribute, request)))
                 return Task.FromResult(true);
             var viewPager = FindViewPagerInFragmentPresentation(attribute)
                             ?? throw new MvxException("ViewPager {0} not found for {1}", attribute.ViewPagerResourceId, view?.Name);
@@ -506,7 +511,7 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         protected virtual Task<bool> ShowDialogFragment(Type view, MvxDialogFragmentPresentationAttribute attribute, MvxViewModelRequest request)
         {
-            if (!EnsureHost(attribute, () => ShowDialogFragment(view, attribute, request)))
+            if (!EnsureHost(attribute, request, () => ShowDialogFragment(view, attribute, request)))
                 return Task.FromResult(true);
             var fragmentName = attribute.Tag ?? view.FragmentJavaName();
             var dialog = (DialogFragment)CreateFragment(attribute, fragmentName);

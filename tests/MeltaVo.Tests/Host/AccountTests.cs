@@ -180,7 +180,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // Re-enter the password when the session expired: the backend no longer knows the token, so opening the
-        // inbox asks for the password; entering it gets a new token, and the inbox then opens without asking.
+        // inbox asks for the password; entering it gets a new token and opens the inbox asked for.
         [Fact]
         public void ReEnterPasswordWhenTheSessionExpired()
         {
@@ -192,11 +192,9 @@ namespace MeltaVo.Tests.Host
             var check = app.WaitFor<PasswordVerificationActivity>();
             app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
-            main = app.WaitFor<MainActivity>();
-            Assert.Equal("jan.jansen", Assert.Single(app.Store.Sessions.Values));
-            app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).ToList()[2]);
             app.WaitForFragment<InboxTabBarFragment>();
             Assert.IsType<MainActivity>(app.Current);
+            Assert.Equal("jan.jansen", Assert.Single(app.Store.Sessions.Values));
         }
 
         // Turn biometrics on where the sensor says yes (here it says no unless a test says so, and the PIN setup

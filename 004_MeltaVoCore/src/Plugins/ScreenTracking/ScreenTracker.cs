@@ -10,7 +10,8 @@ namespace MeltaVo.Core.Plugins.ScreenTracking
     /// <summary>
     /// Keeps the analytics component names of what is on screen: the screen, the tab or wizard page
     /// shown in it (the sub view model) and a modal on top of it. A view model whose type name
-    /// contains "Modal" counts as a modal; tabs and legacy sub view models count as sub view models.
+    /// contains "Modal" counts as a modal; tabs, legacy sub view models and the screens shown inside
+    /// the main screen (named ...SubViewModel, e.g. Home) count as sub view models.
     /// The platform decides what the top view model is (TryGetCurrentViewModel); without one, the
     /// view model that appeared last is used.
     /// </summary>
@@ -114,7 +115,7 @@ namespace MeltaVo.Core.Plugins.ScreenTracking
         public bool IsSubViewModel(Type viewModel)
         {
             return viewModel != null
-                && (typeof(BaseTabViewModel).IsAssignableFrom(viewModel) || typeof(BaseSubViewModel).IsAssignableFrom(viewModel));
+                && (typeof(BaseTabViewModel).IsAssignableFrom(viewModel) || typeof(BaseSubViewModel).IsAssignableFrom(viewModel) || viewModel.Name.EndsWith("SubViewModel"));
         }
 
         public void ClearCurrentAnalyticsComponentName()
