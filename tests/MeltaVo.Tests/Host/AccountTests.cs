@@ -193,7 +193,8 @@ namespace MeltaVo.Tests.Host
             app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             app.WaitForFragment<InboxTabBarFragment>();
-            Assert.IsType<MainActivity>(app.Current);
+            app.Settle();
+            Assert.IsType<InboxTabBarFragment>(Assert.IsType<MainActivity>(app.Current).SupportFragmentManager.Fragments.Last());
             Assert.Equal("jan.jansen", Assert.Single(app.Store.Sessions.Values));
         }
 

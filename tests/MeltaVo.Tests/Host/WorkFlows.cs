@@ -7,6 +7,8 @@ using MileFen.Droid.Source.Molecules.Dialogs;
 using MeltaVo.Tests.Support;
 using MvvmCross.DroidX.RecyclerView;
 
+using Xunit;
+
 namespace MeltaVo.Tests.Host
 {
     /// <summary>The user's ways through the work screens, shared by the Work* host tests.</summary>
@@ -20,7 +22,7 @@ namespace MeltaVo.Tests.Host
         public static View Row<T>(RecyclerView list, Func<T, bool> which) where T : class
             => Rows<T>(list).First(r => which(r.Item)).View;
 
-        /// <summary>Taps the positive button of the dialog on top.</summary>
+        /// <summary>Taps the positive button of the dialog on top, which then goes away.</summary>
         public static void ConfirmDialog(HostApp app)
         {
             BaseDialog dialog = null;
@@ -29,6 +31,8 @@ namespace MeltaVo.Tests.Host
             var shown = DateTime.UtcNow.AddMilliseconds(500);
             app.RunUntil(() => DateTime.UtcNow >= shown, "the dialog to appear");
             app.Click((View)dialog.ButtonPositive);
+            Assert.False(dialog.IsShown);
+            Assert.Null(dialog.Parent);
         }
 
         public static bool IsWithin(View view, View ancestor)

@@ -78,6 +78,7 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
         private Type _queuedViewModelType;
         private object _queuedNavigationParameter = null;
         private IMvxBundle _queuedPresentationBundle = null;
+        private Type _lastShownViewModelType;
         private ICustomViewPresenter _customViewPresenter;
 
         #endregion
@@ -202,6 +203,8 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
                 _queuedPresentationBundle = null;
             }
 
+            // A tab shows inside its tab bar's screen, which stays the screen shown.
+            if (!typeof(BaseTabViewModel).IsAssignableFrom(viewModelType)) _lastShownViewModelType = viewModelType;
             await base.Navigate(request, viewModelToOpen, presentationBundle, cancellationToken);
             return true;
         }
@@ -557,6 +560,9 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
             }
 
             IsTokenExpired = true;
+            // The screen whose request found the expiry was shown before it, so it is queued here;
+            // closing the password screen then returns to it instead of the password screen's parent.
+            _queuedViewModelType ??= _lastShownViewModelType;
             await base.Navigate<PasswordVerificationViewModel, PasswordVerificationType>(PasswordVerificationType.TokenExpired);
         }
 
