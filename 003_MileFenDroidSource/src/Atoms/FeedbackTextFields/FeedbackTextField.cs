@@ -65,6 +65,10 @@ namespace MileFen.Droid.Source.Atoms.FeedbackTextFields
 
         public bool EnableTransitionAnimations { get; set; }
 
+        /// <summary>Shows the error (or success) text while the input field's content is in that state.</summary>
+        internal void Follow(Molecules.InputFields.BaseInputField field) => field.ContentStateChanged += (_, state) =>
+            State = state == InputFieldContentState.Error ? FeedbackTextFieldState.Error : state == InputFieldContentState.Success ? FeedbackTextFieldState.Success : FeedbackTextFieldState.Idle;
+
         private void UpdateState()
         {
             string text;

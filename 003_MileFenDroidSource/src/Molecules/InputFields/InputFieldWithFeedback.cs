@@ -26,6 +26,7 @@ namespace MileFen.Droid.Source.Molecules.InputFields
         {
             base.ConstructComponent();
             _feedbackTextField = new FeedbackTextField(Context);
+            _feedbackTextField.Follow(this);
             AddView(_feedbackTextField);
         }
     }

@@ -106,9 +106,9 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
             set => SetProperty(ref _isButtonDisabled, value);
         }
 
-        public IMvxCommand KeyboardDoneButtonEmailClicked => new MvxCommand(() => VerifyEmail());
+        public IMvxAsyncCommand KeyboardDoneButtonEmailClicked => new MvxAsyncCommand(() => Task.FromResult(VerifyEmail()));
 
-        public IMvxCommand KeyboardDoneButtonPhoneNumberClicked => new MvxCommand(() => VerifyPhoneNumber());
+        public IMvxAsyncCommand KeyboardDoneButtonPhoneNumberClicked => new MvxAsyncCommand(() => Task.FromResult(VerifyPhoneNumber()));
 
         public IMvxAsyncCommand ButtonClickedCommand => new MvxAsyncCommand(ExecuteButtonClickedCommandAsync);
 
