@@ -86,7 +86,7 @@ namespace MobileApi
 
         private static JsonObject Result(string result) => new JsonObject { ["result"] = result };
 
-        /// <summary>One page (start, size) of a list, newest first, with the total.</summary>
+        /// <summary>One page (from, size) of a list, newest first, with the total.</summary>
         private static JsonObject Page(Call c, string list, string dateKey)
         {
             var all = c.UserList(list).OrderByDescending(x => Date(x[dateKey])).ToList();
@@ -94,7 +94,7 @@ namespace MobileApi
             return new JsonObject
             {
                 ["total"] = all.Count,
-                ["items"] = Arr(all.Skip(c.I("start")).Take(size <= 0 ? 20 : size))
+                ["items"] = Arr(all.Skip(c.I("from")).Take(size <= 0 ? 20 : size))
             };
         }
 

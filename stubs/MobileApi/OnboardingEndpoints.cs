@@ -269,7 +269,12 @@ namespace MobileApi
                 ["data"] = Pdf.Base64($"Loonbelastingverklaring - loonheffingskorting: {(Bool(Admin(c, "lbv")["taxReduction"]) ? "ja" : "nee")}")
             });
 
-            app.Get("onboarding/admin/vud/chapters", c => new JsonObject { ["chapters"] = Copy(List(c.Store.Root, "vudChapters")) });
+            // The app submits no VUD step: the flow's one call, reading the chapters it shows, records the step.
+            app.Get("onboarding/admin/vud/chapters", c =>
+            {
+                if (c.User["onboarding"] is JsonObject) Complete(c, "VUD");
+                return new JsonObject { ["chapters"] = Copy(List(c.Store.Root, "vudChapters")) };
+            });
             app.Post("onboarding/admin/vud/preview", c => new JsonObject { ["data"] = Pdf.Base64("Voorlichting uitzendovereenkomst - " + Str(c.User["profile"]?["name"])) });
 
             app.Get("onboarding/admin/sign", c => new JsonObject { ["url"] = $"https://example.org/sign/{Str(c.User["accountIdentifier"])}?method={Str(Ob(c)["signMethod"]) ?? "IDIN"}" });

@@ -39,7 +39,7 @@ namespace MobileApi
             app.Post("inbox/messages/search", c =>
             {
                 var all = Inbox(c, c.S("messageType")).ToList();
-                var from = c.S("fromMessageIdentifier") ?? c.S("fromMessageId");
+                var from = c.S("fromMessageIdentifier");
                 var start = string.IsNullOrEmpty(from) ? 0 : all.FindIndex(m => Str(m["messageId"]) == from) + 1;
                 var max = c.I("maxResult", 20);
                 return new JsonObject

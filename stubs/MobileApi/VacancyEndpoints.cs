@@ -66,7 +66,7 @@ namespace MobileApi
             {
                 var found = Search(c);
                 var size = c.I("size", 20);
-                return new JsonObject { ["total"] = found.Count, ["items"] = Views(c, found.Skip(c.I("start")).Take(size <= 0 ? 20 : size)) };
+                return new JsonObject { ["total"] = found.Count, ["items"] = Views(c, found.Skip(c.I("from")).Take(size <= 0 ? 20 : size)) };
             }, open: true);
 
             app.Post("vacancy/facets/get", c => new JsonObject { ["facets"] = Copy(List(c.Store.Root, "vacancyFacets")) }, open: true);

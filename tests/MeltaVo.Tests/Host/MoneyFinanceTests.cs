@@ -24,19 +24,29 @@ namespace MeltaVo.Tests.Host
         // statements (list, open, share), issue 14. The flyout's payments item opens the finance tabs on
         // payments; the payroll block's button opens the payroll URL the backend hands out; the header's help
         // button opens the quick support questions; the tab bar moves to the other tabs; each tab lists the
-        // user's items; a row's download button opens its PDF in the preview, its share button shares it.
+        // user's items, a page at a time (scrolled to the end, payments and payslips show the next page's); a
+        // row's download button opens its PDF in the preview, its share button shares it.
         [Fact]
         public void PaymentsPayslipsAndAnnualStatementsFromTheFlyout()
         {
             using var app = HostApp.Start();
+            var jan = app.Store.FindUser("jan.jansen");
+            for (var i = 0; i < 20; i++)
+            {
+                var day = System.DateTime.Today.AddDays(-23 - 7 * i);
+                jan["payments"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse($$"""{ "paymentDate": "{{day:yyyy-MM-dd}}T00:00:00", "amount": {{100 + i}}, "description": "Loon", "bankNumber": "NL91ABNA0417164300", "beneficiant": "J. Jansen" }"""));
+                jan["payslips"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse($$"""{ "fiscalYear": {{System.Globalization.ISOWeek.GetYear(day)}}, "period": {{System.Globalization.ISOWeek.GetWeekOfYear(day)}}, "periodType": "W", "creationDate": "{{day:yyyy-MM-dd}}", "creationWeek": 1, "documentId": {{8300 + i}}, "payslipStatus": "NEW" }"""));
+            }
             app.LogIn("jan.jansen", "Welkom123!");
             var logged = DeviceLog.Entries.Count;
             app.OpenFlyoutItem("navigation_finance_payments_message");
 
             var tabs = app.WaitForFragment<FinanceTabFragment>();
             var payments = app.WaitForFragment<PaymentFragment>();
-            var paymentRows = app.RowsOf(payments.View, R.Id.payments_listview, 3);
-            Assert.Equal(new[] { "512,40", "498,10", "24,80" }, paymentRows.Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText));
+            var paymentRows = app.RowsOf(payments.View, R.Id.payments_listview, 20);
+            Assert.Equal(new[] { "512,40", "498,10", "24,80" }, paymentRows.Take(3).Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText));
+            paymentRows = app.ScrollToEnd(payments.View, R.Id.payments_listview, 23);
+            Assert.Equal(23, paymentRows.Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText).Distinct().Count());
 
             app.Click(tabs.View.FindViewById(R.Id.FinanceTab_ExternalPayrollButton));
             Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Browser: open https://example.org/payroll?"));
@@ -47,8 +57,9 @@ namespace MeltaVo.Tests.Host
             var tabBar = tabs.View.FindViewById<TabBar>(R.Id.FinanceTab_TopTabBar);
             app.Click((View)tabBar.ToggleButtons[1]);
             var payslips = app.WaitForFragment<PayslipFragment>();
-            var payslipRows = app.RowsOf(payslips.View, R.Id.payslips_listview, 2);
+            var payslipRows = app.RowsOf(payslips.View, R.Id.payslips_listview, 20);
             Assert.All(payslipRows, r => Assert.StartsWith("week ", r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text, System.StringComparison.OrdinalIgnoreCase));
+            Assert.Equal(22, app.ScrollToEnd(payslips.View, R.Id.payslips_listview, 22).Select(r => r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text).Distinct().Count());
             app.Click(payslipRows[1].FindViewById<ImageButton>(R.Id.payslip_button_download));
             app.ClosePdfPreview();
             app.Click(payslipRows[0].FindViewById<ImageButton>(R.Id.payslip_button_more));
@@ -97,6 +108,14 @@ namespace MeltaVo.Tests.Host
             var list = root.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(listId);
             app.RunUntil(() => list.ViewHolders.Count == count, $"{count} rows");
             return list.ViewHolders.Select(h => h.ItemView).ToList();
+        }
+
+        /// <summary>Scrolls the list to its last row, as the user does, and returns its rows once it shows the expected number.</summary>
+        public static System.Collections.Generic.List<Android.Views.View> ScrollToEnd(this HostApp app, Android.Views.View root, int listId, int count)
+        {
+            var list = root.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(listId);
+            list.ScrollToPosition(list.ViewHolders.Count - 1);
+            return app.RowsOf(root, listId, count);
         }
 
         /// <summary>The PDF preview on top shows a PDF; its close button closes it.</summary>

@@ -29,7 +29,7 @@ namespace MeltaVo.Tests.Host
     public class OnboardingAdminTests
     {
         // Personal information: the profile refuses a social security number that fails the check and takes a valid
-        // one; contact and address come filled in; the bank number is typed; an income position is chosen; the
+        // one; contact and address come filled in (the keyboard's Done on a malformed e-mail shows its error); the bank number is typed; an income position is chosen; the
         // confirmation shows what was entered and its continue submits the step; the backend holds it all.
         [Fact]
         public void PersonalInformationIsCheckedAndSubmitted()
@@ -58,6 +58,12 @@ namespace MeltaVo.Tests.Host
                 var contact = app.WaitForFragment<PersonalInformationContactFragment>().View;
                 var email = contact.FindViewById<InputFieldWithFeedback>(Resource.Id.PersonalInformationContactEmail);
                 app.RunUntil(() => email.Text == "jan.jansen@example.nl", "the contact details");
+                app.Type(email, "jan.jansen@");
+                email.EditText.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+                app.Settle();
+                Assert.Equal(InputFieldContentState.Error, email.ContentState);
+                Assert.Equal(OnboardingFlow.Text(app, "onboarding_personalinformation_contact_invalid_email_label", TextType.Label), ((Android.Widget.TextView)email.FeedbackTextField).Text);
+                app.Type(email, "jan.jansen@example.nl");
                 app.Click(contact.FindViewById<View>(Resource.Id.personal_information_contact_next_button));
 
                 var address = app.WaitForFragment<PersonalInformationAddressFragment>().View;
@@ -88,7 +94,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // The VUD: the introduction, the chapters of the terms (continue only once they are accepted), the confirmation
-        // with the document's preview (the backend's PDF, shared from its header), then continue closes the flow.
+        // with the document's preview (the backend's PDF, shared from its header), then continue closes the flow and
+        // the overview offers the signing step.
         [Fact]
         public void VudChaptersPreviewAndConfirmation()
         {
@@ -129,6 +136,7 @@ namespace MeltaVo.Tests.Host
 
                 app.Click(app.WaitForFragment<VUDConfirmationFragment>().View.FindViewById<View>(Resource.Id.vud_confirmation_button));
             });
+            OnboardingFlow.StepButton(app, overview, "onboarding_online_administration_timeline_sign_title");
             OnboardingFlow.LeaveOverview(app);
         }
 

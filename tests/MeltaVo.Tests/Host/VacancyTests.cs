@@ -40,18 +40,29 @@ namespace MeltaVo.Tests.Host
     public class VacancyTests
     {
         // Search results, refine the search and pick a location, as a guest: the flyout's vacancies item shows the
-        // open vacancies newest first; the header's filter button opens the refined search, where a keyword and a
+        // open vacancies newest first, a page at a time (scrolled to the end, the next page's); the header's filter button opens the refined search, where a keyword and a
         // city picked on the location page (an unknown city is marked first) narrow the search, and its result
         // button brings the narrowed list back.
         [Fact]
         public void SearchResultsRefineAndPickLocation()
         {
             using var app = HostApp.Start();
+            var vacancies = app.Store.Root["vacancies"].AsArray();
+            for (var i = 0; i < 20; i++)
+            {
+                var older = vacancies[1].DeepClone();
+                older["id"] = $"V-2{i:00}";
+                older["title"] = $"Magazijnmedewerker {i}";
+                older["date"] = DateTime.Today.AddDays(-10 - i).ToString("yyyy-MM-dd");
+                vacancies.Add(older);
+            }
             app.CloseLanguageChoice();
             app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var results = app.WaitForFragment<VacanciesResultFragment>();
-            app.RunUntil(() => Titles(results.View).Count() == 4, "the results");
-            Assert.Equal(new[] { "Orderpicker", "Bediening restaurant", "Heftruckchauffeur", "Productiemedewerker" }, Titles(results.View));
+            app.RunUntil(() => Titles(results.View).Count() == 20, "the results");
+            Assert.Equal(new[] { "Orderpicker", "Bediening restaurant", "Heftruckchauffeur", "Productiemedewerker" }, Titles(results.View).Take(4));
+            app.ScrollToEnd(results.View, R.Id.listView, 24);
+            Assert.Equal(24, Titles(results.View).Distinct().Count());
 
             app.Click(HostApp.ViewsOf<Header>(app.Current).First().NavigationSecondRightImageButton);
             var refine = app.WaitFor<VacanciesRefinedSearchActivity>();

@@ -36,7 +36,7 @@ namespace MeltaVo.Tests.Host
         // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
         // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
         // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
-        // disabled while nothing is checked).
+        // disabled while nothing is checked); pulled to refresh, the list no longer shows the declined shift.
         [Fact]
         public void ViewScheduleAcceptDeclineAndConfirm()
         {
@@ -69,11 +69,15 @@ namespace MeltaVo.Tests.Host
             app.Click((View)confirm);
             WorkFlows.ConfirmDialog(app);
             app.RunUntil(() => Bool(Shift(shifts, 1002)["confirmed"]), "the confirmation");
+            fragment.View.FindViewById<ListViewRefreshLayout>(R.Id.scheduleOverviewRefreshLayout).PerformRefresh();
+            app.Settle();
+            app.RunUntil(() => WorkFlows.Rows<Shift>(list).Any(r => r.Item.Id == 1002), "the refreshed shifts");
+            Assert.DoesNotContain(WorkFlows.Rows<Shift>(list), r => r.Item.Id == 1004);
         }
 
         // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
         // shifts are listed; one on a day already planned is refused (the detail stays open, nothing changes),
-        // the other accepted after the dialog becomes a planned shift.
+        // the other accepted after the dialog becomes a planned shift and is no longer offered.
         [Fact]
         public void ExtraShiftsListDetailAndAccept()
         {
@@ -99,6 +103,8 @@ namespace MeltaVo.Tests.Host
             Accept(app, list, 3001);
             app.RunUntil(() => (bool)extra[0]["accepted"], "the accepted extra shift");
             Assert.Contains(((JsonArray)jan["shifts"]).OfType<JsonObject>(), s => (string)s["company"] == "Evenementenhal Utrecht");
+            app.WaitForFragment<ScheduleExtraShiftsFragment>().View.FindViewById<ListViewRefreshLayout>(R.Id.scheduleExtraShiftsRefreshLayout).PerformRefresh();
+            app.RunUntil(() => WorkFlows.Rows<ExtraShift>(list).Select(r => r.Item.ShiftId).SequenceEqual(new[] { 3002 }), "the offers left");
         }
 
         // Job: shift detail and history (issue 13). A tap on a shift in the schedule opens its detail
