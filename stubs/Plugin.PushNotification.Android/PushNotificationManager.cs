@@ -1,5 +1,5 @@
 // Stands in for the Android part of Plugin.PushNotification (PushNotificationManager): there is no push service here.
-// Initialize records the settings; ProcessIntent hands the data of an intent that came from a tapped notification
+// Initialize, run once per start of the app's process, records the settings; ProcessIntent hands the data of an intent that came from a tapped notification
 // (it carries the message id extra that the push service sets) to CrossPushNotification as an opened notification.
 using System.Collections.Generic;
 using Android.App;
@@ -20,6 +20,7 @@ namespace Plugin.PushNotification
 
         public static void Initialize(Context context, bool resetToken, bool createNotificationChannel = true, bool autoRegistration = true)
         {
+            CrossPushNotification.Device.Reset();
             IsInitialized = true;
         }
 

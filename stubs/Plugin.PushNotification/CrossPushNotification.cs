@@ -1,5 +1,6 @@
 // Stands in for Plugin.PushNotification (CrossPushNotification, IPushNotification and its event arguments): there is
-// no push service here, so no token is handed out; a test raises opened through the Device object.
+// no push service here, so no token is handed out. The host delivers a received message through the Device object; an
+// opened notification that comes before any handler (a cold start by a tap) is kept for the first one that subscribes.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,11 @@ namespace Plugin.PushNotification
 
     public class PushNotificationDataEventArgs : EventArgs
     {
+        public PushNotificationDataEventArgs(IDictionary<string, object> data)
+        {
+            Data = data;
+        }
+
         public IDictionary<string, object> Data { get; }
     }
 
@@ -48,21 +54,53 @@ namespace Plugin.PushNotification
         event PushNotificationResponseEventHandler OnNotificationOpened;
     }
 
-    /// <summary>The device's push registration as a test drives it.</summary>
+    /// <summary>The device's push registration as the host drives it.</summary>
     public class DevicePushNotification : IPushNotification
     {
+        private PushNotificationResponseEventHandler _onNotificationOpened;
+        private PushNotificationResponseEventArgs _delayedNotificationResponse;
+
         public string Token { get; private set; }
 
         public event PushNotificationTokenEventHandler OnTokenRefresh;
 
         public event PushNotificationDataEventHandler OnNotificationReceived;
 
-        public event PushNotificationResponseEventHandler OnNotificationOpened;
+        /// <summary>A notification opened while no handler was attached goes to the first handler attached.</summary>
+        public event PushNotificationResponseEventHandler OnNotificationOpened
+        {
+            add
+            {
+                _onNotificationOpened += value;
+                var delayed = _delayedNotificationResponse;
+                if (delayed == null) return;
+                _delayedNotificationResponse = null;
+                _onNotificationOpened?.Invoke(this, delayed);
+            }
+            remove => _onNotificationOpened -= value;
+        }
 
-        /// <summary>Acts as the user tapping a notification; raises OnNotificationOpened.</summary>
+        /// <summary>Acts as the user tapping a notification; raises OnNotificationOpened, or keeps it until a handler is attached.</summary>
         public void OpenNotification(IDictionary<string, object> data)
         {
-            OnNotificationOpened?.Invoke(this, new PushNotificationResponseEventArgs(data ?? new Dictionary<string, object>()));
+            var response = new PushNotificationResponseEventArgs(data ?? new Dictionary<string, object>());
+            if (_onNotificationOpened == null) _delayedNotificationResponse = response;
+            else _onNotificationOpened(this, response);
+        }
+
+        /// <summary>A new process of the app (the host runs several in turn): no handler and no kept notification of an earlier one.</summary>
+        internal void Reset()
+        {
+            OnTokenRefresh = null;
+            OnNotificationReceived = null;
+            _onNotificationOpened = null;
+            _delayedNotificationResponse = null;
+        }
+
+        /// <summary>A message the push service delivers while the app runs: raises OnNotificationReceived on the caller's thread.</summary>
+        public void ReceiveNotification(IDictionary<string, object> data)
+        {
+            OnNotificationReceived?.Invoke(this, new PushNotificationDataEventArgs(data ?? new Dictionary<string, object>()));
         }
     }
 

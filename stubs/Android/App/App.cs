@@ -214,7 +214,7 @@ namespace Android.App
         {
             if (intent.ComponentType != null) return intent.ComponentType;
             var name = intent.Component?.ClassName;
-            if (name == null) return null;
+            if (name == null) return AndroidHost.Manifest.ActivityFor(intent);
             return ManifestInfo.AllTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && (t.FullName == name
                 || t.GetCustomAttributes(typeof(ActivityAttribute), false).Cast<ActivityAttribute>().Any(a => a.Name == name)));
         }

@@ -155,6 +155,7 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { _categories.Add(category); return this; }
         public bool HasCategory(string category) => _categories.Contains(category);
+        internal IEnumerable<string> Categories => _categories;
         public Intent SetClass(Context packageContext, Type cls) { Component = new ComponentName(packageContext, cls); return this; }
 
         public Intent PutExtra(string name, string value) { E.PutString(name, value); return this; }

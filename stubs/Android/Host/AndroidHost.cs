@@ -94,6 +94,12 @@ namespace Android
         }
 
         /// <summary>
+        /// Delivers an intent from outside the app as the system does (a tapped notification, a shortcut, a link): to the
+        /// activity it names, else to the one whose manifest intent filter takes it, in a new task.
+        /// </summary>
+        public static void StartActivity(Intent intent) => ActivityThread.Start(new Intent(intent).AddFlags(ActivityFlags.NewTask), null);
+
+        /// <summary>
         /// Runs the work queued on the main looper. Without <paramref name="maxWait"/>: until nothing is due now.
         /// With it: also waits for work still coming (delayed posts, await continuations, background results)
         /// and returns once the queue stayed empty for <see cref="QuietPeriod"/> or maxWait passed. Returns the number of items run.
@@ -256,6 +262,9 @@ namespace Android
         public string ApplicationTheme { get; private set; }
         public Dictionary<string, string> MetaData { get; } = new Dictionary<string, string>();
         public List<string> LauncherActivityNames { get; } = new List<string>();
+        /// <summary>The activities' intent filters: (activity name, the filter element).</summary>
+        readonly List<(string Activity, XElement Filter)> _filters = new List<(string, XElement)>();
+        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 
         /// <summary>The manifest's application class, else the one carrying [Application].</summary>
         public Type ApplicationType =>
@@ -299,6 +308,27 @@ namespace Android
             }
         }
 
+        /// <summary>
+        /// The activity whose intent filter takes an intent without a component, as Android matches them: its action, each
+        /// of its categories (DEFAULT with them) and, with data, its scheme, host and path prefix where the filter names them.
+        /// </summary>
+        internal Type ActivityFor(Intent intent)
+        {
+            string Attr(XElement e, string name) => (string)e.Attribute(AndroidNs + name);
+            List<string> All(XElement f, string element, string name) => f.Elements(element).Select(e => Attr(e, name)).Where(v => v != null).ToList();
+            bool Takes(XElement f)
+            {
+                var categories = All(f, "category", "name");
+                if (!All(f, "action", "name").Contains(intent.Action) || !intent.Categories.Append(Intent.CategoryDefault).All(categories.Contains)) return false;
+                List<string> schemes = All(f, "data", "scheme"), hosts = All(f, "data", "host"), prefixes = All(f, "data", "pathPrefix");
+                var data = intent.Data;
+                if (data == null) return schemes.Count == 0;
+                return schemes.Contains(data.Scheme) && (hosts.Count == 0 || hosts.Contains(data.Host))
+                    && (prefixes.Count == 0 || prefixes.Any(p => (data.Path ?? "").StartsWith(p, StringComparison.Ordinal)));
+            }
+            return _filters.Where(f => Takes(f.Filter)).Select(f => FindByName(f.Activity, typeof(Activity))).FirstOrDefault(t => t != null);
+        }
+
         Type FindByName(string name, Type baseType)
         {
             if (string.IsNullOrEmpty(name)) return null;
@@ -339,6 +369,7 @@ namespace Android
                 {
                     if (act.Descendants("category").Any(c => (string)c.Attribute(android + "name") == Intent.CategoryLauncher))
                         info.LauncherActivityNames.Add((string)act.Attribute(android + "name"));
+                    foreach (var filter in act.Elements("intent-filter")) info._filters.Add(((string)act.Attribute(android + "name"), filter));
                 }
             }
             return info;

@@ -1,5 +1,5 @@
 // Stands in for Microsoft.Maui.ApplicationModel.AppActions (Microsoft.Maui.Essentials): home-screen shortcuts.
-// SetAsync keeps and logs the list; no shortcut is picked here, so OnAppAction is never raised.
+// SetAsync keeps and logs the list; the Android part raises OnAppAction for the intent a tapped shortcut sends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,11 @@ namespace Microsoft.Maui.ApplicationModel
 
     public class AppActionEventArgs : EventArgs
     {
+        public AppActionEventArgs(AppAction appAction)
+        {
+            AppAction = appAction;
+        }
+
         public AppAction AppAction { get; }
     }
 
@@ -40,5 +45,7 @@ namespace Microsoft.Maui.ApplicationModel
             DeviceLog.Write("AppActions", "set " + string.Join(", ", _actions.Select(a => a.Id)));
             return Task.CompletedTask;
         }
+
+        internal static void InvokeOnAppAction(object sender, AppAction appAction) => OnAppAction?.Invoke(sender, new AppActionEventArgs(appAction));
     }
 }

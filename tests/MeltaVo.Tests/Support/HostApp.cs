@@ -50,15 +50,18 @@ namespace MeltaVo.Tests.Support
             return app;
         }
 
-        /// <summary>Ends the app and starts it again from the launcher, over the same stored data and backend; <paramref name="whileStopped"/> runs in between.</summary>
-        public void Restart(Action whileStopped = null)
+        /// <summary>
+        /// Ends the app and starts it again over the same stored data and backend, from the launcher or by the host's
+        /// <paramref name="intent"/> (a tapped notification, a shortcut, a link); <paramref name="whileStopped"/> runs in between.
+        /// </summary>
+        public void Restart(Action whileStopped = null, Android.Content.Intent intent = null)
         {
             Stop();
             whileStopped?.Invoke();
-            Launch();
+            Launch(intent);
         }
 
-        private void Launch()
+        private void Launch(Android.Content.Intent intent = null)
         {
             var manifest = Path.Combine(Environment.GetEnvironmentVariable("MELTAVO_DATA_DIR"), "AndroidManifest.xml");
             Directory.CreateDirectory(Path.GetDirectoryName(manifest));
@@ -68,7 +71,8 @@ namespace MeltaVo.Tests.Support
             AndroidHost.Reset();
             ForgetStaticServices();
             AndroidHost.StartApplication();
-            AndroidHost.StartLauncherActivity();
+            if (intent == null) AndroidHost.StartLauncherActivity();
+            else AndroidHost.StartActivity(intent);
         }
 
         private static void Stop()
