@@ -38,7 +38,7 @@ namespace MeltaVo.Tests.Host
         // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
         // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
         // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
-        // disabled while nothing is checked); pulled to refresh, the list no longer shows the declined shift.
+        // disabled while nothing is checked); pulled to refresh, the declined shift shows as rejected and no longer offers accept or decline.
         [Fact]
         public void ViewScheduleAcceptDeclineAndConfirm()
         {
@@ -81,7 +81,9 @@ namespace MeltaVo.Tests.Host
             fragment.View.FindViewById<ListViewRefreshLayout>(R.Id.scheduleOverviewRefreshLayout).PerformRefresh();
             app.Settle();
             app.RunUntil(() => WorkFlows.Rows<Shift>(list).Any(r => r.Item.Id == 1002), "the refreshed shifts");
-            Assert.DoesNotContain(WorkFlows.Rows<Shift>(list), r => r.Item.Id == 1004);
+            var declined = WorkFlows.Rows<Shift>(list).Single(r => r.Item.Id == 1004);
+            Assert.Equal(ShiftTitleStatus.Rejected, declined.Item.ShiftTitleStatus);
+            Assert.False(declined.View.FindViewById<View>(R.Id.itemShiftViewSecondaryDefaultButton).IsShown);
         }
 
         // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
