@@ -298,7 +298,8 @@ namespace MobileApi
                 hours["declarationNumber"] = number;
                 hours["status"] = final ? "FINAL" : "DRAFT";
                 hours["creator"] = "ONLINE";
-                hours["processStatusCode"] = final ? "F" : "D";
+                // "F" is a week whose processing failed; a sent week is not one
+                hours["processStatusCode"] = final ? "V" : "D";
                 placement["hoursOverview"] = hours;
                 placement["timesheetSubmitted"] = final;
                 mappings.Add(new JsonObject { ["placementNumber"] = Str(pu["placementNumber"]), ["declarationNumber"] = number.ToString() });

@@ -289,6 +289,18 @@ namespace Android.OS
     {
         protected abstract TResult RunInBackground(params TParams[] @params);
         protected virtual void OnPostExecute(TResult result) { }
+
+        /// <summary>Runs RunInBackground on a pool thread, then OnPostExecute (or the failure) on the main looper.</summary>
+        public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
+        {
+            var main = new Handler(Looper.MainLooper);
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                try { var result = RunInBackground(@params); main.Post(() => OnPostExecute(result)); }
+                catch (Exception e) { main.Post(() => System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e)); }
+            });
+            return this;
+        }
     }
 
     public static class Build

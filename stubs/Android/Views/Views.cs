@@ -138,8 +138,8 @@ namespace Android.Views
         public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
     }
 
-    /// <summary>The window's root: holds the content frame (android.R.id.content).</summary>
-    internal sealed class DecorView : ViewGroup
+    /// <summary>The window's root, a frame layout as on Android: holds the content frame (android.R.id.content).</summary>
+    internal sealed class DecorView : Android.Widget.FrameLayout
     {
         internal DecorView(Context context) : base(context)
         {
@@ -148,7 +148,6 @@ namespace Android.Views
             AddView(content, new LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent));
         }
         internal ViewGroup Content => (ViewGroup)GetChildAt(0);
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutChildrenPlain();
         internal void Attach() { DispatchAttached(); ScheduleTraversal(); }
         internal void Detach() => DispatchDetached();
         public override void RequestLayout() { base.RequestLayout(); if (IsAttachedToWindow) ScheduleTraversal(); }

@@ -438,6 +438,7 @@ namespace MeltaVo.Core.ViewModels.TimeSheet
             }            
 
             {
+                SelectedWeek = _submissionInformation.Week;
                 TimesheetMetaData = _submissionInformation.TimesheetMetadata;
                 IsFromTimesheetsOverview = _submissionInformation.IsFromTimesheetsOverview;
                 UpdateSubmissionPossibility();
@@ -488,6 +489,8 @@ namespace MeltaVo.Core.ViewModels.TimeSheet
                     _submissionInformation = JsonConverter.DeserializeObject<TimesheetSubmissionInfo>(graveSubmitInfo);
 
                     {
+                        if (_submissionInformation.Week != null)
+                            SelectedWeek = _submissionInformation.Week;
                         TimesheetMetaData = _submissionInformation.TimesheetMetadata;
                         IsFromTimesheetsOverview = _submissionInformation.IsFromTimesheetsOverview;
                         UpdateSubmissionPossibility();

@@ -8,6 +8,7 @@ using MeltaVo.Core.Model.Timesheet;
 using MeltaVo.Droid.Source.Views.Timesheet.Popup.Input;
 using MeltaVo.Droid.Source.Views.Timesheet.Popup.Translation;
 using MeltaVo.Droid.Source.Widgets;
+using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget;
 using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.UIDefinitions;
 
 namespace MeltaVo.Droid.Source.Views.Timesheet.Popup.EditorViews.Editors
@@ -53,6 +54,10 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup.EditorViews.Editors
             ApplyTranslations(_hourWidget);
             _hourWidget.SetEditStyle(HourEditStyle.Billabe);
             parent.AddView(_hourWidget);
+            // Days the placement does not offer for this template cannot be filled in.
+            var validDays = input.Placement?.GetValidDays(input.BillableTemplate, input.SelectedDepartment, input.SelectedProject);
+            if (validDays != null)
+                DisableDays(_hourWidget, Enum.GetValues<HourEditDay>().Where(day => !validDays.Contains((ValidDay)(int)day)).ToArray());
             if (restorableHourWidgetState != null)
                 _hourWidget.RestoreParcelableState(restorableHourWidgetState);
             else
