@@ -1,9 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Views;
 using Android.Widget;
-using MeltaVo.Core.SubViewModels.TimeSheet;
-using MeltaVo.Core.ViewModels.TimeSheet;
+using MeltaVo.Core.Services;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Fragments.Timesheet;
 using MeltaVo.Droid.Source.Fragments.Timesheet.Adapter;
@@ -36,12 +36,103 @@ namespace MeltaVo.Tests.Host
             var screen = app.WaitFor<TimeSheetSubmitView>();
             var card = WaitForCard(app, screen);
             Assert.Contains(HostApp.ViewsOf<TextView>(screen), t => t.Text == screen.ViewModel.WeekTitle && t.Text.Length > 0);
+            Assert.False(screen.FindViewById<View>(R.Id.timesheet_submit_submit).Enabled);
+
+            // 8 hours on Monday
+            app.Click(Row(card, "Gewerkte uren (100%)", R.Id.layout_clickable_template));
+            var editor = WaitForEditor(app, screen);
+            app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
+            editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_hour_wheel).SetCurrentItem(8);
+            Done(app, screen);
+            Assert.Contains(Texts(card), t => t.Text == "8");
+
+            // a second line: kilometres; Saturday is not offered for them, so tapping it only shows why
+            app.Click(Row(card, "Kilometers (100%)", R.Id.layout_clickable_template));
+            editor = WaitForEditor(app, screen);
+            app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonSaturdayDisabled));
+            Assert.Equal(ViewStates.Visible, editor.FindViewById<View>(R.Id.working_hours_disabled_info_wrapper).Visibility);
+            app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
+            editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_kilometer_ten_wheel).SetCurrentItem(2);
+            editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_kilometer_one_wheel).SetCurrentItem(5);
+            Done(app, screen);
+            Assert.Contains(Texts(card), t => t.Text == "25\nkm");
+
+            app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_save_draft));
+            app.RunUntil(() => !screen.ViewModel.HasUnsavedChanges, "the draft saved");
+            var stored = StoredHours(app);
+            Assert.Equal("DRAFT", (string)stored["status"]);
+
+            // back on the overview, the week is a draft; opened again it shows both lines
+            app.Back();
+            overview = app.WaitForFragment<TimeSheetOverviewFragment>();
+            var week = WeekCard(app, overview, screen.ViewModel.WeekTitle);
+            Assert.Equal(ViewStates.Visible, week.StatusViewGroup.Visibility);
+            app.Click(week.TopSection);
+            screen = app.WaitFor<TimeSheetSubmitView>();
+            card = WaitForCard(app, screen);
+            Assert.Contains(Texts(card), t => t.Text == "8");
+            Assert.Contains(Texts(card), t => t.Text == "25\nkm");
+
+            app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
+            var confirm = screen.ViewModel.ConfirmSubmitPositiveOptionText;
+            app.RunUntil(() => HostApp.ViewsOf<TextView>(screen).Any(t => t.Text == confirm && t.IsShown), "the confirmation");
+            app.Click(HostApp.ViewsOf<TextView>(screen).First(t => t.Text == confirm && t.IsShown));
+            overview = app.WaitForFragment<TimeSheetOverviewFragment>();
+            stored = StoredHours(app);
+            Assert.Equal("FINAL", (string)stored["status"]);
+            var lines = stored.ToJsonString();
+            Assert.Contains("\"UREN\"", lines);
+            Assert.Contains("\"KM\"", lines);
+            app.RunUntil(() => WeekCard(app, overview, screen.ViewModel.WeekTitle).StatusViewGroup.Visibility == ViewStates.Gone, "the week shown as submitted");
+        }
+
+        private static IEnumerable<TextView> Texts(View view) => HostApp.Descendants(view).OfType<TextView>();
+
+        private static JsonObject StoredHours(HostApp app)
+            => (JsonObject)((JsonArray)app.Store.FindUser("jan.jansen")["timesheetWeeks"]).OfType<JsonObject>().Single()["placements"][0]["hoursOverview"];
+
+        /// <summary>The clickable part of the card's row that shows the text.</summary>
+        private static View Row(View card, string text, int clickableId)
+        {
+            View row = Texts(card).First(t => t.Text == text);
+            while (row.FindViewById<View>(clickableId) == null) row = (View)row.Parent;
+            return row.FindViewById<View>(clickableId);
+        }
+
+        private static WorkingHoursEditWidgetView WaitForEditor(HostApp app, TimeSheetSubmitView screen)
+        {
+            app.RunUntil(() => HostApp.ViewsOf<WorkingHoursEditWidgetView>(screen).Any(w => w.IsShown), "the line editor");
+            return HostApp.ViewsOf<WorkingHoursEditWidgetView>(screen).Single();
+        }
+
+        /// <summary>The editor's done button, then the editor slides away.</summary>
+        private static void Done(HostApp app, TimeSheetSubmitView screen)
+        {
+            var done = screen.ViewModel.TimesheetTranslationService.Get(TimesheetTextKey.DoneEditing);
+            app.Click((View)HostApp.ViewsOf<TextView>(screen).Single(t => t.Text == done).Parent);
+            app.RunUntil(() => !HostApp.ViewsOf<WorkingHoursEditWidgetView>(screen).Any(), "the editor closed");
         }
 
         private static PlacementTimesheetCardWidgetView WaitForCard(HostApp app, TimeSheetSubmitView screen)
         {
             app.RunUntil(() => HostApp.ViewsOf<PlacementTimesheetCardWidgetView>(screen).Any(), "the placement's card");
             return HostApp.ViewsOf<PlacementTimesheetCardWidgetView>(screen).Single();
+        }
+
+        /// <summary>The overview's card of the week: the user scrolls down and loads older weeks until it shows.</summary>
+        private static TimesheetViewHolder WeekCard(HostApp app, TimeSheetOverviewFragment overview, string weekTitle)
+        {
+            var list = overview.View.FindViewById<DynamicRecyclerView>(R.Id.fragment_timesheet_recycler).RecyclerView;
+            TimesheetViewHolder Card() => list.ViewHolders.OfType<TimesheetViewHolder>().FirstOrDefault(c => c.WeekTextView.Text == weekTitle);
+            app.RunUntil(() => list.ViewHolders.OfType<TimesheetViewHolder>().Any(), "the week cards");
+            for (var tries = 0; Card() == null && tries < 5; tries++)
+            {
+                list.ScrollToPosition(list.GetAdapter().ItemCount - 1);
+                app.Settle();
+                if (Card() == null)
+                    app.Click(list.ViewHolders.OfType<TimesheetLoadMoreViewHolder>().Single().ItemView.FindViewById<View>(R.Id.item_listitem_loadmore_button));
+            }
+            return Card();
         }
     }
 }

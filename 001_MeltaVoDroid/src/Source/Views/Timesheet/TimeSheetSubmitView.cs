@@ -23,8 +23,6 @@ using MeltaVo.Droid.Source.Views.Timesheet.State;
 using MeltaVo.Droid.Source.Views.Timesheet.TimesheetList;
 using MeltaVo.Droid.Source.Views.Timesheet.Translation;
 using MeltaVo.Droid.Source.Widgets;
-using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Events;
-using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Events.SpecializedArguments;
 using MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.MultiLingual;
 using MeltaVo.Droid.Source.Widgets.WorkingHoursEditWidget.InputState;
 using SoftInput = Android.Views.SoftInput;
