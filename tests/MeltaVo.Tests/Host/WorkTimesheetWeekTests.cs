@@ -19,9 +19,10 @@ namespace MeltaVo.Tests.Host
     public class WorkTimesheetWeekTests
     {
         // Job: fill in, save and submit a timesheet week (issue 23), from the overview's start card. Hours on a
-        // day and kilometres as a second line (kilometres on a Saturday, a day the placement does not offer,
-        // cannot be written), a draft (timesheet/save), the week opened again shows both lines, then the
-        // submission after its confirmation (timesheet/send); the overview shows the week as submitted.
+        // day, kilometres as a second line (a tap on Saturday, a day the placement does not offer them, only
+        // shows why) and a memo; leaving with unsaved changes asks first; a draft (timesheet/save), the week
+        // opened again shows the lines, then the submission after its confirmation (timesheet/send); the
+        // backend holds the lines and the overview shows the week as submitted.
         [Fact]
         public void FillSaveAndSubmitWeek()
         {
@@ -49,7 +50,9 @@ namespace MeltaVo.Tests.Host
             // a second line: kilometres; Saturday is not offered for them, so tapping it only shows why
             app.Click(Row(card, "Kilometers (100%)", R.Id.layout_clickable_template));
             editor = WaitForEditor(app, screen);
-            app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonSaturdayDisabled));
+            var saturday = editor.FindViewById<View>(R.Id.hourEditValueButtonSaturdayDisabled);
+            Assert.True(saturday.IsShown);
+            app.Click(saturday);
             Assert.Equal(ViewStates.Visible, editor.FindViewById<View>(R.Id.working_hours_disabled_info_wrapper).Visibility);
             app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
             editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_kilometer_ten_wheel).SetCurrentItem(2);
@@ -57,13 +60,21 @@ namespace MeltaVo.Tests.Host
             Done(app, screen);
             Assert.Contains(Texts(card), t => t.Text == "25\nkm");
 
+            app.Click(Row(card, "timesheet_hoursline_memo_text", R.Id.layout_clickable_template));
+            Assert.True(screen.FindViewById<View>(R.Id.timesheet_submit_memo_editor).IsShown);
+            screen.FindViewById<EditText>(R.Id.timesheet_submit_memo_text).Text = "Pauze om 12:00";
+            app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_memo_done));
+            Assert.Contains(Texts(card), t => t.Text == "Pauze om 12:00");
+            TapHeaderBack(app, screen);
+            TapShown(app, screen, screen.ViewModel.ConfirmExitCancelText);
+            Assert.Same(screen, app.Current);
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_save_draft));
             app.RunUntil(() => !screen.ViewModel.HasUnsavedChanges, "the draft saved");
             var stored = StoredHours(app);
             Assert.Equal("DRAFT", (string)stored["status"]);
 
             // back on the overview, the week is a draft; opened again it shows both lines
-            app.Back();
+            TapHeaderBack(app, screen);
             overview = app.WaitForFragment<TimeSheetOverviewFragment>();
             var week = WeekCard(app, overview, screen.ViewModel.WeekTitle);
             Assert.Equal(ViewStates.Visible, week.StatusViewGroup.Visibility);
@@ -74,17 +85,26 @@ namespace MeltaVo.Tests.Host
             Assert.Contains(Texts(card), t => t.Text == "25\nkm");
 
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
-            var confirm = screen.ViewModel.ConfirmSubmitPositiveOptionText;
-            app.RunUntil(() => HostApp.ViewsOf<TextView>(screen).Any(t => t.Text == confirm && t.IsShown), "the confirmation");
-            app.Click(HostApp.ViewsOf<TextView>(screen).First(t => t.Text == confirm && t.IsShown));
+            TapShown(app, screen, screen.ViewModel.ConfirmSubmitPositiveOptionText);
             overview = app.WaitForFragment<TimeSheetOverviewFragment>();
             stored = StoredHours(app);
             Assert.Equal("FINAL", (string)stored["status"]);
             var lines = stored.ToJsonString();
             Assert.Contains("\"UREN\"", lines);
             Assert.Contains("\"KM\"", lines);
+            Assert.Contains("Pauze om 12:00", lines);
             app.RunUntil(() => WeekCard(app, overview, screen.ViewModel.WeekTitle).StatusViewGroup.Visibility == ViewStates.Gone, "the week shown as submitted");
         }
+
+        /// <summary>Taps the button of the message box that slides in over the screen.</summary>
+        private static void TapShown(HostApp app, TimeSheetSubmitView screen, string text)
+        {
+            app.RunUntil(() => HostApp.ViewsOf<TextView>(screen).Any(t => t.Text == text && t.IsShown), text);
+            app.Click(HostApp.ViewsOf<TextView>(screen).First(t => t.Text == text && t.IsShown));
+        }
+
+        private static void TapHeaderBack(HostApp app, TimeSheetSubmitView screen)
+            => app.Click((View)HostApp.Descendants(screen.FindViewById<View>(R.Id.header_widget_view)).OfType<ImageView>().First().Parent);
 
         private static IEnumerable<TextView> Texts(View view) => HostApp.Descendants(view).OfType<TextView>();
 
