@@ -298,8 +298,8 @@ namespace MobileApi
                 hours["declarationNumber"] = number;
                 hours["status"] = final ? "FINAL" : "DRAFT";
                 hours["creator"] = "ONLINE";
-                // "F" is a week whose processing failed; a sent week is not one
-                hours["processStatusCode"] = final ? "V" : "D";
+                // a week just saved or sent has not been processed yet, so it has no process status ("F": processing failed)
+                hours.Remove("processStatusCode");
                 placement["hoursOverview"] = hours;
                 placement["timesheetSubmitted"] = final;
                 mappings.Add(new JsonObject { ["placementNumber"] = Str(pu["placementNumber"]), ["declarationNumber"] = number.ToString() });
