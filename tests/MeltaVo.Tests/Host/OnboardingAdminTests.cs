@@ -44,7 +44,7 @@ namespace MeltaVo.Tests.Host
 
                 var tabBar = app.WaitFor<PersonalInformationTabBarActivity>();
                 var introduction = app.WaitForFragment<PersonalInformationIntroductionFragment>().View;
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_introduction_title", TextType.Title), Texts(introduction));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_introduction_title", TextType.Title), WorkFlows.AllTexts(introduction));
                 app.Click(introduction.FindViewById<View>(Resource.Id.personal_information_introduction_next_button));
 
                 var profile = app.WaitForFragment<PersonalInformationProfileFragment>().View;
@@ -52,9 +52,9 @@ namespace MeltaVo.Tests.Host
                 app.RunUntil(() => firstName.Text == "Jan", "the profile");
                 Assert.Equal(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_firstname_label", TextType.Label), firstName.HintText);
                 Assert.Equal(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_header_title", TextType.Title), tabBar.FindViewById<Header>(Resource.Id.header).NavigationBarTitle);
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_lastname_label", TextType.Label), Texts(profile));
-                Assert.Contains("Jansen", Texts(profile));
-                Assert.Contains("Nederlandse", Texts(profile));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_profile_lastname_label", TextType.Label), WorkFlows.AllTexts(profile));
+                Assert.Contains("Jansen", WorkFlows.AllTexts(profile));
+                Assert.Contains("Nederlandse", WorkFlows.AllTexts(profile));
                 var bsn = profile.FindViewById<InputFieldWithFeedback>(Resource.Id.AdministrationInfoBSN);
                 app.Type(bsn, "123456789");
                 app.Click(profile.FindViewById<View>(Resource.Id.personal_information_profile_next_button));
@@ -90,9 +90,9 @@ namespace MeltaVo.Tests.Host
                 var confirmation = app.WaitForFragment<PersonalInformationConfirmationFragment>().View;
                 app.RunUntil(() => confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_ssn).Text == "111222333", "the confirmation");
                 Assert.Equal("NL91ABNA0417164300", confirmation.FindViewById<Android.Widget.TextView>(Resource.Id.personal_information_confirmation_bank).Text);
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_contact_label", TextType.Label), Texts(confirmation));
-                Assert.Contains("jan.jansen@example.nl", Texts(confirmation));
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_button_yes_action", TextType.Action), Texts(confirmation));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_contact_label", TextType.Label), WorkFlows.AllTexts(confirmation));
+                Assert.Contains("jan.jansen@example.nl", WorkFlows.AllTexts(confirmation));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_personalinformation_confirmation_button_yes_action", TextType.Action), WorkFlows.AllTexts(confirmation));
                 app.Click(confirmation.FindViewById<View>(Resource.Id.continue_button));
             });
             OnboardingFlow.LeaveOverview(app);
@@ -120,7 +120,7 @@ namespace MeltaVo.Tests.Host
 
                 app.WaitFor<VUDTabBarActivity>();
                 var introduction = app.WaitForFragment<VUDIntroductionFragment>().View;
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_vud_introduction_title", TextType.Title), Texts(introduction));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_vud_introduction_title", TextType.Title), WorkFlows.AllTexts(introduction));
                 app.Click(introduction.FindViewById<View>(Resource.Id.vud_introduction_next_button));
 
                 var explanation = app.WaitForFragment<VUDExplanationFragment>().View;
@@ -168,10 +168,10 @@ namespace MeltaVo.Tests.Host
 
             app.WaitFor<SignTabBarActivity>();
             var introduction = app.WaitForFragment<SignIntroductionFragment>().View;
-            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_introduction_title", TextType.Title), Texts(introduction));
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_introduction_title", TextType.Title), WorkFlows.AllTexts(introduction));
             app.Click(introduction.FindViewById<View>(Resource.Id.sign_introduction_button));
             var explanation = app.WaitForFragment<SignIdinExplanationFragment>().View;
-            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_explanation_bullet_one", TextType.Label), Texts(explanation));
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_explanation_bullet_one", TextType.Label), WorkFlows.AllTexts(explanation));
             app.Click(explanation.FindViewById<View>(Resource.Id.sign_idin_explanation_button));
 
             app.WaitForFragment<SignBankSelectionFragment>();
@@ -183,8 +183,8 @@ namespace MeltaVo.Tests.Host
             app.Click(app.WaitForFragment<SignBankLoginPossibilityFragment>().View.FindViewById<View>(Resource.Id.sign_bank_login_yes_button));
             var finish = app.WaitForFragment<SignFinishFragment>().View;
             Assert.Equal("Tweede Bank", finish.FindViewById<Android.Widget.TextView>(Resource.Id.sign_finish_bank).Text);
-            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_title", TextType.Title), Texts(finish));
-            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_button_bank_action", TextType.Action), Texts(finish));
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_title", TextType.Title), WorkFlows.AllTexts(finish));
+            Assert.Contains(OnboardingFlow.Text(app, "onboarding_sign_finish_button_bank_action", TextType.Action), WorkFlows.AllTexts(finish));
             DeviceLog.Clear();
             app.Click(finish.FindViewById<View>(Resource.Id.sign_finish_button));
             app.RunUntil(() => DeviceLog.Entries.Any(e => e.StartsWith("Browser: open https://example.org/sign/ACC-1001?method=IDIN")), "the signing page");
@@ -193,6 +193,5 @@ namespace MeltaVo.Tests.Host
         }
 
         /// <summary>The texts a screen's view shows (its text fields, buttons' and list items' labels).</summary>
-        internal static string[] Texts(View view) => HostApp.Descendants(view).OfType<Android.Widget.TextView>().Select(t => t.Text).ToArray();
     }
 }

@@ -45,20 +45,20 @@ namespace MeltaVo.Tests.Host
                 var identityCard = OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_selectdocument_option_identitycard", TextType.Action);
                 TextView[] Rows() => HostApp.Descendants(types).OfType<TextView>().Where(t => t.Id == Resource.Id.document_type_selection_item_text).ToArray();
                 app.RunUntil(() => Rows().Length == 2, "the document types");
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_helptext_action", TextType.Action), OnboardingAdminTests.Texts(types));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_helptext_action", TextType.Action), WorkFlows.AllTexts(types));
                 app.Click(((View)Rows().Single(r => r.Text == identityCard).Parent).FindViewById<View>(Resource.Id.radio_button_selector));
                 app.Click(types.FindViewById<View>(Resource.Id.document_verification_document_type_next_button));
                 app.RunUntil(() => (string)onboarding["identityDocumentType"] == "IDENTITY_CARD", "the document type chosen");
 
                 app.Click(app.WaitForFragment<DocumentVerificationNearbyCheckFragment>().View.FindViewById<View>(Resource.Id.document_verification_nearby_check_yes_button));
                 var criteria = app.WaitForFragment<DocumentVerificationCriteriaFragment>().View;
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_documentverification_photocriteria_explanation_one_label", TextType.Label), OnboardingAdminTests.Texts(criteria));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_documentverification_photocriteria_explanation_one_label", TextType.Label), WorkFlows.AllTexts(criteria));
                 app.Click(criteria.FindViewById<View>(Resource.Id.document_verification_criteria_next_button));
                 app.Click(app.WaitForFragment<DocumentVerificationFrontsideExplanationFragment>().View.FindViewById<View>(Resource.Id.document_verification_frontside_explanation_next_button));
 
                 TakePhoto(app, app.WaitForFragment<DocumentVerificationFrontsideCameraFragment>().View, Resource.Id.document_verification_frontside_camera_take_photo_button);
                 var frontReview = app.WaitForFragment<DocumentVerificationFrontsideReviewFragment>().View;
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_front_review_photo_label", TextType.Label), OnboardingAdminTests.Texts(frontReview));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_front_review_photo_label", TextType.Label), WorkFlows.AllTexts(frontReview));
                 app.Click(frontReview.FindViewById<View>(Resource.Id.document_verification_frontside_review_retry_button));
                 app.Click(app.WaitForFragment<DocumentVerificationFrontsideExplanationFragment>().View.FindViewById<View>(Resource.Id.document_verification_frontside_explanation_next_button));
                 TakePhoto(app, app.WaitForFragment<DocumentVerificationFrontsideCameraFragment>().View, Resource.Id.document_verification_frontside_camera_take_photo_button);
@@ -110,7 +110,7 @@ namespace MeltaVo.Tests.Host
                 TakePhoto(app, app.WaitForFragment<SelfieVerificationCameraFragment>().View, Resource.Id.selfie_verification_camera_take_photo_button);
                 var review = app.WaitForFragment<SelfieVerificationReviewFragment>();
                 app.RunUntil(() => review.FilePathSelfie != null, "the selfie on the review");
-                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_selfie_review_photo", TextType.Label), OnboardingAdminTests.Texts(review.View));
+                Assert.Contains(OnboardingFlow.Text(app, "onboarding_online_identification_uploadidentity_selfie_review_photo", TextType.Label), WorkFlows.AllTexts(review.View));
                 app.Click(review.View.FindViewById<View>(Resource.Id.selfie_verification_review_approve_button));
             });
             var selfieStep = OnboardingFlow.Rows(overview, Resource.Id.title).Single(t => t.Text == OnboardingFlow.Text(app, "onboarding_online_identification_timeline_uploadselfie_title", TextType.Title));

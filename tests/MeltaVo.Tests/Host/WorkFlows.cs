@@ -39,6 +39,9 @@ namespace MeltaVo.Tests.Host
         public static List<string> Texts(View view)
             => HostApp.Descendants(view).OfType<MileFen.Droid.Source.Atoms.TextFields.BaseTextField>().Where(t => t.IsShown).Select(t => t.Text).ToList();
 
+        /// <summary>The texts of every text view inside the view, shown or not.</summary>
+        public static string[] AllTexts(View view) => HostApp.Descendants(view).OfType<Android.Widget.TextView>().Select(t => t.Text).ToArray();
+
         public static bool IsWithin(View view, View ancestor)
         {
             for (var v = view; v != null; v = v.Parent as View)

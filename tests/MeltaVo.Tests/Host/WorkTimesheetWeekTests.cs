@@ -45,7 +45,7 @@ namespace MeltaVo.Tests.Host
             app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
             editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_hour_wheel).SetCurrentItem(8);
             Done(app, screen);
-            Assert.Contains(Texts(card), t => t.Text == "8");
+            Assert.Contains("8", WorkFlows.AllTexts(card));
 
             // a second line: kilometres; Saturday is not offered for them, so tapping it only shows why
             app.Click(Row(card, "Kilometers (100%)", R.Id.layout_clickable_template));
@@ -58,13 +58,13 @@ namespace MeltaVo.Tests.Host
             editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_kilometer_ten_wheel).SetCurrentItem(2);
             editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_kilometer_one_wheel).SetCurrentItem(5);
             Done(app, screen);
-            Assert.Contains(Texts(card), t => t.Text == "25\nkm");
+            Assert.Contains("25\nkm", WorkFlows.AllTexts(card));
 
             app.Click(Row(card, "timesheet_hoursline_memo_text", R.Id.layout_clickable_template));
             Assert.True(screen.FindViewById<View>(R.Id.timesheet_submit_memo_editor).IsShown);
             screen.FindViewById<EditText>(R.Id.timesheet_submit_memo_text).Text = "Pauze om 12:00";
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_memo_done));
-            Assert.Contains(Texts(card), t => t.Text == "Pauze om 12:00");
+            Assert.Contains("Pauze om 12:00", WorkFlows.AllTexts(card));
             TapHeaderBack(app, screen);
             TapShown(app, screen, screen.ViewModel.ConfirmExitCancelText);
             Assert.Same(screen, app.Current);
@@ -81,8 +81,8 @@ namespace MeltaVo.Tests.Host
             app.Click(week.TopSection);
             screen = app.WaitFor<TimeSheetSubmitView>();
             card = WaitForCard(app, screen);
-            Assert.Contains(Texts(card), t => t.Text == "8");
-            Assert.Contains(Texts(card), t => t.Text == "25\nkm");
+            Assert.Contains("8", WorkFlows.AllTexts(card));
+            Assert.Contains("25\nkm", WorkFlows.AllTexts(card));
 
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
             TapShown(app, screen, screen.ViewModel.ConfirmSubmitPositiveOptionText);
@@ -106,15 +106,13 @@ namespace MeltaVo.Tests.Host
         private static void TapHeaderBack(HostApp app, TimeSheetSubmitView screen)
             => app.Click((View)HostApp.Descendants(screen.FindViewById<View>(R.Id.header_widget_view)).OfType<ImageView>().First().Parent);
 
-        private static IEnumerable<TextView> Texts(View view) => HostApp.Descendants(view).OfType<TextView>();
-
         private static JsonObject StoredHours(HostApp app)
             => (JsonObject)((JsonArray)app.Store.FindUser("jan.jansen")["timesheetWeeks"]).OfType<JsonObject>().Single()["placements"][0]["hoursOverview"];
 
         /// <summary>The clickable part of the card's row that shows the text.</summary>
         private static View Row(View card, string text, int clickableId)
         {
-            View row = Texts(card).First(t => t.Text == text);
+            View row = HostApp.Descendants(card).OfType<TextView>().First(t => t.Text == text);
             while (row.FindViewById<View>(clickableId) == null) row = (View)row.Parent;
             return row.FindViewById<View>(clickableId);
         }
