@@ -179,15 +179,32 @@ namespace MeltaVo.Droid.Source.Views.Timesheet
         }
 
         /// <summary>
-        /// The hours or kilometres of a filled line, in the form the hour edit widget reads.
+        /// The hours or kilometres of a filled line, in the form the hour edit widget reads (the
+        /// reverse of the result receivers' FillDayEntryFor).
         /// </summary>
         private static WeekInputState InputOf<T>(DayLine<T> line) where T : BaseDayEntry
         {
-            string Day(string key, BaseDayEntry entry) => entry is HoursDayEntry hours
-                ? $"{key}={hours.Hours}:{hours.Minutes}@0"
-                : $"{key}=0:0@{entry?.Value ?? 0}";
-            return new WeekInputState(string.Join("-", Day("mon", line.Monday), Day("tues", line.Tuesday), Day("wed", line.Wednesday),
-                Day("thur", line.Thursday), Day("fri", line.Friday), Day("satur", line.Saturday), Day("sun", line.Sunday)));
+            var input = new WeekInputState();
+            void Day(DayValue value, BaseDayEntry entry)
+            {
+                if (entry is HoursDayEntry hours)
+                {
+                    value.Hours = hours.Hours;
+                    value.Minutes = hours.Minutes;
+                }
+                else
+                {
+                    value.Kilometers = entry?.Value ?? 0;
+                }
+            }
+            Day(input.Monday, line.Monday);
+            Day(input.Tuesday, line.Tuesday);
+            Day(input.Wednesday, line.Wednesday);
+            Day(input.Thursday, line.Thursday);
+            Day(input.Friday, line.Friday);
+            Day(input.Saturday, line.Saturday);
+            Day(input.Sunday, line.Sunday);
+            return input;
         }
 
         /// <summary>
