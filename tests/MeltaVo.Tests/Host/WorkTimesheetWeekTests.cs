@@ -21,7 +21,7 @@ namespace MeltaVo.Tests.Host
         // Job: fill in, save and submit a timesheet week (issue 23), from the overview's start card. Hours on a
         // day, kilometres as a second line (a tap on Saturday, a day the placement does not offer them, only
         // shows why) and a memo; leaving with unsaved changes asks first; a draft (timesheet/save), the week
-        // opened again shows the lines, then the submission after its confirmation (timesheet/send); the
+        // opened again shows the lines (the hours line opens in the editor with its hours), then the submission after its confirmation (timesheet/send); the
         // backend holds the lines and the overview shows the week as submitted.
         [Fact]
         public void FillSaveAndSubmitWeek()
@@ -83,6 +83,12 @@ namespace MeltaVo.Tests.Host
             card = WaitForCard(app, screen);
             Assert.Contains("8", WorkFlows.AllTexts(card));
             Assert.Contains("25\nkm", WorkFlows.AllTexts(card));
+            // the filled hours line opens in the editor with its hours
+            app.Click(Row(card, "8", R.Id.layout_container_inner_line));
+            editor = WaitForEditor(app, screen);
+            app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
+            Assert.Equal(8, editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_hour_wheel).CurrentItemIndex);
+            Done(app, screen);
 
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
             TapShown(app, screen, screen.ViewModel.ConfirmSubmitPositiveOptionText);
