@@ -191,7 +191,5 @@ namespace MeltaVo.Tests.Host
             Assert.Equal("IDIN", (string)onboarding["signMethod"]);
             Assert.True((bool)onboarding["doneSteps"]["SIGN"]);
         }
-
-        /// <summary>The texts a screen's view shows (its text fields, buttons' and list items' labels).</summary>
     }
 }
