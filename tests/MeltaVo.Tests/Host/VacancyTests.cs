@@ -74,12 +74,11 @@ namespace MeltaVo.Tests.Host
             Assert.Equal("Branche", refine.FindViewById<TitleSTextField>(R.Id.jobDisciplineTitle).Text);
             Assert.Equal(new[] { "Logistiek", "Horeca", "Productie", "MBO", "HBO" }, rows.Select(r => r.Text));
             var keyword = refine.FindViewById<InputField>(R.Id.searchFunctionInputfield);
-            keyword.EditText.Text = "kantoor";
+            app.Type(keyword, "kantoor");
             app.Click(rows.First());
             app.Click(refine.FindViewById<View>(R.Id.resetFilterButton));
             app.RunUntil(() => keyword.Text == "" && !rows.First().IsChecked, "the reset filter");
-            keyword.EditText.Text = "restaurant";
-            app.Settle();
+            app.Type(keyword, "restaurant");
             app.Click(refine.FindViewById<ActionInputFieldWithFeedback>(R.Id.searchLocationControlWithFeedbackText).EditText);
             var location = app.WaitFor<VacanciesLocationSearchActivity>();
             var city = location.FindViewById<ActionInputFieldWithFeedback>(R.Id.locationInputTextField);
