@@ -40,7 +40,7 @@ namespace MeltaVo.Tests.Host
             Assert.False(screen.FindViewById<View>(R.Id.timesheet_submit_submit).Enabled);
 
             // 8 hours on Monday
-            app.Click(Row(card, "Gewerkte uren (100%)", R.Id.layout_clickable_template));
+            app.Click(Row(card, "Gewerkte uren (100%)"));
             var editor = WaitForEditor(app, screen);
             app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
             editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_hour_wheel).SetCurrentItem(8);
@@ -48,7 +48,7 @@ namespace MeltaVo.Tests.Host
             Assert.Contains("8", WorkFlows.AllTexts(card));
 
             // a second line: kilometres; Saturday is not offered for them, so tapping it only shows why
-            app.Click(Row(card, "Kilometers (100%)", R.Id.layout_clickable_template));
+            app.Click(Row(card, "Kilometers (100%)"));
             editor = WaitForEditor(app, screen);
             var saturday = editor.FindViewById<View>(R.Id.hourEditValueButtonSaturdayDisabled);
             Assert.True(saturday.IsShown);
@@ -60,7 +60,7 @@ namespace MeltaVo.Tests.Host
             Done(app, screen);
             Assert.Contains("25\nkm", WorkFlows.AllTexts(card));
 
-            app.Click(Row(card, "timesheet_hoursline_memo_text", R.Id.layout_clickable_template));
+            app.Click(Row(card, "timesheet_hoursline_memo_text"));
             Assert.True(screen.FindViewById<View>(R.Id.timesheet_submit_memo_editor).IsShown);
             screen.FindViewById<EditText>(R.Id.timesheet_submit_memo_text).Text = "Pauze om 12:00";
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_memo_done));
@@ -110,11 +110,11 @@ namespace MeltaVo.Tests.Host
             => (JsonObject)((JsonArray)app.Store.FindUser("jan.jansen")["timesheetWeeks"]).OfType<JsonObject>().Single()["placements"][0]["hoursOverview"];
 
         /// <summary>The clickable part of the card's row that shows the text.</summary>
-        private static View Row(View card, string text, int clickableId)
+        private static View Row(View card, string text)
         {
             View row = HostApp.Descendants(card).OfType<TextView>().First(t => t.Text == text);
-            while (row.FindViewById<View>(clickableId) == null) row = (View)row.Parent;
-            return row.FindViewById<View>(clickableId);
+            while (row.FindViewById<View>(R.Id.layout_clickable_template) == null) row = (View)row.Parent;
+            return row.FindViewById<View>(R.Id.layout_clickable_template);
         }
 
         private static WorkingHoursEditWidgetView WaitForEditor(HostApp app, TimeSheetSubmitView screen)
