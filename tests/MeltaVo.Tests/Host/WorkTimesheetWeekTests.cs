@@ -115,12 +115,12 @@ namespace MeltaVo.Tests.Host
         private static JsonObject StoredHours(HostApp app)
             => (JsonObject)((JsonArray)app.Store.FindUser("jan.jansen")["timesheetWeeks"]).OfType<JsonObject>().Single()["placements"][0]["hoursOverview"];
 
-        /// <summary>The clickable part of the card's row that shows the text.</summary>
-        private static View Row(View card, string text)
+        /// <summary>The clickable part of the card's row that shows the text: a template's row, or a filled line.</summary>
+        private static View Row(View card, string text, int clickableId = R.Id.layout_clickable_template)
         {
             View row = HostApp.Descendants(card).OfType<TextView>().First(t => t.Text == text);
-            while (row.FindViewById<View>(R.Id.layout_clickable_template) == null) row = (View)row.Parent;
-            return row.FindViewById<View>(R.Id.layout_clickable_template);
+            while (row.FindViewById<View>(clickableId) == null) row = (View)row.Parent;
+            return row.FindViewById<View>(clickableId);
         }
 
         private static WorkingHoursEditWidgetView WaitForEditor(HostApp app, TimeSheetSubmitView screen)
