@@ -151,7 +151,7 @@ namespace MobileApi
             {
                 var id = c.S("vacancyId");
                 if (Vacancy(c, id) == null) return new JsonObject { ["directApplyResult"] = "ERROR" };
-                if (string.IsNullOrWhiteSpace(c.S("email")) || string.IsNullOrWhiteSpace(c.S("motivation"))) return new JsonObject { ["directApplyResult"] = "MISSING_REQUIREDDATA" };
+                if (string.IsNullOrWhiteSpace(c.S("email"))) return new JsonObject { ["directApplyResult"] = "MISSING_REQUIREDDATA" };
                 if (!Regex.IsMatch(c.S("phoneNumber") ?? "", @"^\+?[0-9 \-]{10,15}$")) return new JsonObject { ["directApplyResult"] = "INVALID_PHONENUMBER" };
                 var applications = c.User == null ? List(c.Store.Root, "anonymousApplications") : c.UserList("applications");
                 if (c.User != null && applications.Any(a => Str(a["vacancyId"]) == id)) return new JsonObject { ["directApplyResult"] = "ALREADY_APPLIED" };

@@ -50,8 +50,9 @@ namespace MobileApi
             });
         }
 
+        /// <summary>The user's shifts starting in [from, to); a declined call-up with no original is no longer among them.</summary>
         private static IEnumerable<JsonObject> ShiftsIn(Call c, DateTime from, DateTime to) =>
-            c.UserList("shifts").OfType<JsonObject>().Where(s => Date(s["startDate"]) >= from && Date(s["startDate"]) < to);
+            c.UserList("shifts").OfType<JsonObject>().Where(s => !(Bool(s["rejected"]) && s["original"] == null) && Date(s["startDate"]) >= from && Date(s["startDate"]) < to);
 
         private static JsonObject ShiftBy(Call c, string key, string value) => Find(c.UserList("shifts"), key, value) ?? throw new ApiError("Unknown shift");
 

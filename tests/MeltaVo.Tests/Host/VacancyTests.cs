@@ -104,7 +104,8 @@ namespace MeltaVo.Tests.Host
         // jan.jansen: a result opens the detail with its title; share and the contact person's e-mail go to the
         // device; the star saves it, and the app's push sync puts it in the backend's saved list. Apply opens the
         // form with his e-mail; a malformed phone number keeps Apply disabled; the earlier motivation is picked on
-        // its page and sent, the thank-you page shows its title and body, and the backend holds the application with that motivation.
+        // its page, then cleared (the motivation is optional) and sent; the thank-you page shows its title and body, and the
+        // backend holds the application without a motivation.
         // A second direct application that day is refused with a toast and no form.
         [Fact]
         public void DetailSaveShareContactAndDirectApplyWithPreviousMotivation()
@@ -147,6 +148,8 @@ namespace MeltaVo.Tests.Host
             Assert.Same(form, app.WaitFor<VacanciesDirectApplyFormActivity>());
             var motivation = form.FindViewById<MultiLineInputField>(R.Id.motivation_input_field);
             app.RunUntil(() => motivation.Text == "Ik werk al bij deze bakkerij via het uitzendbureau.", "the reused motivation");
+            motivation.EditText.Text = "";
+            app.Settle();
             Assert.False(send.IsDisabled);
             app.Click(send);
             var thanks = app.WaitFor<VacanciesDirectApplyThankYouActivity>();
@@ -154,7 +157,7 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(OnboardingFlow.Text(app, "vacancies_directapplythankyou_thankyou_body1_body", MeltaVo.Core.Code.Common.Services.Text.TextType.Body), thanks.FindViewById<BodyMTextField>(R.Id.vacanciesThankYouBodyPartOne).Text);
             var application = user["applications"].AsArray().Last();
             Assert.Equal("V-101", (string)application["vacancyId"]);
-            Assert.Equal("Ik werk al bij deze bakkerij via het uitzendbureau.", (string)application["motivation"]);
+            Assert.True(string.IsNullOrEmpty((string)application["motivation"]));
 
             app.Click((View)thanks.FindViewById<SingleTextButtonBottomSheet>(R.Id.bottomSheetVacanciesThankYou).FirstTextButton);
             results = app.WaitForFragment<VacanciesResultFragment>();

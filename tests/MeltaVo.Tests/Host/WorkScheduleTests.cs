@@ -38,7 +38,7 @@ namespace MeltaVo.Tests.Host
         // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
         // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
         // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
-        // disabled while nothing is checked); pulled to refresh, the declined shift shows as rejected and no longer offers accept or decline.
+        // disabled while nothing is checked); the declined call-up leaves the list and, pulled to refresh, stays gone.
         [Fact]
         public void ViewScheduleAcceptDeclineAndConfirm()
         {
@@ -66,7 +66,8 @@ namespace MeltaVo.Tests.Host
             WorkFlows.ConfirmDialog(app);
             app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1004).FindViewById<View>(R.Id.itemShiftViewSecondaryDefaultButton));
             WorkFlows.ConfirmDialog(app);
-            app.RunUntil(() => (string)Shift(shifts, 1001)["shiftTitleStatus"] == "ACCEPTED" && Bool(Shift(shifts, 1004)["rejected"]), "accept and decline");
+            app.RunUntil(() => (string)Shift(shifts, 1001)["shiftTitleStatus"] == "ACCEPTED" && Bool(Shift(shifts, 1004)["rejected"])
+                && WorkFlows.Rows<Shift>(list).All(r => r.Item.Id != 1004), "accept and decline");
 
             var confirm = fragment.View.FindViewById<SingleTextButtonBottomSheet>(R.Id.scheduleOverviewBottomSheet).FirstTextButton;
             var toggle = WorkFlows.Row<Shift>(list, s => s.Id == 1002).FindViewById<View>(R.Id.itemShiftViewSelectedToggleButton);
@@ -81,9 +82,7 @@ namespace MeltaVo.Tests.Host
             fragment.View.FindViewById<ListViewRefreshLayout>(R.Id.scheduleOverviewRefreshLayout).PerformRefresh();
             app.Settle();
             app.RunUntil(() => WorkFlows.Rows<Shift>(list).Any(r => r.Item.Id == 1002), "the refreshed shifts");
-            var declined = WorkFlows.Rows<Shift>(list).Single(r => r.Item.Id == 1004);
-            Assert.Equal(ShiftTitleStatus.Rejected, declined.Item.ShiftTitleStatus);
-            Assert.False(declined.View.FindViewById<View>(R.Id.itemShiftViewSecondaryDefaultButton).IsShown);
+            Assert.DoesNotContain(WorkFlows.Rows<Shift>(list), r => r.Item.Id == 1004);
         }
 
         // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
