@@ -294,6 +294,10 @@ namespace MobileApi
                 if (old != null && Str(old["status"]) == "FINAL") return Invalid(result, Str(pu["placementNumber"]), "FINAL_DECLARATION_ALREADY_EXIST");
                 var hours = (pu["hoursOverview"] as JsonObject ?? new JsonObject()).DeepClone().AsObject();
                 if (Str(hours["memo"])?.Length > 500) return Invalid(result, Str(pu["placementNumber"]), "MEMO_SIZE_EXCEEDED");
+                // the app sends a line's display name and no value count type; the line takes its identifier from the placement's template
+                var templates = List(placement, "performanceCodes").OfType<JsonObject>();
+                foreach (var line in new[] { "workingHoursLines", "otherHoursLines", "kilometersLines" }.SelectMany(n => List(hours, n)).OfType<JsonObject>())
+                    line["identifier"] = Copy(templates.FirstOrDefault(t => Str(t["identifier"]?["code"]) == Str(line["identifier"]?["code"]))?["identifier"] ?? line["identifier"]);
                 var number = old != null && Long(old["declarationNumber"]) > 0 ? Long(old["declarationNumber"]) : c.Store.NextId();
                 hours["declarationNumber"] = number;
                 hours["status"] = final ? "FINAL" : "DRAFT";

@@ -21,7 +21,7 @@ namespace MeltaVo.Tests.Host
         // Job: fill in, save and submit a timesheet week (issue 23), from the overview's start card. Hours on a
         // day, kilometres as a second line (a tap on Saturday, a day the placement does not offer them, only
         // shows why) and a memo; leaving with unsaved changes asks first; a draft (timesheet/save), the week
-        // opened again shows the lines (the hours line opens in the editor with its hours), then the submission after its confirmation (timesheet/send); the
+        // opened again shows the lines (the hours line keeps its name, the footer counts its hours, and it opens in the editor with them), then the submission after its confirmation (timesheet/send); the
         // backend holds the lines and the overview shows the week as submitted.
         [Fact]
         public void FillSaveAndSubmitWeek()
@@ -83,7 +83,9 @@ namespace MeltaVo.Tests.Host
             card = WaitForCard(app, screen);
             Assert.Contains("8", WorkFlows.AllTexts(card));
             Assert.Contains("25\nkm", WorkFlows.AllTexts(card));
-            // the filled hours line opens in the editor with its hours
+            // the filled hours line keeps its name, the footer counts its hours, and it opens in the editor with its hours
+            Assert.Equal("Gewerkte uren (100%)", WorkFlows.AllTexts(card).Single(t => t.StartsWith("Gewerkte uren")));
+            Assert.EndsWith(" 8", card.FindViewById<TextView>(R.Id.footer_dropdown_trigger_text).Text);
             app.Click(Row(card, "8", R.Id.layout_container_inner_line));
             editor = WaitForEditor(app, screen);
             app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
