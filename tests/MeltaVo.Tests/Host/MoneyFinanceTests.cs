@@ -124,6 +124,7 @@ namespace MeltaVo.Tests.Host
             var preview = app.WaitFor<FinancePreviewActivity>();
             app.RunUntil(() => !string.IsNullOrEmpty(preview.AttachmentFilePath), "the PDF");
             Assert.StartsWith("%PDF", File.ReadAllText(preview.AttachmentFilePath));
+            Assert.Equal(preview.ViewModel.ScreenTitle, Assert.IsType<string>(preview.FindViewById<Header>(R.Id.finance_preview_header).NavigationBarTitle));
             app.Click(preview.FindViewById<Header>(R.Id.finance_preview_header).NavigationLeftImageButton as Android.Views.View);
             app.RunUntil(() => preview.IsFinishing || preview.IsDestroyed, "the preview to close");
         }

@@ -43,6 +43,7 @@ namespace MeltaVo.Tests.Host
             var list = general.FindViewById<SwipeableListView>(R.Id.SwipeableListView);
             var rows = app.RowsOf(general, R.Id.SwipeableListView, 2);
             Assert.Equal(new[] { "message_PaymentMessage_messageTitle", "message_FreeMessage_messageTitle" }, rows.Select(r => r.FindViewById<TitleXSTextField>(R.Id.inbox_message_header).Text));
+            Assert.Equal(list.Items.Cast<InboxMessage>().Select(m => m.DateText), rows.Select(r => r.FindViewById<BodySTextField>(R.Id.inbox_message_date).Text));
 
             var payment = list.Items.Cast<InboxMessage>().First();
             app.Await(list.SwipeRight(payment));

@@ -42,8 +42,8 @@ namespace MeltaVo.Tests.Host
     {
         // Search results, refine the search and pick a location, as a guest: the flyout's vacancies item shows the
         // open vacancies newest first, a page at a time (scrolled to the end, the next page's); the header's filter
-        // button opens the refined search, which shows its filter rows by name under their section's title and whose
-        // reset clears a keyword and a ticked row; a keyword and a
+        // button opens the refined search, which shows its filter rows by name under their section's title (the
+        // panel for more rows below the first ones) and whose reset clears a keyword and a ticked row; a keyword and a
         // city picked on the location page (an unknown city is marked first) narrow the search, and its result
         // button brings the narrowed list back.
         [Fact]
@@ -73,6 +73,8 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => rows.Count() == 5, "the filter rows");
             Assert.Equal("Branche", refine.FindViewById<TitleSTextField>(R.Id.jobDisciplineTitle).Text);
             Assert.Equal(new[] { "Logistiek", "Horeca", "Productie", "MBO", "HBO" }, rows.Select(r => r.Text));
+            var order = new[] { R.Id.jobDisciplineTitle, R.Id.listViewJobDisciplinesPartOne, R.Id.expansionPanel };
+            Assert.Equal(order, HostApp.ViewsOf<View>(refine).Select(v => v.Id).Where(order.Contains));
             var keyword = refine.FindViewById<InputField>(R.Id.searchFunctionInputfield);
             app.Type(keyword, "kantoor");
             app.Click(rows.First());

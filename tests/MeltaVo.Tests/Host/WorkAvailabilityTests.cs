@@ -17,7 +17,8 @@ namespace MeltaVo.Tests.Host
     public class WorkAvailabilityTests
     {
         // Job: availability per week (issue 13), from the flyout's availability item. The week page of a day four
-        // days on (the next week's page when it falls there) lists its seven days (availability/week); a tap on
+        // days on (the next week's page when it falls there) lists its seven days (availability/week); the week's
+        // title opens the options (new request, today), which show only then; a tap on
         // the day shows its intervals: the approved unavailability, while a free day shows the base availability.
         [Fact]
         public void WeekAndDayAvailability()
@@ -31,6 +32,10 @@ namespace MeltaVo.Tests.Host
 
             var pager = screen.View.FindViewById<ViewPager>(R.Id.availability_view);
             var week = WeekPage(app, screen, DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)));
+            var options = screen.View.FindViewById<View>(R.Id.availability_options);
+            Assert.Equal(0, options.Height);
+            app.Click(((ViewGroup)((ViewGroup)week.View).GetChildAt(0)).GetChildAt(1));
+            Assert.True(options.Height > 0 && screen.View.FindViewById<View>(R.Id.availability_new_request).Parent == options);
             if (week.StartOfWeek != monday)
             {
                 var current = pager.CurrentItem;
