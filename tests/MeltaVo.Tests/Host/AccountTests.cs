@@ -51,8 +51,8 @@ namespace MeltaVo.Tests.Host
             app.Type(login.FindViewById<ActionInputFieldWithFeedback>(Id.inputFieldPassword), "Fout123!");
             Assert.Equal("jan.jansen", viewModel.Username);
             app.Click(login.FindViewById<View>(Id.buttonRegister));
+            app.RunUntil(() => !viewModel.AllowToProceed, "the refused login");
             Assert.Same(login, app.Current);
-            Assert.False(viewModel.AllowToProceed);
 
             app.Type(login.FindViewById<ActionInputFieldWithFeedback>(Id.inputFieldPassword), "Welkom123!");
             app.Click(login.FindViewById<View>(Id.buttonRegister));
