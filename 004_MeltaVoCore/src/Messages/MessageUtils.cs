@@ -577,7 +577,7 @@ public static class MessageUtils
 
 
 	/// <summary>
-	/// Timesheet and Finance both resolve to the Finance subject text.
+	/// Each subject resolves to its own subject text.
 	/// </summary>
 	public static string GetSubjectText(this Model.Support.Enums.SupportFeedbackSubject subject, ITextService textService, TextType textType = TextType.Default)
     {
@@ -592,7 +592,7 @@ public static class MessageUtils
 			    textService.Format(Messages.support_contact_form_subject_Availability, textType),
 
 		    Model.Support.Enums.SupportFeedbackSubject.Timesheet =>
-			    textService.Format(Messages.support_contact_form_subject_Finance, textType),
+			    textService.Format(Messages.support_contact_form_subject_Timesheet, textType),
 
 		    Model.Support.Enums.SupportFeedbackSubject.Finance => 
 			    textService.Format(Messages.support_contact_form_subject_Finance, textType),

@@ -19,9 +19,10 @@ namespace MeltaVo.Tests.Host
     public class MoneyAgreementsTests
     {
         // Job: my agreements (view, download and share documents, external links), issue 14. The flyout's
-        // agreements item lists the user's documents by group (one directly in its group, one in a sub-group)
-        // and the external links; a document's download button opens its PDF in the preview under its name, its share button
-        // shares the file; an external link opens the URL the backend hands out for it.
+        // agreements item lists the user's documents by group (a group with a document and a group with both a
+        // document and a sub-group's document, each block under the group's title) and the external links; a
+        // document's download button opens its PDF in the preview under its name, its share button shares the file;
+        // an external link opens the URL the backend hands out for it.
         [Fact]
         public void DocumentsOpenShareAndExternalLink()
         {
@@ -33,10 +34,10 @@ namespace MeltaVo.Tests.Host
             var overview = app.WaitForFragment<MyAgreementsFragment>().View;
             var groups = overview.FindViewById<ViewGroup>(R.Id.myAgreementsOverviewFragmentScrollContainer);
             System.Collections.Generic.List<View> documents = null;
-            app.RunUntil(() => (documents = Rows(groups)).Count == 2, "the documents");
-            Assert.Equal(new[] { "Arbeidsovereenkomst", "Huisregels" }, documents.Select(d => d.FindViewById<BodyMTextField>(R.Id.MyAgreementsDocumentName).Text));
+            app.RunUntil(() => (documents = Rows(groups)).Count == 3, "the documents");
+            Assert.Equal(new[] { "Arbeidsovereenkomst", "Gedragscode", "Huisregels" }, documents.Select(d => d.FindViewById<BodyMTextField>(R.Id.MyAgreementsDocumentName).Text));
 
-            app.Click(documents[1].FindViewById<ImageButton>(R.Id.DownloadImageButton));
+            app.Click(documents[2].FindViewById<ImageButton>(R.Id.DownloadImageButton));
             var preview = app.WaitFor<MyAgreementsPreviewActivity>();
             app.RunUntil(() => !string.IsNullOrEmpty(preview.AttachmentFilePath), "the PDF");
             Assert.StartsWith("%PDF", File.ReadAllText(preview.AttachmentFilePath));

@@ -102,15 +102,16 @@ namespace MeltaVo.Tests.Host
             app.Click(Options(support).Single(b => b.Text == "geef feedback"));
             action = WaitForForm(app, viewModel);
             Assert.Equal(SupportActionType.FeedbackAction, action.ActionType);
-            var feedback = (FeedbackInfo)((ContactAction)action).ContactItems.Single();
             bubble = OpenForm(app, FormButtons(support).Last());
             send = bubble.FindViewById<AppCompatButton>(Id.button);
             bubble.FindViewById<AppCompatEditText>(Id.shortDescriptionEditText).Text = "Donkere modus";
             bubble.FindViewById<AppCompatEditText>(Id.longDescriptionEditText).Text = "Graag een donkere modus voor 's avonds.";
             app.Settle();
             Assert.False(send.Enabled);
+            // The user opens the subject spinner and taps the row that shows Home (Message's row below it).
             var spinner = bubble.FindViewById<AppCompatSpinner>(Id.subjectSpinner);
-            spinner.SetSelection(feedback.Subjects.Count - 1);
+            app.Click(spinner);
+            spinner.SetSelection(Enumerable.Range(0, spinner.Count).Single(i => spinner.Adapter.GetDropDownView(i, null, spinner).FindViewById<TextView>(Id.drop_down_view).Text == "support_contact_form_subject_Home"));
             app.Settle();
             Assert.True(send.Enabled);
             app.Click(send);
@@ -118,7 +119,7 @@ namespace MeltaVo.Tests.Host
             var sentFeedback = Sent(app, "feedback")[0];
             Assert.Equal("Donkere modus", (string)sentFeedback["shortDescription"]);
             Assert.Equal("Graag een donkere modus voor 's avonds.", (string)sentFeedback["longDescription"]);
-            Assert.Equal("OTHER", (string)sentFeedback["suggestionType"]);
+            Assert.Equal("HOME", (string)sentFeedback["suggestionType"]);
             WaitForMessage(app, viewModel, "Bedankt voor je feedback!");
             Assert.True(action.Completed);
         }

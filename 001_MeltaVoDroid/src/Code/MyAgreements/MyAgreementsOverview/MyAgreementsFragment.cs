@@ -230,28 +230,29 @@ namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview
         {
 
             // A group that has both direct documents and subgroups adds two blocks, each with its
-            // own title. Both reuse the same title view and divider, and Android allows a view
-            // only one parent.
+            // own title and divider.
             foreach (DocumentGroup documentGroup in documentGroups)
             {
-                TitleXSTextField documentTitle = new TitleXSTextField(Context);
-                documentTitle.Text = documentGroup.Title;
-                documentTitle.TextTintColor = ViewModel.TitleTextColor;
-                DefaultDivider divider = new DefaultDivider(Context);
-                
-
                 // The null-conditional gives null for a missing list, and null > 0 is false, so
                 // null and empty lists are both skipped.
                 if (documentGroup.UserDocuments?.Count() > 0)
                 {
-                    ConstructGroupCategory(documentGroup, documentTitle, divider);
+                    ConstructGroupCategory(documentGroup, CreateDocumentTitle(documentGroup), new DefaultDivider(Context));
                 }
 
                 if (documentGroup.SubGroups?.Count() > 0)
                 {
-                    ConstructSubGroupCategory(documentGroup, documentTitle, divider);
+                    ConstructSubGroupCategory(documentGroup, CreateDocumentTitle(documentGroup), new DefaultDivider(Context));
                 }
             }
+        }
+
+        private TitleXSTextField CreateDocumentTitle(DocumentGroup documentGroup)
+        {
+            TitleXSTextField documentTitle = new TitleXSTextField(Context);
+            documentTitle.Text = documentGroup.Title;
+            documentTitle.TextTintColor = ViewModel.TitleTextColor;
+            return documentTitle;
         }
 
         private void ConstructGroupCategory(DocumentGroup documentGroup, TitleXSTextField documentTitle,
