@@ -21,13 +21,16 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class SettingsSupportTests
     {
-        // Help chat, questions: the chat opens with its question and the reply buttons; a reply is answered and
-        // offers the next replies.
+        // Help chat, questions: the chat opens (again after the back key to the main screen) with its question and the
+        // reply buttons; a reply is answered and offers the next replies.
         [Fact]
         public void SupportChatAnswersQuestions()
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
+            app.OpenFlyoutItem("basic_help");
+            app.WaitFor<SupportView>();
+            app.Back();
             app.OpenFlyoutItem("basic_help");
             var support = app.WaitFor<SupportView>();
             var viewModel = (SupportViewModel)support.ViewModel;

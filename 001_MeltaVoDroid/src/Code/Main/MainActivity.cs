@@ -149,9 +149,12 @@ namespace MeltaVo.Droid.Code.Main
 
                         // Returning to a lone HomeFragment restores the home header look, because
                         // the page popped off may have changed colours, tint or divider through
-                        // the view model.
+                        // the view model, and names the main screen and Home as shown again (Home
+                        // does not appear anew).
                         if (SupportFragmentManager.Fragments?.Count == 1 && SupportFragmentManager.Fragments[0].GetType() == typeof(HomeFragment))
                         {
+                            ScreenTracker?.ScreenAppeared(ViewModel);
+                            ScreenTracker?.ScreenAppeared(((HomeFragment)SupportFragmentManager.Fragments[0]).ViewModel);
                             ViewModel.HeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
                             ViewModel.HeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
                             ViewModel.IsDividerHidden = new OpcoOverrideBool(false, true, false);

@@ -242,6 +242,7 @@ namespace MeltaVo.Core.Code.Main
         public override void ViewAppeared()
         {
             base.ViewAppeared();
+            ScreenTracker?.ScreenAppeared(this);
             IsMainViewModelVisible = true;
         }
 
