@@ -50,7 +50,8 @@ namespace MeltaVo.Tests.Host
             Assert.IsType<MainActivity>(Assert.Single(AndroidHost.Activities));
         }
 
-        // App update available: "Update" opens the store's address and closes the modal, leaving Home.
+        // App update available: "Update" closes the modal and opens the store's address; Home, shown again once the modal
+        // closes, asks again while the update is there (only "Not now" postpones it), so the modal shows again.
         [Fact]
         public void AppUpdateOpensTheStoreAndCloses()
         {
@@ -59,12 +60,10 @@ namespace MeltaVo.Tests.Host
             AccountHomeTests.LogInUpToThePin(app, "jan.jansen", "Welkom123!");
             var modal = app.WaitFor<AppUpdateAvailableModalActivity>();
             app.Click((View)modal.FindViewById<ImageActionModalContent>(R.Id.imageActionModalContent).ButtonPositive);
-            app.RunUntil(() => modal.IsFinishing || !AndroidHost.Activities.Contains(modal), "the modal to close");
+            Assert.DoesNotContain(modal, AndroidHost.Activities);
             var store = "Browser: open " + MobileApi.MobileApiServer.AddressOf(app.Backend) + "store";
             app.RunUntil(() => Microsoft.Maui.DeviceLog.Entries.Any(e => e.StartsWith(store)), "the store's address");
-            app.Settle();
-            Assert.IsType<MainActivity>(app.Current);
-            Assert.DoesNotContain(AndroidHost.Activities, a => a is AppUpdateAvailableModalActivity);
+            Assert.NotSame(modal, app.WaitFor<AppUpdateAvailableModalActivity>());
         }
     }
 }

@@ -222,9 +222,7 @@ public class AppUpdateAvailableModalViewModel : BaseViewModel<AppUpdateAvailable
         }
 
         // The modal closes before the browser opens, so a failed open shows its toast after the
-        // modal is gone. The time is recorded as for "not now": Home, shown again once the modal
-        // closes, checks for an update on every appearance and would open the modal again at once.
-        await _versionService.UserWantToWaitWithUpdate();
+        // modal is gone.
         await NavigationService.Close(this);
 
         // The button text is passed along with the URL to the browser helper.
@@ -239,7 +237,7 @@ public class AppUpdateAvailableModalViewModel : BaseViewModel<AppUpdateAvailable
     {
         SendAnalytics(AnalyticsEvents.event_cancel_new_version_download);
 
-        // Not now (like Update) records postponement. Closing through ClosePageCommand sends the
+        // Only the Not now button records postponement. Closing through ClosePageCommand sends the
         // same analytics event but does not record it.
         await _versionService.UserWantToWaitWithUpdate();
         await NavigationService.Close(this);
