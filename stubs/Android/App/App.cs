@@ -282,9 +282,10 @@ namespace Android.App
             if (activity.IsFinishing) { CompleteFinish(activity, previous); return; }
             activity.PerformStart();
             activity.PerformResume();
-            if (previous != null && previous != activity)
+            // A translucent activity (its theme's windowIsTranslucent) leaves the ones below visible: paused, not stopped.
+            if (previous != null && previous != activity && activity.Theme.Items.GetValueOrDefault("android:windowIsTranslucent") != "true")
             {
-                previous.PerformStop();
+                foreach (var below in stack) below.PerformStop();
                 if (previous.Intent != null && (previous.Intent.Flags & ActivityFlags.NoHistory) != 0 || previous.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).Cast<ActivityAttribute>().Any(a => a.NoHistory))
                     FinishNow(previous, resumeBelow: false);
             }

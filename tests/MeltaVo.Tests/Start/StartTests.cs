@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Unlock;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Home;
+using MeltaVo.Droid.Code.Home.Cards;
 using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Code.Unlock;
 using MeltaVo.Tests.Support;
@@ -19,7 +21,8 @@ namespace MeltaVo.Tests.Start
     [Collection(AppCollection.Name)]
     public class StartTests
     {
-        // A fresh install shows Home as a guest, with its cards, and the first-visit language choice on top.
+        // A fresh install shows Home as a guest and the first-visit language choice on top; closed at once, the
+        // choice leaves Home with each of its cards shown once.
         [Fact]
         public void FreshInstallStartsAtHomeAsGuest()
         {
@@ -27,8 +30,12 @@ namespace MeltaVo.Tests.Start
 
             var main = Assert.Single(AndroidHost.Activities.OfType<MainActivity>());
             var home = Assert.Single(main.SupportFragmentManager.Fragments.OfType<HomeFragment>());
-            var viewModel = Assert.IsType<HomeSubViewModel>(home.ViewModel);
-            app.RunUntil(() => viewModel.Items.Count > 0, "the home cards");
+            Assert.IsType<HomeSubViewModel>(home.ViewModel);
+            app.CloseLanguageChoice();
+            IEnumerable<string> Cards() => HostApp.Descendants(home.View).OfType<ExhaustedCard>().Select(c => c.TitleText);
+            app.RunUntil(() => Cards().Any(), "the home cards");
+            app.Settle();
+            Assert.Equal(Cards().Distinct(), Cards());
             Assert.Null(app.Await(app.Resolve<IUserService>().GetRegisteredUserAsync()));
         }
 
