@@ -22,7 +22,7 @@ namespace MeltaVo.Tests.Host
     public class SettingsSupportTests
     {
         // Help chat, questions: the chat opens (again after the back key to the main screen) with its question and the
-        // reply buttons; a reply is answered and offers the next replies.
+        // reply buttons; a reply is answered and offers the next replies; the placement's contact form sends its subject.
         [Fact]
         public void SupportChatAnswersQuestions()
         {
@@ -40,6 +40,20 @@ namespace MeltaVo.Tests.Host
             app.Click(Options(support).Single(b => b.Text == "mijn loon"));
             app.RunUntil(() => viewModel.ConversationItems.OfType<SupportMessage>().Any(m => m.MessageText == "Je loon wordt elke vrijdag uitbetaald."), "the answer");
             WaitForOptions(app, support, "dank je", "neem contact op");
+
+            // The placement's contact form: the subject picked after typing (which drops the hint row) is the one sent.
+            app.Click(Options(support).Single(b => b.Text == "neem contact op"));
+            WaitForForm(app, viewModel);
+            var bubble = OpenForm(app, FormButtons(support)[1]);
+            bubble.FindViewById<AppCompatEditText>(Id.longDescriptionEditText).Text = "Klopt mijn loon?";
+            app.Settle();
+            var spinner = bubble.FindViewById<AppCompatSpinner>(Id.subjectSpinner);
+            app.Click(spinner);
+            spinner.SetSelection(Enumerable.Range(0, spinner.Count).Single(i => spinner.Adapter.GetDropDownView(i, null, spinner).FindViewById<TextView>(Id.drop_down_view).Text == "Loon"));
+            app.Settle();
+            app.Click(bubble.FindViewById<AppCompatButton>(Id.button));
+            app.RunUntil(() => Sent(app, "contactForms").Count == 1, "the contact form at the backend");
+            Assert.Equal("Loon", (string)Sent(app, "contactForms")[0]["subject"]);
         }
 
         // Help chat, forms: "meld een fout" shows the bug report form, "neem contact op" the contact options (pool, online,

@@ -670,8 +670,8 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                 longDescriptionEditText.Text = contactInfo.Description;
             }
 
-            // A previously chosen subject is restored. The index is shifted by one past the hint
-            // row. A subject no longer in the list leaves the hint selected.
+            // A previously chosen subject is restored once the hint row is dropped. A subject no
+            // longer in the list leaves the hint selected.
             var selectedSubject = contactInfo.SelectedSubject;
             
             if (string.IsNullOrEmpty(selectedSubject) == false)
@@ -681,7 +681,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                 if (subjects.Contains(selectedSubject))
                 {
                     adapter.UseHint = false;
-                    spinner.SetSelection(subjects.IndexOf(selectedSubject) + 1);
+                    spinner.SetSelection(subjects.IndexOf(selectedSubject));
                 }
             }
 
@@ -695,15 +695,18 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             spinner.ItemSelected += (sender, e) =>
             {
+                // Read before clearing: the hint row is at position 0 only while it is shown.
+                var currentUseHint = adapter.UseHint;
+
                 adapter.UseHint = false;
 
-                // Position 0 is the hint and selects nothing. Any other position maps back to
-                // subjects[Position - 1].
-                if(e.Position != 0)
+                // With the hint shown, position 0 selects nothing and any other position maps back
+                // to subjects[Position - 1]; without it, position 3 means subjects[3].
+                if(e.Position != 0 || !currentUseHint)
                 {
                     var subjects = contactInfo.Subjects;
                 
-                    var subject = subjects[e.Position - 1];
+                    var subject = subjects[e.Position - (currentUseHint ? 1 : 0)];
                 
                     contactInfo.SelectSubject(subject);
                 
@@ -784,7 +787,7 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                 if (subjects.Contains(selectedSubject))
                 {
                     adapter.UseHint = false;
-                    spinner.SetSelection(subjects.IndexOf(selectedSubject) + 1);
+                    spinner.SetSelection(subjects.IndexOf(selectedSubject));
                 }
             }
 
