@@ -48,6 +48,7 @@ namespace MeltaVo.Tests.Host
             var login = app.WaitFor<LoginActivity>();
             var viewModel = (LoginViewModel)login.ViewModel;
             app.Type(login.FindViewById<ActionInputFieldWithFeedback>(Id.inputFieldUsername), "jan.jansen");
+            Assert.False(login.FindViewById<View>(Id.buttonRegister).Enabled);
             app.Type(login.FindViewById<ActionInputFieldWithFeedback>(Id.inputFieldPassword), "Fout123!");
             Assert.Equal("jan.jansen", viewModel.Username);
             app.Click(login.FindViewById<View>(Id.buttonRegister));
@@ -230,6 +231,7 @@ namespace MeltaVo.Tests.Host
                 app.RunUntil(() => ((MeltaVo.Core.Code.Unlock.UnlockViewModel)unlock.ViewModel).ShowFingerprintButton, "the fingerprint button");
                 app.Settle();
                 Assert.Same(unlock, app.Current);
+                Assert.Equal(ViewStates.Visible, unlock.FindViewById<View>(Id.fingerPrint_Button).Visibility);
 
                 CrossFingerprint.Device.Answer = FingerprintAuthenticationResultStatus.Succeeded;
                 app.Click(unlock.FindViewById<View>(Id.fingerPrint_Button));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android;
+using Android.Views;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Unlock;
 using MeltaVo.Core.Services;
@@ -53,6 +54,8 @@ namespace MeltaVo.Tests.Start
             app.TypePincode("4321");
             Assert.Equal(PincodeFieldContentState.Error, ((UnlockViewModel)unlock.ViewModel).ContentState);
             Assert.Same(unlock, app.Current);
+            // no fingerprint unlock for this user: its button is not shown
+            Assert.Equal(ViewStates.Gone, unlock.FindViewById<View>(MeltaVo.Droid.Resource.Id.fingerPrint_Button).Visibility);
 
             app.TypePincode("1234");
             app.WaitFor<MainActivity>();
