@@ -41,19 +41,24 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => viewModel.ConversationItems.OfType<SupportMessage>().Any(m => m.MessageText == "Je loon wordt elke vrijdag uitbetaald."), "the answer");
             WaitForOptions(app, support, "dank je", "neem contact op");
 
-            // The placement's contact form: the subject picked after typing (which drops the hint row) is the one sent.
+            // The placement's contact form opens on its hint row; its first subject (Rooster), picked there, lets the form
+            // be sent, and a later pick (the hint row gone: Overig, then Rooster again) is the subject sent.
             app.Click(Options(support).Single(b => b.Text == "neem contact op"));
             WaitForForm(app, viewModel);
             var bubble = OpenForm(app, FormButtons(support)[1]);
-            bubble.FindViewById<AppCompatEditText>(Id.longDescriptionEditText).Text = "Klopt mijn loon?";
-            app.Settle();
             var spinner = bubble.FindViewById<AppCompatSpinner>(Id.subjectSpinner);
-            app.Click(spinner);
-            spinner.SetSelection(Enumerable.Range(0, spinner.Count).Single(i => spinner.Adapter.GetDropDownView(i, null, spinner).FindViewById<TextView>(Id.drop_down_view).Text == "Loon"));
+            var hint = spinner.GetChildAt(spinner.SelectedItemPosition).FindViewById<TextView>(Id.hint_view);
+            Assert.True(hint.Visibility == ViewStates.Visible && hint.Text == "support_contact_form_subject_hint");
+            PickSubject(app, spinner, "Rooster");
+            bubble.FindViewById<AppCompatEditText>(Id.longDescriptionEditText).Text = "Klopt mijn rooster?";
             app.Settle();
-            app.Click(bubble.FindViewById<AppCompatButton>(Id.button));
+            var send = bubble.FindViewById<AppCompatButton>(Id.button);
+            Assert.True(send.Enabled);
+            PickSubject(app, spinner, "Overig");
+            PickSubject(app, spinner, "Rooster");
+            app.Click(send);
             app.RunUntil(() => Sent(app, "contactForms").Count == 1, "the contact form at the backend");
-            Assert.Equal("Loon", (string)Sent(app, "contactForms")[0]["subject"]);
+            Assert.Equal("Rooster", (string)Sent(app, "contactForms")[0]["subject"]);
         }
 
         // Help chat, forms: "meld een fout" shows the bug report form, "neem contact op" the contact options (pool, online,
@@ -149,6 +154,14 @@ namespace MeltaVo.Tests.Host
             var content = bubble.FindViewById<LinearDropdownLayout>(Id.content);
             app.RunUntil(() => content.State == LinearDropdownState.Expanded, "the form open");
             return bubble;
+        }
+
+        // Opens the subject spinner and taps the row that shows the subject.
+        private static void PickSubject(HostApp app, AppCompatSpinner spinner, string subject)
+        {
+            app.Click(spinner);
+            spinner.SetSelection(Enumerable.Range(0, spinner.Count).Single(i => spinner.Adapter.GetDropDownView(i, null, spinner).FindViewById<TextView>(Id.drop_down_view).Text == subject));
+            app.Settle();
         }
 
         private static List<View> FormButtons(SupportView support)

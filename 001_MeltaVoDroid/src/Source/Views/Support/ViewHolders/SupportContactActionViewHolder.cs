@@ -617,6 +617,10 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
             spinner.Adapter = adapter;
             spinner.SetSelection(0);
 
+            // SetSelection(0) above fires one ItemSelected callback during setup. This flag
+            // swallows that first call so it is not taken as a user choice.
+            var firstTimeItemSelected = true;
+
             // The popup height is set through reflection on the spinner's private "mPopup" field,
             // to cap the dropdown at four rows. For example, 48 dp rows at density 2 give 96 × 4 =
             // 384 px. If the field is missing or of another type, the error is only logged and the
@@ -695,6 +699,12 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
 
             spinner.ItemSelected += (sender, e) =>
             {
+                if (firstTimeItemSelected)
+                {
+                    firstTimeItemSelected = false;
+                    return;
+                }
+
                 // Read before clearing: the hint row is at position 0 only while it is shown.
                 var currentUseHint = adapter.UseHint;
 
