@@ -76,6 +76,15 @@ namespace MobileApi
             shift["shiftTitleStatus"] = accept ? "ACCEPTED" : "REJECTED";
             Allow(shift, "ACCEPT_REJECT", false);
             History(shift, accept ? "ACCEPTED" : "REJECTED");
+            // A declined change gives the shift back as it was (the original's times and state); its history keeps the decline.
+            if (!accept && shift["original"] is JsonObject original)
+            {
+                foreach (var (key, value) in original.Where(p => p.Key != "overlap")) shift[key] = Copy(value);
+                shift["shiftTitleStatus"] = Bool(shift["confirmed"]) ? "CONFIRMED" : "ACCEPTED";
+                shift["hasChanged"] = false;
+                List(shift, "changes").Clear();
+                shift.Remove("original");
+            }
             return new JsonObject { ["resultType"] = "SUCCESS" };
         }
 

@@ -38,7 +38,8 @@ namespace MeltaVo.Tests.Host
         // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
         // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
         // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
-        // disabled while nothing is checked); the declined call-up leaves the list and, pulled to refresh, stays gone.
+        // disabled while nothing is checked); the declined call-up leaves the list and, pulled to refresh, stays gone;
+        // a declined change goes back to its original times, on screen and in the backend, its history keeping the decline.
         [Fact]
         public void ViewScheduleAcceptDeclineAndConfirm()
         {
@@ -68,6 +69,14 @@ namespace MeltaVo.Tests.Host
             WorkFlows.ConfirmDialog(app);
             app.RunUntil(() => (string)Shift(shifts, 1001)["shiftTitleStatus"] == "ACCEPTED" && Bool(Shift(shifts, 1004)["rejected"])
                 && WorkFlows.Rows<Shift>(list).All(r => r.Item.Id != 1004), "accept and decline");
+            app.Click(WorkFlows.Row<Shift>(list, s => s.Id == 1005).FindViewById<View>(R.Id.itemShiftViewSecondaryDefaultButton));
+            WorkFlows.ConfirmDialog(app);
+            app.RunUntil(() => WorkFlows.Texts(WorkFlows.Row<Shift>(list, s => s.Id == 1005)).Contains("17:00 - 21:00"), "the declined change's original times");
+            var reverted = Shift(shifts, 1005);
+            Assert.Equal(DateTime.Today.AddDays(1).AddHours(17), Date(reverted["startDate"]));
+            Assert.Equal("CONFIRMED", (string)reverted["shiftTitleStatus"]);
+            Assert.Null(reverted["original"]);
+            Assert.Equal("REJECTED", (string)reverted["history"].AsArray().Last()["historyType"]);
 
             var confirm = fragment.View.FindViewById<SingleTextButtonBottomSheet>(R.Id.scheduleOverviewBottomSheet).FirstTextButton;
             var toggle = WorkFlows.Row<Shift>(list, s => s.Id == 1002).FindViewById<View>(R.Id.itemShiftViewSelectedToggleButton);
