@@ -22,7 +22,7 @@ namespace MobileApi
             // The detail blocks are made from the flat fields when the seed leaves them out.
             if (copy["metadataItems"] == null)
                 copy["metadataItems"] = new JsonArray(new[] { ("LOCATION", Str(v["location"])), ("COMPANY", Str(v["companyName"])), ("EDUCATION", Str(v["education"])),
-                        ("TIME", $"{Str(v["minHours"])} - {Str(v["maxHours"])} uur"), ("SALARY", $"€ {Str(v["minSalary"])} - {Str(v["maxSalary"])} {Str(v["salaryType"])}") }
+                        ("TIME", $"{Str(v["minHours"])} - {Str(v["maxHours"])} uur"), ("SALARY", v["minSalary"] == null ? null : $"€ {Str(v["minSalary"])} - {Str(v["maxSalary"])} {Str(v["salaryType"])}") }
                     .Where(m => !string.IsNullOrEmpty(m.Item2)).Select(m => (JsonNode)new JsonObject { ["type"] = m.Item1, ["description"] = m.Item2 }).ToArray());
             if (copy["contentBlocks"] == null)
                 copy["contentBlocks"] = new JsonArray(new JsonObject { ["title"] = "Wat ga je doen?", ["description"] = Str(v["description"]), ["containsHtml"] = false, ["contentItems"] = new JsonArray() });

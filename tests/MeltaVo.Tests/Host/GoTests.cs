@@ -205,7 +205,7 @@ namespace MeltaVo.Tests.Host
 
         // The sign-up outcome for a region Go does not serve yet, as jan.jansen: after the job type the wizard turns to
         // the mailing list, which shows its text and its checkbox's label; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
-        // result page shows, whose button leads to the vacancies.
+        // result page shows with only its button home (the vacancies button is for those who decline), which leads home.
         [Fact]
         public void SignupOutsideRegionJoinsMailingList()
         {
@@ -239,8 +239,9 @@ namespace MeltaVo.Tests.Host
             var result = app.WaitFor<MailingListResultActivity>();
             var entry = Assert.Single(app.Store.Root["goMailList"].AsArray());
             Assert.Equal("jan.jansen@example.nl", (string)entry["email"]);
-            app.Click(result.FindViewById<View>(R.Id.mailing_list_result_vacancies_button));
-            app.WaitForFragment<MeltaVo.Droid.Code.Vacancies.VacanciesResult.VacanciesResultFragment>();
+            Assert.Equal(ViewStates.Gone, result.FindViewById<View>(R.Id.mailing_list_result_vacancies_button).Visibility);
+            app.Click(result.FindViewById<View>(R.Id.mailing_list_result_home_button));
+            app.WaitForFragment<HomeFragment>();
         }
 
         private static System.Collections.Generic.IEnumerable<string> JobTitles(View list) => Texts<TitleSTextField>(list, R.Id.GoJobView_TitleTextField);

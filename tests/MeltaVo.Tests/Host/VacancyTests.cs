@@ -123,6 +123,7 @@ namespace MeltaVo.Tests.Host
             var detail = app.WaitFor<VacanciesDetailActivity>();
             var header = detail.FindViewById<HeaderExpandingContent>(R.Id.header_body);
             app.RunUntil(() => header.HeaderContent.Title == "Orderpicker", "the detail");
+            Assert.Contains(HeaderRows(header), r => r.StartsWith("€"));
             Microsoft.Maui.DeviceLog.Clear();
             app.Click(header.NavigationSecondRightImageButton);
             app.Click(detail.FindViewById<View>(R.Id.vacanciesdetail_contact_email));
@@ -175,8 +176,8 @@ namespace MeltaVo.Tests.Host
             Assert.DoesNotContain(user["applications"].AsArray(), a => (string)a["vacancyId"] == "V-103");
         }
 
-        // Apply on the website, as jan.jansen: a vacancy without direct apply opens the website's apply page in the
-        // web view.
+        // Apply on the website, as jan.jansen: a vacancy without salary shows its details but no salary row; without
+        // direct apply it opens the website's apply page in the web view.
         [Fact]
         public void ApplyOnWebsite()
         {
@@ -187,6 +188,9 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => Titles(results.View).Count() == 4, "the results");
             app.Click(Row(results.View, "Heftruckchauffeur"));
             var detail = app.WaitFor<VacanciesDetailActivity>();
+            var header = detail.FindViewById<HeaderExpandingContent>(R.Id.header_body);
+            app.RunUntil(() => HeaderRows(header).Contains("Amsterdam"), "the vacancy's details");
+            Assert.DoesNotContain(HeaderRows(header), r => r.StartsWith("€"));
             var apply = (BaseDefaultButton)detail.FindViewById<TextButtonAndImageToggleButtonBottomSheet>(R.Id.textbutton_checkbox_bottomsheet).FirstTextButton;
             app.RunUntil(() => !apply.IsDisabled, "the apply button");
             app.Click(apply);
@@ -269,6 +273,10 @@ namespace MeltaVo.Tests.Host
                 view = (View)view.Parent;
             return view;
         }
+
+        /// <summary>The detail header's rows (location, company, hours, salary, ...).</summary>
+        private static IEnumerable<string> HeaderRows(HeaderExpandingContent header)
+            => Descendants((View)header.HeaderContent.CustomContentContainer).OfType<ListItem>().Select(i => i.Text);
 
         internal static IEnumerable<string> Titles(View root) => Texts<TitleSTextField>(root, R.Id.descriptionTextField);
 
