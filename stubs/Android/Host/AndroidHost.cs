@@ -168,8 +168,12 @@ namespace Android
         }
         static bool _keyboardShown;
 
-        /// <summary>The back key on the current activity (as the user would press it); runs on the main looper.</summary>
-        public static void PressBack() => Post(() => CurrentActivity?.OnBackPressed());
+        /// <summary>The back key (as the user would press it): to the current activity's newest showing dialog, else to the activity; runs on the main looper.</summary>
+        public static void PressBack() => Post(() =>
+        {
+            var dialog = Dialog.Showing.LastOrDefault(d => d.OwnerActivity == CurrentActivity);
+            if (dialog != null) dialog.OnBackPressed(); else CurrentActivity?.OnBackPressed();
+        });
 
         /// <summary>The user leaves the app (home key): the top activity pauses and every activity stops. Runs on the main looper.</summary>
         public static void MoveToBackground() => Post(() => { foreach (var a in Activities.Reverse()) { a.PerformPause(); a.PerformStop(); } });

@@ -23,9 +23,10 @@ namespace MeltaVo.Tests.Host
         // Jobs: finance tabs and the external payroll link, payments, payslips (list, open, share) and annual
         // statements (list, open, share), issue 14. The flyout's payments item opens the finance tabs on
         // payments; the payroll block's button opens the payroll URL the backend hands out; the header's help
-        // button opens the quick support questions; the tab bar moves to the other tabs; each tab lists the
-        // user's items, a page at a time (scrolled to the end, payments and payslips show the next page's); a
-        // row's download button opens its PDF in the preview, its share button shares it.
+        // button opens the quick support questions (its X and the back key close them); the tab bar moves to
+        // the other tabs; each tab lists the user's items, a page at a time (scrolled to the end, payments and
+        // payslips show the next page's); a row's download button opens its PDF in the preview, its share
+        // button shares it.
         [Fact]
         public void PaymentsPayslipsAndAnnualStatementsFromTheFlyout()
         {
@@ -51,8 +52,15 @@ namespace MeltaVo.Tests.Host
             app.Click(tabs.View.FindViewById(R.Id.FinanceTab_ExternalPayrollButton));
             Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Browser: open https://example.org/payroll?"));
             var main = app.WaitFor<MeltaVo.Droid.Code.Main.MainActivity>();
+            MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog quickSupport = null;
             app.Click(main.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton as View);
-            app.RunUntil(() => Android.App.Dialog.Showing.OfType<MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog>().Any(), "the quick support");
+            app.RunUntil(() => (quickSupport = Android.App.Dialog.Showing.OfType<MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog>().SingleOrDefault()) != null, "the quick support");
+            app.Click(HostApp.Descendants(quickSupport.Window.DecorView).OfType<Android.Widget.TextView>().First(v => v.Text == "X"));
+            Assert.DoesNotContain(quickSupport, Android.App.Dialog.Showing);
+            app.Click(main.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton as View);
+            app.RunUntil(() => quickSupport.IsShowing, "the quick support again");
+            app.Back();
+            Assert.DoesNotContain(quickSupport, Android.App.Dialog.Showing);
 
             var tabBar = tabs.View.FindViewById<TabBar>(R.Id.FinanceTab_TopTabBar);
             app.Click((View)tabBar.ToggleButtons[1]);

@@ -10,7 +10,7 @@ namespace MeltaVo.Droid.Source.Layouts.Dialogs
 {
     /// <summary>
     /// Quick support pop-up: a title and one button per reply option. A reply button runs its
-    /// click command; closing is requested through CloseDialogRequested so the owner decides.
+    /// click command; its X and the back key close it and raise CloseDialogRequested.
     /// </summary>
     public class QuickSupportDialog : Dialog
     {
@@ -26,7 +26,7 @@ namespace MeltaVo.Droid.Source.Layouts.Dialogs
             _titleView = new TextView(context);
             _buttonsLayout = new LinearLayout(context) { Orientation = Orientation.Vertical };
             var closeButton = new TextView(context) { Text = "X" };
-            closeButton.Click += (sender, e) => CloseDialogRequested?.Invoke(this, EventArgs.Empty);
+            closeButton.Click += (sender, e) => Close();
             _content.AddView(closeButton);
             _content.AddView(_titleView);
             _content.AddView(_buttonsLayout);
@@ -35,6 +35,12 @@ namespace MeltaVo.Droid.Source.Layouts.Dialogs
 
         public override void OnBackPressed()
         {
+            Close();
+        }
+
+        private void Close()
+        {
+            Dismiss();
             CloseDialogRequested?.Invoke(this, EventArgs.Empty);
         }
 
