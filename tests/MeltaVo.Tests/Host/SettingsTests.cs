@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using MeltaVo.Core.Code.Settings.Common.Models;
+using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Settings.SettingsAccount;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop;
@@ -13,6 +14,7 @@ using MeltaVo.Core.Code.Settings.SettingsTermsAndConditions;
 using MeltaVo.Core.Services;
 using MeltaVo.Droid.Code.Account;
 using MeltaVo.Droid.Code.Home;
+using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Code.Settings.SettingsAccount;
 using MeltaVo.Droid.Code.Settings.SettingsGo;
 using MeltaVo.Droid.Code.Settings.SettingsGo.SettingsGoActivate;
@@ -34,6 +36,7 @@ using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.RadioGroups;
 using MileFen.Droid.Source.Molecules.Selectors;
+using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
 using MvvmCross.DroidX.RecyclerView;
 using Plugin.Calendars;
 using Plugin.Fingerprint;
@@ -210,8 +213,9 @@ namespace MeltaVo.Tests.Host
         }
 
         // Go: the student's Go settings show her locations and job profiles; deactivating (confirmed in the modal)
-        // stops Go in the backend and the screen then offers to activate, which turns it on again. Stopping asks
-        // for a reason first (next does nothing without one), then ends the Go registration and returns to Home.
+        // stops Go in the backend, the screen then offers to activate and the flyout offers "activate jobs" instead of the Go
+        // items; its pop-up turns Go on again and the flyout shows the Go items again. Stopping asks for a reason first
+        // (next does nothing without one), then ends the Go registration and returns to Home.
         [Fact]
         public void GoDeactivateActivateAndStop()
         {
@@ -236,14 +240,23 @@ namespace MeltaVo.Tests.Host
             app.Click(app.WaitForFragment<SettingsGoDeactivatedModalFragment>().View.FindViewById<View>(Id.fragment_settingsGoBaseSubModal_primarySmallDefaultButton));
             Assert.Same(go, app.WaitFor<SettingsGoActivity>());
             app.RunUntil(() => toggle.Text != deactivateText, "the activate option");
+            app.Back();
+            var main = app.WaitFor<MainActivity>();
+            bool Shows(string key) => FlyoutItems(main).Any(i => string.Equals(i.Text, app.Resolve<ITextService>().Format(key, TextType.Title), System.StringComparison.OrdinalIgnoreCase));
+            app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).First());
+            app.RunUntil(() => Shows("navigation_gojobalert_activatejobs_message") && !Shows("go_joboverview_navigation_title"), "the flyout's activate item");
 
-            app.Click(toggle);
+            app.OpenFlyoutItem("navigation_gojobalert_activatejobs_message");
             app.WaitFor<SettingsGoMainModalActivity>();
             var activated = app.WaitForFragment<SettingsGoActivatedModalFragment>();
             app.RunUntil(() => student["active"].GetValue<bool>(), "Go active again");
             app.Click(activated.View.FindViewById<View>(Id.fragment_settingsGoBaseSubModal_secondarySmallDefaultButton));
-            app.WaitFor<SettingsGoActivity>();
-            app.RunUntil(() => toggle.Text == deactivateText, "the deactivate option");
+            app.WaitFor<MainActivity>();
+            app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).First());
+            app.RunUntil(() => Shows("go_joboverview_navigation_title") && Shows("go_myjobs_navigation_title") && !Shows("navigation_gojobalert_activatejobs_message"), "the flyout's Go items");
+            app.Back();
+            go = OpenRow<SettingsGoActivity>(app, SettingsOverViewMenuItemType.Go);
+            app.RunUntil(() => go.FindViewById<NavigationalListItem>(Id.settings_go_activate_toggle).Text == deactivateText, "the deactivate option");
 
             app.Click(go.FindViewById<View>(Id.settings_go_stop));
             var stop = app.WaitFor<SettingsGoStopModalActivity>();

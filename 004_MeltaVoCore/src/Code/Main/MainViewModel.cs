@@ -11,6 +11,7 @@ using MeltaVo.Core.Code.Account;
 using MeltaVo.Core.Code.Account.CreateAccount;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
+using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Inbox.Common;
 using MeltaVo.Core.Code.Inbox.Common.InboxService;
@@ -289,6 +290,7 @@ namespace MeltaVo.Core.Code.Main
             _tokens.Add(_messenger.Subscribe<UpdateBadgeCountMessage>(async _ => await RefreshBadgeCountAsync()));
             _tokens.Add(_messenger.Subscribe<MvxUserRolesUpdatedMessage>(async _ => await RefreshFlyoutMenuAsync()));
             _tokens.Add(_messenger.Subscribe<MvxGoRegistrationStatusChangedMessage>(async _ => await RefreshFlyoutMenuAsync()));
+            _tokens.Add(_messenger.Subscribe<GoActiveStatusChangedMessage>(async _ => await RefreshFlyoutMenuAsync()));
             _tokens.Add(_messenger.Subscribe<LanguageChangedInLanguageSelectionModal>(async _ => await OnLanguageChangedAsync()));
         }
 
