@@ -7,11 +7,14 @@ using AndroidX.AppCompat.Widget;
 using MeltaVo.Core.Model.Support;
 using MeltaVo.Core.Model.Support.Enums;
 using MeltaVo.Core.ViewModels.Support;
+using MeltaVo.Droid.Code.Inbox.InboxTabBar;
+using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Source.Layouts;
 using MeltaVo.Droid.Source.Layouts.LinearDropdown;
 using MeltaVo.Droid.Source.Views.Support;
 using MeltaVo.Tests.Support;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
+using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
 using Xunit;
 using Id = MeltaVo.Droid.Resource.Id;
 
@@ -21,13 +24,22 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class SettingsSupportTests
     {
-        // Help chat, questions: the chat opens (again after the back key to the main screen) with its question and the
-        // reply buttons; a reply is answered and offers the next replies; the placement's contact form sends its subject.
+        // Help chat, questions: the chat opens (again after the back key to the main screen, as settings does after the
+        // inbox and home tabs) with its question and the reply buttons; a reply is answered and offers the next replies;
+        // the placement's contact form sends its subject.
         [Fact]
         public void SupportChatAnswersQuestions()
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
+            var tabs = HostApp.ViewsOf<TextImageToggleButton>(app.WaitFor<MainActivity>()).ToList();
+            app.Click(tabs[2]);
+            app.WaitForFragment<InboxTabBarFragment>();
+            app.Click(tabs[1]);
+            SettingsTests.OpenSettings(app);
+            app.Back();
+            SettingsTests.OpenSettings(app);
+            app.Back();
             app.OpenFlyoutItem("basic_help");
             app.WaitFor<SupportView>();
             app.Back();

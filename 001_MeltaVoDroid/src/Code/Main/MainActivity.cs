@@ -4,6 +4,7 @@ using Android.OS;
 using Microsoft.Maui.ApplicationModel;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Plugin.Color.Platforms.Android;
+using MvvmCross.Views;
 using MileFen.Core.Common.Models;
 using MileFen.Core.Utils;
 using MileFen.Droid.Source.Atoms.Buttons;
@@ -16,7 +17,9 @@ using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MileFen.Droid.Source.Molecules.TabBars;
 using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
+using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation;
+using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Main;
 using MeltaVo.Core.Plugins.ScreenTracking;
@@ -26,6 +29,7 @@ using MeltaVo.Droid.Code.Home;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using View = Android.Views.View;
 using MileFen.Core.Colors;
 using MileFen.Core.Definitions.Molecules.ToggleButtons;
@@ -147,14 +151,28 @@ namespace MeltaVo.Droid.Code.Main
                     {
                         ViewModel.SubViewChangedThroughBackButtonClickCommand?.ExecuteAsync();
 
+                        // The main screen and the sub view now on top (the top back stack entry's
+                        // fragment, or the tab a tab bar shows) are named as shown again, whatever
+                        // stays underneath: a fragment that was never removed does not appear anew.
+                        ScreenTracker?.ScreenAppeared(ViewModel);
+                        if (SupportFragmentManager.BackStackEntryCount > 0)
+                        {
+                            var top = SupportFragmentManager.FindFragmentByTag(SupportFragmentManager.GetBackStackEntryAt(SupportFragmentManager.BackStackEntryCount - 1).Name);
+                            if (top is IMvxView { ViewModel: BaseTabBarViewModel })
+                            {
+                                top = top.ChildFragmentManager.Fragments?.FirstOrDefault(f => f.IsMenuVisible);
+                            }
+                            if ((top as IMvxView)?.ViewModel is BaseViewModel subView)
+                            {
+                                ScreenTracker?.ScreenAppeared(subView);
+                            }
+                        }
+
                         // Returning to a lone HomeFragment restores the home header look, because
                         // the page popped off may have changed colours, tint or divider through
-                        // the view model, and names the main screen and Home as shown again (Home
-                        // does not appear anew).
+                        // the view model.
                         if (SupportFragmentManager.Fragments?.Count == 1 && SupportFragmentManager.Fragments[0].GetType() == typeof(HomeFragment))
                         {
-                            ScreenTracker?.ScreenAppeared(ViewModel);
-                            ScreenTracker?.ScreenAppeared(((HomeFragment)SupportFragmentManager.Fragments[0]).ViewModel);
                             ViewModel.HeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
                             ViewModel.HeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
                             ViewModel.IsDividerHidden = new OpcoOverrideBool(false, true, false);
