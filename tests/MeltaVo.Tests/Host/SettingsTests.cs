@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using MeltaVo.Core.Code.Settings.Common.Models;
-using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Settings.SettingsAccount;
 using MeltaVo.Core.Code.Settings.SettingsGo.SettingsGoStop;
@@ -242,7 +241,7 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => toggle.Text != deactivateText, "the activate option");
             app.Back();
             var main = app.WaitFor<MainActivity>();
-            bool Shows(string key) => FlyoutItems(main).Any(i => string.Equals(i.Text, app.Resolve<ITextService>().Format(key, TextType.Title), System.StringComparison.OrdinalIgnoreCase));
+            bool Shows(string key) => app.FlyoutItem(main, key) != null;
             app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).First());
             app.RunUntil(() => Shows("navigation_gojobalert_activatejobs_message") && !Shows("go_joboverview_navigation_title"), "the flyout's activate item");
 

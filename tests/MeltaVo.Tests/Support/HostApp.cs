@@ -173,11 +173,16 @@ namespace MeltaVo.Tests.Support
         public void OpenFlyoutItem(string iconOrTitleKey)
         {
             var main = WaitFor<MainActivity>();
-            var title = Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(iconOrTitleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
             if (!((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).IsFlyoutMenuVisible) Click((View)main.FindViewById<MileFen.Droid.Source.Molecules.TabBars.TabBar>(MeltaVo.Droid.Resource.Id.tab_bar).ToggleButtons[0]);
-            NavigationalListItem Item() => FlyoutItems(main).FirstOrDefault(i => i.LeftImageResource == iconOrTitleKey || string.Equals(i.Text, title, StringComparison.OrdinalIgnoreCase));
-            RunUntil(() => Item() != null, "flyout item " + iconOrTitleKey);
-            Click(Item());
+            RunUntil(() => FlyoutItem(main, iconOrTitleKey) != null, "flyout item " + iconOrTitleKey);
+            Click(FlyoutItem(main, iconOrTitleKey));
+        }
+
+        /// <summary>The flyout's row with the icon or the title of the key, or null while it shows none.</summary>
+        public NavigationalListItem FlyoutItem(Activity main, string iconOrTitleKey)
+        {
+            var title = Resolve<MeltaVo.Core.Code.Common.Services.Text.ITextService>().Format(iconOrTitleKey, MeltaVo.Core.Code.Common.Services.Text.TextType.Title);
+            return FlyoutItems(main).FirstOrDefault(i => i.LeftImageResource == iconOrTitleKey || string.Equals(i.Text, title, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>The item rows the flyout menu shows.</summary>
