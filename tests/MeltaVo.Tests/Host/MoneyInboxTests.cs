@@ -64,6 +64,7 @@ namespace MeltaVo.Tests.Host
             var detail = app.WaitFor<InboxDetailActivity>();
             Assert.Equal("message_FreeMessage_messageTitle", detail.FindViewById<TitleMTextField>(R.Id.inboxDetailTitle).Text);
             app.RunUntil(() => (bool)Message("M-3")["isRead"], "M-3 read in the backend");
+            Assert.True(((View)detail.FindViewById<Header>(R.Id.inboxDetailOverlayFrame).NavigationSecondRightImageButton).IsShown);
             app.Click(detail.FindViewById<Header>(R.Id.inboxDetailOverlayFrame).NavigationLeftImageButton as View);
             app.WaitFor<MainActivity>();
 

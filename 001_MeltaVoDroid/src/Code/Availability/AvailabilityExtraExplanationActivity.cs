@@ -35,6 +35,7 @@ namespace MeltaVo.Droid.Code.Availability
         {
             var set = this.CreateBindingSet<AvailabilityExtraExplanationActivity, AvailabilityExtraExplanationViewModel>();
             set.Bind(_header.NavigationLeftImageButton).For(view => view.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(view => view.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             set.Apply();
         }
     }

@@ -110,6 +110,7 @@ namespace MeltaVo.Droid.Code.CountrySearch
             var bindingSet = this.CreateBindingSet<CountrySearchActivity, CountrySearchViewModel>();
 
             bindingSet.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
 
             bindingSet.Bind(_locationInputText).For(v => v.Text).To(vm => vm.LocationUserInput);
             bindingSet.Bind(_locationInputText).For(v => v.ContentState).To(vm => vm.ContentStateInputFieldLocation);

@@ -269,6 +269,8 @@ namespace MeltaVo.Droid.Code.Main
             set.Bind(_header!.NavigationBar!.LeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
             set.Bind(_header!.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.FirstRightImageButtonClickCommand);
             set.Bind(_header!.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.SecondRightImageButtonClickCommand);
+            set.Bind(_header).For(v => v.FirstRightImageButtonResource).To(vm => vm.FirstRightImageButtonResource);
+            set.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.SecondRightImageButtonResource);
             set.Bind(_header!.NavigationBar).For(x => x.HideDivider).To(vm => vm.IsDividerHidden);
 
             set.Bind(_flyoutMenuButton!).For(v => v.TextUnchecked).To(vm => vm.TabBarItemMenuTitle);

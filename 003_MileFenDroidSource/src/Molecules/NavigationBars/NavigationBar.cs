@@ -132,10 +132,16 @@ namespace MileFen.Droid.Source.Molecules.NavigationBars
             DividerBackgroundColor = NavigationBarStyles.NavigationBarStyle.DividerBackgroundColor;
         }
 
+        /// <summary>
+        /// Shows the button when it gets an image and hides it when it loses it. The same image set
+        /// again leaves the visibility alone, so a screen's own visibility binding still decides.
+        /// </summary>
         private static void SetImage(ImageButton button, string imageResource)
         {
+            var hadImage = !string.IsNullOrEmpty(button.ImageResource);
+            var hasImage = !string.IsNullOrEmpty(imageResource);
             button.ImageResource = imageResource;
-            button.IsHidden = string.IsNullOrEmpty(imageResource);
+            if (hasImage != hadImage) button.IsHidden = !hasImage;
         }
     }
 }

@@ -159,6 +159,7 @@ namespace MeltaVo.Droid.Code.Account.CreateAccount
             var bindingSet = this.CreateBindingSet<CreateAccountFormActivity, CreateAccountFormViewModel>();
 
             bindingSet.Bind(_header.NavigationLeftImageButton).For(x => x.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(x => x.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             bindingSet.Bind(_emailAddressInputField.FeedbackTextField).For(x => x.TextError).To(vm => vm.EmailAddressInputFieldFeedbackTextErrorText);
             bindingSet.Bind(_passwordInputField.FeedbackTextField).For(x => x.TextError).To(vm => vm.PasswordInputFieldFeedbackTextErrorText);
             bindingSet.Bind(_repeatPasswordInputField.FeedbackTextField).For(x => x.TextError).To(vm => vm.RepeatPasswordInputFieldFeedbackTextErrorText);

@@ -89,7 +89,9 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesPreview
             var set = this.CreateBindingSet<ExpensesPreviewActivity, ExpensesPreviewViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For("Click").To(vm => vm.ClosePageCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             set.Bind(_header.NavigationSecondRightImageButton).For("Click").To(vm => vm.DeleteCommand);
+            set.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceDelete);
 
             set.Bind((View)_header.NavigationSecondRightImageButton).For(v => v.Visibility).To(vm => vm.IsDeletable).WithConversion(BooleanToVisibleValueConverter.Name);
 

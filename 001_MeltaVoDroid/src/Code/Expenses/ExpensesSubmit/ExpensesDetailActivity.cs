@@ -70,6 +70,7 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesSubmit
       // Only the back button is bound here; the field values and the attachment items are not
       // bound in this method.
       set.Bind(header.NavigationLeftImageButton).For("Click").To(vm => vm.BackCommand);
+      set.Bind(header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
       // Bindings take effect only once Apply runs, so any binding added later must come before
       // this call.

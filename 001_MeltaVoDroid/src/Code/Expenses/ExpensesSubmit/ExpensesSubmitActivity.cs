@@ -161,6 +161,7 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesSubmit
 
             var set = this.CreateBindingSet<ExpensesSubmitActivity, ExpensesSubmitViewModel>();
             set.Bind(header.NavigationLeftImageButton).For("Click").To(vm => vm.BackCommand);
+            set.Bind(header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(button.LeftTextButton).For(x => x.Text).To(vm => vm.SubmitButtonText);
             set.Bind(button.LeftTextButton).For(v => v.ClickCommand).To(vm => vm.SubmitClickedCommand);
             set.Bind(button.LeftTextButton).For(x => x.IsDisabled).To(vm => vm.SubmitButtonDisabled);

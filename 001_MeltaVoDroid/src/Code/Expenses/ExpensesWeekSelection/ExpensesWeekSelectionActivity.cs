@@ -76,6 +76,7 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesWeekSelection
       var set = this.CreateBindingSet<ExpensesWeekSelectionActivity, ExpensesWeekSelectionViewModel>();
 
       set.Bind(_header.NavigationLeftImageButton).For("Click").To(vm => vm.ClosePageCommand);
+      set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
 
       set.Bind(_bottomSheet.LeftTextButton).For(x => x.Text).To(vm => vm.SelectWeekButtonText);
       // The view model decides when the select button is disabled, for example before a week is

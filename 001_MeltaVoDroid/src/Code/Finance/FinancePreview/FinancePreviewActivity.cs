@@ -77,6 +77,9 @@ namespace MeltaVo.Droid.Code.Finance.FinancePreview
             bindingSet.Bind(_header.NavigationLeftImageButton)
                       .For(view => view.ClickCommand)
                       .To(vm => vm.ClosePageCommand);
+            bindingSet.Bind(_header)
+                      .For(view => view.LeftImageButtonResource)
+                      .To(vm => vm.ImageResourceClose);
 
             bindingSet.Bind(this)
                       .For(view => view.AttachmentFilePath)

@@ -76,6 +76,7 @@ namespace MeltaVo.Droid.Code.Go.GoRequestOnboarding
 
 			//Header
 			set.Bind(_header).For(v => v.LeftImageButtonCommand).To(vm => vm.BackCommand);
+			set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 			set.Bind(_header).For(v => v.BackgroundColor).To(vm => vm.HeaderColor);
 			set.Bind(_header).For(v => v.EndBackgroundColor).To(vm => vm.HeaderEndBackgroundColor);
 

@@ -75,6 +75,7 @@ namespace MeltaVo.Droid.Code.GoSignup.TabBar
             bindingSet.Bind(this).For(p => p.LoadingNotCompleted).To(vm => vm.LoaderTask.IsNotCompleted);
 
             bindingSet.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             bindingSet.Bind(_header).For(v => v.BackgroundColor).To(vm => vm.HeaderBackgroundColor);
             bindingSet.Bind(_header).For(v => v.EndBackgroundColor).To(vm => vm.HeaderEndBackroundColor);
 

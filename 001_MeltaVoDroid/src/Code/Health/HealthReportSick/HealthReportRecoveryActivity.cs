@@ -48,6 +48,9 @@ public class HealthReportRecoveryActivity : BaseActivity<HealthReportRecoveryVie
         set.Bind(_header.NavigationLeftImageButton)
             .For(v => v.ClickCommand)
             .To(vm => vm.BackCommand);
+        set.Bind(_header)
+            .For(v => v.LeftImageButtonResource)
+            .To(vm => vm.ImageResourceBack);
         set.Bind(_timePicker.ButtonClose)
             .For(v => v.Text)
             .To(vm => vm.DateTimeDialogCloseButtonText);

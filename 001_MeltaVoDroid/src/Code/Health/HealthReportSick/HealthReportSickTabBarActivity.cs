@@ -36,6 +36,9 @@ public class HealthReportSickTabBarActivity : BaseTabBarActivity<HealthReportSic
         set.Bind(_header.NavigationLeftImageButton)
             .For(p => p.ClickCommand)
             .To(vm => vm.BackCommand);
+        set.Bind(_header)
+            .For(p => p.LeftImageButtonResource)
+            .To(vm => vm.ImageResourceBack);
         set.Apply();
     }
 }

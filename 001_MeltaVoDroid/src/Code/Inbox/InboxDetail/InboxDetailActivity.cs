@@ -23,8 +23,10 @@ namespace MeltaVo.Droid.Code.Inbox.InboxDetail
             var bindingSet = this.CreateBindingSet<InboxDetailActivity, InboxDetailViewModel>();
 
             bindingSet.Bind(header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm=>vm.BackCommand);
+            bindingSet.Bind(header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
             bindingSet.Bind(header.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm=>vm.DeleteMessageCommand);
+            bindingSet.Bind(header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceDelete);
 
             bindingSet.Apply();
 

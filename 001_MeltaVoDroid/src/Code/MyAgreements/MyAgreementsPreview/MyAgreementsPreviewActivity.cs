@@ -83,6 +83,7 @@ namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsPreview
             var bindingSet = this.CreateBindingSet<MyAgreementsPreviewActivity, MyAgreementsPreviewViewModel>();
 
             bindingSet.Bind(_header.NavigationLeftImageButton).For(p => p.ClickCommand).To(vm => vm.ClosePageCommand);
+            bindingSet.Bind(_header).For(p => p.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             bindingSet.Bind(this).For(p => p.AttachmentFilePath).To(vm => vm.AttachmentFilePath);
             bindingSet.Bind(_emptyView).For(p => p.IsHidden).To(vm => vm.EmptyViewEnabled).WithConversion<InversedBooleanValueConverter>();
             bindingSet.Bind(_emptyView).For(p => p.DescriptionText).To(vm => vm.EmptyViewMessageText);

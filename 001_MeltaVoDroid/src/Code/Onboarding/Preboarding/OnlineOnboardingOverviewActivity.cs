@@ -116,7 +116,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
             MvxFluentBindingDescriptionSet<OnlineOnboardingOverviewActivity, OnlineOnboardingOverviewViewModel> set =
                  this.CreateBindingSet<OnlineOnboardingOverviewActivity, OnlineOnboardingOverviewViewModel>();
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(_header.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceHelp);
 
             // This loader is owned by the binding alone. It is separate from the presenter's
             // loader, so the two sources of blocking state stay independent.

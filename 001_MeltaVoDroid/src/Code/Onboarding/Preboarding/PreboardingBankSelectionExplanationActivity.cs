@@ -75,6 +75,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
             // Binding the left navigation button's Click event to BackCommand lets the view model
             // decide how the modal closes.
             set.Bind(_headerText.NavigationLeftImageButton).For("Click").To(vm => vm.BackCommand);
+            set.Bind(_headerText).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
 
             set.Apply();
         }

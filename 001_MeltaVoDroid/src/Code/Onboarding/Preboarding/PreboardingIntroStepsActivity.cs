@@ -168,7 +168,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
         {
             var bindingSet = this.CreateBindingSet<PreboardingIntroStepsActivity, PreboardingIntroStepsViewModel>();
             bindingSet.Bind(_header.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            bindingSet.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceHelp);
             bindingSet.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             bindingSet.Bind(this).For(v => v.PageBackgroundColor).To(vm => vm.PageBackgroundColor);
             // The loader follows the task's IsNotCompleted flag, so it shows while quick support
             // loads and hides when loading finishes, whether it succeeds or fails.

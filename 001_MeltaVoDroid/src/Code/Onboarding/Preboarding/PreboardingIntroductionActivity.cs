@@ -143,7 +143,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
             var blockingLoader = new BlockingLoader(this);
             var set = this.CreateBindingSet<PreboardingIntroductionActivity, PreboardingIntroductionViewModel>();
             set.Bind(_header.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceHelp);
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(blockingLoader).For(p => p.Active).To(vm => vm.ShowBlockingLoader);
             set.Bind(this).For(v => v.LoadingQuickSupportNotCompleted).To(vm => vm.LoadingQuickSupportTask.IsNotCompleted);
             // Bound before SetStyling and the first layout pass, so OnGlobalLayoutChanged sees the

@@ -64,6 +64,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
 
             var bindingSet = this.CreateBindingSet<PreboardingOfflineActivity, PreboardingOfflineViewModel>();
             bindingSet.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             bindingSet.Bind(blockingLoader).For(p => p.Active).To(vm => vm.InitializeTask.IsNotCompleted);
             bindingSet.Apply();
         }

@@ -44,6 +44,7 @@ public class ExtraShiftDetailActivity : BaseActivity<ExtraShiftDetailViewModel>
         var set = this.CreateBindingSet<ExtraShiftDetailActivity, ExtraShiftDetailViewModel>();
 
         set.Bind(header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+        set.Bind(header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
         set.Bind(loader).For(p => p.Active).To(vm => vm.AcceptExtraShiftNotifyTask.IsNotCompleted);
 

@@ -95,6 +95,7 @@ public class ScheduleDetailActivity : BaseActivity<ScheduleDetailViewModel>
         var set = this.CreateBindingSet<ScheduleDetailActivity, ScheduleDetailViewModel>();
 
         set.Bind(header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+        set.Bind(header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
         // The blocking loader stays active while the detail load task has not completed.
         set.Bind(loader).For(p => p.Active).To(vm => vm.GetScheduleDetailNotifyTask.IsNotCompleted);

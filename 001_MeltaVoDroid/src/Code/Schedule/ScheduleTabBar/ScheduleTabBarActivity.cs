@@ -58,9 +58,13 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabBar
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
             
             set.Bind(_header.NavigationFirstRightImageButton).For(v => v.ClickCommand)
                 .To(vm => vm.ExportToCalendarCommand);
+            set.Bind(_header).For(v => v.FirstRightImageButtonResource)
+                .To(vm => vm.ImageResourceCalendar);
 
             // The divider is hidden while the tab bar is shown, since the inverted converter maps
             // IsTabBarHidden false to HideDivider true.

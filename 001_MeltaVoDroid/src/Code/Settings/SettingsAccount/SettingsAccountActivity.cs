@@ -81,6 +81,9 @@ namespace MeltaVo.Droid.Code.Settings.SettingsAccount
             set.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Bind(_header.NavigationSecondRightImageButton)
                 .For(v => v.ClickCommand)

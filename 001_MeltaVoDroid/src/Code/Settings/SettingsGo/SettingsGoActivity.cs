@@ -87,6 +87,9 @@ namespace MeltaVo.Droid.Code.Settings.SettingsGo
 			bindingSet.Bind(_header.NavigationLeftImageButton)
 				.For(v => v.ClickCommand)
 				.To(vm => vm.BackCommand);
+			bindingSet.Bind(_header)
+				.For(v => v.LeftImageButtonResource)
+				.To(vm => vm.ImageResourceBack);
 
 			// The second right header button opens the edit flow for the locations and other
 			// details.

@@ -47,6 +47,9 @@ namespace MeltaVo.Droid.Code.Settings.SettingsLanguage
 			bindingSet.Bind(header.NavigationLeftImageButton)
 				.For(p => p.ClickCommand)
 				.To(vm => vm.BackCommand);
+			bindingSet.Bind(header)
+				.For(p => p.LeftImageButtonResource)
+				.To(vm => vm.ImageResourceBack);
 
 			// Nothing set up above takes effect until Apply runs; bindings added after it are not
 			// applied.

@@ -36,6 +36,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsNetwork
         {
             var bindingSet = this.CreateBindingSet<SettingsNetworkActivity, SettingsNetworkViewModel>();
             bindingSet.Bind(_header.NavigationLeftImageButton).For("Click").To(vm => vm.BackCommand);
+            bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             bindingSet.Apply();
         }
     }

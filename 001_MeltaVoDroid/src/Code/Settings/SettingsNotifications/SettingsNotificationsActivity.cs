@@ -49,6 +49,9 @@ namespace MeltaVo.Droid.Code.Settings.SettingsNotifications
             set.Bind(header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Apply();
         }

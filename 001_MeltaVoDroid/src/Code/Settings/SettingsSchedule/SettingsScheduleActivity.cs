@@ -36,6 +36,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsSchedule
             var set = this.CreateBindingSet<SettingsScheduleActivity, SettingsScheduleViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
             set.Apply();
         }

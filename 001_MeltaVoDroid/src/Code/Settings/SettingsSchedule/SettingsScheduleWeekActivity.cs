@@ -39,6 +39,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsSchedule
             var set = this.CreateBindingSet<SettingsScheduleWeekActivity, SettingsScheduleWeekViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             
             set.Apply();
         }

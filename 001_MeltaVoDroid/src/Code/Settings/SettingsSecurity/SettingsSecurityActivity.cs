@@ -54,6 +54,9 @@ namespace MeltaVo.Droid.Code.Settings.SettingsSecurity
             set.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Apply();
         }

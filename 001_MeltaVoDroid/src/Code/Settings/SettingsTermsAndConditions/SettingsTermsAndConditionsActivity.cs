@@ -36,6 +36,7 @@ public class SettingsTermsAndConditionsActivity : BaseActivity<SettingsTermsAndC
 
         // The header's left navigation button runs the view model's BackCommand.
         set.Bind(_header.NavigationLeftImageButton).For(p => p.ClickCommand).To(vm => vm.BackCommand);
+        set.Bind(_header).For(p => p.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
         set.Apply();
     }

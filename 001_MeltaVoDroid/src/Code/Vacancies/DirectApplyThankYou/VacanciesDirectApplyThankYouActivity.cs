@@ -114,6 +114,9 @@ namespace MeltaVo.Droid.Code.Vacancies.DirectApplyThankYou
             set.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Bind(_header)
                 .For(v => v.BackgroundColor)

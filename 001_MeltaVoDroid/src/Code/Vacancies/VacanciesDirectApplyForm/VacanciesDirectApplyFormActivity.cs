@@ -143,6 +143,9 @@ public class VacanciesDirectApplyFormActivity : BaseActivity<VacanciesDirectAppl
         _ = bindingDescription.Bind(_topHeader.NavigationLeftImageButton)
                               .For(v => v.ClickCommand)
                               .To(vm => vm.BackCommand);
+        _ = bindingDescription.Bind(_topHeader)
+                              .For(v => v.LeftImageButtonResource)
+                              .To(vm => vm.ImageResourceBack);
 
         _ = bindingDescription.Bind(_topHeader.HeaderContent.TextField)
                               .For(x => x.Text)

@@ -108,6 +108,9 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesDirectApplyPreviousMotivations
             set.Bind(_topHeader.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_topHeader)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceClose);
 
             set.Bind(_topHeader)
                 .For(p => p.HasMask)

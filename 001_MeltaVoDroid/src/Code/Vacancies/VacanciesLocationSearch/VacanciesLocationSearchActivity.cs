@@ -72,6 +72,9 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesLocationSearch
             set.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceClose);
 
             set.Bind(_locationInputText)
                 .For(v => v.HintText)

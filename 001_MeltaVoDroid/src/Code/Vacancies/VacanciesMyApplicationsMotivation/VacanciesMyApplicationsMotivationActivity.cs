@@ -30,7 +30,9 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplicationsMotivation
             // The left header button runs BackCommand and the second right button runs
             // ShareCommand.
             bindingSet.Bind(headerView.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(headerView).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             bindingSet.Bind(headerView.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.ShareCommand);
+            bindingSet.Bind(headerView).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceShare);
             bindingSet.Apply();
         }
 

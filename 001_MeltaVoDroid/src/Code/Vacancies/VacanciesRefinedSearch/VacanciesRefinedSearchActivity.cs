@@ -229,6 +229,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesRefinedSearch
             bindingSet.Bind(this).For(p => p.OpenResultPageNotCompleted).To(vm => vm.OpenResultPageNotifyTask.IsNotCompleted);
 
             bindingSet.Bind(_topHeader.NavigationBar.LeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_topHeader).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
             // Section: Location
             bindingSet.Bind(_searchLocationControlWithFeedbackText).For(v => v.HintText).To(vm => vm.LocationHintText);

@@ -82,6 +82,8 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesSavedVacancies
 
             bindingSet.Bind(_topHeader.NavigationLeftImageButton)
                       .For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            bindingSet.Bind(_topHeader)
+                      .For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
 			bindingSet.Bind(_listView)
 					  .For(p => p.EnableEmptyView)

@@ -122,6 +122,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Common.CountrySearch
             var set = this.CreateBindingSet<OnboardingCountrySearchActivity, OnboardingCountrySearchViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose);
             // Two-way bindings let typing update the view model, and let the view model clear or
             // reset the field or its state.
             set.Bind(_locationInputText).For(v => v.Text).TwoWay().To(vm => vm.LocationUserInput);

@@ -96,7 +96,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.TabBar
         {
             var set = this.CreateBindingSet<PreboardingTabBarActivity, PreboardingTabBarViewModel>();
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(_header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp);
             set.Bind(this).For(v => v.LoadingQuickSupportNotCompleted).To(vm => vm.LoadingQuickSupportTask.IsNotCompleted);
             set.Apply();
         }

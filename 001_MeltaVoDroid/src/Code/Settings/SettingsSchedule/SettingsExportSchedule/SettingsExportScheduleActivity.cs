@@ -48,6 +48,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsSchedule.SettingsExportSchedule
             var set = this.CreateBindingSet<SettingsExportScheduleActivity, SettingsExportScheduleViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
 
             set.Apply();
         }

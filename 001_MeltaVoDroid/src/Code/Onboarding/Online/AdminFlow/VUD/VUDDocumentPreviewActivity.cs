@@ -92,9 +92,15 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD
             bindingSet.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            bindingSet.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceClose);
             bindingSet.Bind(_header.NavigationSecondRightImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.ShareAsyncCommand);
+            bindingSet.Bind(_header)
+                .For(v => v.SecondRightImageButtonResource)
+                .To(vm => vm.ImageResourceDownload);
             bindingSet.Bind(blockingLoader).For(p => p.Active).To(vm => vm.ShowBlockingLoader);
             // This binding drives the preview; when the view model publishes a path, the property
             // setter opens it.

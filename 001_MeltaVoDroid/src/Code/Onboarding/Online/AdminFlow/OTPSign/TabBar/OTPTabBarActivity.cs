@@ -63,7 +63,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.OTPSign.TabBar
                 .Bind(_header).For(v => v.BackgroundColor).To(vm => vm.HeaderBackgroundColor)
                 .Bind(_header).For(v => v.NavigationBarTitle).To(vm => vm.ScreenTitleText)
                 .Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.CloseCommand)
+                .Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose)
                 .Bind(_header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu)
+                .Bind(_header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp)
                 .Bind(this).For(v => v.LoadingQuickSupportNotCompleted).To(vm => vm.LoadingQuickSupportTask.IsNotCompleted)
             .Apply();
         }

@@ -68,6 +68,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Cou
             set.Bind(_header.NavigationLeftImageButton)
                .For("Click")
                .To(vm => vm.BackCommand);
+            set.Bind(_header)
+               .For(v => v.LeftImageButtonResource)
+               .To(vm => vm.ImageResourceClose);
 
             set.Bind(_locationInputText)
                .For(v => v.HintText)

@@ -108,10 +108,16 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
             set.Bind<IImageButton>(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Bind<IImageButton>(_header.NavigationFirstRightImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header)
+                .For(v => v.FirstRightImageButtonResource)
+                .To(vm => vm.ImageResourceHelp);
             set.Bind<INavigationBar>(_header.NavigationBar)
                 .For(v => v.HideDivider)
                 .To(vm => vm.HideDivider);

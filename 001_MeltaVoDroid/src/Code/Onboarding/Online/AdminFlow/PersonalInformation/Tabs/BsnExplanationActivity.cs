@@ -89,6 +89,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
                 .Bind(_headerText.HeaderContent.TextField).For(p => p.Text).To(vm => vm.SubTitleText)
                 .Bind(_headerText).For(p => p.BackgroundColor).To(vm => vm.HeaderBackgroundColor)
                 .Bind(_headerText.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand)
+                .Bind(_headerText).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceClose)
                 .Bind(_headerText.NavigationBar.TextField).For(p => p.TextTintColor).To(vm => vm.TitleColor)
                 .Bind(_headerText.NavigationBar.LeftImageButton).For(p => p.ImageTintIdle).To(vm => vm.TitleColor)
                 .Bind(_headerText.NavigationBar.LeftImageButton).For(p => p.ClickCommand).To(vm => vm.BackCommand)

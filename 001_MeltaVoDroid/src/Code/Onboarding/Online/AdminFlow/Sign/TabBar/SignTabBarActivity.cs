@@ -151,7 +151,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.Sign.TabBar
                 .Bind(this).For(v => v.LoadingQuickSupportNotCompleted).To(vm => vm.LoadingQuickSupportTask.IsNotCompleted)
                 .Bind(_header).For(v => v.EndBackgroundColor).To(vm => vm.HeaderEndBackgroundColor)
                 .Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand)
+                .Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack)
                 .Bind(_header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu)
+                .Bind(_header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp)
                 .Bind(_header.NavigationBar).For(v => v.DividerBackgroundColor).To(vm => vm.DividerColor)
                 .Bind(_header.NavigationBar).For(v => v.TextAndButtonTintColor).To(vm => vm.HeaderTextAndButtonTintColor)
             .Apply();

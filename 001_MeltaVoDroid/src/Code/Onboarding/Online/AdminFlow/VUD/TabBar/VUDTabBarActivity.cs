@@ -128,7 +128,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.TabBar
             MvxFluentBindingDescriptionSet<VUDTabBarActivity, VUDTabBarViewModel> set = this.CreateBindingSet<VUDTabBarActivity, VUDTabBarViewModel>();
 
             set.Bind(_header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(_header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp);
 
             set.Bind(_header.NavigationBar).For(v => v.HideDivider).To(vm => vm.HideDivider);
             set.Bind(_header.NavigationBar).For(v => v.TextAndButtonTintColor).To(vm => vm.HeaderTextAndButtonTintColor);

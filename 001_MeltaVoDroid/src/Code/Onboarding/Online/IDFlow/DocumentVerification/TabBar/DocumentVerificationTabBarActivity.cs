@@ -146,7 +146,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBa
             // Only the hardware back key is blocked; the header back button still runs
             // BackCommand.
             set.Bind(this._header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(this._header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(this._header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(this._header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp);
             set.Bind(this).For(v => v.IsHeaderVisible).To(vm => vm.IsHeaderVisible);
             set.Bind(this._header.NavigationBar).For(v => v.HideDivider).To(vm => vm.HideDivider);
             set.Bind(this._header.NavigationBar).For(v => v.TextAndButtonTintColor).To(vm => vm.HeaderTextAndButtonTintColor);

@@ -112,7 +112,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBa
         {
             var set = this.CreateBindingSet<LBVTabBarActivity, LBVTabBarViewModel>();
             set.Bind(this._header.NavigationLeftImageButton).For(v => v.ClickCommand).To(vm => vm.BackCommand);
+            set.Bind(this._header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
             set.Bind(this._header.NavigationFirstRightImageButton).For(v => v.ClickCommand).To(vm => vm.CommandShowActionMenu);
+            set.Bind(this._header).For(v => v.FirstRightImageButtonResource).To(vm => vm.ImageResourceHelp);
             set.Bind(this._header.NavigationBar).For(v => v.HideDivider).To(vm => vm.HideDivider);
             set.Bind(this._header.NavigationBar).For(v => v.TextAndButtonTintColor).To(vm => vm.HeaderTextAndButtonTintColor);
             set.Bind(this._header).For(v => v.BackgroundColor).To(vm => vm.HeaderBackgroundColor);

@@ -133,10 +133,16 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.SelfieVerification.TabBar
             set.Bind(_header.NavigationLeftImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.BackCommand);
+            set.Bind(_header)
+                .For(v => v.LeftImageButtonResource)
+                .To(vm => vm.ImageResourceBack);
 
             set.Bind(_header.NavigationFirstRightImageButton)
                 .For(v => v.ClickCommand)
                 .To(vm => vm.CommandShowActionMenu);
+            set.Bind(_header)
+                .For(v => v.FirstRightImageButtonResource)
+                .To(vm => vm.ImageResourceHelp);
 
             set.Bind(this)
                 .For(v => v.IsHeaderVisible)
