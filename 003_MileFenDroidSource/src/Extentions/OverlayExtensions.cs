@@ -1,3 +1,4 @@
+using System;
 using Android.App;
 using Android.Views;
 using Plugin.CurrentActivity;
@@ -41,6 +42,22 @@ namespace MileFen.Droid.Source.Extentions
             var layoutParameters = view.LayoutParameters ?? new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             content.AddView(view, index, layoutParameters);
             return content;
+        }
+
+        /// <summary>
+        /// Gives the shown overlay the back key: focused, it gets the key before the activity (as a
+        /// view in the activity's window does on Android, whatever the activity's OnBackPressed
+        /// does) and runs onBack when the key is released.
+        /// </summary>
+        public static void TakeBackKey(this View overlay, Action onBack)
+        {
+            overlay.FocusableInTouchMode = true;
+            overlay.KeyPress += (s, e) =>
+            {
+                e.Handled = e.KeyCode == Keycode.Back;
+                if (e.Handled && e.Event.Action == KeyEventActions.Up) onBack();
+            };
+            overlay.RequestFocus();
         }
 
         public static void RemoveFromMainActivity(this View view)

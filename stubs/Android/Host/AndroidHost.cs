@@ -168,11 +168,20 @@ namespace Android
         }
         static bool _keyboardShown;
 
-        /// <summary>The back key (as the user would press it): to the current activity's newest showing dialog, else to the activity; runs on the main looper.</summary>
+        /// <summary>
+        /// The back key (as the user would press it): to the current activity's newest showing dialog, else pressed and
+        /// released in the activity's window (its focused view first, then the activity); runs on the main looper.
+        /// </summary>
         public static void PressBack() => Post(() =>
         {
-            var dialog = Dialog.Showing.LastOrDefault(d => d.OwnerActivity == CurrentActivity);
-            if (dialog != null) dialog.OnBackPressed(); else CurrentActivity?.OnBackPressed();
+            var activity = CurrentActivity;
+            var dialog = Dialog.Showing.LastOrDefault(d => d.OwnerActivity == activity);
+            if (dialog != null) dialog.OnBackPressed();
+            else if (activity != null)
+            {
+                activity.DispatchKeyEvent(new Android.Views.KeyEvent(Android.Views.KeyEventActions.Down, Android.Views.Keycode.Back));
+                activity.DispatchKeyEvent(new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.Back));
+            }
         });
 
         /// <summary>The user leaves the app (home key): the top activity pauses and every activity stops. Runs on the main looper.</summary>

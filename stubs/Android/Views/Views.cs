@@ -87,6 +87,7 @@ namespace Android.Views
 
     public class KeyEvent : InputEvent
     {
+        public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
         public KeyEventActions Action { get; }
         public Keycode KeyCode { get; }
         public interface ICallback { }

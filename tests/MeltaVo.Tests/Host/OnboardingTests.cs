@@ -20,7 +20,11 @@ using MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs;
 using MeltaVo.Tests.Support;
 using static MeltaVo.Tests.Support.HostApp;
 using Microsoft.Maui;
+using MileFen.Droid.Source.Atoms.TextFields;
+using MileFen.Droid.Source.Common.Enums;
+using MileFen.Droid.Source.Common.Tabs;
 using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Core.Enums;
@@ -63,6 +67,24 @@ namespace MeltaVo.Tests.Host
             var country = app.WaitForFragment<PreboardingDocumentIssuedCountryFragment>().View;
             var next = country.FindViewById<BaseDefaultButton>(Resource.Id.view_preboarding_country_selection_next_button);
             Assert.True(next.IsDisabled);
+
+            // the header's help menu: its close item hides the menu and asks to confirm; back closes that dialog (as
+            // its X does) and the country step stays
+            var tabBar = app.WaitFor<PreboardingTabBarActivity>();
+            var pager = tabBar.FindViewById<LockableViewPager>(Resource.Id.preboardingTabbarController);
+            var step = pager.CurrentItem;
+            app.Click(tabBar.FindViewById<Header>(Resource.Id.preboardingTabbarControllerHeader).NavigationFirstRightImageButton);
+            var closeText = OnboardingFlow.Text(app, "actions_menu_close_action", TextType.Action);
+            BodyMTextField closeItem = null;
+            app.RunUntil(() => (closeItem = ViewsOf<BodyMTextField>(tabBar).FirstOrDefault(t => t.Text == closeText)) != null, "the action menu");
+            app.Click(closeItem);
+            Assert.DoesNotContain(ViewsOf<View>(tabBar), v => v.Tag is DepthTag { Name: "ActionMenu" });
+            var dialog = WorkFlows.ShownDialog(app);
+            app.Back();
+            Assert.False(dialog.IsShown);
+            Assert.Null(dialog.Parent);
+            Assert.Same(tabBar, app.Current);
+            Assert.Equal(step, pager.CurrentItem);
             app.Click((View)country.FindViewById<ActionInputFieldWithFeedback>(Resource.Id.actioninputfieldwithFeedbackfTextCountry).ImageButton);
 
             var search = app.WaitFor<CountrySearchActivity>();

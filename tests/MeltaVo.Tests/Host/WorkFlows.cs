@@ -22,14 +22,21 @@ namespace MeltaVo.Tests.Host
         public static View Row<T>(RecyclerView list, Func<T, bool> which) where T : class
             => Rows<T>(list).First(r => which(r.Item)).View;
 
-        /// <summary>Taps the positive button of the dialog on top, which then goes away.</summary>
-        public static void ConfirmDialog(HostApp app)
+        /// <summary>The dialog on top, once the dialog service has finished showing it.</summary>
+        public static BaseDialog ShownDialog(HostApp app)
         {
             BaseDialog dialog = null;
             app.RunUntil(() => (dialog = HostApp.ViewsOf<BaseDialog>(app.Current).LastOrDefault(d => d.IsShown)) != null, "a dialog");
             // the dialog service finishes showing (350 ms) before the user reads and taps
             var shown = DateTime.UtcNow.AddMilliseconds(500);
             app.RunUntil(() => DateTime.UtcNow >= shown, "the dialog to appear");
+            return dialog;
+        }
+
+        /// <summary>Taps the positive button of the dialog on top, which then goes away.</summary>
+        public static void ConfirmDialog(HostApp app)
+        {
+            var dialog = ShownDialog(app);
             app.Click((View)dialog.ButtonPositive);
             Assert.False(dialog.IsShown);
             Assert.Null(dialog.Parent);

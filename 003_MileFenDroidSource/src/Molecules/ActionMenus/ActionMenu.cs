@@ -21,7 +21,8 @@ namespace MileFen.Droid.Source.Molecules.ActionMenus
 {
     /// <summary>
     /// A card listing the action menu items at the given position over a full-screen overlay;
-    /// tapping an item runs its ClickCommand, tapping the overlay runs CloseClickedAction.
+    /// tapping an item hides the menu and runs its ClickCommand, tapping the overlay (or the back
+    /// key) hides it and runs CloseClickedAction.
     /// </summary>
     public class ActionMenu : Java.Lang.Object, IActionMenu
     {
@@ -78,7 +79,7 @@ namespace MileFen.Droid.Source.Molecules.ActionMenus
                     };
                     textField.SetPadding((int)_context.DpToPixels(ActionMenuStyles.ActionMenuItemStyle.PaddingLeft), (int)_context.DpToPixels(ActionMenuStyles.ActionMenuItemStyle.PaddingTop),
                         (int)_context.DpToPixels(ActionMenuStyles.ActionMenuItemStyle.PaddingRight), (int)_context.DpToPixels(ActionMenuStyles.ActionMenuItemStyle.PaddingBottom));
-                    textField.Click += (s, e) => menuItem?.ClickCommand?.ExecuteAsync();
+                    textField.Click += (s, e) => { Hide(); menuItem?.ClickCommand?.ExecuteAsync(); };
                     _card.AddView(textField);
                 }
             }
@@ -102,6 +103,7 @@ namespace MileFen.Droid.Source.Molecules.ActionMenus
             _card.RemoveViewFromParent();
             _overlay.AddView(_card, parameters);
             _overlay.ShowInMainActivity(Depth);
+            _overlay.TakeBackKey(() => OnOverlayClicked(null, EventArgs.Empty));
             return Task.CompletedTask;
         }
 
@@ -118,6 +120,7 @@ namespace MileFen.Droid.Source.Molecules.ActionMenus
 
         private async void OnOverlayClicked(object sender, EventArgs e)
         {
+            await Hide();
             if (CloseClickedAction == null) return;
             try
             {

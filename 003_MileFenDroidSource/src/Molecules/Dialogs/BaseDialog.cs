@@ -27,7 +27,8 @@ namespace MileFen.Droid.Source.Molecules.Dialogs
     /// <summary>
     /// A dialog card (close button, title, body, optional list item and checkbox, buttons) shown
     /// over a full-screen overlay added to the current activity. A button click runs its action
-    /// and closes the dialog; the positive and negative actions get the checkbox state.
+    /// and closes the dialog; the positive and negative actions get the checkbox state. The back
+    /// key does what the close button does.
     /// </summary>
     public abstract class BaseDialog : Container, IDialog
     {
@@ -162,6 +163,7 @@ namespace MileFen.Droid.Source.Molecules.Dialogs
             this.RemoveViewFromParent();
             _overlay.AddView(this, cardParameters);
             _overlay.ShowInMainActivity(Depth);
+            _overlay.TakeBackKey(() => RunAction(ButtonCloseClickedAction?.Invoke()));
             return Task.CompletedTask;
         }
 
