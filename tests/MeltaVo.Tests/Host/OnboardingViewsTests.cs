@@ -39,7 +39,7 @@ namespace MeltaVo.Tests.Host
     public class OnboardingViewsTests
     {
         // The app tour from the tour card of Home as a guest (the in-app view: no finish page, its top button reads
-        // "close"): its pages in order with their next buttons, the last page's button returns to Home.
+        // "close"): its pages in order with their next buttons, the back key a page back, the last page's button returns to Home.
         [Fact]
         public void TourPagesFromTheHomeCard()
         {
@@ -67,6 +67,10 @@ namespace MeltaVo.Tests.Host
                 Assert.Equal(i + 1, pager.CurrentItem);
             }
             Assert.Same(tour, app.Current);
+            app.Back();
+            Assert.Equal(pages.Count - 2, pager.CurrentItem);
+            Assert.Same(tour, app.Current);
+            app.Click(Page().FindViewById<View>(Resource.Id.button_general_tour_page_next));
             app.Click(Page().FindViewById<View>(Resource.Id.button_general_tour_page_next));
             app.WaitForFragment<HomeFragment>();
             Assert.DoesNotContain(AndroidHost.Activities, a => a is GeneralTourView && !a.IsFinishing);

@@ -22,7 +22,8 @@ namespace MeltaVo.Tests.Host
     public class WorkAvailabilityRequestTests
     {
         // Job: request or change availability (issue 22), from the flyout's availability item. "New request" in the options bar:
-        // a whole day unavailable without a reason is refused on the screen and nothing is sent; with a reason picked from the
+        // a whole day unavailable without a reason is refused on the screen and nothing is sent (the back key hides that message
+        // and the screen stays); with a reason picked from the
         // list it is sent. Then a day's dialog: available from 09:00 to 17:00. The backend holds both and the week shows them.
         [Fact]
         public void UnavailableDayAndAvailableTimes()
@@ -45,6 +46,10 @@ namespace MeltaVo.Tests.Host
             app.Click(request.FindViewById<View>(R.Id.availability_request_save));
             Assert.Contains("reasonmandatory", HostApp.ViewsOf<MessageWidgetView>(request).Single(m => m.Visibility == ViewStates.Visible).Message);
             Assert.Equal(held, availability.Count);
+            // the back key hides the message; the screen stays
+            app.Back();
+            app.RunUntil(() => HostApp.ViewsOf<MessageWidgetView>(request).All(m => m.Visibility != ViewStates.Visible || m.TranslationY < 0), "the message hidden");
+            Assert.Same(request, app.Current);
 
             Tap(app, request, R.Id.availability_request_reason);
             var reasons = Dialog.Showing.OfType<AvailabilityReasonSelectionDialog>().Single();

@@ -20,7 +20,8 @@ namespace MeltaVo.Tests.Host
     {
         // Job: fill in, save and submit a timesheet week (issue 23), from the overview's start card. Hours on a
         // day, kilometres as a second line (a tap on Saturday, a day the placement does not offer them, only
-        // shows why) and a memo; leaving with unsaved changes asks first; a draft (timesheet/save), the week
+        // shows why) and a memo; leaving with unsaved changes asks first (the header's back and the back key; the back key
+        // with the line editor open only closes it); a draft (timesheet/save), the week
         // opened again shows the lines (the hours line keeps its name, the footer counts its hours, and it opens in the editor with them), then the submission after its confirmation (timesheet/send); the
         // backend holds the lines and the overview shows the week as submitted.
         [Fact]
@@ -68,6 +69,16 @@ namespace MeltaVo.Tests.Host
             TapHeaderBack(app, screen);
             TapShown(app, screen, screen.ViewModel.ConfirmExitCancelText);
             Assert.Same(screen, app.Current);
+            // the back key asks the same; with the line editor open it only closes the editor
+            app.Back();
+            TapShown(app, screen, screen.ViewModel.ConfirmExitCancelText);
+            Assert.Same(screen, app.Current);
+            app.Click(Row(card, "8", R.Id.layout_container_inner_line));
+            WaitForEditor(app, screen);
+            app.Back();
+            app.RunUntil(() => !HostApp.ViewsOf<WorkingHoursEditWidgetView>(screen).Any(), "the editor closed");
+            Assert.Same(screen, app.Current);
+            Assert.True(screen.ViewModel.HasUnsavedChanges);
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_save_draft));
             app.RunUntil(() => !screen.ViewModel.HasUnsavedChanges, "the draft saved");
             var stored = StoredHours(app);

@@ -172,9 +172,10 @@ namespace MeltaVo.Droid.Source.Views
 
         /// <summary>
         /// Order: a shown overlay loader swallows the press, then subclass handling, then one open
-        /// message is hidden, and only then is the screen finished.
+        /// message is hidden, and only then the host's handling runs (pops the fragment back
+        /// stack, or finishes the screen).
         /// </summary>
-        public virtual void OnBackPressed()
+        public override void OnBackPressed()
         {   
             if (OverlayLoaderShown)
             {
@@ -199,7 +200,7 @@ namespace MeltaVo.Droid.Source.Views
             }
             else
             {
-                Finish();
+                base.OnBackPressed();
             }
         }
 
