@@ -26,18 +26,31 @@ namespace MeltaVo.Tests.Host
     {
         // Help chat, questions: the chat opens (again after the back key to the main screen, as settings does after the
         // inbox and home tabs) with its question and the reply buttons; a reply is answered and offers the next replies;
-        // the placement's contact form sends its subject.
+        // the placement's contact form sends its subject. Back from settings shows the inbox's or Home's title again,
+        // with its tab checked.
         [Fact]
         public void SupportChatAnswersQuestions()
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            var tabs = HostApp.ViewsOf<TextImageToggleButton>(app.WaitFor<MainActivity>()).ToList();
+            var main = app.WaitFor<MainActivity>();
+            var header = main.FindViewById<MileFen.Droid.Source.Molecules.Headers.Header>(Id.header);
+            var homeTitle = header.NavigationBarTitle;
+            var tabs = HostApp.ViewsOf<TextImageToggleButton>(main).ToList();
             app.Click(tabs[2]);
             app.WaitForFragment<InboxTabBarFragment>();
+            var inboxTitle = header.NavigationBarTitle;
+            SettingsTests.OpenSettings(app);
+            Assert.NotEqual(inboxTitle, header.NavigationBarTitle);
+            app.Back();
+            Assert.Equal(inboxTitle, header.NavigationBarTitle);
+            Assert.Equal(new[] { false, false, true }, tabs.Select(t => t.IsChecked));
             app.Click(tabs[1]);
             SettingsTests.OpenSettings(app);
+            Assert.NotEqual(homeTitle, header.NavigationBarTitle);
             app.Back();
+            Assert.Equal(homeTitle, header.NavigationBarTitle);
+            Assert.Equal(new[] { false, true, false }, tabs.Select(t => t.IsChecked));
             SettingsTests.OpenSettings(app);
             app.Back();
             app.OpenFlyoutItem("basic_help");

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Views;
 using MeltaVo.Core.SubViewModels.TimeSheet;
+using MeltaVo.Droid.Code.Home;
 using MeltaVo.Droid.Source.Controls;
 using MeltaVo.Droid.Source.Fragments.Timesheet;
 using MeltaVo.Droid.Source.Fragments.Timesheet.Adapter;
@@ -50,6 +51,23 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(LinearDropdownState.Expanded, open.InformationDropdown.State);
             Assert.True(WorkFlows.IsWithin(open.InformationContentTextView, open.InformationDropdown));
             Assert.Equal("timesheet_status_draft_description_message", open.InformationContentTextView.Text);
+
+            // The week picker (issue 40): back closes it and its dark backdrop, the overview staying; back again
+            // shows Home with nothing of the picker over it.
+            var decor = (ViewGroup)app.Current.Window.DecorView;
+            app.Click(header.ItemView.FindViewById<View>(R.Id.item_listitem_select_week));
+            var popup = (View)HostApp.ViewsOf<WheelVerticalPickerView>(app.Current).Single(p => p.Id == R.Id.vertical_single_selection_picker_picker);
+            while (popup.Parent != decor) popup = (View)popup.Parent;
+            var backdrop = decor.GetChildAt(Enumerable.Range(0, decor.ChildCount).Single(i => decor.GetChildAt(i) == popup) - 1);
+            bool PickerShown() => backdrop.Visibility == ViewStates.Visible && backdrop.Alpha > 0 || popup.TranslationY < decor.Height;
+            app.RunUntil(() => backdrop.Alpha == 0.5f && popup.TranslationY < decor.Height, "the week picker");
+            app.Back();
+            app.RunUntil(() => !PickerShown(), "the week picker closed");
+            Assert.Same(screen, app.WaitForFragment<TimeSheetOverviewFragment>());
+            app.Back();
+            app.WaitForFragment<HomeFragment>();
+            app.Settle();
+            Assert.False(PickerShown());
         }
     }
 }

@@ -26,6 +26,7 @@ using MeltaVo.Core.Plugins.ScreenTracking;
 using MeltaVo.Core.Utils;
 using MeltaVo.Droid.Code.Common;
 using MeltaVo.Droid.Code.Home;
+using MeltaVo.Droid.Source.Fragments;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -128,6 +129,11 @@ namespace MeltaVo.Droid.Code.Main
             {
                 ViewModel.IsFlyoutMenuVisible = false;
             }
+            // The sub view on top takes the back key next when it handles it itself (the timesheets' open week
+            // picker, the inbox's selection), as the earlier main screen asked its current fragment first.
+            else if (TopSubView() is IBackPressHandlingFragment handling && handling.HandleBackPress())
+            {
+            }
             else if (SupportFragmentManager.Fragments?.Count == 1 && ScreenTracker?.CurrentSubViewModelAnalyticsComponentName() == HomeSubViewModel.AnalyticsComponentName)
             {
                 MoveTaskToBack(true);
@@ -149,24 +155,23 @@ namespace MeltaVo.Droid.Code.Main
                     }
                     else
                     {
-                        ViewModel.SubViewChangedThroughBackButtonClickCommand?.ExecuteAsync();
-
                         // The main screen and the sub view now on top (the top back stack entry's
                         // fragment, or the tab a tab bar shows) are named as shown again, whatever
                         // stays underneath: a fragment that was never removed does not appear anew.
+                        // For the same reason the main view model shows its title (and tab) again.
                         ScreenTracker?.ScreenAppeared(ViewModel);
-                        if (SupportFragmentManager.BackStackEntryCount > 0)
+                        var top = TopSubView();
+                        var topViewModel = (top as IMvxView)?.ViewModel;
+                        if (topViewModel is BaseTabBarViewModel)
                         {
-                            var top = SupportFragmentManager.FindFragmentByTag(SupportFragmentManager.GetBackStackEntryAt(SupportFragmentManager.BackStackEntryCount - 1).Name);
-                            if (top is IMvxView { ViewModel: BaseTabBarViewModel })
-                            {
-                                top = top.ChildFragmentManager.Fragments?.FirstOrDefault(f => f.IsMenuVisible);
-                            }
-                            if ((top as IMvxView)?.ViewModel is BaseViewModel subView)
-                            {
-                                ScreenTracker?.ScreenAppeared(subView);
-                            }
+                            top = top!.ChildFragmentManager.Fragments?.FirstOrDefault(f => f.IsMenuVisible);
                         }
+                        var subView = (top as IMvxView)?.ViewModel as BaseViewModel;
+                        if (subView != null)
+                        {
+                            ScreenTracker?.ScreenAppeared(subView);
+                        }
+                        ViewModel.SubViewChangedThroughBackButtonClickCommand?.ExecuteAsync(new object?[] { subView, topViewModel });
 
                         // Returning to a lone HomeFragment restores the home header look, because
                         // the page popped off may have changed colours, tint or divider through
@@ -197,6 +202,11 @@ namespace MeltaVo.Droid.Code.Main
                 }
             }
         }
+
+        // The sub view the main screen shows: the top back stack entry's fragment.
+        private AndroidX.Fragment.App.Fragment? TopSubView() => SupportFragmentManager.BackStackEntryCount > 0
+            ? SupportFragmentManager.FindFragmentByTag(SupportFragmentManager.GetBackStackEntryAt(SupportFragmentManager.BackStackEntryCount - 1).Name)
+            : null;
 
         // Returning false leaves back handling to OnBackPressed in this class.
         public override bool IsBackPressHandled()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
@@ -43,6 +44,8 @@ namespace MeltaVo.Core.Code.Main
         private readonly List<MvxSubscriptionToken> _tokens = new List<MvxSubscriptionToken>();
         private FlyoutMenuItemsHelper _flyoutMenuItemsHelper;
         private bool _isUpdatingBadgeCount;
+        // The title each hosted screen announced last (the screen held weakly), shown again by back.
+        private readonly ConditionalWeakTable<object, string> _announcedTitles = new ConditionalWeakTable<object, string>();
 
         private readonly Color _defaultHeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
         private readonly Color _defaultHeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
@@ -58,7 +61,7 @@ namespace MeltaVo.Core.Code.Main
             _isDividerHidden = new OpcoOverrideBool(false, true, false);
 
             TabBarButtonClickedCommand = new MvxAsyncCommand<int>(ExecuteTabBarButtonClickedAsync);
-            SubViewChangedThroughBackButtonClickCommand = new MvxAsyncCommand(ExecuteSubViewChangedThroughBackButtonClickAsync);
+            SubViewChangedThroughBackButtonClickCommand = new MvxAsyncCommand<IEnumerable<object>>(ExecuteSubViewChangedThroughBackButtonClickAsync);
             CreateAccountButtonCommand = new MvxAsyncCommand(() => CloseFlyoutAndNavigateAsync(() => NavigationService.Navigate<CreateAccountFormViewModel>()));
             LoginButtonCommand = new MvxAsyncCommand(() => CloseFlyoutAndNavigateAsync(() => NavigationService.Navigate<LoginViewModel, LoginNavigationParameter>(new LoginNavigationParameter { CanGoBack = true })));
         }
@@ -186,7 +189,11 @@ namespace MeltaVo.Core.Code.Main
 
         public IMvxAsyncCommand<int> TabBarButtonClickedCommand { get; }
 
-        public IMvxAsyncCommand SubViewChangedThroughBackButtonClickCommand { get; }
+        /// <summary>
+        /// Back showed the sub view underneath again; its parameter is that sub view: the tab it shows (when a tab
+        /// bar) first, then the sub view itself.
+        /// </summary>
+        public IMvxAsyncCommand<IEnumerable<object>> SubViewChangedThroughBackButtonClickCommand { get; }
 
         public bool IsMainViewModelVisible { get; set; }
 
@@ -300,12 +307,21 @@ namespace MeltaVo.Core.Code.Main
         /// </summary>
         private void OnTitleMessage(MainViewModelChangeTitleMessage message)
         {
-            HeaderTitle = message.Title;
-            if (message.Sender is HomeSubViewModel)
+            if (message.Sender != null)
+            {
+                _announcedTitles.AddOrUpdate(message.Sender, message.Title);
+            }
+            ShowTitle(message.Sender, message.Title);
+        }
+
+        private void ShowTitle(object sender, string title)
+        {
+            HeaderTitle = title;
+            if (sender is HomeSubViewModel)
             {
                 TabBarCurrentIndex = TabIndexHome;
             }
-            else if (message.Sender is InboxBaseViewModel || message.Sender is InboxTabBarViewModel)
+            else if (sender is InboxBaseViewModel || sender is InboxTabBarViewModel)
             {
                 TabBarCurrentIndex = TabIndexInbox;
             }
@@ -375,9 +391,19 @@ namespace MeltaVo.Core.Code.Main
             }
         }
 
-        private async Task ExecuteSubViewChangedThroughBackButtonClickAsync()
+        private async Task ExecuteSubViewChangedThroughBackButtonClickAsync(IEnumerable<object> subViews)
         {
             IsFlyoutMenuVisible = false;
+            // A sub view left underneath does not appear again, so it does not announce its title again: the title
+            // it announced last is shown again, with its tab bar item as when it appeared.
+            foreach (var subView in subViews ?? new object[0])
+            {
+                if (subView != null && _announcedTitles.TryGetValue(subView, out var title))
+                {
+                    ShowTitle(subView, title);
+                    break;
+                }
+            }
             await RefreshBadgeCountAsync();
         }
 
