@@ -24,6 +24,7 @@ namespace Android.Views
         internal IReadOnlyList<View> Children => _children;
         public int ChildCount => _children.Count;
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
+        public int IndexOfChild(View child) => _children.IndexOf(child);
         public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
         public Android.Animation.LayoutTransition LayoutTransition { get; set; }
         public bool ClipChildren { get; private set; } = true;

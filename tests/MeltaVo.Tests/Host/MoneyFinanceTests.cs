@@ -84,26 +84,37 @@ namespace MeltaVo.Tests.Host
             Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Share: file") && e.Contains("2024"));
         }
 
-        // Job: holiday balance, issue 14. The flyout's holiday balance item shows the balance per payroll
-        // administration; pulling to refresh shows one the backend added since.
+        // Job: holiday balance, issues 14 and 41. A user without holiday balance sees the list's empty text in the
+        // list's place; pulling to refresh shows the balances the backend has since, per payroll administration.
         [Fact]
         public void HolidayBalanceShowsAndRefreshes()
         {
             using var app = HostApp.Start();
+            var balances = app.Store.FindUser("jan.jansen")["holidayBalances"].AsArray();
+            var seeded = balances.Single().DeepClone();
+            balances.Clear();
             app.LogIn("jan.jansen", "Welkom123!");
             app.OpenFlyoutItem("navigation_timesheet_holidaybalance_message");
 
             var balance = app.WaitForFragment<MeltaVo.Droid.Code.HolidayBalance.HolidayBalanceFragment>().View;
-            var row = app.RowsOf(balance, R.Id.absence, 1)[0];
-            Assert.Equal("uitzendbureau Midden", row.FindViewById<TitleSTextField>(R.Id.holidaybalance_name).Text);
-            Assert.StartsWith("42,5 ", row.FindViewById<TitleMTextField>(R.Id.holidaybalance_hours).Text);
+            var list = balance.FindViewById<View>(R.Id.absence);
+            var empty = HostApp.Descendants(balance).OfType<MileFen.Droid.Source.Molecules.EmptyViews.EmptyView>().SingleOrDefault();
+            app.RunUntil(() => empty?.IsShown == true, "the empty text");
+            Assert.Equal("holidaybalance_noholidaybalances_message", empty.DescriptionText);
+            Assert.False(list.IsShown);
 
-            lock (app.Store.Lock) app.Store.FindUser("jan.jansen")["holidayBalances"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse(
-                """{ "holidayHours": 8, "holidayAmount": 100.5, "namePaymentAdministration": "Payroll Zuid", "referenceDate": "2026-12-01", "key": "HB-2", "hourTariff": 12.56 }"""));
+            lock (app.Store.Lock)
+            {
+                balances.Add(seeded);
+                balances.Add(System.Text.Json.Nodes.JsonNode.Parse(
+                    """{ "holidayHours": 8, "holidayAmount": 100.5, "namePaymentAdministration": "Payroll Zuid", "referenceDate": "2026-12-01", "key": "HB-2", "hourTariff": 12.56 }"""));
+            }
             balance.FindViewById<MileFen.Droid.Source.Molecules.ListViews.ListViewRefreshLayout>(R.Id.refreshlayout).PerformRefresh();
             var rows = app.RowsOf(balance, R.Id.absence, 2);
             Assert.Equal(new[] { "uitzendbureau Midden", "payroll Zuid" }, rows.Select(r => r.FindViewById<TitleSTextField>(R.Id.holidaybalance_name).Text));
+            Assert.StartsWith("42,5 ", rows[0].FindViewById<TitleMTextField>(R.Id.holidaybalance_hours).Text);
             Assert.StartsWith("8 ", rows[1].FindViewById<TitleMTextField>(R.Id.holidaybalance_hours).Text);
+            Assert.True(list.IsShown && !empty.IsShown);
         }
     }
 

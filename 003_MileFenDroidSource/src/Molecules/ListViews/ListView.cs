@@ -213,14 +213,17 @@ namespace MileFen.Droid.Source.Molecules.ListViews
         public void RefreshEmptyView() => UpdateEmptyView();
 
         /// <summary>
-        /// The empty view is shown instead of the list while it is enabled and there are no items.
+        /// The empty view is shown instead of the list while it is enabled and there are no items:
+        /// put in the list's place (beside it in its parent, with its layout) and the list hidden.
         /// </summary>
         private void UpdateEmptyView()
         {
             if (!(_emptyView is View emptyView)) return;
             var isEmpty = _items == null || !_items.Cast<object>().Any();
             var showEmptyView = _enableEmptyView && isEmpty;
+            if (emptyView.Parent == null && Parent is ViewGroup parent) parent.AddView(emptyView, parent.IndexOfChild(this), LayoutParameters);
             emptyView.Visibility = showEmptyView ? ViewStates.Visible : ViewStates.Gone;
+            Visibility = showEmptyView ? ViewStates.Gone : ViewStates.Visible;
         }
 
         private class LoadMoreScrollListener : OnScrollListener
