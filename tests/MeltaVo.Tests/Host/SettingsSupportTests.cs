@@ -168,12 +168,13 @@ namespace MeltaVo.Tests.Host
             return bubble;
         }
 
-        // Opens the subject spinner and taps the row that shows the subject.
+        // Opens the subject spinner and taps the row that shows the subject; the closed spinner then shows that subject.
         private static void PickSubject(HostApp app, AppCompatSpinner spinner, string subject)
         {
             app.Click(spinner);
             spinner.SetSelection(Enumerable.Range(0, spinner.Count).Single(i => spinner.Adapter.GetDropDownView(i, null, spinner).FindViewById<TextView>(Id.drop_down_view).Text == subject));
             app.Settle();
+            Assert.Equal(subject, spinner.GetChildAt(spinner.SelectedItemPosition).FindViewById<TextView>(Id.spinner_view).Text);
         }
 
         private static List<View> FormButtons(SupportView support)

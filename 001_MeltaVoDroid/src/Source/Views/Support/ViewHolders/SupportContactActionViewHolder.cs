@@ -717,6 +717,13 @@ namespace MeltaVo.Droid.Source.Views.Support.ViewHolders
                     var subjects = contactInfo.Subjects;
                 
                     var subject = subjects[e.Position - (currentUseHint ? 1 : 0)];
+
+                    // As in the feedback form: the rows moved up with the hint row gone, so the
+                    // selection moves up with them to keep the picked subject shown.
+                    if (currentUseHint)
+                    {
+                        spinner.SetSelection(e.Position - 1);
+                    }
                 
                     contactInfo.SelectSubject(subject);
                 
