@@ -80,6 +80,9 @@ namespace MobileApi
             if (!accept && shift["original"] is JsonObject original)
             {
                 foreach (var (key, value) in original.Where(p => p.Key != "overlap")) shift[key] = Copy(value);
+                // the shift given back is the accepted one it was, whether or not the original carries its state keys
+                shift["accepted"] = true;
+                shift["rejected"] = false;
                 shift["shiftTitleStatus"] = Bool(shift["confirmed"]) ? "CONFIRMED" : "ACCEPTED";
                 shift["hasChanged"] = false;
                 List(shift, "changes").Clear();
