@@ -462,12 +462,13 @@ namespace Android.App
         public string Message { get; private set; }
 
         Button _positive;
-        /// <summary>The dialog's button (DialogButtonType); a tap on the positive one gives the dialog's answer and closes it.</summary>
+        /// <summary>The dialog's button (DialogButtonType), in its window; a tap on the positive one gives the dialog's answer and closes it.</summary>
         public Button GetButton(int whichButton) => whichButton == (int)DialogButtonType.Positive ? _positive : null;
         protected void SetPositiveAnswer(Action answer)
         {
             _positive = new Button(Context);
             _positive.Click += (sender, e) => { answer(); Dismiss(); };
+            ((DecorView)Window.DecorView).Content.AddView(_positive);
         }
     }
 

@@ -134,7 +134,7 @@ namespace MeltaVo.Tests.Host
             app.LogIn("jan.jansen", "Welkom123!");
             var wizard = OpenWizard(app);
             var next = (BaseDefaultButton)wizard.FindViewById<DoubleTextButtonBottomSheet>(R.Id.goSignupTabBarActivityDoubleTextButtonBottomSheet).SecondTextButton;
-            void Next() { app.RunUntil(() => !next.IsDisabled, "the next button"); app.Click(next); }
+            void Next() { app.RunUntil(() => next.IsShown && !next.IsDisabled, "the next button"); app.Click(next); }
 
             var searching = app.WaitForFragment<SearchingForJobsTabFragment>();
             app.RunUntil(() => Selectors(searching.View).Count() == 2, "the options");
@@ -163,6 +163,7 @@ namespace MeltaVo.Tests.Host
             var experience = app.WaitForFragment<WorkExperienceTabFragment>();
             app.RunUntil(() => Descendants(experience.View).OfType<DropDown>().Any(), "the experience rows");
             var dropDown = Descendants(experience.View).OfType<DropDown>().Single();
+            app.Click(dropDown.GetChildAt(0));
             app.Click(Descendants(dropDown).OfType<BodyMTextField>().First(t => t.Text == "Meer dan 1 jaar"));
             var motivation = Descendants(experience.View).OfType<MultiLineInputField>().Single();
             motivation.EditText.Text = "Leuk";
@@ -213,7 +214,7 @@ namespace MeltaVo.Tests.Host
             app.LogIn("jan.jansen", "Welkom123!");
             var wizard = OpenWizard(app);
             var next = (BaseDefaultButton)wizard.FindViewById<DoubleTextButtonBottomSheet>(R.Id.goSignupTabBarActivityDoubleTextButtonBottomSheet).SecondTextButton;
-            void Next() { app.RunUntil(() => !next.IsDisabled, "the next button"); app.Click(next); }
+            void Next() { app.RunUntil(() => next.IsShown && !next.IsDisabled, "the next button"); app.Click(next); }
 
             var searching = app.WaitForFragment<SearchingForJobsTabFragment>();
             app.RunUntil(() => Selectors(searching.View).Count() == 2, "the options");

@@ -67,7 +67,8 @@ namespace MeltaVo.Tests.Host
             var payslips = app.WaitForFragment<PayslipFragment>();
             var payslipRows = app.RowsOf(payslips.View, R.Id.payslips_listview, 20);
             Assert.All(payslipRows, r => Assert.StartsWith("week ", r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text, System.StringComparison.OrdinalIgnoreCase));
-            Assert.Equal(22, app.ScrollToEnd(payslips.View, R.Id.payslips_listview, 22).Select(r => r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text).Distinct().Count());
+            payslipRows = app.ScrollToEnd(payslips.View, R.Id.payslips_listview, 22);
+            Assert.Equal(22, payslipRows.Select(r => r.FindViewById<TitleSTextField>(R.Id.payslip_period).Text).Distinct().Count());
             app.Click(payslipRows[1].FindViewById<ImageButton>(R.Id.payslip_button_download));
             app.ClosePdfPreview();
             app.Click(payslipRows[0].FindViewById<ImageButton>(R.Id.payslip_button_more));

@@ -54,7 +54,7 @@ namespace MeltaVo.Tests.Host
             rows = app.RowsOf(general, R.Id.SwipeableListView, 2);
             Assert.NotNull(Message("M-2"));
 
-            rows[0].PerformLongClick();
+            HostApp.Shown(rows[0]).PerformLongClick();
             Assert.True(payment.IsSelected);
             app.Click((View)HostApp.ViewsOf<BottomButton>(main).Last());
             app.RunUntil(() => (bool)Message("M-2")["isRead"], "M-2 read in the backend");

@@ -258,7 +258,7 @@ namespace MeltaVo.Tests.Host
 
         private static void Unsave(HostApp app, View list, string title)
         {
-            Row(list, title).FindViewById<View>(R.Id.favouriteButtonTitle).PerformClick();
+            HostApp.Shown(Row(list, title).FindViewById<View>(R.Id.favouriteButtonTitle)).PerformClick();
             app.RunUntil(() => HostApp.ViewsOf<Toast>(app.Current).Any(), "the undo toast");
         }
 

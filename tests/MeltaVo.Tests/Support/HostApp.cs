@@ -154,9 +154,36 @@ namespace MeltaVo.Tests.Support
         /// <summary>Taps the view as a finger does (a disabled view takes no tap) and runs what follows.</summary>
         public void Click(View view)
         {
-            Assert.NotNull(view);
-            if (view.Enabled) view.PerformClick();
+            if (Shown(view).Enabled) view.PerformClick();
             Settle();
+        }
+
+        /// <summary>
+        /// Fails the test unless a finger could reach the view, and returns it: the view and all its parents visible
+        /// and in a window (View.IsShown), that window the one on top: the top activity's, or the dialog of that
+        /// activity showing over it.
+        /// </summary>
+        public static View Shown(View view)
+        {
+            Assert.NotNull(view);
+            if (!view.IsShown) Assert.Fail($"tapped {Describe(view)}, which is not shown");
+            var top = AndroidHost.CurrentActivity;
+            var window = Dialog.Showing.LastOrDefault(d => d.OwnerActivity == top)?.Window ?? top?.Window;
+            if (view.RootView != window?.DecorView) Assert.Fail($"tapped {Describe(view)}, which is not in the window on top ({window?.Context?.GetType().Name})");
+            return view;
+        }
+
+        private static string Describe(View view)
+        {
+            var names = new List<string>();
+            for (var v = view; v != null; v = v.Parent as View)
+                names.Add(v.GetType().Name + (v.Id > 0 ? "#" + SafeName(v.Id) : "") + (v.Visibility != ViewStates.Visible ? "(" + v.Visibility + ")" : ""));
+            return string.Join(" in ", names) + (view.IsAttachedToWindow ? "" : ", not in a window");
+        }
+
+        private static string SafeName(int id)
+        {
+            try { return AndroidHost.Resources.GetEntryName(id); } catch { return id.ToString(); }
         }
 
         /// <summary>The back key.</summary>
