@@ -168,8 +168,7 @@ namespace MeltaVo.Tests.Host
         internal static void LogInUpToThePin(HostApp app, string username, string password)
         {
             app.CloseLanguageChoice();
-            var main = app.WaitFor<MainActivity>();
-            app.Await(((MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
+            app.ClickFlyoutHeaderButton<MileFen.Droid.Source.Molecules.Buttons.DefaultButtons.SecondaryLargeDefaultButton>();
             var login = app.WaitFor<MeltaVo.Droid.Code.Account.LoginActivity>();
             var fields = HostApp.ViewsOf<MileFen.Droid.Source.Molecules.InputFields.ActionInputFieldWithFeedback>(login).ToList();
             app.Type(fields[0], username);

@@ -43,8 +43,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.CloseLanguageChoice();
-            var main = app.WaitFor<MainActivity>();
-            app.Await(((MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
+            app.ClickFlyoutHeaderButton<MileFen.Droid.Source.Molecules.Buttons.DefaultButtons.SecondaryLargeDefaultButton>();
             var login = app.WaitFor<LoginActivity>();
             var viewModel = (LoginViewModel)login.ViewModel;
             app.Type(login.FindViewById<ActionInputFieldWithFeedback>(Id.inputFieldUsername), "jan.jansen");
@@ -82,8 +81,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.CloseLanguageChoice();
-            var main = app.WaitFor<MainActivity>();
-            app.Await(((MainViewModel)main.ViewModel).CreateAccountButtonCommand.ExecuteAsync());
+            app.ClickFlyoutHeaderButton<MileFen.Droid.Source.Molecules.Buttons.DefaultButtons.PrimaryLargeDefaultButton>();
             var form = app.WaitFor<CreateAccountFormActivity>();
             var viewModel = (CreateAccountFormViewModel)form.ViewModel;
             app.RunUntil(() => viewModel.PasswordCriteria.Count == 3, "the password requirements");
@@ -130,8 +128,7 @@ namespace MeltaVo.Tests.Host
         {
             using var app = HostApp.Start();
             app.CloseLanguageChoice();
-            var main = app.WaitFor<MainActivity>();
-            app.Await(((MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
+            app.ClickFlyoutHeaderButton<MileFen.Droid.Source.Molecules.Buttons.DefaultButtons.SecondaryLargeDefaultButton>();
             app.Click(app.WaitFor<LoginActivity>().FindViewById<View>(Id.buttonForgotLogin));
             var start = app.WaitFor<RequestLoginInformationStartActivity>();
             var texts = (RequestLoginInformationStartViewModel)start.ViewModel;

@@ -11,6 +11,7 @@ using Android.Views;
 using AndroidX.Fragment.App;
 using Microsoft.AspNetCore.Builder;
 using MileFen.Droid.Source.Common.Enums;
+using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.PincodeFields;
@@ -199,10 +200,24 @@ namespace MeltaVo.Tests.Support
         /// </summary>
         public void OpenFlyoutItem(string iconOrTitleKey)
         {
-            var main = WaitFor<MainActivity>();
-            if (!((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).IsFlyoutMenuVisible) Click((View)main.FindViewById<MileFen.Droid.Source.Molecules.TabBars.TabBar>(MeltaVo.Droid.Resource.Id.tab_bar).ToggleButtons[0]);
+            var main = OpenFlyout();
             RunUntil(() => FlyoutItem(main, iconOrTitleKey) != null, "flyout item " + iconOrTitleKey);
             Click(FlyoutItem(main, iconOrTitleKey));
+        }
+
+        /// <summary>Taps the button of type T in the flyout's header (a guest's create account or log in), opening the flyout first.</summary>
+        public void ClickFlyoutHeaderButton<T>() where T : View
+        {
+            var main = OpenFlyout();
+            Click(Flyout(main).OfType<T>().First());
+        }
+
+        /// <summary>The main screen with its flyout open: the menu tab opens it unless it shows.</summary>
+        private MainActivity OpenFlyout()
+        {
+            var main = WaitFor<MainActivity>();
+            if (!((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).IsFlyoutMenuVisible) Click((View)main.FindViewById<MileFen.Droid.Source.Molecules.TabBars.TabBar>(MeltaVo.Droid.Resource.Id.tab_bar).ToggleButtons[0]);
+            return main;
         }
 
         /// <summary>The flyout's row with the icon or the title of the key, or null while it shows none.</summary>
@@ -213,8 +228,10 @@ namespace MeltaVo.Tests.Support
         }
 
         /// <summary>The item rows the flyout menu shows.</summary>
-        public static IEnumerable<NavigationalListItem> FlyoutItems(Activity main)
-            => ViewsOf<View>(main).Where(v => v.Tag is DepthTag { Name: "FlyoutMenu" }).SelectMany(Descendants).OfType<NavigationalListItem>();
+        public static IEnumerable<NavigationalListItem> FlyoutItems(Activity main) => Flyout(main).OfType<NavigationalListItem>();
+
+        private static IEnumerable<View> Flyout(Activity main)
+            => ViewsOf<View>(main).Where(v => v.Tag is DepthTag { Name: "FlyoutMenu" }).SelectMany(Descendants);
 
         /// <summary>Types into an input field as the user does (any of the design system's fields).</summary>
         public void Type(BaseInputField field, string text)
@@ -260,8 +277,7 @@ namespace MeltaVo.Tests.Support
         public void LogIn(string username, string password)
         {
             if (Current is LanguageSelectionModalActivity) CloseLanguageChoice();
-            var main = WaitFor<MainActivity>();
-            Await(((MeltaVo.Core.Code.Main.MainViewModel)main.ViewModel).LoginButtonCommand.ExecuteAsync());
+            ClickFlyoutHeaderButton<SecondaryLargeDefaultButton>();
             var login = WaitFor<LoginActivity>();
             var fields = ViewsOf<ActionInputFieldWithFeedback>(login).ToList();
             Type(fields[0], username);
