@@ -150,20 +150,16 @@ namespace MeltaVo.Tests.Host
     /// <summary>Steps of the onboarding screens shared by the tests of this area.</summary>
     internal static class OnboardingFlow
     {
-        /// <summary>The onboarding card on Home, its action button tapped (the card's view when the home list shows it).</summary>
+        /// <summary>The onboarding card on Home, its action button tapped.</summary>
         public static void OpenFromHomeCard(HostApp app)
         {
             var main = app.WaitFor<MainActivity>();
             var home = (HomeSubViewModel)app.WaitForFragment<HomeFragment>().ViewModel;
             var title = Text(app, "onboarding_homecard_title", TextType.Title);
-            HomeMessage message = null;
-            app.RunUntil(() => (message = home.Items.OfType<HomeMessage>().FirstOrDefault(m => m.TitleText == title)) != null, "the onboarding card");
+            app.RunUntil(() => home.Items.OfType<HomeMessage>().Any(m => m.TitleText == title), "the onboarding card");
             app.Settle();
-            var card = HostApp.ViewsOf<ExhaustedCard>(main).FirstOrDefault(c => c.TitleText == title);
-            if (card != null)
-                app.Click(Descendants(card).OfType<SecondarySmallDefaultButton>().Single(b => b.Text == card.RightButtonText));
-            else
-                app.Await(message.RightButtonClickCommand.ExecuteAsync());
+            var card = HostApp.ViewsOf<ExhaustedCard>(main).First(c => c.TitleText == title);
+            app.Click(Descendants(card).OfType<SecondarySmallDefaultButton>().Single(b => b.Text == card.RightButtonText));
             app.Settle();
         }
 
