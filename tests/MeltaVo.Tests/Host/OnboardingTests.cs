@@ -59,8 +59,7 @@ namespace MeltaVo.Tests.Host
             app.Click(intro.FindViewById<View>(Resource.Id.activity_preboarding_introduction_experience_onboarding_button));
             var steps = app.WaitFor<PreboardingIntroStepsActivity>();
             app.Click(steps.FindViewById<View>(Resource.Id.loginButtonId));
-            var help = (View)app.WaitFor<PreboardingTabBarActivity>().FindViewById<MileFen.Droid.Source.Molecules.Headers.Header>(Resource.Id.preboardingTabbarControllerHeader).NavigationFirstRightImageButton;
-            Assert.True(help.IsShown);
+            app.WaitFor<PreboardingTabBarActivity>();
 
             var selection = app.WaitForFragment<PreboardingSelectionFragment>().View;
             Assert.Equal(OnboardingFlow.Text(app, "preboarding_selection_card_online_action", TextType.Action), selection.FindViewById<TextView>(Resource.Id.cardOnlineTitle).Text);

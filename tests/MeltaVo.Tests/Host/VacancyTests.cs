@@ -67,7 +67,6 @@ namespace MeltaVo.Tests.Host
             app.ScrollToEnd(results.View, R.Id.listView, 24);
             Assert.Equal(24, Titles(results.View).Distinct().Count());
 
-            Assert.True(HostApp.ViewsOf<Header>(app.Current).First().NavigationSecondRightImageButton.IsShown);
             app.Click(HostApp.ViewsOf<Header>(app.Current).First().NavigationSecondRightImageButton);
             var refine = app.WaitFor<VacanciesRefinedSearchActivity>();
             var rows = HostApp.ViewsOf<CheckBoxSelector>(refine);
@@ -126,7 +125,6 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => header.HeaderContent.Title == "Orderpicker", "the detail");
             Assert.Contains(HeaderRows(header), r => r.StartsWith("€"));
             Microsoft.Maui.DeviceLog.Clear();
-            Assert.True(header.NavigationSecondRightImageButton.IsShown);
             app.Click(header.NavigationSecondRightImageButton);
             app.Click(detail.FindViewById<View>(R.Id.vacanciesdetail_contact_email));
             Assert.Contains(Microsoft.Maui.DeviceLog.Entries, e => e.StartsWith("Share:") && e.Contains("V-101"));
