@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
@@ -26,8 +27,8 @@ namespace MeltaVo.Tests.Host
     {
         // Help chat, questions: the chat opens (again after the back key to the main screen, as settings does after the
         // inbox and home tabs) with its question and the reply buttons; a reply is answered and offers the next replies;
-        // the placement's contact form sends its subject. Back from settings shows the inbox's or Home's title again,
-        // with its tab checked.
+        // the placement's contact form sends its subject; the header shows the chat's title and icon, and its left button
+        // leaves the chat. Back from settings shows the inbox's or Home's title again, with its tab checked.
         [Fact]
         public void SupportChatAnswersQuestions()
         {
@@ -59,6 +60,9 @@ namespace MeltaVo.Tests.Host
             app.OpenFlyoutItem("basic_help");
             var support = app.WaitFor<SupportView>();
             var viewModel = (SupportViewModel)support.ViewModel;
+            var leftButton = support.FindViewById<ViewGroup>(Id.autoSizingHeader_leftIconWrapper);
+            Assert.Equal("support_title", support.FindViewById<TextView>(Id.autoSizingHeader_title).Text);
+            Assert.Equal("ic_feedback", ((PlaceholderDrawable)((ImageView)leftButton.GetChildAt(0)).Drawable).Name);
             WaitForOptions(app, support, "mijn loon", "neem contact op", "meld een fout", "geef feedback");
             Assert.Contains(viewModel.ConversationItems.OfType<SupportMessage>(), m => m.MessageText == "Waar kunnen we je mee helpen?");
 
@@ -84,6 +88,8 @@ namespace MeltaVo.Tests.Host
             app.Click(send);
             app.RunUntil(() => Sent(app, "contactForms").Count == 1, "the contact form at the backend");
             Assert.Equal("Rooster", (string)Sent(app, "contactForms")[0]["subject"]);
+            app.Click(leftButton);
+            Assert.Same(main, app.WaitFor<MainActivity>());
         }
 
         // Help chat, forms: "meld een fout" shows the bug report form, "neem contact op" the contact options (pool, online,
