@@ -36,8 +36,6 @@ namespace MeltaVo.Core.Services
         RegistrationIdentifier,
         SelectedCalendar,
         SignedIntoTheNetwork,
-        TemporarlyToBeDeletedInboxMessageId,
-        TemporarlyToBeDeletedPlanninedInboxMessageId,
         ToBeDeletedGeneralInboxMessageId,
         ToBeDeletedPlanningInboxMessageId,
         TouchIDEnabled,

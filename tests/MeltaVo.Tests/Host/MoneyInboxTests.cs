@@ -27,7 +27,8 @@ namespace MeltaVo.Tests.Host
         // bar's inbox button lists the user's general messages newest first; opening the unread one shows
         // its detail and marks it read in the backend; a right swipe marks a message unread; a left swipe
         // takes it from the list and the toast's undo brings it back; a long press selects a message for the
-        // multi-select, whose read button marks it read; the payment message's action opens the payments.
+        // multi-select, whose read button marks it read; the open message's delete button takes it from the list
+        // and, after the undo time, from the backend; the payment message's action opens the payments.
         [Fact]
         public void GeneralMessagesOpenSwipeAndFollowUp()
         {
@@ -64,11 +65,17 @@ namespace MeltaVo.Tests.Host
             var detail = app.WaitFor<InboxDetailActivity>();
             Assert.Equal("message_FreeMessage_messageTitle", detail.FindViewById<TitleMTextField>(R.Id.inboxDetailTitle).Text);
             app.RunUntil(() => (bool)Message("M-3")["isRead"], "M-3 read in the backend");
-            Assert.True(((View)detail.FindViewById<Header>(R.Id.inboxDetailOverlayFrame).NavigationSecondRightImageButton).IsShown);
-            app.Click(detail.FindViewById<Header>(R.Id.inboxDetailOverlayFrame).NavigationLeftImageButton as View);
+            app.Click((View)detail.FindViewById<Header>(R.Id.inboxDetailOverlayFrame).NavigationSecondRightImageButton);
             app.WaitFor<MainActivity>();
+            app.RowsOf(general, R.Id.SwipeableListView, 1);
+            var undoTimeOver = System.DateTime.UtcNow.AddSeconds(10);
+            app.RunUntil(() => System.DateTime.UtcNow > undoTimeOver, "the undo time");
+            general.FindViewById<ListViewRefreshLayout>(R.Id.ListViewRefreshLayout).PerformRefresh();
+            app.RunUntil(() => Message("M-3") == null, "M-3 deleted in the backend");
+            rows = app.RowsOf(general, R.Id.SwipeableListView, 1);
+            Assert.Equal("message_PaymentMessage_messageTitle", rows[0].FindViewById<TitleXSTextField>(R.Id.inbox_message_header).Text);
 
-            app.Click(app.RowsOf(general, R.Id.SwipeableListView, 2)[0]);
+            app.Click(rows[0]);
             detail = app.WaitFor<InboxDetailActivity>();
             app.Click(detail.FindViewById(R.Id.inboxDetailActionButton));
             app.WaitFor<MainActivity>();

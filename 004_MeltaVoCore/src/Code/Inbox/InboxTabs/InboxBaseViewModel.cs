@@ -286,8 +286,8 @@ public abstract class InboxBaseViewModel : BaseTabViewModel
             // The Planning tab keeps its pending-deletion id under a separate setting, so each tab
             // only handles its own message.
             var toBeDeletedInboxMessageIdUserSettings = TabType == InboxMessageGroupType.Planning
-                ? UserSettings.TemporarlyToBeDeletedPlanninedInboxMessageId
-                : UserSettings.TemporarlyToBeDeletedInboxMessageId;
+                ? UserSettings.ToBeDeletedPlanningInboxMessageId
+                : UserSettings.ToBeDeletedGeneralInboxMessageId;
             var messageId = await _userSettingService.GetAsync(toBeDeletedInboxMessageIdUserSettings);
             if (!string.IsNullOrEmpty(messageId))
             {
