@@ -9,6 +9,8 @@ namespace MobileApi
     public static class WorkEndpoints
     {
         private static readonly string[] Days = { "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday", "Sunday" };
+        /// <summary>The calendar tag in the app's texts (this build's texts are their keys): each exported event's description ends in it, by which the app finds the events of an earlier export.</summary>
+        private const string CalendarTag = "schedule_calendar_tag";
 
         public static void Map(WebApplication app)
         {
@@ -158,7 +160,7 @@ namespace MobileApi
                     ["events"] = Arr(ShiftsIn(c, from, to).Where(s => !Bool(s["rejected"]) && !Bool(s["cancelled"])).Select(s => (JsonNode)new JsonObject
                     {
                         ["startDate"] = Str(s["startDate"]), ["endDate"] = Str(s["endDate"]),
-                        ["name"] = $"{Str(s["task"])} - {Str(s["company"])}", ["location"] = Str(s["location"]), ["description"] = Str(s["memo"]) ?? Str(s["task"])
+                        ["name"] = $"{Str(s["task"])} - {Str(s["company"])}", ["location"] = Str(s["location"]), ["description"] = $"{Str(s["memo"]) ?? Str(s["task"])}\n{CalendarTag}"
                     }))
                 };
             });

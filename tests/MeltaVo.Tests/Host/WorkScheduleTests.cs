@@ -24,7 +24,6 @@ using MileFen.Droid.Source.Molecules.ExpansionPanels;
 using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ListViews;
 using Plugin.Calendars;
-using Plugin.Calendars.Abstractions;
 using Xunit;
 using static MobileApi.Json;
 using ListView = MileFen.Droid.Source.Molecules.ListViews.ListView;
@@ -158,7 +157,8 @@ namespace MeltaVo.Tests.Host
 
         // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
         // disabled until a start week and a number of weeks (each drop-down shows its hint) are picked; step two
-        // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there.
+        // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there, and
+        // exporting the same weeks into it again replaces them (each shift stands once).
         [Fact]
         public void ExportScheduleToNewCalendar()
         {
@@ -185,19 +185,34 @@ namespace MeltaVo.Tests.Host
             Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownNumberOfWeeks), 1);
             Assert.False(next.IsDisabled);
             app.Click(next);
+            ExportTo(app, c => c.IsNew);
 
+            var created = app.Await(CrossCalendars.Device.GetCalendarsAsync()).Single(c => c.Name != "Privé");
+            IEnumerable<(string Name, DateTime Start)> Events() => app.Await(CrossCalendars.Device.GetEventsAsync(created, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(14))).Select(e => (e.Name, e.Start)).Order();
+            var events = Events().ToList();
+            Assert.Contains(events, e => e.Name == "Inpakker - Bakkerij Utrecht" && e.Start == DateTime.Today.AddDays(1).AddHours(8));
+            Assert.Contains(events, e => e.Name == "Orderpicker - Distributiecentrum Amsterdam");
+
+            app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
+            app.WaitFor<ScheduleExportModalActivity>();
+            stepOne = app.WaitForFragment<ScheduleExportStepOneModalFragment>().View;
+            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownStartWeek), 0);
+            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownNumberOfWeeks), 1);
+            app.Click(stepOne.FindViewById<View>(R.Id.buttonNext));
+            ExportTo(app, c => c.ExternalID == created.ExternalID);
+            Assert.Equal(events, Events());
+        }
+
+        /// <summary>Step two of the export: picks the calendar and exports, which closes the export.</summary>
+        private static void ExportTo(HostApp app, Func<ExportCalendar, bool> calendar)
+        {
             var stepTwo = app.WaitForFragment<ScheduleExportStepTwoModalFragment>().View;
             var calendars = stepTwo.FindViewById<ListView>(R.Id.listViewExportCalendars);
             app.RunUntil(() => WorkFlows.Rows<ExportCalendar>(calendars).Count() == 2, "the phone's calendars");
-            app.Click(WorkFlows.Row<ExportCalendar>(calendars, c => c.IsNew));
+            app.Click(WorkFlows.Row<ExportCalendar>(calendars, calendar));
             app.Click(stepTwo.FindViewById<View>(R.Id.buttonExport));
             WorkFlows.ConfirmDialog(app);
-
-            var created = app.Await(CrossCalendars.Device.GetCalendarsAsync()).Single(c => c.Name != "Privé");
-            IList<CalendarEvent> events = null;
-            app.RunUntil(() => (events = app.Await(CrossCalendars.Device.GetEventsAsync(created, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(14)))).Count >= 2, "the exported events");
-            Assert.Contains(events, e => e.Name == "Inpakker - Bakkerij Utrecht" && e.Start == DateTime.Today.AddDays(1).AddHours(8));
-            Assert.Contains(events, e => e.Name == "Orderpicker - Distributiecentrum Amsterdam");
+            app.WaitFor<ScheduleTabBarActivity>();
         }
 
         /// <summary>Opens the drop-down and taps its item at the index.</summary>
