@@ -122,7 +122,7 @@ namespace MeltaVo.Tests.Host
 
         // Forgot username or password, from the login screen: an unknown e-mail address is marked invalid and
         // nothing is sent; a known one sends the username and shows the confirmation, which leads back to the
-        // login; then a new password is asked for by username.
+        // login; then a new password is asked for by username, and the login's back button leads home.
         [Fact]
         public void ForgotUsernameOrPassword()
         {
@@ -149,8 +149,10 @@ namespace MeltaVo.Tests.Host
             start = app.WaitFor<RequestLoginInformationStartActivity>();
             app.Type(start.FindViewById<BaseInputField>(Id.it_username_request), "jan.jansen");
             app.Click(start.FindViewById<View>(Id.bt_request_email_address));
-            app.WaitFor<RequestLoginInformationConfirmationActivity>();
+            app.Click(app.WaitFor<RequestLoginInformationConfirmationActivity>().FindViewById<View>(Id.proceedButton));
             Assert.True((bool)app.Store.FindUser("jan.jansen")["passwordResetRequested"]);
+            app.Click(app.WaitFor<LoginActivity>().FindViewById<Header>(Id.header).NavigationLeftImageButton);
+            app.WaitForFragment<MeltaVo.Droid.Code.Home.HomeFragment>();
         }
 
         // Re-enter the password after too many PIN tries, and for a forgotten PIN: a locked start opens Unlock;
@@ -170,6 +172,7 @@ namespace MeltaVo.Tests.Host
             Assert.Equal("jan.jansen", check.FindViewById<BaseInputField>(Id.etEmail).Text);
             var checkModel = (PasswordVerificationViewModel)check.ViewModel;
             Assert.Subset(WorkFlows.Texts(check.Window.DecorView).ToHashSet(), new HashSet<string> { checkModel.Title, checkModel.Body });
+            Assert.False(check.FindViewById<View>(Id.header).IsShown);
             app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Fout123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             Assert.Same(check, app.Current);
@@ -200,6 +203,7 @@ namespace MeltaVo.Tests.Host
             app.Store.Sessions.Clear();
             app.Click(HostApp.ViewsOf<TextImageToggleButton>(main).ToList()[2]);
             var check = app.WaitFor<PasswordVerificationActivity>();
+            app.RunUntil(() => !check.FindViewById<View>(Id.header).IsShown, "the check without its header");
             app.Type(check.FindViewById<BaseInputField>(Id.etPassword), "Welkom123!");
             app.Click(check.FindViewById<View>(Id.primary_large_default_login));
             app.WaitForFragment<InboxTabBarFragment>();

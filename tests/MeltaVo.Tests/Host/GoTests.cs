@@ -20,6 +20,7 @@ using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.DatePickers;
 using MileFen.Droid.Source.Molecules.Dialogs;
 using MileFen.Droid.Source.Molecules.DropDowns;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.MultiLineInputFields;
 using MileFen.Droid.Source.Molecules.Selectors;
@@ -73,7 +74,7 @@ namespace MeltaVo.Tests.Host
 
         // Request Go onboarding, as sanne.student while the backend says she still needs onboarding: Subscribe on a job
         // opens the onboarding request, which explains itself, instead of applying; its button sends the request, which the
-        // backend keeps.
+        // backend keeps; the detail's back button then returns to the jobs.
         [Fact]
         public void RequestOnboardingFromJob()
         {
@@ -97,10 +98,12 @@ namespace MeltaVo.Tests.Host
             Assert.Equal("GO-501", (string)go["onboardingJob"]);
             app.RunUntil(() => !(app.Current is GoRequestOnboardingActivity), "the request page to close");
             Assert.DoesNotContain(go["jobRequests"].AsArray(), r => (string)r["requestNumber"] == "GO-501");
+            app.Click(app.WaitFor<GoDetailActivity>().FindViewById<Header>(R.Id.go_task_detail_header).NavigationLeftImageButton);
+            app.WaitForFragment<GoJobOverviewFragment>();
         }
 
         // Start the Go sign-up (introduction, explanation, movie), as jan.jansen (no Go account yet): the flyout's Go
-        // item opens the introduction; its movie button plays the Go movie and back returns; its register button
+        // item opens the introduction; its movie button plays the Go movie and the header's back button returns; its register button
         // checks the registration status and opens the explanation, whose button (he is logged in) opens the wizard.
         [Fact]
         public void StartSignupIntroductionMovieExplanation()
@@ -110,9 +113,9 @@ namespace MeltaVo.Tests.Host
             app.OpenFlyoutItem("navigation_gojobalert_applyjobs_message");
             var intro = app.WaitFor<GoIntroductionActivity>();
             app.Click(intro.FindViewById<View>(R.Id.go_introduction_movie_button));
-            app.WaitFor<GoMovieActivity>();
+            var movie = app.WaitFor<GoMovieActivity>();
             Assert.Equal(MediaManager.Player.MediaPlayerState.Playing, MediaManager.CrossMediaManager.Current.State);
-            app.Back();
+            app.Click(movie.FindViewById<Header>(R.Id.go_movie_header).NavigationLeftImageButton);
             Assert.Same(intro, app.WaitFor<GoIntroductionActivity>());
 
             app.Click(intro.FindViewById<View>(R.Id.go_introduction_next_button));

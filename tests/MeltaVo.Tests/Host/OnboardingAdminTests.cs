@@ -2,6 +2,7 @@ using System.Linq;
 using Android.Views;
 using MeltaVo.Core.Code.Common.Services.Text;
 using MeltaVo.Droid;
+using MeltaVo.Droid.Code.CountrySearch;
 using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
 using MeltaVo.Droid.Code.Onboarding.Preboarding;
@@ -29,7 +30,8 @@ namespace MeltaVo.Tests.Host
     public class OnboardingAdminTests
     {
         // Personal information: the profile refuses a social security number that fails the check and takes a valid
-        // one; contact and address come filled in (the keyboard's Done on a malformed e-mail shows its error); the bank number is typed; an income position is chosen; the
+        // one; contact and address come filled in (the keyboard's Done on a malformed e-mail shows its error); the address's country is
+        // picked again through its search button; the bank number is typed; an income position is chosen; the
         // confirmation shows what was entered and its continue submits the step; the backend holds it all.
         [Fact]
         public void PersonalInformationIsCheckedAndSubmitted()
@@ -75,6 +77,11 @@ namespace MeltaVo.Tests.Host
 
                 var address = app.WaitForFragment<PersonalInformationAddressFragment>().View;
                 app.RunUntil(() => address.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_street_value).Text == "Stationsplein", "the address");
+                app.Click((View)address.FindViewById<ActionInputFieldWithFeedback>(Resource.Id.input_field_with_feedback_text_country_value).ImageButton);
+                var search = app.WaitFor<CountrySearchActivity>().FindViewById<ActionInputFieldWithFeedback>(Resource.Id.CountrySearch_LocationInputText);
+                app.Type(search, "Nederland");
+                search.EditText.OnEditorAction(Android.Views.InputMethods.ImeAction.Next);
+                app.WaitFor<PersonalInformationTabBarActivity>();
                 app.Click(address.FindViewById<View>(Resource.Id.next_button));
 
                 var bank = app.WaitForFragment<PersonalInformationBankFragment>().View;

@@ -30,6 +30,7 @@ using static MeltaVo.Tests.Support.HostApp;
 using MileFen.Core.Enums;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Molecules.Dialogs;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.ListItems;
 using MileFen.Droid.Source.Molecules.ListViews;
@@ -136,7 +137,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // Security: with a fingerprint sensor, the biometrics switch turns unlocking by fingerprint on; "change PIN"
-        // asks for the password, then a new PIN, which is the one the app then accepts.
+        // asks for the password (its header's back button shown; a tap keeps the check), then a new PIN, which is
+        // the one the app then accepts.
         [Fact]
         public void SecurityBiometricsAndChangePin()
         {
@@ -155,6 +157,8 @@ namespace MeltaVo.Tests.Host
 
                 app.Click(security.FindViewById<View>(Id.activity_settingssecurity_change_pincode));
                 var check = app.WaitFor<PasswordVerificationActivity>();
+                app.Click(check.FindViewById<Header>(Id.header).NavigationLeftImageButton);
+                Assert.Same(check, app.Current);
                 app.Type(check.FindViewById<ActionInputFieldWithFeedback>(Id.etPassword), "Welkom123!");
                 app.Click(check.FindViewById<View>(Id.primary_large_default_login));
                 app.WaitFor<PincodeSetupActivity>();

@@ -177,7 +177,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // Apply on the website, as jan.jansen: a vacancy without salary shows its details but no salary row; without
-        // direct apply it opens the website's apply page in the web view.
+        // direct apply it opens the website's apply page in the web view, whose back button returns to the vacancy.
         [Fact]
         public void ApplyOnWebsite()
         {
@@ -197,6 +197,8 @@ namespace MeltaVo.Tests.Host
             var web = app.WaitFor<VacanciesApplyActivity>().FindViewById<Android.Webkit.WebView>(R.Id.vacancies_apply_webview);
             app.RunUntil(() => web.Url != null, "the apply page");
             Assert.StartsWith("https://example.org/vacatures/V-102/solliciteren", web.Url);
+            app.Click(app.Current.FindViewById<Header>(R.Id.vacancies_apply_layout_header).NavigationLeftImageButton);
+            Assert.Same(detail, app.WaitFor<VacanciesDetailActivity>());
         }
 
         // My applications and their motivation, as jan.jansen: the applications tab lists his two applications; one's

@@ -40,7 +40,7 @@ namespace MileFen.Droid.Source.Molecules.InputFields
         {
             base.ConstructComponent();
             EditText.SetSingleLine(true);
-            _imageButton = new ImageButton(Context) { IsHidden = true };
+            _imageButton = new ImageButton(Context) { IsHidden = true, ShownByImage = true };
             InputContainer.AddView(_imageButton);
         }
     }

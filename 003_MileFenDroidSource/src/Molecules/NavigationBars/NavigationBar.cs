@@ -84,9 +84,9 @@ namespace MileFen.Droid.Source.Molecules.NavigationBars
 
         public string Title { get => _textField.Text; set => _textField.Text = value; }
 
-        public string LeftImageButtonImageResource { get => _leftImageButton.ImageResource; set => SetImage(_leftImageButton, value); }
-        public string FirstRightImageButtonImageResource { get => _firstRightImageButton.ImageResource; set => SetImage(_firstRightImageButton, value); }
-        public string SecondRightImageButtonImageResource { get => _secondRightImageButton.ImageResource; set => SetImage(_secondRightImageButton, value); }
+        public string LeftImageButtonImageResource { get => _leftImageButton.ImageResource; set => _leftImageButton.ImageResource = value; }
+        public string FirstRightImageButtonImageResource { get => _firstRightImageButton.ImageResource; set => _firstRightImageButton.ImageResource = value; }
+        public string SecondRightImageButtonImageResource { get => _secondRightImageButton.ImageResource; set => _secondRightImageButton.ImageResource = value; }
 
         public IMvxAsyncCommand LeftImageButtonCommand { get => _leftImageButton.ClickCommand; set => _leftImageButton.ClickCommand = value; }
         public IMvxAsyncCommand FirstRightImageButtonCommand { get => _firstRightImageButton.ClickCommand; set => _firstRightImageButton.ClickCommand = value; }
@@ -107,15 +107,15 @@ namespace MileFen.Droid.Source.Molecules.NavigationBars
                 LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
             };
             row.SetGravity(GravityFlags.CenterVertical);
-            _leftImageButton = new ImageButton(Context) { IsHidden = true };
+            _leftImageButton = new ImageButton(Context) { IsHidden = true, ShownByImage = true };
             _textField = new TitleXSTextField(Context)
             {
                 TextAlignment = MileFen.Core.Enums.TextAlignment.Center,
                 MaxLines = 1,
                 LayoutParameters = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.WrapContent, 1)
             };
-            _secondRightImageButton = new ImageButton(Context) { IsHidden = true };
-            _firstRightImageButton = new ImageButton(Context) { IsHidden = true };
+            _secondRightImageButton = new ImageButton(Context) { IsHidden = true, ShownByImage = true };
+            _firstRightImageButton = new ImageButton(Context) { IsHidden = true, ShownByImage = true };
             row.AddView(_leftImageButton);
             row.AddView(_textField);
             row.AddView(_secondRightImageButton);
@@ -130,18 +130,6 @@ namespace MileFen.Droid.Source.Molecules.NavigationBars
 
             TextAndButtonTintColor = NavigationBarStyles.NavigationBarStyle.TextAndButtonTintColor;
             DividerBackgroundColor = NavigationBarStyles.NavigationBarStyle.DividerBackgroundColor;
-        }
-
-        /// <summary>
-        /// Shows the button when it gets an image and hides it when it loses it. The same image set
-        /// again leaves the visibility alone, so a screen's own visibility binding still decides.
-        /// </summary>
-        private static void SetImage(ImageButton button, string imageResource)
-        {
-            var hadImage = !string.IsNullOrEmpty(button.ImageResource);
-            var hasImage = !string.IsNullOrEmpty(imageResource);
-            button.ImageResource = imageResource;
-            if (hasImage != hadImage) button.IsHidden = !hasImage;
         }
     }
 }

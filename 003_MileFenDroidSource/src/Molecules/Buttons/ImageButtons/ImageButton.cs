@@ -27,6 +27,24 @@ namespace MileFen.Droid.Source.Molecules.Buttons.ImageButtons
             set => Visibility = value ? ViewStates.Gone : ViewStates.Visible;
         }
 
+        /// <summary>
+        /// Set by the controls that show the button only with an image (navigation bar, action input
+        /// field): the button shows when it gains an image and hides when it loses it. The same image
+        /// set again leaves the visibility alone, so a screen's own visibility binding still decides.
+        /// </summary>
+        internal bool ShownByImage { get; set; }
+
+        public new string ImageResource
+        {
+            get => base.ImageResource;
+            set
+            {
+                var hadImage = !string.IsNullOrEmpty(base.ImageResource);
+                base.ImageResource = value;
+                if (ShownByImage && string.IsNullOrEmpty(value) == hadImage) IsHidden = hadImage;
+            }
+        }
+
         public float ImageViewWidth { get => Width; set => Width = value; }
         public float ImageViewHeight { get => Height; set => Height = value; }
 

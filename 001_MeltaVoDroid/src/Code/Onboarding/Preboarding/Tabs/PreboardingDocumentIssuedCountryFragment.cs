@@ -100,7 +100,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
         {
             var bindingSet = this.CreateBindingSet<PreboardingDocumentIssuedCountryFragment, PreboardingDocumentIssuedCountrySubViewModel>();
             bindingSet.Bind(this).For(p => p.LoadingNotCompleted).To(vm => vm.LoaderTask.IsNotCompleted);
-            bindingSet.Bind(_actionInputFieldWithFeedbackTextCountry).For(v => v.ImageResource).To(vm => vm.ImageResourceCountry);
+            bindingSet.Bind(_actionInputFieldWithFeedbackTextCountry.ImageButton).For(v => v.ImageResource).To(vm => vm.ImageResourceCountry);
             bindingSet.Bind(_actionInputFieldWithFeedbackTextCountry.ImageButton).For(v => v.ImageTintIdle).To(vm => vm.ImageButtonColor);
             bindingSet.Bind(_actionInputFieldWithFeedbackTextCountry.ImageButton).For(v => v.ClickCommand).To(vm => vm.OpenCountrySearchPageCommand);
             bindingSet.Apply();

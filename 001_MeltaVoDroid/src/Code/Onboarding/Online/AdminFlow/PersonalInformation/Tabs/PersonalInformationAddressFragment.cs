@@ -184,6 +184,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
 				.For(v => v.ClickCommand)
 				.To(vm => vm.OpenCountrySearchPageCommand);
 			bindingSet.Bind(_inputFieldWithFeedbackTextCountryValue.ImageButton)
+				.For(v => v.ImageResource)
+				.To(vm => vm.ImageResourceLocation);
+			bindingSet.Bind(_inputFieldWithFeedbackTextCountryValue.ImageButton)
 				.For(v => v.ImageTintIdle)
 				.To(vm => vm.ImageButtonColor);
 			bindingSet.Bind(_inputFieldWithFeedbackTextCountryValue.ImageButton)
