@@ -12,6 +12,7 @@ using MeltaVo.Core.Code.Go.GoDetail;
 using MeltaVo.Core.Code.Go.Messages;
 using MeltaVo.Core.Code.Onboarding.Common.OnboardingService;
 using MeltaVo.Core.Services;
+using MeltaVo.Core.ViewModels.Go;
 
 namespace MeltaVo.Core.Code.Go.GoTabs
 {
@@ -30,6 +31,7 @@ namespace MeltaVo.Core.Code.Go.GoTabs
         private readonly IMvxMainThreadAsyncDispatcher _mainThreadAsyncDispatcher;
         private readonly ITemporaryDataService _temporaryDataService;
         private readonly IOnboardingService _onboardingService;
+        private readonly MvxSubscriptionToken _jobAppliedToken;
 
         private bool _isRefreshing;
         private string _emptyViewMessageText;
@@ -48,6 +50,7 @@ namespace MeltaVo.Core.Code.Go.GoTabs
             _mainThreadAsyncDispatcher = mainThreadAsyncDispatcher;
             _temporaryDataService = temporaryDataService;
             _onboardingService = onboardingService;
+            _jobAppliedToken = messenger?.Subscribe<GoJobAppliedMessage>(_ => RefreshAsyncCommand.ExecuteAsync());
         }
 
         public MvxObservableCollection<GoJob> GoJobs { get; } = new MvxObservableCollection<GoJob>();
@@ -96,7 +99,7 @@ namespace MeltaVo.Core.Code.Go.GoTabs
             base.TabAppeared();
 
             // The first appearance loads the list; a job applied to from the detail screen
-            // refreshes it on the next appearance.
+            // refreshes both Go lists when one of them appears next.
             LoadingTask = MvxNotifyTask.Create(async () =>
             {
                 if (_shouldInitialize)
@@ -110,7 +113,7 @@ namespace MeltaVo.Core.Code.Go.GoTabs
                 if (!string.IsNullOrEmpty(appliedToJob) && JsonConverter.DeserializeObject<bool>(appliedToJob))
                 {
                     await _temporaryDataService.StoreSelection<string>(StorageKeyAppliedToJob, null);
-                    await ExecuteRefreshAsync();
+                    _messenger?.Publish(new GoJobAppliedMessage(this));
                 }
             });
         }
