@@ -20,6 +20,7 @@ using MileFen.Droid.Source.Molecules.Buttons.DefaultButtons;
 using MileFen.Droid.Source.Molecules.DatePickers;
 using MileFen.Droid.Source.Molecules.Dialogs;
 using MileFen.Droid.Source.Molecules.DropDowns;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.InputFields;
 using MileFen.Droid.Source.Molecules.MultiLineInputFields;
 using MileFen.Droid.Source.Molecules.Selectors;
@@ -37,20 +38,22 @@ namespace MeltaVo.Tests.Host
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
         // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
         // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
-        // detail; her jobs now hold it too.
+        // detail; her jobs now hold it too. The top tabs switch the page shown; back on my jobs shows Home with its title.
         [Fact]
         public void BrowseJobsThenDetailAndApply()
         {
             using var app = HostApp.Start();
             app.LogIn("sanne.student", "Student123!");
+            var main = app.WaitFor<MainActivity>();
+            var homeTitle = main.FindViewById<Header>(R.Id.header).NavigationBarTitle;
             app.OpenFlyoutItem("go_joboverview_navigation_title");
             var overview = app.WaitForFragment<GoJobOverviewFragment>();
             app.RunUntil(() => JobTitles(overview.View).Count() == 2, "the open jobs");
             Assert.Equal(new[] { "Garderobemedewerker", "Orderpicker (kerstdrukte)" }, JobTitles(overview.View));
-            var main = app.WaitFor<MainActivity>();
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(1));
             var myJobs = app.WaitForFragment<GoMyJobsFragment>();
             app.RunUntil(() => JobTitles(myJobs.View).SequenceEqual(new[] { "Afwasser" }), "my jobs");
+            Assert.True(myJobs.View.IsShown && !overview.View.IsShown);
 
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(0));
             app.Click(JobRow(overview.View, "Garderobemedewerker"));
@@ -69,6 +72,9 @@ namespace MeltaVo.Tests.Host
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(1));
             myJobs = app.WaitForFragment<GoMyJobsFragment>();
             app.RunUntil(() => JobTitles(myJobs.View).OrderBy(t => t).SequenceEqual(new[] { "Afwasser", "Garderobemedewerker" }), "my jobs with the new one");
+            app.Back();
+            Assert.True(app.WaitForFragment<HomeFragment>().View.IsShown);
+            Assert.Equal(homeTitle, main.FindViewById<Header>(R.Id.header).NavigationBarTitle);
         }
 
         // Request Go onboarding, as sanne.student while the backend says she still needs onboarding: Subscribe on a job

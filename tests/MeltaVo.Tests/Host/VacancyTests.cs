@@ -199,19 +199,22 @@ namespace MeltaVo.Tests.Host
             Assert.StartsWith("https://example.org/vacatures/V-102/solliciteren", web.Url);
         }
 
-        // My applications and their motivation, as jan.jansen: the applications tab lists his two applications; one's
-        // motivation opens on its page and is shared from there.
+        // My applications and their motivation, as jan.jansen: the applications tab shows his two applications in the
+        // results' place; one's motivation opens on its page and is shared from there. Back, and back on the tab, shows
+        // Home with its title.
         [Fact]
         public void MyApplicationsAndMotivation()
         {
             using var app = HostApp.Start();
             app.LogIn("jan.jansen", "Welkom123!");
-            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
             var main = app.WaitFor<MainActivity>();
-            app.WaitForFragment<VacanciesResultFragment>();
+            var homeTitle = main.FindViewById<Header>(R.Id.header).NavigationBarTitle;
+            app.OpenFlyoutItem("navigation_searchjobs_vacancies_message");
+            var results = app.WaitForFragment<VacanciesResultFragment>();
             var tabs = Descendants(main.FindViewById<View>(R.Id.tabBarVacancies)).OfType<TextToggleButton>().ToList();
             app.Click(tabs[2]);
             var applications = app.WaitForFragment<VacanciesMyApplicationsFragment>();
+            Assert.True(applications.View.IsShown && !results.View.IsShown);
             app.RunUntil(() => Texts<TitleSTextField>(applications.View, R.Id.jobTitleTextField).Count() == 2, "the applications");
             Assert.Equal(new[] { "Productiemedewerker", "Logistiek planner" }, Texts<TitleSTextField>(applications.View, R.Id.jobTitleTextField));
 
@@ -222,6 +225,11 @@ namespace MeltaVo.Tests.Host
             Microsoft.Maui.DeviceLog.Clear();
             app.Click(motivation.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton);
             Assert.Contains(Microsoft.Maui.DeviceLog.Entries, e => e.StartsWith("Share:") && e.Contains("Ik werk al bij deze bakkerij"));
+            app.Back();
+            Assert.Same(main, app.WaitFor<MainActivity>());
+            app.Back();
+            Assert.True(app.WaitForFragment<MeltaVo.Droid.Code.Home.HomeFragment>().View.IsShown);
+            Assert.Equal(homeTitle, main.FindViewById<Header>(R.Id.header).NavigationBarTitle);
         }
 
         // Personalized vacancies and saved vacancies (un-save with undo; pushed to the backend), as jan.jansen: the

@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.Go
     /// Shared job list for the pager tabs of GoTabBarFragment: pull to refresh is on, load more is
     /// off, and an empty view shows the view model's message.
     /// </summary>
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goTabBarFragmentViewPager, FragmentHostViewType = typeof(GoTabBarFragment))]
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.GoTabBarFragment_ViewPager, FragmentHostViewType = typeof(GoTabBarFragment))]
     public abstract class GoJobsListBaseFragment<T> :
         BaseTabFragment<T>
         where T : BaseGoTabSubViewModel

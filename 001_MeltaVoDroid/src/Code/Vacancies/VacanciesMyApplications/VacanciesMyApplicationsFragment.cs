@@ -18,7 +18,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesMyApplications
 
     using Resource = global::MeltaVo.Droid.Resource;
     [Register("meltavo.droid.code.vacancies.VacanciesMyApplicationsFragment")]
-    [MvxViewPagerFragmentPresentation(FragmentHostViewType = typeof(VacanciesTabBarFragment), ViewPagerResourceId = Resource.Id.view_pager)]
+    [MvxViewPagerFragmentPresentation(FragmentHostViewType = typeof(VacanciesTabBarFragment), ViewPagerResourceId = Resource.Id.viewPager)]
     public class VacanciesMyApplicationsFragment : BaseTabFragment<VacanciesMyApplicationsSubViewModel>
     {
         /// <summary>

@@ -30,7 +30,7 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesPersonalized
     using View = global::Android.Views.View;
 
     [Register("meltavo.droid.code.vacancies.vacanciespersonalized.VacanciesPersonalizedFragment")]
-    [MvxViewPagerFragmentPresentation(FragmentHostViewType = typeof(VacanciesTabBarFragment), ViewPagerResourceId = Resource.Id.view_pager)]
+    [MvxViewPagerFragmentPresentation(FragmentHostViewType = typeof(VacanciesTabBarFragment), ViewPagerResourceId = Resource.Id.viewPager)]
     public class VacanciesPersonalizedFragment : BaseTabFragment<VacanciesPersonalizedSubViewModel>
     {
         /// <summary>
