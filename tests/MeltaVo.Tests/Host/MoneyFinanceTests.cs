@@ -23,7 +23,8 @@ namespace MeltaVo.Tests.Host
         // Jobs: finance tabs and the external payroll link, payments, payslips (list, open, share) and annual
         // statements (list, open, share), issue 14. The flyout's payments item opens the finance tabs on
         // payments; the payroll block's button opens the payroll URL the backend hands out; the header's help
-        // button opens the quick support questions (its X and the back key close them); the tab bar moves to
+        // button opens the quick support questions (its X and the back key close them); holiday balance opened
+        // through the flyout shows no help button, back on finance it shows again (issue 44); the tab bar moves to
         // the other tabs; each tab lists the user's items, a page at a time (scrolled to the end, payments and
         // payslips show the next page's); a row's download button opens its PDF in the preview, its share
         // button shares it.
@@ -57,8 +58,12 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => (quickSupport = Android.App.Dialog.Showing.OfType<MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog>().SingleOrDefault()) != null, "the quick support");
             app.Click(HostApp.Descendants(quickSupport.Window.DecorView).OfType<Android.Widget.TextView>().First(v => v.Text == "X"));
             Assert.DoesNotContain(quickSupport, Android.App.Dialog.Showing);
+            app.OpenFlyoutItem("navigation_timesheet_holidaybalance_message");
+            app.WaitForFragment<MeltaVo.Droid.Code.HolidayBalance.HolidayBalanceFragment>();
+            Assert.False(((View)main.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton).IsShown);
+            app.Back();
             app.Click(main.FindViewById<Header>(R.Id.header).NavigationSecondRightImageButton as View);
-            app.RunUntil(() => quickSupport.IsShowing, "the quick support again");
+            app.RunUntil(() => (quickSupport = Android.App.Dialog.Showing.OfType<MeltaVo.Droid.Source.Layouts.Dialogs.QuickSupportDialog>().SingleOrDefault()) != null, "the quick support again");
             app.Back();
             Assert.DoesNotContain(quickSupport, Android.App.Dialog.Showing);
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
@@ -12,6 +13,7 @@ using MeltaVo.Core.Code.Account;
 using MeltaVo.Core.Code.Account.CreateAccount;
 using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Text;
+using MeltaVo.Core.Code.Common.TabBar;
 using MeltaVo.Core.Code.Go.Common;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.Inbox.Common;
@@ -46,6 +48,10 @@ namespace MeltaVo.Core.Code.Main
         private bool _isUpdatingBadgeCount;
         // The title each hosted screen announced last (the screen held weakly), shown again by back.
         private readonly ConditionalWeakTable<object, string> _announcedTitles = new ConditionalWeakTable<object, string>();
+        // Likewise the right buttons it announced last (first and second image, first and second command); and the
+        // screen each right button shown came from.
+        private readonly ConditionalWeakTable<object, object[]> _announcedRightButtons = new ConditionalWeakTable<object, object[]>();
+        private readonly object[] _rightButtonSenders = new object[4];
 
         private readonly Color _defaultHeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
         private readonly Color _defaultHeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
@@ -289,10 +295,10 @@ namespace MeltaVo.Core.Code.Main
             _tokens.Add(_messenger.Subscribe<MainViewModelChangeHeaderColorsMessage>(OnHeaderColorsMessage));
             _tokens.Add(_messenger.Subscribe<MainViewModelChangeResetHeaderMessage>(_ => ResetHeader()));
             _tokens.Add(_messenger.Subscribe<MainViewModelChangeLeftImageButtonResource>(OnLeftImageButtonResource));
-            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonResource>(m => FirstRightImageButtonResource = m.Resource));
-            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonResource>(m => SecondRightImageButtonResource = m.Resource));
-            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonClickCommand>(m => FirstRightImageButtonClickCommand = m.Command));
-            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonClickCommand>(m => SecondRightImageButtonClickCommand = m.Command));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonResource>(m => AnnounceRightButton(m.Sender, 0, m.Resource)));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonResource>(m => AnnounceRightButton(m.Sender, 1, m.Resource)));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeFirstRightImageButtonClickCommand>(m => AnnounceRightButton(m.Sender, 2, m.Command)));
+            _tokens.Add(_messenger.Subscribe<MainViewModelChangeSecondRightImageButtonClickCommand>(m => AnnounceRightButton(m.Sender, 3, m.Command)));
             _tokens.Add(_messenger.Subscribe<MainViewModelChangeBadgeCountMessage>(m => BadgeCount = m.BadgeCount));
             _tokens.Add(_messenger.Subscribe<UpdateBadgeCountMessage>(async _ => await RefreshBadgeCountAsync()));
             _tokens.Add(_messenger.Subscribe<MvxUserRolesUpdatedMessage>(async _ => await RefreshFlyoutMenuAsync()));
@@ -312,6 +318,50 @@ namespace MeltaVo.Core.Code.Main
                 _announcedTitles.AddOrUpdate(message.Sender, message.Title);
             }
             ShowTitle(message.Sender, message.Title);
+            // A right button shown for another screen (neither this one nor its tab or tab bar) goes.
+            for (var slot = 0; slot < _rightButtonSenders.Length; slot++)
+            {
+                if (!OfOneScreen(_rightButtonSenders[slot], message.Sender))
+                {
+                    ShowRightButton(slot, null, null);
+                }
+            }
+        }
+
+        // A tab bar and the tabs it holds are one screen.
+        private static bool OfOneScreen(object a, object b) => a == b || HoldsTab(a, b) || HoldsTab(b, a);
+
+        private static bool HoldsTab(object tabBar, object tab) => tabBar is BaseTabBarViewModel bar && tab != null && bar.Tabs?.Contains(tab.GetType()) == true;
+
+        private void AnnounceRightButton(object sender, int slot, object value)
+        {
+            if (sender != null)
+            {
+                _announcedRightButtons.GetValue(sender, _ => new object[_rightButtonSenders.Length])[slot] = value;
+            }
+            ShowRightButton(slot, sender, value);
+        }
+
+        private object AnnouncedRightButton(object sender, int slot) => sender != null && _announcedRightButtons.TryGetValue(sender, out var buttons) ? buttons[slot] : null;
+
+        private void ShowRightButton(int slot, object sender, object value)
+        {
+            _rightButtonSenders[slot] = sender;
+            switch (slot)
+            {
+                case 0:
+                    FirstRightImageButtonResource = (string)value ?? string.Empty;
+                    break;
+                case 1:
+                    SecondRightImageButtonResource = (string)value ?? string.Empty;
+                    break;
+                case 2:
+                    FirstRightImageButtonClickCommand = (IMvxAsyncCommand)value;
+                    break;
+                default:
+                    SecondRightImageButtonClickCommand = (IMvxAsyncCommand)value;
+                    break;
+            }
         }
 
         private void ShowTitle(object sender, string title)
@@ -403,6 +453,12 @@ namespace MeltaVo.Core.Code.Main
                     ShowTitle(subView, title);
                     break;
                 }
+            }
+            // Nor its right buttons: each shows as the sub view (its tab first) or its tab bar announced it last.
+            for (var slot = 0; slot < _rightButtonSenders.Length; slot++)
+            {
+                var sender = subViews?.FirstOrDefault(v => AnnouncedRightButton(v, slot) != null);
+                ShowRightButton(slot, sender, AnnouncedRightButton(sender, slot));
             }
             await RefreshBadgeCountAsync();
         }
