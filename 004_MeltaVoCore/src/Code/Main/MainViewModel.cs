@@ -401,10 +401,10 @@ namespace MeltaVo.Core.Code.Main
             HeaderBackgroundColor = _defaultHeaderBackgroundColor;
             HeaderTextAndButtonTintColor = _defaultHeaderTextAndButtonTintColor;
             IsDividerHidden = new OpcoOverrideBool(false, true, false);
-            FirstRightImageButtonResource = string.Empty;
-            SecondRightImageButtonResource = string.Empty;
-            FirstRightImageButtonClickCommand = null;
-            SecondRightImageButtonClickCommand = null;
+            for (var slot = 0; slot < _rightButtonSenders.Length; slot++)
+            {
+                ShowRightButton(slot, null, null);
+            }
             _imageResourceBack = string.Empty;
             RaisePropertyChanged(() => ImageResourceBack);
         }
