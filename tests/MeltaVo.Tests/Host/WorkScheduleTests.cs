@@ -158,11 +158,19 @@ namespace MeltaVo.Tests.Host
         // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
         // disabled until a start week and a number of weeks (each drop-down shows its hint) are picked; step two
         // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there, and
-        // exporting the same weeks into it again replaces them (each shift stands once).
+        // exporting the same weeks into it again replaces them (each shift stands once, the span's last day's too).
         [Fact]
         public void ExportScheduleToNewCalendar()
         {
             using var app = HostApp.Start();
+            var shifts = (JsonArray)app.Store.FindUser("jan.jansen")["shifts"];
+            // a shift on the last day of the two weeks exported below: Sunday of next week
+            var lastDay = DateTime.Today.AddDays(13 - (((int)DateTime.Today.DayOfWeek + 6) % 7));
+            var onLastDay = shifts[0].DeepClone().AsObject();
+            onLastDay["id"] = 1006;
+            onLastDay["startDate"] = Stamp(lastDay.AddHours(9));
+            onLastDay["endDate"] = Stamp(lastDay.AddHours(13));
+            shifts.Add(onLastDay);
             CrossCalendars.Device.Clear();
             CrossCalendars.Device.AddDeviceCalendar("Privé", "jan@example.nl");
             app.LogIn("jan.jansen", "Welkom123!");
@@ -192,6 +200,7 @@ namespace MeltaVo.Tests.Host
             var events = Events().ToList();
             Assert.Contains(events, e => e.Name == "Inpakker - Bakkerij Utrecht" && e.Start == DateTime.Today.AddDays(1).AddHours(8));
             Assert.Contains(events, e => e.Name == "Orderpicker - Distributiecentrum Amsterdam");
+            Assert.Contains(events, e => e.Start == lastDay.AddHours(9));
 
             app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
             app.WaitFor<ScheduleExportModalActivity>();

@@ -245,8 +245,9 @@ namespace MeltaVo.Core.Code.Schedule.ScheduleExport.CalendarService
         private async Task<ExportCalendarResultType> RemoveShiftEventsFromCalendarAsync(Calendar calendar, ExportPeriod exportPeriod)
         {
             // Only events the plugin returns for the export period are considered, so tagged
-            // entries outside it stay untouched.
-            var calendarEvents = await CrossCalendars.Current.GetEventsAsync(calendar, exportPeriod.StartDate, exportPeriod.EndDate);
+            // entries outside it stay untouched. EndDate is the period's last day at midnight, so
+            // the search runs to the end of that day.
+            var calendarEvents = await CrossCalendars.Current.GetEventsAsync(calendar, exportPeriod.StartDate, exportPeriod.EndDate.AddDays(1));
             if (calendarEvents == null ||
                 calendarEvents.Count == 0)
             {
