@@ -549,12 +549,16 @@ namespace AndroidX.ViewPager.Widget
                 if (!_items.ContainsKey(i)) _items[i] = _adapter.InstantiateItem(this, i);
             if (_items.TryGetValue(_current, out var primary)) _adapter.SetPrimaryItem(this, _current, primary);
             _adapter.FinishUpdate(this);
-            for (int i = 0; i < ChildCount; i++)
-            {
-                var child = GetChildAt(i);
-                bool isCurrent = _items.TryGetValue(_current, out var cur) && _adapter.IsViewFromObject(child, cur);
-                child.Visibility = isCurrent ? ViewStates.Visible : ViewStates.Invisible;
-            }
+            for (int i = 0; i < ChildCount; i++) ShowIfCurrent(GetChildAt(i));
+        }
+
+        /// <summary>Only the current page is shown, also one whose view is added after Populate (a fragment page).</summary>
+        public override void OnViewAdded(View child) { base.OnViewAdded(child); if (_adapter != null) ShowIfCurrent(child); }
+
+        void ShowIfCurrent(View child)
+        {
+            bool isCurrent = _items.TryGetValue(_current, out var cur) && _adapter.IsViewFromObject(child, cur);
+            child.Visibility = isCurrent ? ViewStates.Visible : ViewStates.Invisible;
         }
 
         internal void DataSetChanged()

@@ -38,7 +38,8 @@ namespace MeltaVo.Tests.Host
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
         // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
         // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
-        // detail; her jobs now hold it too. The top tabs switch the page shown; back on my jobs shows Home with its title.
+        // detail; her jobs now hold it too. Go opens showing the open jobs alone; the top tabs switch the page shown;
+        // back on my jobs shows Home with its title.
         [Fact]
         public void BrowseJobsThenDetailAndApply()
         {
@@ -50,8 +51,9 @@ namespace MeltaVo.Tests.Host
             var overview = app.WaitForFragment<GoJobOverviewFragment>();
             app.RunUntil(() => JobTitles(overview.View).Count() == 2, "the open jobs");
             Assert.Equal(new[] { "Garderobemedewerker", "Orderpicker (kerstdrukte)" }, JobTitles(overview.View));
-            app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(1));
             var myJobs = app.WaitForFragment<GoMyJobsFragment>();
+            Assert.True(overview.View.IsShown && !myJobs.View.IsShown);
+            app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(1));
             app.RunUntil(() => JobTitles(myJobs.View).SequenceEqual(new[] { "Afwasser" }), "my jobs");
             Assert.True(myJobs.View.IsShown && !overview.View.IsShown);
 
