@@ -84,7 +84,9 @@ namespace MeltaVo.Tests.Host
 
         // Job: the inbox's paging and its Planning tab, issue 14. With more general messages than a page holds,
         // scrolling to the end loads the rest; the tab bar's Planning tab shows the planning messages, and
-        // pulling to refresh shows one the backend received since.
+        // pulling to refresh shows one the backend received since. Issue 51: after each switch of tab, by a tap
+        // or a swipe, the header's bulk-select button shows and its tap puts the list shown into selection mode;
+        // a second tap leaves it.
         [Fact]
         public void LoadMoreAndRefreshThePlanningTab()
         {
@@ -111,6 +113,25 @@ namespace MeltaVo.Tests.Host
                 backend.Add(JsonNode.Parse($$"""{ "messageId": "M-new", "messageType": "EXTRA_SHIFTS_AVAILABLE", "isNew": true, "isRead": false, "isAuditable": false, "date": "{{System.DateTime.Now:yyyy-MM-dd HH:mm:ss}}", "parameters": [] }"""));
             planning.FindViewById<ListViewRefreshLayout>(R.Id.inbox_tab_planning_fragment_refresh_layout).PerformRefresh();
             Assert.Equal(new[] { "message_ExtraShiftsAvailable_messageTitle", "message_NewSchedule_messageTitle" }, app.RowsOf(planning, R.Id.inbox_tab_planning_fragment_list, 2).Select(r => r.FindViewById<TitleXSTextField>(R.Id.inbox_message_header).Text));
+
+            var header = main.FindViewById<Header>(R.Id.header);
+            void TapBulkSelect(View page, int listId, bool selects)
+            {
+                Assert.Equal(selects ? "basic_bulk_select" : "basic_close", header.SecondRightImageButtonResource);
+                app.Click((View)header.NavigationSecondRightImageButton);
+                Assert.Equal(selects, page.FindViewById<SwipeableListView>(listId).InSelectionMode);
+            }
+            app.Click((View)tabs.FindViewById<TabBar>(R.Id.topTabBar).ToggleButtons[0]);
+            TapBulkSelect(general, R.Id.SwipeableListView, true);
+            TapBulkSelect(general, R.Id.SwipeableListView, false);
+            var pager = tabs.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(R.Id.InboxTabbarViewPager);
+            pager.CurrentItem = 1;
+            app.Settle();
+            TapBulkSelect(planning, R.Id.inbox_tab_planning_fragment_list, true);
+            pager.CurrentItem = 0;
+            app.Settle();
+            TapBulkSelect(general, R.Id.SwipeableListView, true);
+            TapBulkSelect(general, R.Id.SwipeableListView, false);
         }
     }
 }
