@@ -52,9 +52,9 @@ namespace MobileApi
             });
         }
 
-        /// <summary>The user's shifts starting in [from, to); a declined call-up with no original is no longer among them.</summary>
-        private static IEnumerable<JsonObject> ShiftsIn(Call c, DateTime from, DateTime to) =>
-            c.UserList("shifts").OfType<JsonObject>().Where(s => !(Bool(s["rejected"]) && s["original"] == null) && Date(s["startDate"]) >= from && Date(s["startDate"]) < to);
+        /// <summary>The user's shifts starting in [from, to), with overlapping also those that start before from and end after it (as a calendar finds its events); a declined call-up with no original is no longer among them.</summary>
+        private static IEnumerable<JsonObject> ShiftsIn(Call c, DateTime from, DateTime to, bool overlapping = false) =>
+            c.UserList("shifts").OfType<JsonObject>().Where(s => !(Bool(s["rejected"]) && s["original"] == null) && (Date(s["startDate"]) >= from || overlapping && Date(s["endDate"]) > from) && Date(s["startDate"]) < to);
 
         private static JsonObject ShiftBy(Call c, string key, string value) => Find(c.UserList("shifts"), key, value) ?? throw new ApiError("Unknown shift");
 
@@ -157,7 +157,7 @@ namespace MobileApi
                 var to = c.Body["endDate"] == null ? from.AddDays(28) : Date(c.Body["endDate"]).AddDays(1);
                 return new JsonObject
                 {
-                    ["events"] = Arr(ShiftsIn(c, from, to).Where(s => !Bool(s["rejected"]) && !Bool(s["cancelled"])).Select(s => (JsonNode)new JsonObject
+                    ["events"] = Arr(ShiftsIn(c, from, to, overlapping: true).Where(s => !Bool(s["rejected"]) && !Bool(s["cancelled"])).Select(s => (JsonNode)new JsonObject
                     {
                         ["startDate"] = Str(s["startDate"]), ["endDate"] = Str(s["endDate"]),
                         ["name"] = $"{Str(s["task"])} - {Str(s["company"])}", ["location"] = Str(s["location"]), ["description"] = $"{Str(s["memo"]) ?? Str(s["task"])}\n{CalendarTag}"

@@ -158,18 +158,19 @@ namespace MeltaVo.Tests.Host
         // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
         // disabled until a start week and a number of weeks (each drop-down shows its hint) are picked; step two
         // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there, and
-        // exporting the same weeks into it again replaces them (each shift stands once, the span's last day's too).
+        // exporting the following weeks, then the same weeks again, into it leaves each shift standing once, the night
+        // shift from the span's last day into the following weeks' Monday too.
         [Fact]
         public void ExportScheduleToNewCalendar()
         {
             using var app = HostApp.Start();
             var shifts = (JsonArray)app.Store.FindUser("jan.jansen")["shifts"];
-            // a shift on the last day of the two weeks exported below: Sunday of next week
+            // a night shift from the last day of the two weeks exported below (Sunday of next week) into the Monday after
             var lastDay = DateTime.Today.AddDays(13 - (((int)DateTime.Today.DayOfWeek + 6) % 7));
             var onLastDay = shifts[0].DeepClone().AsObject();
             onLastDay["id"] = 1006;
-            onLastDay["startDate"] = Stamp(lastDay.AddHours(9));
-            onLastDay["endDate"] = Stamp(lastDay.AddHours(13));
+            onLastDay["startDate"] = Stamp(lastDay.AddHours(22));
+            onLastDay["endDate"] = Stamp(lastDay.AddHours(30));
             shifts.Add(onLastDay);
             CrossCalendars.Device.Clear();
             CrossCalendars.Device.AddDeviceCalendar("Privé", "jan@example.nl");
@@ -196,20 +197,24 @@ namespace MeltaVo.Tests.Host
             ExportTo(app, c => c.IsNew);
 
             var created = app.Await(CrossCalendars.Device.GetCalendarsAsync()).Single(c => c.Name != "Privé");
-            IEnumerable<(string Name, DateTime Start)> Events() => app.Await(CrossCalendars.Device.GetEventsAsync(created, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(14))).Select(e => (e.Name, e.Start)).Order();
+            IEnumerable<(string Name, DateTime Start)> Events() => app.Await(CrossCalendars.Device.GetEventsAsync(created, DateTime.Today.AddDays(-7), lastDay.AddDays(1))).Select(e => (e.Name, e.Start)).Order();
             var events = Events().ToList();
             Assert.Contains(events, e => e.Name == "Inpakker - Bakkerij Utrecht" && e.Start == DateTime.Today.AddDays(1).AddHours(8));
             Assert.Contains(events, e => e.Name == "Orderpicker - Distributiecentrum Amsterdam");
-            Assert.Contains(events, e => e.Start == lastDay.AddHours(9));
+            Assert.Single(events, e => e.Start == lastDay.AddHours(22));
 
-            app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
-            app.WaitFor<ScheduleExportModalActivity>();
-            stepOne = app.WaitForFragment<ScheduleExportStepOneModalFragment>().View;
-            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownStartWeek), 0);
-            Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownNumberOfWeeks), 1);
-            app.Click(stepOne.FindViewById<View>(R.Id.buttonNext));
-            ExportTo(app, c => c.ExternalID == created.ExternalID);
-            Assert.Equal(events, Events());
+            // the following week (from the Monday after the last day), then the same two weeks again (drop-down items)
+            foreach (var (startWeek, weeks) in new[] { (2, 0), (0, 1) })
+            {
+                app.Click((View)tabs.FindViewById<Header>(R.Id.scheduleHeader).NavigationFirstRightImageButton);
+                app.WaitFor<ScheduleExportModalActivity>();
+                stepOne = app.WaitForFragment<ScheduleExportStepOneModalFragment>().View;
+                Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownStartWeek), startWeek);
+                Pick(app, stepOne.FindViewById<DropDown>(R.Id.dropDownNumberOfWeeks), weeks);
+                app.Click(stepOne.FindViewById<View>(R.Id.buttonNext));
+                ExportTo(app, c => c.ExternalID == created.ExternalID);
+                Assert.Equal(events, Events());
+            }
         }
 
         /// <summary>Step two of the export: picks the calendar and exports, which closes the export.</summary>
