@@ -38,8 +38,8 @@ namespace MeltaVo.Tests.Host
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
         // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
         // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
-        // detail; her jobs now hold it too. Go opens showing the open jobs alone; the top tabs switch the page shown;
-        // back on my jobs shows Home with its title.
+        // detail; her jobs now hold it too. Go opens in Home's place, showing the open jobs alone; the top tabs switch the
+        // page shown; back on my jobs shows Home again with its title.
         [Fact]
         public void BrowseJobsThenDetailAndApply()
         {
@@ -47,8 +47,10 @@ namespace MeltaVo.Tests.Host
             app.LogIn("sanne.student", "Student123!");
             var main = app.WaitFor<MainActivity>();
             var homeTitle = main.FindViewById<Header>(R.Id.header).NavigationBarTitle;
+            var home = app.WaitForFragment<HomeFragment>().View;
             app.OpenFlyoutItem("go_joboverview_navigation_title");
             var overview = app.WaitForFragment<GoJobOverviewFragment>();
+            Assert.False(home.IsShown);
             app.RunUntil(() => JobTitles(overview.View).Count() == 2, "the open jobs");
             Assert.Equal(new[] { "Garderobemedewerker", "Orderpicker (kerstdrukte)" }, JobTitles(overview.View));
             var myJobs = app.WaitForFragment<GoMyJobsFragment>();

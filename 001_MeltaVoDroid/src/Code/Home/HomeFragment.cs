@@ -19,7 +19,7 @@ using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 
 namespace MeltaVo.Droid.Code.Home;
 
-[MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.navigation_home, true)]
+[MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
 [Register("HomeFragment")]
 public class HomeFragment : BaseFragment<HomeSubViewModel>
 {

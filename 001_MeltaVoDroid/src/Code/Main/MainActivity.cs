@@ -156,8 +156,8 @@ namespace MeltaVo.Droid.Code.Main
                     else
                     {
                         // The main screen and the sub view now on top (the top back stack entry's
-                        // fragment, or the tab a tab bar shows) are named as shown again, whatever
-                        // stays underneath: a fragment that was never removed does not appear anew.
+                        // fragment, or the tab a tab bar shows) are named as shown again: the main
+                        // screen was never removed, so it does not appear anew.
                         // For the same reason the main view model shows its title (and tab) and right buttons again.
                         ScreenTracker?.ScreenAppeared(ViewModel);
                         var top = TopSubView();

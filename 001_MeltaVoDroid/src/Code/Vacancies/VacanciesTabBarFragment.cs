@@ -21,7 +21,7 @@ namespace MeltaVo.Droid.Code.Vacancies
 	/// after process or state restore.
 	/// </summary>
 	[Register("meltavo.droid.code.vacancies.VacanciesTabBarFragment")]
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.containerMain, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
 	public class VacanciesTabBarFragment : BaseTabBarFragment<VacanciesTabBarSubViewModel>
 	{
 		#region Controls

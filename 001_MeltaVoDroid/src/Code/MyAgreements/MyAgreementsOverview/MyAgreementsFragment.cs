@@ -28,7 +28,7 @@ using ViewTreeObserver = Android.Views.ViewTreeObserver;
 
 namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.mainContentFrameLayout, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     public class MyAgreementsFragment : BaseFragment<MyAgreementsSubViewModel>
     {
         private View _rootView;

@@ -23,7 +23,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsOverview
     /// <summary>
     /// Shown inside the main screen's frame layout and added to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.activity_mainview_framelayout, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     public class SettingsOverviewFragment : BaseFragment<SettingsOverviewSubViewModel>
     {
         private IBlockingLoaderPresenter _blockingLoaderPresenter;

@@ -36,7 +36,7 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 namespace MeltaVo.Droid.Source.Fragments.Timesheet;
 
 [Register("meltavo.droid.source.fragments.timesheet.TimeSheetOverviewFragment")]
-[MvxFragmentPresentation(typeof(MainViewModel),Resource.Id.nav_host_fragment,true,PopBackStack = MvxPopBackStack.PopToBottomFragment)]
+[MvxFragmentPresentation(typeof(MainViewModel),Resource.Id.content_frame,true,PopBackStack = MvxPopBackStack.PopToBottomFragment)]
 public class TimeSheetOverviewFragment : MvxBaseFragment<TimeSheetOverviewSubViewModel>, IBackPressHandlingFragment,IPopupMover
 {
     private IBlockingLoader _blockingLoader;
