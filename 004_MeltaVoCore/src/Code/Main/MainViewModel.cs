@@ -52,8 +52,6 @@ namespace MeltaVo.Core.Code.Main
         // screen each right button shown came from.
         private readonly ConditionalWeakTable<object, object[]> _announcedRightButtons = new ConditionalWeakTable<object, object[]>();
         private readonly object[] _rightButtonSenders = new object[4];
-        // The tab bar that announced a right button last (held weakly).
-        private readonly System.WeakReference<BaseTabBarViewModel> _tabBar = new System.WeakReference<BaseTabBarViewModel>(null);
 
         private readonly Color _defaultHeaderBackgroundColor = new OpcoOverrideColor(SolneriaColors.BrandTertiary, Color.Transparent, PrinoraColors.Grey10);
         private readonly Color _defaultHeaderTextAndButtonTintColor = new OpcoOverrideColor(SolneriaColors.BrandSecondary, RalrenorColors.UIGrey60, PrinoraColors.UIWhite);
@@ -330,8 +328,8 @@ namespace MeltaVo.Core.Code.Main
             }
         }
 
-        // A tab bar and the tabs it holds are one screen; so are two tabs of the tab bar that announced last.
-        private bool OfOneScreen(object a, object b) => a == b || HoldsTab(a, b) || HoldsTab(b, a) || _tabBar.TryGetTarget(out var bar) && HoldsTab(bar, a) && HoldsTab(bar, b);
+        // A tab bar and the tabs it holds are one screen; so are two tabs of a tab bar that announced a right button.
+        private bool OfOneScreen(object a, object b) => a == b || HoldsTab(a, b) || HoldsTab(b, a) || _announcedRightButtons.Any(bar => HoldsTab(bar.Key, a) && HoldsTab(bar.Key, b));
 
         private static bool HoldsTab(object tabBar, object tab) => tabBar is BaseTabBarViewModel bar && tab != null && bar.Tabs?.Contains(tab.GetType()) == true;
 
@@ -340,10 +338,6 @@ namespace MeltaVo.Core.Code.Main
             if (sender != null)
             {
                 _announcedRightButtons.GetValue(sender, _ => new object[_rightButtonSenders.Length])[slot] = value;
-            }
-            if (sender is BaseTabBarViewModel tabBar)
-            {
-                _tabBar.SetTarget(tabBar);
             }
             ShowRightButton(slot, sender, value);
         }
