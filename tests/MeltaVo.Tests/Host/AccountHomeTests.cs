@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Views;
+using MeltaVo.Core.Code.Common.Services.Navigation;
 using MeltaVo.Core.Code.Home;
 using MeltaVo.Core.Code.LanguageSelection;
 using MeltaVo.Droid.Code.AppUpdateAvailable;
@@ -13,6 +14,7 @@ using MeltaVo.Droid.Code.Main;
 using MeltaVo.Droid.Code.PrivacyStatement;
 using MeltaVo.Droid.Code.Unlock;
 using MileFen.Core.Models.Molecules.FlyoutMenus;
+using MileFen.Droid.Source.Molecules.Headers;
 using MileFen.Droid.Source.Molecules.ToggleButtons.TextImageToggleButtons;
 using MileFen.Droid.Source.Molecules.ImageActionModalContents;
 using MileFen.Droid.Source.Molecules.Selectors;
@@ -118,8 +120,9 @@ namespace MeltaVo.Tests.Host
         }
 
         // The flyout menu and the tab bar with the inbox badge, and locking the app from the menu: a guest has no
-        // inbox tab and no lock item; after login the inbox tab shows the unread count, opens the inbox, and the
-        // menu's lock item opens Unlock, which the PIN closes again.
+        // inbox tab and no lock item; after login the inbox tab shows the unread count, opens the inbox, the Home tab
+        // opens Home over it (back shows the inbox, then the first Home), and the menu's lock item opens Unlock, which
+        // the PIN closes again; back on that first Home leaves the app.
         [Fact]
         public void FlyoutMenuTabBarWithInboxBadgeAndLock()
         {
@@ -151,8 +154,22 @@ namespace MeltaVo.Tests.Host
             Assert.True(items.Count > guestItems.Count);
             var lockItem = Assert.Single(items, i => !guestItems.Contains(i.Title) && i.LeftImageResource == "security_lock");
 
+            var header = main.FindViewById<Header>(Id.header);
+            var homeTitle = header.NavigationBarTitle;
             app.Click(tabs[2]);
             app.WaitForFragment<InboxTabBarFragment>();
+            var inboxTitle = header.NavigationBarTitle;
+            Assert.NotEqual(homeTitle, inboxTitle);
+
+            // The Home tab opens Home over the inbox: back shows the inbox again, then the first Home (back there leaves the app).
+            app.Click(tabs[1]);
+            Assert.Equal(homeTitle, header.NavigationBarTitle);
+            app.Back();
+            Assert.True(app.WaitForFragment<InboxTabBarFragment>().View.IsShown);
+            Assert.Equal(inboxTitle, header.NavigationBarTitle);
+            app.Back();
+            Assert.True(app.WaitForFragment<HomeFragment>().View.IsShown);
+            Assert.Equal(homeTitle, header.NavigationBarTitle);
 
             app.Click(tabs[0]);
             Assert.Equal(items.Select(i => i.Title), FlyoutItems(main).Select(i => i.Text));
@@ -161,6 +178,9 @@ namespace MeltaVo.Tests.Host
             app.WaitFor<UnlockActivity>();
             app.TypePincode("1234");
             app.WaitFor<MainActivity>();
+            Assert.True(app.Resolve<ICustomNavigationService>().IsAppInForeground);
+            app.Back();
+            Assert.False(app.Resolve<ICustomNavigationService>().IsAppInForeground);
         }
 
         // The login and PIN setup screens, as HostApp.LogIn goes through them, without waiting for Home alone

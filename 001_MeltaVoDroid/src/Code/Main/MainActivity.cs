@@ -134,7 +134,7 @@ namespace MeltaVo.Droid.Code.Main
             else if (TopSubView() is IBackPressHandlingFragment handling && handling.HandleBackPress())
             {
             }
-            else if (SupportFragmentManager.Fragments?.Count == 1 && ScreenTracker?.CurrentSubViewModelAnalyticsComponentName() == HomeSubViewModel.AnalyticsComponentName)
+            else if (SupportFragmentManager.BackStackEntryCount <= 1 && ScreenTracker?.CurrentSubViewModelAnalyticsComponentName() == HomeSubViewModel.AnalyticsComponentName)
             {
                 MoveTaskToBack(true);
             }
