@@ -229,8 +229,11 @@ namespace MeltaVo.Droid.Code.Account.CreateAccount
                 Task.Run(async () =>
                 {
                     await Task.Delay(TimeSpan.FromMilliseconds(100));
-                    _emailAddressInputField.IsFocusable = true;
-                    _passwordInputField.IsFocusable = true;
+                    RunOnUiThread(() =>
+                    {
+                        _emailAddressInputField.IsFocusable = true;
+                        _passwordInputField.IsFocusable = true;
+                    });
                 });
             }
         }
