@@ -56,7 +56,8 @@ namespace MeltaVo.Droid.Code.Common
         private bool _isActivityBeingRecreated;
         /// <summary>
         /// Guards against registering the same instance with the app state manager more than once;
-        /// it is saved and restored with the instance state.
+        /// it is saved with the instance state, but a recreated instance keeps it only after a
+        /// configuration change, whose old instance stays registered.
         /// </summary>
         private bool _isRegisteredToAppStateManager;
 
@@ -290,7 +291,7 @@ namespace MeltaVo.Droid.Code.Common
             }
 
             _isActivityBeingRecreated = RestoredData.GetBoolean("_isActivityBeingRecreated");
-            _isRegisteredToAppStateManager = RestoredData.GetBoolean("_isRegisteredToAppStateManager");
+            _isRegisteredToAppStateManager = _isActivityBeingRecreated && RestoredData.GetBoolean("_isRegisteredToAppStateManager");
         }
 
 
