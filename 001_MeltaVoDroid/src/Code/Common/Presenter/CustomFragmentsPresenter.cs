@@ -286,8 +286,7 @@ namespace MeltaVo.Droid.Code.Common.Presenter
         {
             LogNavigation($"^^^^^^^^^^^^^^^^^^^CloseActivity: {viewModel.GetType()}");
 
-            // A null attribute returns success without finishing anything;
-            // HideVisibleModalsBeforeShowingActivity passes null here.
+            // A null attribute returns success without finishing anything.
             if (attribute == null)
                 return Task.FromResult(true);
 
@@ -393,7 +392,7 @@ namespace MeltaVo.Droid.Code.Common.Presenter
 
                 if (containsModalAttribrute)
                 {
-                    await CloseActivity(mvxActivity.ViewModel, null);
+                    await CloseActivity(mvxActivity.ViewModel, new MvxActivityPresentationAttribute());
                     await Task.Delay(400);
                 }
             }
