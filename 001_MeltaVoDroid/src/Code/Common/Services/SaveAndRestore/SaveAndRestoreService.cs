@@ -78,21 +78,24 @@ namespace MeltaVo.Droid.Code.Common.Services.SaveAndRestore
         /// </summary>
         public RestoredData RestoreForIdentifier(string uniqueIdentifier)
         {
-            // An empty in-memory map means a fresh process, so the persisted copy is loaded first.
-            if (_data?.Count == 0)
-            {
-                PullDataFromPreferences();
-            }
-
-            if (_data == null)
-            {
-                return null;
-            }
-
             RestoredData output = null;
-            // This read is not under _lockSave, so it can run while a background save is changing
-            // _data.
-            _data.TryGetValue(uniqueIdentifier, out output);
+            lock (_lockSave)
+            {
+                // An empty in-memory map means a fresh process, so the persisted copy is loaded first.
+                if (_data?.Count == 0)
+                {
+                    PullDataFromPreferences();
+                }
+
+                if (_data == null)
+                {
+                    return null;
+                }
+
+                // This read is under _lockSave, so it cannot run while a background save is changing
+                // _data.
+                _data.TryGetValue(uniqueIdentifier, out output);
+            }
 
             Task.Run(() =>
             {
