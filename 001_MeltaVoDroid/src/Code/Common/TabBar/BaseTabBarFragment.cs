@@ -140,7 +140,7 @@ namespace MeltaVo.Droid.Code.Common.TabBar
         /// </summary>
         bool IBackPressHandlingFragment.HandleBackPress()
         {
-            if (ViewPager.Adapter == null)
+            if (ViewPager.Adapter == null || ViewModel.CurrentIndex < 0 || ViewModel.CurrentIndex >= ViewPager.Adapter.Count)
             {
                 return false;
             }
