@@ -139,7 +139,7 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesPreview
                     // transparent body matches the transparent WebView background.
                     var data = $"<html><body style='background-color: #00000000;margin:0'><img src='{System.Net.WebUtility.HtmlEncode(url)}' style='width:100%'/></body></html>";
 
-                    _webView.LoadDataWithBaseURL(null, data, "text/html", "utf-8", null);
+                    _webView.LoadDataWithBaseURL(url, data, "text/html", "utf-8", null);
                 }
             }
             catch
