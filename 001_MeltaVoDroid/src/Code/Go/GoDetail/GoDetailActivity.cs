@@ -53,6 +53,7 @@ namespace MeltaVo.Droid.Code.Go.GoDetail
             set
             {
                 _isCallButtonHidden = value;
+                _callButton.Visibility = value ? ViewStates.Gone : ViewStates.Visible;
                 _callButton.UpdateMarginIfNeeded(5);
             }
         }
