@@ -221,6 +221,7 @@ public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, 
         // up.
         if (active == null)
         {
+            _previousKeyboardVisible = false;
             ShowBottomSheet();
             return;
         }
