@@ -212,14 +212,14 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
                         _rootView.ScrollTo(0, _currentPos);
                     }
                 }
-                // Updated only while a field is focused; with no focused field the previous value
-                // stays as it was.
+                // Updated while a field is focused; with no focused field it is reset to false.
                 _previousKeyboardVisible = isKeyboardVisible;
             }
             else
             {
                 // No field focused means no keyboard for this page, so the bottom sheet comes
                 // back.
+                _previousKeyboardVisible = false;
                 ShowBottomSheet();
             }
         }
