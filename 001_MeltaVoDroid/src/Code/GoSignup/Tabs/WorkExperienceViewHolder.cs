@@ -181,14 +181,18 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
             _textFieldTitle.TextTintColor = MileFen.Core.Resources.ColorSets.ColorSets.BrandColor;
         }
         /// <summary>
-        /// Does nothing until both the list and a selected code exist, because either setter can
-        /// run first. If no item matches the code, the selection becomes null.
+        /// Does nothing until the list exists, because either setter can run first. Without a
+        /// selected code, or if no item matches the code, the selection becomes null.
         /// </summary>
         public void SetSelectedDropdownItem()
         {
             if (Experiences is not null && !string.IsNullOrEmpty(GoJobOption?.SelectedExperienceCode))
             {
                 _dropDown.SelectedItem = Experiences.FirstOrDefault(item => item.Code.Equals(GoJobOption.SelectedExperienceCode));
+            }
+            else if (Experiences is not null)
+            {
+                _dropDown.SelectedItem = null;
             }
         }
 
