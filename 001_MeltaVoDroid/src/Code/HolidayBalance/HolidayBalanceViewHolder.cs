@@ -60,6 +60,8 @@ public class HolidayBalanceViewHolder : ListViewViewHolder
 
       _expansionChanged = expansionChanged;
 
+      BindingContext.DataContextChanged += OnDataContextChanged;
+
       // Removing before adding keeps the handler attached exactly once.
       _expansionPanel.ExpansionChanged -= OnExpansionChanged;
       _expansionPanel.ExpansionChanged += OnExpansionChanged;
@@ -127,6 +129,14 @@ public class HolidayBalanceViewHolder : ListViewViewHolder
       }
    }
 
+   private void OnDataContextChanged(object sender, EventArgs e)
+   {
+      if (this.DataContext is Core.Code.HolidayBalance.Common.HolidayBalance)
+      {
+         SetBehaviour();
+      }
+   }
+
    private void OnExpansionChanged(object sender, EventArgs e)
    {
       // The result is not awaited, so the handler returns before the command completes; with no
@@ -142,6 +152,11 @@ public class HolidayBalanceViewHolder : ListViewViewHolder
          if (_expansionPanel != null)
          {
             _expansionPanel.ExpansionChanged -= this.OnExpansionChanged;
+         }
+
+         if (BindingContext != null)
+         {
+            BindingContext.DataContextChanged -= this.OnDataContextChanged;
          }
       }
 
