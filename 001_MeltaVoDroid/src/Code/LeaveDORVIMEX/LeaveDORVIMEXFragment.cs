@@ -28,7 +28,7 @@ public class LeaveDORVIMEXFragment : BaseFragment<LeaveDORVIMEXViewModel>
         // The binding context must exist before BindingInflate and CreateBindingSet, otherwise
         // neither has a view model to bind against.
         this.EnsureBindingContextIsSet();
-        var view = this.BindingInflate(Resource.Layout.Fragment_LeaveDORVIMEX, container);
+        var view = this.BindingInflate(Resource.Layout.Fragment_LeaveDORVIMEX, container, false);
         SetDataBinding();
         return view;
     }
