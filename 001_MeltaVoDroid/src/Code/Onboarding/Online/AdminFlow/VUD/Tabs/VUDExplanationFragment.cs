@@ -100,7 +100,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
             if (_restored)
             {
                 await Task.Delay(250);
-                Activity.RunOnUiThread(() =>
+                Activity?.RunOnUiThread(() =>
                 {
                     _listView.GetLayoutManager().ScrollToPosition(_visibleItemIndexToScrollTo);
                 });
