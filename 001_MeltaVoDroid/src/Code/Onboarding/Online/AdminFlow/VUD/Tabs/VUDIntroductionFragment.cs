@@ -41,10 +41,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs
             _layoutChanged = true;
             _scrollView.ViewTreeObserver.GlobalLayout += OnGlobalLayoutChanged;
 
-            // The view returned here is a separate inflation of another layout, not the root view
-            // found above; the scroll view and image handled in this class belong to that root
-            // view.
-            return this.BindingInflate(Resource.Layout.fragment_cell_subtitle, null);
+            // The view returned here is the root view found above; the scroll view and image
+            // handled in this class belong to that root view.
+            return _rootView;
         }
 
         public override void OnDestroy()
