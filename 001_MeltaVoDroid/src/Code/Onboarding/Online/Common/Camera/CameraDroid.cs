@@ -95,6 +95,8 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
         public void SetCameraOption(CameraOptions cameraOptions)
         {
             _lensFacing = cameraOptions == CameraOptions.Front ? LensFacing.Front : LensFacing.Back;
+            if (CameraDevice is not null)
+                CloseCamera();
             OpenCamera(_cameraTexture.Width, _cameraTexture.Height);
         }
 
@@ -241,7 +243,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
         /// </summary>
         public Task TakePhoto(string fileName = "sample.png")
         {
-            if (_context is null || CameraDevice is null)
+            if (_context is null || CameraDevice is null || _previewSession is null)
             {
                 return Task.CompletedTask;
             }
@@ -378,7 +380,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
 
         /// <summary>
         /// Picks the camera and sizes, then waits up to 2.5 s for the lock. The state listener
-        /// releases it, so any failure between acquiring and the callback leaves it held.
+        /// releases it; an access error while opening releases it here.
         /// </summary>
         private void OpenCamera(int width, int height)
         {
@@ -394,10 +396,13 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
                 {
                     throw new RuntimeException("Time out waiting to lock camera opening.");
                 }
+                OpeningCamera = true;
                 _manager.OpenCamera(_cameraId, _cameraStateListener, null);
             }
             catch (CameraAccessException exception)
             {
+                OpeningCamera = false;
+                CameraOpenCloseLock.Release();
                 exception.PrintStackTrace();
             }
             catch (InterruptedException exception)
@@ -457,7 +462,8 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
 
         private void OnCameraStateListenerClosed()
         {
-            StopBackgroundThread();
+            if (!_shouldOpenCamera)
+                StopBackgroundThread();
         }
 
         /// <summary>
