@@ -131,6 +131,21 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.IDFlow.SelfieVerification.Tabs
             return _rootView;
         }
 
+        public override void OnDestroyView()
+        {
+            if (_rootView != null)
+            {
+                _rootView.ViewAttachedToWindow -= OnRootViewAttachedToWindow;
+
+                if (_rootView.ViewTreeObserver.IsAlive)
+                {
+                    _rootView.ViewTreeObserver.GlobalLayout -= OnGlobalLayoutChanged;
+                }
+            }
+
+            base.OnDestroyView();
+        }
+
         private void SetDataBinding()
         {
             var set = this.CreateBindingSet<SelfieVerificationReviewFragment, SelfieVerificationReviewViewModel>();
