@@ -218,6 +218,13 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
+        public MvxFluentBindingDescription<TTarget, TSource> ByCombining(string combinerName, params Expression<Func<TSource, object>>[] properties)
+        {
+            _description.CombinerName = combinerName;
+            _description.CombinedPaths = properties.Select(MvxPropertyPath.FromExpression).ToArray();
+            return this;
+        }
+
         public MvxFluentBindingDescription<TTarget, TSource> WithConversion(string converterName, object converterParameter = null)
         {
             _converterName = converterName;

@@ -1,6 +1,7 @@
 // Stands in for MvvmCross (MvvmCross.Binding.Bindings): a binding between a source path on the data
 // context (e.g. "A.B.C", "Items[0]") and a target binding, moving values source→target on
 // PropertyChanged along the whole path and target→source for two-way bindings.
+// ByCombining combines several source paths through a named value combiner.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +22,9 @@ namespace MvvmCross.Binding.Bindings
     {
         public string TargetName { get; set; }
         public string SourcePath { get; set; }
+        /// <summary>ByCombining: the combiner's name and the source paths whose values it combines.</summary>
+        public string CombinerName { get; set; }
+        public string[] CombinedPaths { get; set; }
         public IMvxValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
         public object FallbackValue { get; set; }
@@ -306,6 +310,7 @@ namespace MvvmCross.Binding.Bindings
         private readonly MvxBindingDescription _description;
         private readonly IMvxTargetBinding _targetBinding;
         private readonly MvxSourcePath _sourcePath;
+        private readonly MvxSourcePath[] _combinedPaths;
         private readonly MvxBindingMode _mode;
         private object _dataContext;
         private bool _updatingTarget;
@@ -321,6 +326,9 @@ namespace MvvmCross.Binding.Bindings
             var listenToSource = _mode == MvxBindingMode.OneWay || _mode == MvxBindingMode.TwoWay;
             _sourcePath = new MvxSourcePath(description.SourcePath, listenToSource);
             _sourcePath.Changed += (s, e) => UpdateTargetFromSource();
+            _combinedPaths = description.CombinedPaths?.Select(path => new MvxSourcePath(path, listenToSource)).ToArray();
+            foreach (var path in _combinedPaths ?? Array.Empty<MvxSourcePath>())
+                path.Changed += (s, e) => UpdateTargetFromSource();
             if (_mode == MvxBindingMode.TwoWay || _mode == MvxBindingMode.OneWayToSource)
             {
                 _targetBinding.ValueChanged += OnTargetValueChanged;
@@ -335,6 +343,8 @@ namespace MvvmCross.Binding.Bindings
             {
                 _dataContext = value;
                 _sourcePath.Root = value;
+                foreach (var path in _combinedPaths ?? Array.Empty<MvxSourcePath>())
+                    path.Root = value;
                 if (_mode != MvxBindingMode.OneWayToSource)
                     UpdateTargetFromSource();
             }
@@ -345,7 +355,9 @@ namespace MvvmCross.Binding.Bindings
             if (_updatingSource)
                 return;
             object value;
-            if (!_sourcePath.TryGetValue(out value))
+            if (_combinedPaths != null)
+                value = Combine();
+            else if (!_sourcePath.TryGetValue(out value))
                 value = MvxBindingConstant.UnsetValue;
             else if (_description.Converter != null)
             {
@@ -382,6 +394,17 @@ namespace MvvmCross.Binding.Bindings
             }
         }
 
+        /// <summary>The combiners that the app names: "Or" is true when any source value is true.</summary>
+        private object Combine()
+        {
+            if (_description.CombinerName != "Or")
+            {
+                MvxLog.Warn($"binding: value combiner '{_description.CombinerName}' not found");
+                return MvxBindingConstant.UnsetValue;
+            }
+            return _combinedPaths.Any(path => path.TryGetValue(out var value) && value is true);
+        }
+
         private void OnTargetValueChanged(object sender, MvxTargetChangedEventArgs e)
         {
             if (_updatingTarget)
@@ -414,6 +437,8 @@ namespace MvvmCross.Binding.Bindings
             {
                 _targetBinding.ValueChanged -= OnTargetValueChanged;
                 _sourcePath.Dispose();
+                foreach (var path in _combinedPaths ?? Array.Empty<MvxSourcePath>())
+                    path.Dispose();
                 _targetBinding.Dispose();
             }
             base.Dispose(isDisposing);

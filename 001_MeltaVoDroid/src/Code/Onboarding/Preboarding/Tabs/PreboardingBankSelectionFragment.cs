@@ -84,10 +84,11 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs {
 
             var set = this.CreateBindingSet<PreboardingBankSelectionFragment, PreboardingBankSelectionViewModel>();
 
-            // Both tasks target the same Active property, so the loader shows while either
-            // LoaderTask or InitializeTask is still running.
-            set.Bind(loader).For(p => p.Active).To(vm => vm.LoaderTask.IsNotCompleted);
-            set.Bind(loader).For(p => p.Active).To(vm => vm.InitializeTask.IsNotCompleted);
+            // Both tasks are combined into one binding on the Active property, so the loader shows
+            // while either LoaderTask or InitializeTask is still running.
+            set.Bind(loader).For(p => p.Active).ByCombining("Or",
+                vm => vm.LoaderTask.IsNotCompleted,
+                vm => vm.InitializeTask.IsNotCompleted);
 
             set.Apply();
         }
