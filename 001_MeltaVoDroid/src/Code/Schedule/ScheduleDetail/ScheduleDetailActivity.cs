@@ -109,7 +109,7 @@ public class ScheduleDetailActivity : BaseActivity<ScheduleDetailViewModel>
 
         // The detail may already be loaded before the activity subscribed, so the history is
         // filled once here as well.
-        if (ViewModel.ShiftDetail != null)
+        if (ViewModel.ShiftDetail?.History != null)
         {
             FillShiftHistory();
         }
