@@ -79,6 +79,13 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ExtraShifts
 
             // Ticks every 1000 ms on a thread-pool thread, not on the UI thread, so anything
             // touching views must be marshalled in the handler.
+            if (_timer != null)
+            {
+                _timer.Stop();
+                _timer.Elapsed -= OnTimerElapsed;
+                _timer.Dispose();
+            }
+
             _timer = new Timer(1000);
             _timer.Elapsed += OnTimerElapsed;
             _timer.Start();
