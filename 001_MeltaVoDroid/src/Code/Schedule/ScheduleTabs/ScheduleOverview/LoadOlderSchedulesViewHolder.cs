@@ -28,8 +28,8 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
             _loadOlderListItem = view.FindViewById<ListItem>(Resource.Id.schedule_load_older_list_item);
             _onLoadOlderShiftClick = onLoadOlderShiftClick;
 
-            // Touch, not click, so the command fires on every touch event of a gesture (down,
-            // move, up) and can run more than once; the handler is removed in Dispose.
+            // Touch, not click; the command fires once per gesture, on the up event.
+            // The handler is removed in Dispose.
             _loadOlderWrapper.Touch += OnItemTouched;
             
             SetStyling();
@@ -50,6 +50,11 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
 
         private void OnItemTouched(object sender, View.TouchEventArgs e)
         {
+            if (e.Event?.Action != MotionEventActions.Up)
+            {
+                return;
+            }
+
             _onLoadOlderShiftClick.ExecuteAsync();
         }
          /// <summary>
