@@ -18,7 +18,7 @@ namespace MeltaVo.Droid.Code.UserVerification.Common
         {
             // Each orientation gets a 60-degree band centred on 0, 90, 180 or 270; the check for
             // 330 or more joins the band that wraps past 360.
-            if (orientation >= 330 || orientation < 30)
+            if (orientation >= 330 || (orientation >= 0 && orientation < 30))
             {
                 _onOrientationChanged.Invoke(DetectedDeviceOrientation.Portrait);
             }
