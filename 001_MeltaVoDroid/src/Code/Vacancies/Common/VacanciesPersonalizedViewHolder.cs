@@ -181,7 +181,7 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
         /// </summary>
         private Task OnItemsViewed(IList viewedItems)
         {
-            if (viewedItems is not { Count: >= 1 } || _itemsViewedCommand == null)
+            if (viewedItems is not { Count: >= 1 } || _itemsViewedCommand == null || PersonalizedVacancyResult == null)
             {
                 return Task.CompletedTask;
             }
@@ -190,8 +190,8 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
             {
                 if (item is VacancyItem vacancyItem)
                 {
-                    // Uses the section at the moment of viewing; if it has been set to null this
-                    // throws.
+                    // Uses the section at the moment of viewing; a null section drops the batch
+                    // above.
                     viewedProperties.Add(
                         new PersonalizedVacancyItemActionParameter(
                             vacancyItem, 
