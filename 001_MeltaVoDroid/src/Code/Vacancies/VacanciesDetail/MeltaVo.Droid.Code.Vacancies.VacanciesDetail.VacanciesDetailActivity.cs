@@ -309,8 +309,8 @@ public class VacanciesDetailActivity : BaseActivity<VacanciesDetailViewModel>
 
     /// <summary>
     /// Builds a fresh header container from the current state. The order is the expired title, then
-    /// one row per metadata item, then "applied on", then the motivation link. Each call creates a
-    /// new expired-title field and replaces the one in _expiredJobTitleTextField.
+    /// one row per metadata item, then "applied on", then the motivation link. The expired-title
+    /// field in _expiredJobTitleTextField is created once and moved into each new container.
     /// </summary>
     private MileFen.Droid.Source.Molecules.Containers.Container CreateHeaderContentContainer() 
     {
@@ -331,7 +331,8 @@ public class VacanciesDetailActivity : BaseActivity<VacanciesDetailViewModel>
 
         if (ViewModel.IsExpiredVacancy)
         {
-            _expiredJobTitleTextField = new MileFen.Droid.Source.Atoms.TextFields.BodyMTextField(container.Context);
+            _expiredJobTitleTextField ??= new MileFen.Droid.Source.Atoms.TextFields.BodyMTextField(container.Context);
+            (_expiredJobTitleTextField.Parent as ViewGroup)?.RemoveView(_expiredJobTitleTextField);
             container.AddView(_expiredJobTitleTextField);
         }
 
