@@ -86,9 +86,11 @@ namespace MeltaVo.Droid.Code.Vacancies.VacanciesPersonalized
             get => _personalizedVacancyResultItems;
             set
             {
-                // Assigning the same instance again does nothing, which avoids a full rebuild.
+                // Assigning the same instance again keeps the subscription and only rebuilds the
+                // sections, so a recreated view shows them in its new container.
                 if (value == _personalizedVacancyResultItems)
                 {
+                    NotifyDataSetChanged();
                     return;
                 }
                 // Drop the old subscription so changes to the previous collection no longer reach
