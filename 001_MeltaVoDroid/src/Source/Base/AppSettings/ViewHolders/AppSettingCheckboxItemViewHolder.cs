@@ -37,13 +37,15 @@ namespace MeltaVo.Droid.Source.Base.AppSettings.ViewHolders
         private void OnCheckedChanged(object sender, global::Android.Widget.CompoundButton.CheckedChangeEventArgs e)
         {
             // With no adapter position the change cannot be reported, so the box is flipped back;
-            // that flip raises the event again and is reverted the same way.
+            // the handler is detached during that flip so it is not raised again.
             if (AdapterPosition != RecyclerView.NoPosition)
                 mClickListener(AdapterPosition, e.IsChecked);
 
             else
             {
+                Checkbox.CheckedChange -= OnCheckedChanged;
                 Checkbox.Checked = !Checkbox.Checked;
+                Checkbox.CheckedChange += OnCheckedChanged;
             }
         }
     }
