@@ -37,13 +37,15 @@ namespace MeltaVo.Droid.Source.Base.AppSettings.ViewHolders
         private void OnCheckedChanged(object sender, global::Android.Widget.CompoundButton.CheckedChangeEventArgs e)
         {
             // With no adapter position the change cannot be reported, so the switch is flipped
-            // back; that flip raises the event again and is reverted the same way.
+            // back; the handler is detached during that flip so it is not handled again.
             if (AdapterPosition != RecyclerView.NoPosition)
                 mClickListener(AdapterPosition, e.IsChecked);
 
             else
             {
+                Switch.CheckedChange -= OnCheckedChanged;
                 Switch.Checked = !Switch.Checked;
+                Switch.CheckedChange += OnCheckedChanged;
             }
         }
     }
