@@ -145,8 +145,10 @@ namespace MeltaVo.Droid.Source.Base.MvxAppStateManagement
         {
             if (state == null || RestoredData == null) return;
             mIsBeingRecreated = RestoredData.GetBoolean(KeyRectration);
-            mIsRegistered = RestoredData.GetBoolean(KeyInstanceRegistered);
-            mListeningForStopBroadcasts = RestoredData.GetBoolean(KeyListeningForStopReceiver);
+            // Only a configuration change keeps the old registration alive in the app state manager.
+            mIsRegistered = RestoredData.GetBoolean(KeyRectration) && RestoredData.GetBoolean(KeyInstanceRegistered);
+            // A new instance has no receiver registered yet, so it always starts listening.
+            mListeningForStopBroadcasts = false;
         }
 
         /// <summary>
@@ -295,6 +297,7 @@ namespace MeltaVo.Droid.Source.Base.MvxAppStateManagement
                 mIsRegistered = false;
             }
             ApplicationManager.InstanceCountChanged -= OnInstanceCountChanged;
+            StopListeningForStopBroadcasts();
             base.OnDestroy();
         }
 
