@@ -143,6 +143,7 @@ namespace AndroidX.Fragment.App
         public bool IsRemoving { get; internal set; }
         public bool IsInLayout { get; internal set; }
         public bool IsVisible => IsAdded && !IsHidden && _view != null && _view.IsAttachedToWindow && _view.Visibility == ViewStates.Visible;
+        public bool IsResumed => FragmentState == FState.Resumed;
         public bool IsMenuVisible { get; private set; } = true;
         public Java.Lang.Object Host => Activity;
 

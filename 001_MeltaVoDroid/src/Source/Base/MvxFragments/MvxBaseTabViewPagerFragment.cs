@@ -96,14 +96,14 @@ namespace MeltaVo.Droid.Source.Base.MvxFragments
 
 
         /// <summary>
-        /// If the pager is not ready yet, the index is stored and applied on the next OnResume, and
-        /// OnInitialTabSelected fires only once per request.
+        /// While the fragment is resumed the tab is switched at once; before that, the index is stored
+        /// and applied by the next call or the next OnResume, so OnInitialTabSelected fires once.
         /// </summary>
         protected void SetInitialTab(int index)
         {
             _initialTab = index;
 
-            if (ViewPager != null && _shouldLoadInitialTab)
+            if (ViewPager != null && (_shouldLoadInitialTab || IsResumed))
             {
                 SwitchToTab(_initialTab);
                 OnInitialTabSelected(_initialTab);
