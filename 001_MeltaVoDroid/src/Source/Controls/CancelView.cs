@@ -90,6 +90,7 @@ namespace MeltaVo.Droid.Source.Controls
 
         public override void Draw(Canvas canvas)
         {
+            base.Draw(canvas);
             canvas.DrawLine(0, 0, canvas.Width, canvas.Height, mPaint);
             canvas.DrawLine(0, canvas.Height, canvas.Width, 0, mPaint);
         }
