@@ -97,7 +97,7 @@ namespace MeltaVo.Droid.Source.Controls.DrawableFactory
                 bitmapDrawable = ConvertDrawableToBitmapDrawable(icon, res);
             }
 
-            var scaledBitmapDrawable = new BitmapDrawable(res, Bitmap.CreateScaledBitmap(bitmapDrawable.Bitmap, bitmapDrawable.Bitmap.Width, bitmapDrawable.Bitmap.Height, false));
+            var scaledBitmapDrawable = new BitmapDrawable(res, Bitmap.CreateScaledBitmap(bitmapDrawable.Bitmap, iconSize, iconSize, false));
             scaledBitmapDrawable.Gravity = GravityFlags.CenterVertical | GravityFlags.Right;
 
             if (iconColor != null)
