@@ -659,7 +659,10 @@ namespace MeltaVo.Droid.Source.Controls.DynamicRecycler.ItemAnimations
             }
             if (newView != null)
             {
-                mChangeAnimations.Add(changeInfo.NewHolder);
+                if (newHolder != holder)
+                {
+                    mChangeAnimations.Add(changeInfo.NewHolder);
+                }
                 var newViewAnimation = ViewCompat.Animate(newView).SetDuration(
                        ChangeDuration);
                 newViewAnimation.TranslationX(0);
