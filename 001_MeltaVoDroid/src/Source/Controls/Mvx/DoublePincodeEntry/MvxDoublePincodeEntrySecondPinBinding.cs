@@ -47,7 +47,7 @@ namespace MeltaVo.Droid.Source.Controls.Mvx.DoublePincodeEntry
             // shows.
             if (pin is not null)
             {
-                entry.FirstPin = pin;
+                entry.SecondPin = pin;
             }
         }
 
