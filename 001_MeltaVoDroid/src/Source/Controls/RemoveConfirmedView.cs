@@ -165,6 +165,9 @@ namespace MeltaVo.Droid.Source.Controls
             // posted with no delay.
             mHandler.PostDelayed(() =>
             {
+                if (mIsAnimating)
+                    return;
+
                 ApplyState(RemoveConfirmState.Confirming);
     
                 // With animation on, RemovalState is still Default when this event fires. It only
@@ -221,6 +224,8 @@ namespace MeltaVo.Droid.Source.Controls
             }
             else
             {
+                mIsAnimating = true;
+
                 if(state == RemoveConfirmState.Confirming)
                 {
                     CrossFadeToConfirmState();
