@@ -101,9 +101,15 @@ namespace MeltaVo.Droid.Source.Controls
             _startRadius = radiusUnderlay + GetDip(3);
             _endRadius = radiusUnderlay + GetDip(8);
 
+            var wasAnimating = _isAnimating;
+            StopRippleAnimation();
+
             InitializePaint(_color, _rippleType, _strokeWidth);
             InitializeRippleView(_endRadius, _startRadius, _strokeWidth);
             InitializeAnimators(_startRadius, _endRadius, _duration);
+
+            if (wasAnimating)
+                StartRippleAnimation();
         }
 
         private void InitializePaint(Color color, string rippleType, float strokeWidth)
@@ -130,6 +136,9 @@ namespace MeltaVo.Droid.Source.Controls
 
         private void InitializeRippleView(float endRadius, float startRadius, float strokeWidth)
         {
+            if (_rippleView != null)
+                RemoveView(_rippleView);
+
             _rippleView = new RippleView(Context, _paint, startRadius);
 
             // Room for the largest circle plus its stroke: end radius 36 with stroke 4 gives 80 px
