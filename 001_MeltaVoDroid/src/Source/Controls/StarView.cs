@@ -67,9 +67,9 @@ namespace MeltaVo.Droid.Source.Controls
 				RaiseStarClicked(e);
 				Invalidate();
 			}
-			// Only Up clears the pressed look, so a gesture ending in Cancel leaves the star in
-			// its pressed colour.
-			if (e.Event.Action == MotionEventActions.Up)
+			// Up or Cancel clears the pressed look, so a gesture ending in Cancel restores the
+			// fill colour.
+			if (e.Event.Action == MotionEventActions.Up || e.Event.Action == MotionEventActions.Cancel)
 			{
 				mIsPressed = false;
 				mPaint.Color = FillColor;
