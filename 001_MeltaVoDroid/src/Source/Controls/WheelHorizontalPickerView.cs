@@ -20,9 +20,9 @@ namespace MeltaVo.Droid.Source.Controls
     {
         #region Constants
         /// <summary>
-        /// Equal to int.MaxValue, which as an ARGB colour is 0x7FFFFFFF.
+        /// Equal to -1, which as an ARGB colour is 0xFFFFFFFF (fully opaque).
         /// </summary>
-        private const int Infinity = 2147483647;
+        private const int Infinity = -1;
         #endregion
 
         #region Properties
