@@ -42,7 +42,7 @@ namespace MeltaVo.Droid.Source.Controls
         /// laid-out first child exists.
         /// </summary>
         private int mItemHeight = 0;
-        private const int Infinity = int.MaxValue;
+        private const int Infinity = unchecked((int)0xFF000000);
 
         public int SelectionDividerHeight { get; protected set; }
         #endregion
