@@ -330,6 +330,7 @@ namespace MeltaVo.Droid.Source.Fragments.Availability
                 
             if(ViewModel != null) ViewModel.OnReceivedNewAvailabilityAdded -= OnNewAvailabilityAdded;
             if(mDayDialog != null && mCurrentNewRequestHandler != null) mDayDialog.OnNewRequestOptionClicked -= mCurrentNewRequestHandler;
+            if(mDayDialog != null && mDayDialog.IsShowing) mDayDialog.Dismiss();
             if(mViewPager != null) mViewPager.PageSelected -= OnWeekPageSelected;
             
             base.OnDestroyView();
