@@ -43,7 +43,7 @@ namespace MeltaVo.Droid.Source.Fragments.Availability.SingleDay
         public AvailabilityIntervalRecyclerAdapter(Context context, AvailabilityDay day)
         {
             mInflater = LayoutInflater.From(context);
-            mAvailabilityIntervals = day.Availabilities;
+            mAvailabilityIntervals = day.Availabilities ?? new List<AvailabilityInterval>();
         }
 
         public List<AvailabilityInterval> AvailabilityIntervals
