@@ -103,8 +103,8 @@ namespace MeltaVo.Droid.Source.Fragments.ForgotLogin
             // The handler is removed from confirmationView's observer, while it was added on
             // scrollView's observer.
             confirmationView.ViewTreeObserver.GlobalLayout -= OnGlobalLayoutChanged;
-            // This calls base.OnDestroy, not base.OnDestroyView.
-            base.OnDestroy();
+            // This calls base.OnDestroyView.
+            base.OnDestroyView();
         }
     }
 }
