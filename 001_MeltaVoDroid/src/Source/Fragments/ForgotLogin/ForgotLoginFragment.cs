@@ -99,8 +99,8 @@ namespace MeltaVo.Droid.Source.Fragments.ForgotLogin
             _requestPasswordButton.Click -= OnRequestPasswordButtonClicked;
             _requestUsernameButton.Click -= OnRequestUsernameButtonClicked;
 
-            // This calls base.OnDestroy, not base.OnDestroyView.
-            base.OnDestroy();
+            // This calls base.OnDestroyView.
+            base.OnDestroyView();
         }
     }
 }
