@@ -203,17 +203,21 @@ namespace MeltaVo.Droid.Source.Fragments.Go.ViewHolders
 
         private void OnCheckedChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            // The event is raised before the model is updated, so a handler reading the models
-            // still sees the previous selection.
-            RaiseOnUserTypeSelected();
+            // The model is updated before the event is raised, so a handler reading the models
+            // sees the current selection.
             radioButtonToModelDictionary[sender.GetHashCode()].Selected = e.IsChecked;
+            RaiseOnUserTypeSelected();
         }
 
         public void SetDisabled()
         {
-            // Only buttons built after this call start disabled; buttons already shown stay
-            // enabled.
+            // Buttons already shown are disabled here; buttons built after this call start
+            // disabled.
             _enabled = false;
+            for (int i = 0; i < _parent.ChildCount; i++)
+            {
+                _parent.GetChildAt(i).Enabled = false;
+            }
         }
 
         public List<GoWizardUserTypeModel> UserTypeOptions
