@@ -134,7 +134,10 @@ namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
             set.Bind(_blockingLoader).For(x => x.Active).To(vm => vm.IsLoaderVisible);
             set.Apply();
 
-            dateOfBirthInputView.ClickAction = () => OnDateOfBirthClicked();
+            if (!isFormPrefilled)
+            {
+                dateOfBirthInputView.ClickAction = () => OnDateOfBirthClicked();
+            }
 
             Android.Graphics.Color color = ThemeUtilities.ObtainThemeColor(Activity, Resource.Attribute.colorPrimary);
             // The privacy statement title must appear inside the label's text, because the
@@ -334,6 +337,7 @@ namespace MeltaVo.Droid.Source.Fragments.Go.Wizard
             houseNumberLayout.GetLocationOnScreen(posHouseNumber);
             streetLayout.GetLocationOnScreen(posStreet);
             placeLayout.GetLocationOnScreen(posPlace);
+            countrySpinner.GetLocationOnScreen(posCountry);
 
             int[] offset = new int[2];
             int fixOutsideScreenOffset = 0;
