@@ -206,8 +206,7 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 			var moneyLabel = new SpannableString(item.HolidayAmountLabelText + "*");
 
 			// The length is at least 1 because of the appended "*". With an empty label only the
-			// asterisk would remain, so the label is left as it was and a recycled holder keeps
-			// its previous text.
+			// asterisk would remain, so the label is cleared instead.
 			if (moneyLabel.Length() > 1)
 			{
 				moneyLabel.SetSpan(new ForegroundColorSpan(new Color(ContextCompat.GetColor(mContext, Resource.Color.colorTextPrimaries))), moneyLabel.Length() - 1, moneyLabel.Length(), SpanTypes.ExclusiveExclusive);
@@ -215,6 +214,10 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 				moneyLabel.SetSpan(new SuperscriptSpan(), moneyLabel.Length() - 1, moneyLabel.Length(), SpanTypes.ExclusiveExclusive);
 
 				viewHolder.MoneyExplanationText.TextFormatted = moneyLabel;
+			}
+			else
+			{
+				viewHolder.MoneyExplanationText.Text = string.Empty;
 			}
 
 			var hoursLabel = new SpannableString(item.HolidayHoursLabelText + "*");
@@ -226,6 +229,10 @@ namespace MeltaVo.Droid.Source.Fragments.HolidayBalance
 				hoursLabel.SetSpan(new SuperscriptSpan(), hoursLabel.Length() - 1, hoursLabel.Length(), SpanTypes.ExclusiveExclusive);
 
 				viewHolder.HourExplanationText.TextFormatted = hoursLabel;
+			}
+			else
+			{
+				viewHolder.HourExplanationText.Text = string.Empty;
 			}
 
 			// The trigger is reassigned after the reinitialisation, because the dropdown state may
