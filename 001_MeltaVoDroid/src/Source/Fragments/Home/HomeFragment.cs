@@ -52,7 +52,7 @@ namespace MeltaVo.Droid.Source.Fragments.Home
                 // reminder dialogs is ever shown while this fragment instance lives, and neither
                 // is shown a second time after OnPause dismisses it. Resetting the flag is the
                 // only way to show either again.
-                if (mHasAppUpdate && !dialogIsShown)
+                if (mHasAppUpdate && !dialogIsShown && mAppUpdateDialog != null)
                 {
                     dialogIsShown = true;
                     mAppUpdateDialog.Show();
@@ -67,7 +67,7 @@ namespace MeltaVo.Droid.Source.Fragments.Home
             set
             {
                 mPrivacyStatementChanged = value;
-                if (mPrivacyStatementChanged && !dialogIsShown)
+                if (mPrivacyStatementChanged && !dialogIsShown && mPrivacyStatementChangedDialog != null)
                 {
                     dialogIsShown = true;
                     mPrivacyStatementChangedDialog.Show();
@@ -99,8 +99,8 @@ namespace MeltaVo.Droid.Source.Fragments.Home
             set.Bind(mHomeRecyclerAdapter).For(ad => ad.HomeMessages).To(vm => vm.HomeMessages);
             set.Bind(mRecycler).For(rf => rf.IsRefreshing).To(vm => vm.IsRefreshing);
             // These bindings run during OnCreateView, before OnViewCreated creates the dialogs, so
-            // the setters dereference mAppUpdateDialog and mPrivacyStatementChangedDialog while
-            // they may still be null. The setup calls must stay ahead of the first true value.
+            // the setters only store the value while mAppUpdateDialog and
+            // mPrivacyStatementChangedDialog are still null; OnViewCreated applies it again.
             set.Bind(this).For(x => x.HasAppUpdate).To(vm => vm.HasAppUpdate);
             set.Bind(this).For(x => x.PrivacyStatementChanged).To(vm => vm.PrivacyStatementChanged);
 
@@ -127,6 +127,9 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             SetupAppUpdateReminderDialog();
             SetupPrivacyStatementChangedDialog();
+
+            HasAppUpdate = mHasAppUpdate;
+            PrivacyStatementChanged = mPrivacyStatementChanged;
         }
 
         /// <summary>
