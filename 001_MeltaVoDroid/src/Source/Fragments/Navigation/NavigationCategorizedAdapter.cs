@@ -31,6 +31,12 @@ namespace MeltaVo.Droid.Source.Fragments.Navigation
         private readonly LayoutInflater mLayoutInflater;
 
         /// <summary>
+        /// View type of the guest header row, kept apart from the registered header so holders of
+        /// one layout are never bound as the other.
+        /// </summary>
+        private const int AnonymousHeaderViewType = ~(int)NavigationViewTypes.Personalisation;
+
+        /// <summary>
         /// Starts empty rather than null, but IsCategory still needs the position list, which is
         /// only built once CategoryItems has been assigned.
         /// </summary>
@@ -71,9 +77,8 @@ namespace MeltaVo.Droid.Source.Fragments.Navigation
         }
 
         /// <summary>
-        /// The view holder class for row 0 is picked when it is created, so whether this change
-        /// alone swaps between the registered and guest layouts depends on the RecyclerView
-        /// creating a new holder.
+        /// Row 0 reports a different view type for registered and guest users, so this change
+        /// swaps between the registered and guest layouts.
         /// </summary>
         public bool HasRegisteredUser
         {
@@ -147,7 +152,7 @@ namespace MeltaVo.Droid.Source.Fragments.Navigation
         {
             if (position == 0)
             {
-                return (int)NavigationViewTypes.Personalisation;
+                return HasRegisteredUser ? (int)NavigationViewTypes.Personalisation : AnonymousHeaderViewType;
             }
 
             // Any row after the header that is not a category start is treated as a simple item.
@@ -161,10 +166,10 @@ namespace MeltaVo.Droid.Source.Fragments.Navigation
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            // Row 0 gets one of two layouts depending on HasRegisteredUser at creation time.
-            if (viewType == (int)NavigationViewTypes.Personalisation)
+            // Row 0 gets one of two layouts depending on its view type.
+            if (viewType == (int)NavigationViewTypes.Personalisation || viewType == AnonymousHeaderViewType)
             {
-                if (HasRegisteredUser)
+                if (viewType == (int)NavigationViewTypes.Personalisation)
                 {
                     var personalisationView = mLayoutInflater.Inflate(Resource.Layout.navigation_personalisation_item, parent, false);
                     return new NavigationPersonalisationItemViewHolder(personalisationView);
