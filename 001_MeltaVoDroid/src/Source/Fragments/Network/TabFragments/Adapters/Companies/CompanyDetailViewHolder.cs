@@ -78,8 +78,11 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments.Adapters.Companies
 
         protected override void Dispose(bool disposing)
         {
-            // The handler is detached whether or not disposing is true.
-            _view.Click -= OnViewClick;
+            // The handler is detached only when disposing is true.
+            if (disposing)
+            {
+                _view.Click -= OnViewClick;
+            }
             
             base.Dispose(disposing);
         }
