@@ -213,6 +213,7 @@ namespace Com.Google.Maps.Android.Clustering
         public IReadOnlyList<IClusterItem> Items => _items;
         public IReadOnlyList<ICluster> Clusters { get; private set; } = new List<ICluster>();
         public bool AddItems(System.Collections.ICollection items) { _items.AddRange(items.Cast<IClusterItem>()); return true; }
+        public void ClearItems() => _items.Clear();
         public void Cluster()
         {
             Clusters = _items.GroupBy(i => (Math.Round(i.Position.Latitude, 2), Math.Round(i.Position.Longitude, 2)))

@@ -113,7 +113,7 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
             RootView.ViewTreeObserver.GlobalLayout += OnGlobalLayoutChanged;
 
             // Markers are added when the view model raises OnCompaniesLocationsChanged; if that
-            // fires before OnMapReady, nothing is drawn because _googleMap is still null.
+            // fires before OnMapReady, OnMapReady draws them once the map is ready.
             ViewModel.ReloadDataCommand.Execute();
 
             return RootView;
@@ -128,12 +128,18 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
                 outState.PutString(KeySelectedCompanyLocation, _jsonConverter.SerializeObject(_selectedCompanyLocation));
             }
 
-            var mapsState = new Bundle();
-            _mapView.OnSaveInstanceState(mapsState);
-            outState.PutBundle(KeyMapState, mapsState);
-            // Kept in the field too, so a later OnCompaniesLocationsChanged skips the initial
-            // camera focus and keeps the saved view.
-            _mapState = mapsState;
+            if (_mapView != null)
+            {
+                var mapsState = new Bundle();
+                _mapView.OnSaveInstanceState(mapsState);
+                // Kept in the field too, so a later OnCompaniesLocationsChanged skips the initial
+                // camera focus and keeps the saved view.
+                _mapState = mapsState;
+            }
+            if (_mapState != null)
+            {
+                outState.PutBundle(KeyMapState, _mapState);
+            }
 
             base.OnSaveInstanceState(outState);
         }
@@ -186,6 +192,7 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
             {
                 _googleMap.MapClick += OnMapClick;
                 SetupMapClustering();
+                OnCompaniesLocationsChanged(this, EventArgs.Empty);
             }
         }
 
@@ -215,7 +222,7 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
         public override void OnLowMemory()
         {
             base.OnLowMemory();
-            _mapView.OnLowMemory();
+            _mapView?.OnLowMemory();
         }
 
         public override void OnDestroy()
@@ -230,6 +237,9 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
         public override void OnDestroyView()
         {
             UnsubscribeAndRemove();
+            _googleMap = null;
+            _mapView?.OnDestroy();
+            _mapView = null;
             base.OnDestroyView();
         }
 
@@ -348,7 +358,10 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
                 
                 ViewModel.RegisterLocationSelectedCommand.Execute(_selectedCompanyLocation);
                 
-                ViewModel.Companies = result.Companies;
+                if (result != null)
+                {
+                    ViewModel.Companies = result.Companies;
+                }
             }
 
             return true;
@@ -369,6 +382,9 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
         private void InitializeMarkers(List<CompanyLocation> companyLocations)
         {
             if (companyLocations == null || _clusterManager == null) return;
+
+            _clusterList?.Clear();
+            _clusterManager.ClearItems();
 
             foreach (var loc in companyLocations)
             {
@@ -403,8 +419,8 @@ namespace MeltaVo.Droid.Source.Fragments.Network.TabFragments
                 AddClusterItems(location, sb.ToString(), markerIcon);
             }
 
-            // _clusterList is never cleared here, so on a later reload the earlier items are added
-            // to the manager again.
+            // _clusterList and the manager are cleared above, so a later reload adds only the
+            // current items.
             if (_clusterList != null)
             {
                 _clusterManager.AddItems(_clusterList);
