@@ -43,12 +43,18 @@ namespace MeltaVo.Droid.Source.Fragments.Settings
         public override void OnStart()
         {
             // OnStart runs each time the fragment becomes visible again, so the handler is added
-            // again each time while OnDestroy removes it only once.
+            // here each time and removed again in OnStop.
             ViewModel.ResourcesLoaded += OnResourcesLoaded;
             // Rows are built at once from current items and again when resources load, so
             // late-loaded titles or icons show up.
             AddFilters();
             base.OnStart();
+        }
+
+        public override void OnStop()
+        {
+            ViewModel.ResourcesLoaded -= OnResourcesLoaded;
+            base.OnStop();
         }
 
         public override void OnDestroy()
