@@ -659,7 +659,7 @@ namespace MeltaVo.Droid.Source.Fragments.Timesheet.Adapter
 			{
 				expandenSheetIdentifiers.Add(uniqueSheetKey);
 			}
-			else if (expandenSheetIdentifiers.Contains(uniqueSheetKey))
+			else if (!isEpanded && expandenSheetIdentifiers.Contains(uniqueSheetKey))
 			{
 				expandenSheetIdentifiers.Remove(uniqueSheetKey);
 			}
