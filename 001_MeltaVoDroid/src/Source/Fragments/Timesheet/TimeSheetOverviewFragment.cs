@@ -93,6 +93,25 @@ public class TimeSheetOverviewFragment : MvxBaseFragment<TimeSheetOverviewSubVie
         ViewModel.UpdatedSheetsFromEdit -= OnSheetsUpdated;
     }
 
+    public override void OnDestroyView()
+    {
+        ViewGroup? decor = GetDecorView();
+
+        if (_backFadeAddedToDecor && _backFadeView is not null)
+        {
+            decor?.RemoveView(_backFadeView);
+            _backFadeAddedToDecor = false;
+        }
+
+        if (_popupContentAddedToDecor && _popupContentView is not null)
+        {
+            decor?.RemoveView(_popupContentView);
+            _popupContentAddedToDecor = false;
+        }
+
+        base.OnDestroyView();
+    }
+
     public override void OnResume()
     {
         base.OnResume();
