@@ -583,6 +583,7 @@ namespace MeltaVo.Droid.Source.Layouts
                 // Only the collapsed flag is restored; the saved height is discarded because the
                 // next measure recaptures it.
                 mExpandFromInstanceState = !savedState.IsCollapsed;
+                mShouldBeCollapsed = savedState.IsCollapsed;
                 mRestoredState = true;
             }
         }
