@@ -29,12 +29,14 @@ namespace MeltaVo.Droid.Source.Layouts.SoftKeyboardDetection
         public FullscreenSoftkeyboardDetectingLinearLayout(IntPtr javaReference, JniHandleOwnership owner) : base(javaReference, owner) { }
 
         /// <summary>
-        /// Views made this way never subscribe to GlobalLayout, so the given root view is never
-        /// listened to.
+        /// Views made this way subscribe to GlobalLayout and listen to the given root view after
+        /// the first layout.
         /// </summary>
         public FullscreenSoftkeyboardDetectingLinearLayout(Context context, View activityRootView) : base(context)
         {
             mActivityRootView = activityRootView;
+
+            ViewTreeObserver.GlobalLayout += OnLayoutPerformed;
         }
 
         public FullscreenSoftkeyboardDetectingLinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
