@@ -244,7 +244,7 @@ namespace MeltaVo.Droid.Source.Navigation
                 else
                 {
                     UpdateForeGroundColor(IsAlternateItem ? AlternateForegroundColor : ForeGroundColor);
-                    ReloadBackgroundDrawable(BackgroundDrawable);
+                    ReloadBackgroundDrawable(IsAlternateItem ? AlternateBackgroundDrawable : BackgroundDrawable);
                 }
             }
         }
