@@ -64,6 +64,18 @@ namespace MeltaVo.Droid.Source.Navigation
         {
             if (items != null)
             {
+                if (Buttons != null)
+                {
+                    foreach (var oldButton in Buttons)
+                    {
+                        oldButton.ItemClicked -= OnItemClicked;
+                    }
+                }
+                var oldLayout = FindViewById(Resource.Id.menuBar_linearLayout);
+                if (oldLayout != null)
+                {
+                    RemoveView(oldLayout);
+                }
                 var linearLayout = new LinearLayout(Context)
                 {
                     Id = Resource.Id.menuBar_linearLayout,
