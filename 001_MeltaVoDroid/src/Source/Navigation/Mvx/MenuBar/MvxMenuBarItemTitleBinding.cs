@@ -23,7 +23,7 @@ namespace MeltaVo.Droid.Source.Navigation.Mvx.MenuBar
             FireValueChanged(mOptionTitle);
         }
 
-        public override Type TargetType => typeof(MenuBarItemView);
+        public override Type TargetType => typeof(string);
 
 	    public override MvxBindingMode DefaultMode => MvxBindingMode.TwoWay;
 
