@@ -207,6 +207,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
                 // Clicks on the overlay are enabled only after the fade-in, so a tap during the
                 // animation does not dismiss the box.
                 this.mOverlayView.Clickable = true;
+                this.mOverlayView.Click -= MessageViewClicked;
                 this.mOverlayView.Click += MessageViewClicked;
                 this.mOverlayShown = true;
             });
@@ -236,8 +237,10 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             this.mMessageShown = true;
             // Handlers are added on every show and removed in HideAnimationEnded; both must stay
             // paired or a click would run the handler twice.
+            this.mMessageView.Click -= MessageViewClicked;
             this.mMessageView.Click += MessageViewClicked;
 
+            this.mMessageView.CloseToggleClicked -= MessageCloseToggled;
             this.mMessageView.CloseToggleClicked += MessageCloseToggled;
 
             MessageShown?.Invoke(this, new EventArgs());
