@@ -33,6 +33,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         private bool mMessageAddedToDecor = false;
         private bool mMessageShown = false;
         private bool contentsChanged = false;
+        private int mShowGeneration = 0;
 
         public event EventHandler MessageShown;
         public event EventHandler MessageHidden;
@@ -162,6 +163,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             var overlayAnimationAction = new AnimationAction(() =>
             {
                 this.mOverlayView.Clickable = true;
+                this.mOverlayView.Click -= MessageViewClicked;
                 this.mOverlayView.Click += MessageViewClicked;
                 this.mOverlayShown = true;
             });
@@ -171,23 +173,26 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
 
         private void ShowAnimationEnded(int durationMillis)
         {
+            var generation = ++mShowGeneration;
             if (durationMillis > 0)
             {
                 //start a timer that starts the hide-animation
                 var handler = new Android.OS.Handler();
-                // The timer checks mMessageShown when it fires, so a message already closed by
-                // hand is not hidden again.
+                // The timer checks mMessageShown and the show generation when it fires, so a message
+                // already closed by hand, or a newer message, is not hidden by it.
                 handler.PostDelayed(() =>
                 {
-                    if (mMessageShown)
+                    if (mMessageShown && generation == mShowGeneration)
                     {
                         HideMessage();
                     }
                 }, durationMillis);
             }
             this.mMessageShown = true;
+            this.mMessageView.Click -= MessageViewClicked;
             this.mMessageView.Click += MessageViewClicked;
 
+            this.mMessageView.CloseToggleClicked -= MessageCloseToggled;
             this.mMessageView.CloseToggleClicked += MessageCloseToggled;
 
             MessageShown?.Invoke(this, new EventArgs());
