@@ -32,6 +32,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         private Android.Views.ViewGroup mDecorView;
         private Action mClickAction;
         private GestureDetector mSwipeDetector;
+        private Timer mHideTimer;
         private bool mMessageAddedToDecor = false;
         private bool mMessageShown = false;
         private bool contentsChanged = false;
@@ -151,6 +152,8 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             mMessageShown = true;
             // Handlers are attached only while shown and removed in HideAnimationEnded, so each
             // show adds exactly one subscription.
+            mMessageView.ContentClick -= MessageViewClicked;
+            mMessageView.Touch -= MessageViewTouched;
             mMessageView.ContentClick += MessageViewClicked;
             mMessageView.Touch += MessageViewTouched;
             mSwipeDetector = new GestureDetector(mActivity, new UpSwipeGestureListener(MessageViewUpSwiped));
@@ -158,7 +161,9 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             
             // System.Timers fires on a pool thread, so OnTimerElapsed marshals the hide back to
             // the UI thread.
+            mHideTimer?.Stop();
             var timedHide = new Timer(4000);
+            mHideTimer = timedHide;
             timedHide.Elapsed += OnTimerElapsed;
             timedHide.Start();
 
@@ -198,13 +203,13 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             // Stopped on the first tick so each timer fires once.
             timer.Stop();
             
-            if (mMessageShown)
+            mActivity.RunOnUiThread(() =>
             {
-                mActivity.RunOnUiThread(() =>
+                if (mMessageShown && timer == mHideTimer)
                 {
                     HideMessage();
-                });
-            }
+                }
+            });
         }
         
         private void MessageCloseToggled(object sender, EventArgs e)
