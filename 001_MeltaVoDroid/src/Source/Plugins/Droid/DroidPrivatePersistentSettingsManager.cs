@@ -47,11 +47,14 @@ namespace MeltaVo.Droid.Source.Plugins.Droid
         }
 
         /// <summary>
-        /// Clears the file in the background but leaves the cached screenshot value, so this
-        /// instance keeps returning the old state until it is recreated.
+        /// Clears the file in the background and sets the cached screenshot value to the unset
+        /// default at once, so reads right after this call already see the cleared state.
         /// </summary>
         public void ClearAllSettings()
         {
+            _storeScreenshots = false;
+            _storeScreenshotsSet = true;
+
             Task.Factory.StartNew(() =>
             {
                 var preferences = Application.Context.GetSharedPreferences(GetPreferenceFilename(), FileCreationMode.Private);
