@@ -35,6 +35,9 @@ namespace MeltaVo.Droid.Source.Plugins.Timers
         private void OnTimerElapse(object sender, System.Timers.ElapsedEventArgs e)
         {
             // The Elapsed event runs on a thread-pool thread, not the UI thread.
+            // Each tick starts a new interval, so the stopwatch measures from this tick.
+            _stopwatch?.Restart();
+
             if (!AutoReset)
             {
                 // this behaviour maintains the Timer's functionality as close to .NET behaviour as possible
