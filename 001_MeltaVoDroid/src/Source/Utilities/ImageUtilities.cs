@@ -117,9 +117,8 @@ namespace MeltaVo.Droid.Source.Utilities
                 iterations++;
             }
 
-            // The remainder is overwritten here, so the partial pass, or a single pass, always
-            // uses radius 1 and not the computed value.
-            remainder = 1;
+            // With no remainder the last pass is a full pass, so it uses radius 25.
+            remainder = remainder > 0 ? remainder : 25;
 
             Bitmap blurreResourceImage = BitmapFactory.DecodeResource(context.Resources, resourceId);
             Bitmap outputBitmap = Bitmap.CreateBitmap(blurreResourceImage);
