@@ -92,11 +92,11 @@ namespace MeltaVo.Droid.Source.Views.Account.AccountSettings
         public List<AllAppSettingItem> SettingsItems
         {
             get { return settingsItems; }
-            // Each set appends rows without clearing the wrapper, so setting twice shows the items
-            // twice; a null value throws in the loop.
+            // Each set clears the wrapper and rebuilds the rows; a null value throws in the loop.
             set
             {
                 settingsItems = value;
+                listItemWrapper.RemoveAllViews();
                 foreach (var item in value)
                 {
                     var listItem = new ListItemWidgetView(this);
