@@ -105,6 +105,7 @@ namespace MeltaVo.Droid.Source.Views.DaldarenGo
             // Playback is stopped, not paused, so returning to the screen does not resume the
             // video; the state handler then resets the bar and times to 00:00.
             CrossMediaManager.Current.Stop();
+            buttonPlayPause.Checked = false;
 
             header.OnLeftButtonClicked -= OnBackButtonClicked;
             videoLayout.Click -= OnVideoOverlayClicked;
