@@ -206,6 +206,10 @@ namespace MeltaVo.Droid.Source.Views.Go
             if ( _viewPager != null)
             {
                 _viewPager.Adapter = _pageAdapter;
+                if (_viewPagerIndex > 0)
+                {
+                    NavigateToNextPage(_viewPagerIndex);
+                }
             }
         }
 
