@@ -321,12 +321,12 @@ namespace MeltaVo.Droid.Source.Views.Network.ContactProfile
         {
             foreach (var currentExperience in currentExperienceList)
             {
-                // Inflating with attachToRoot true returns the parent layout, so the lookup below
-                // finds the first matching text view in it; with more than one entry, later text
-                // may land on an earlier row.
+                // Inflating with attachToRoot false returns the new row, so the lookup below
+                // finds the text view of that row; the row is then added to the layout.
                 var linearView =
-                    LayoutInflater.Inflate(Resource.Layout.experience_indicator_layout, currentDotViewLayout, true);
+                    LayoutInflater.Inflate(Resource.Layout.experience_indicator_layout, currentDotViewLayout, false);
                 var locationTextView = linearView.FindViewById<TextView>(Resource.Id.experienceWorkLocationText);
+                currentDotViewLayout.AddView(linearView);
 
                 locationTextView.Text = currentExperience;
                 // Current positions are bolded to tell them apart from past ones, which use the
@@ -340,8 +340,9 @@ namespace MeltaVo.Droid.Source.Views.Network.ContactProfile
             foreach (var pastExperience in pastExperienceList)
             {
                 var linearView =
-                    LayoutInflater.Inflate(Resource.Layout.experience_indicator_layout, pastDotViewLayout, true);
+                    LayoutInflater.Inflate(Resource.Layout.experience_indicator_layout, pastDotViewLayout, false);
                 var locationTextView = linearView.FindViewById<TextView>(Resource.Id.experienceWorkLocationText);
+                pastDotViewLayout.AddView(linearView);
                 locationTextView.Text = pastExperience;
             }
         }
