@@ -86,9 +86,9 @@ namespace MeltaVo.Droid.Source.Views.Network.Terms
                 !string.IsNullOrEmpty(ViewModel.TranslatedAgreeTermsText))
             {
                 _termsWebview.Settings.DefaultTextEncodingName = DefaultEncodingName;
-                // The base encoding argument is null, so the MIME string above decides how the
-                // HTML text is read.
-                _termsWebview.LoadData(ViewModel.TranslatedAgreeTermsText, DefaultMimeType, null);
+                // The text is loaded as-is with the UTF-8 encoding, so the HTML text is read
+                // without URL parsing.
+                _termsWebview.LoadDataWithBaseURL(null, ViewModel.TranslatedAgreeTermsText, DefaultMimeType, DefaultEncodingName, null);
                 // Software rendering together with a transparent background lets the layout behind
                 // show through the WebView.
                 _termsWebview.SetLayerType(LayerType.Software, null);
