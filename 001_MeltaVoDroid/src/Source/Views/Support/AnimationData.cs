@@ -21,6 +21,7 @@ namespace MeltaVo.Droid.Source.Views.Support
         private Action<SupportState, int> mAnimationFinished;
         private Stopwatch stopwatch;
         private long timeRemaining;
+        private double fullDuration;
         private bool isRunning;
         private bool isPaused;
 
@@ -36,6 +37,7 @@ namespace MeltaVo.Droid.Source.Views.Support
         public AnimationData(Action<SupportState, int> animationFinished, float duration)
         {
             this.mAnimationFinished = animationFinished;
+            this.fullDuration = duration;
             this.timer = new Timer(duration);
             this.timer.Elapsed += this.OnTimerElapsed;
             // One-shot: the finish callback fires once per Start or Resume.
@@ -71,7 +73,7 @@ namespace MeltaVo.Droid.Source.Views.Support
             // 0.7. While not running TimeLeft is 0, so this reports 1.
             get
             {
-                return 1 - (this.TimeLeft / (float)this.timer.Interval);
+                return 1 - (this.TimeLeft / (float)this.fullDuration);
             }
         }
 
@@ -126,6 +128,7 @@ namespace MeltaVo.Droid.Source.Views.Support
         {
             if (this.timer != null)
             {
+                this.timer.Interval = this.fullDuration;
                 this.timer.Start();
                 this.isRunning = true;
                 this.stopwatch = Stopwatch.StartNew();
@@ -139,6 +142,7 @@ namespace MeltaVo.Droid.Source.Views.Support
         {
             if (this.timer != null)
             {
+                this.fullDuration = duration;
                 this.timer.Interval = duration;
                 this.timer.Stop();
             }
