@@ -72,17 +72,16 @@ namespace MeltaVo.Droid.Source.Views.Support
                     }
                     else if (oldItemCount > value.Count)
                     {
-                        // Only one removal is announced, at the old last index. This matches a
-                        // list that shrank by exactly one item from the end; a larger shrink
-                        // leaves the RecyclerView count out of step.
-                        NotifyItemRemoved(value.Count);
+                        // The removed range is announced from the new count up to the old count,
+                        // which matches a list that shrank from the end.
+                        NotifyItemRangeRemoved(value.Count, oldItemCount - value.Count);
                     }
                     else
                     {
-                        // Walks from the end so newly appended items, which sit past oldItemCount,
-                        // are inserted before earlier items are refreshed. HasBeenUpdated is
+                        // Walks from the start so newly appended items, which sit past oldItemCount,
+                        // are inserted in ascending order. HasBeenUpdated is
                         // cleared here, so each change is announced to the RecyclerView once.
-                        for (var i = mConversationItems.Count - 1; i >= 0; i--)
+                        for (var i = 0; i < mConversationItems.Count; i++)
                         {
                             if (mConversationItems[i].HasBeenUpdated)
                             {
