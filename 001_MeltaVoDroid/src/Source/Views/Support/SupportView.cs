@@ -145,6 +145,7 @@ namespace MeltaVo.Droid.Source.Views.Support
         #region OnDestroy
         protected override void OnDestroy()
         {
+            ViewModel.MessageAdded -= MessageAdded;
             base.OnDestroy();
             if (_headerWidgetView != null)
             {
