@@ -220,11 +220,14 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
         }
 
         /// <summary>
-        /// Uses hours, not kilometres. The receiver and input are stored before StartEdit checks
-        /// whether an edit can begin.
+        /// Uses hours, not kilometres. The receiver and input are stored only once an edit can
+        /// begin.
         /// </summary>
         public void StartBillableEdit(BillableHourEditInput input, BillableEditResultReceiver resultReceiver, IParcelable initialHourWidgetState = null)
         {
+            CheckWhetherInitialized();
+            if (!CanStartEdit())
+                return;
             editState = TimesheetEditState.EdittingBillable;
             currentInput = input;
             billableResultReceiver = resultReceiver;
@@ -236,6 +239,9 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
         /// </summary>
         public void StartBillableEdit(BillableHourEditInput input, BillableEditResultReceiver resultReceiver, bool useKilometers, IParcelable initialHourWidgetState = null)
         {
+            CheckWhetherInitialized();
+            if (!CanStartEdit())
+                return;
             editState = TimesheetEditState.EdittingBillable;
             currentInput = input;
             billableResultReceiver = resultReceiver;
@@ -247,6 +253,9 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
         /// </summary>
         public void StartNonBillableEdit(NonBillableHourEditInput input, NonBillableEditResultReceiver resultReceiver, IParcelable initialHourWidgetState = null)
         {
+            CheckWhetherInitialized();
+            if (!CanStartEdit())
+                return;
             editState = TimesheetEditState.EdittingNonBillable;
             currentInput = input;
             nonBillableResultReceiver = resultReceiver;
@@ -263,8 +272,8 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
             // Alert the VM
             viewModel?.OpenLineCommand?.ExecuteAsync(currentInput.IsNewLine);
 
-            // The view model has already been told about the open by this point, even if this
-            // returns because an edit is already showing or animating.
+            // The Start methods already refuse an edit while one is showing or animating, before
+            // anything is stored or the view model is told; this check only repeats that guard.
             if (!CanStartEdit())
                 return;
 
