@@ -47,6 +47,14 @@ namespace MeltaVo.Droid.Source.Views.Tour
             // null and is not cached.
             View pageView = mPageCache.ContainsKey(position) ? mPageCache[position] : CreateCachedPageView(position, container, spec);
 
+            if (pageView == null)
+            {
+                // A page without a layout is shown as an empty placeholder view.
+                pageView = new View(container.Context);
+                container.AddView(pageView);
+                return pageView;
+            }
+
             // Binding runs on every instantiation, so cached pages show current data.
             BindTourInformation(position, pageView, spec);
             SetupContinueButtonIfNecessary(position, pageView);
