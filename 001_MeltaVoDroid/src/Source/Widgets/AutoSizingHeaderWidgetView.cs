@@ -949,24 +949,26 @@ namespace MeltaVo.Droid.Source.Widgets
             // Based on the new height - what fraction of the total can we represent?
             double fractionOfTotal = ((double)newWrapperHeight / (MaximumToolbarHeight / 100d)) / 100d;
 
-            // Shrinking multiplies the current size by the new height's share of
-            // MaximumToolbarHeight, e.g. a 60px font at height 300 of 450 becomes 60 * 0.667 =
+            // Shrinking multiplies the maximum size by the new height's share of
+            // MaximumToolbarHeight, e.g. a 60px maximum at height 300 of 450 becomes 60 * 0.667 =
             // 40px. The result never goes below MinimumFontSize.
             if (isScalingDown && mTitleView.TextSize > MinimumFontSize)
             {
-                float scaledNewSize = (float)(mCurrentFontSize * fractionOfTotal);
+                float scaledNewSize = (float)(mMaxFontSize * fractionOfTotal);
                 float newFontSize = scaledNewSize <= mMinFontSize ? MinimumFontSize : scaledNewSize;
 
                 mTitleView.SetTextSize(ComplexUnitType.Px, newFontSize);
                 mCurrentFontSize = newFontSize;
             }
 
-            // Growing adds the current size times that share, so 40px at height 300 of 450 becomes
-            // 40 + 26.7 = 66.7px, capped at mMaxFontSize. Because the step builds on
-            // mCurrentFontSize, the size a height gives depends on the path taken to reach it.
+            // Growing uses the same maximum size times that share, so a 60px maximum at height
+            // 300 of 450 gives 40px, capped at mMaxFontSize and, as when shrinking, never below
+            // MinimumFontSize. The size a height gives does not depend on the path taken to
+            // reach it.
             if (isScalingUp && mTitleView.TextSize < mMaxFontSize)
             {
-                float scaledNewSize = (float)(mCurrentFontSize + (mCurrentFontSize * fractionOfTotal));
+                float scaledNewSize = (float)(mMaxFontSize * fractionOfTotal);
+                scaledNewSize = scaledNewSize <= mMinFontSize ? MinimumFontSize : scaledNewSize;
                 float newFontSize = scaledNewSize >= mMaxFontSize ? mMaxFontSize : scaledNewSize;
 
                 mTitleView.SetTextSize(ComplexUnitType.Px, newFontSize);
