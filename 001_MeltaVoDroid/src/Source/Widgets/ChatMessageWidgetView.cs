@@ -63,6 +63,8 @@ namespace MeltaVo.Droid.Source.Widgets
 
         private bool startSlideAnimation = false;
         private float lastChatBubblePosition = 0;
+
+        private GlobalLayoutListener mGlobalLayoutListener;
         #endregion
 
         #region Constructors
@@ -91,14 +93,43 @@ namespace MeltaVo.Droid.Source.Widgets
             // frame has no X position and the avatar has no width, so the slide distance would be
             // computed as zero. The flag is cleared before sliding so that later layout passes do
             // not repeat the slide.
-            this.RootView.ViewTreeObserver.GlobalLayout += (sender, e) =>
+            mGlobalLayoutListener = new GlobalLayoutListener(() =>
             {
                 if (startSlideAnimation)
                 {
                     startSlideAnimation = false;
                     this.DoSlideAnimationToAvatarPosition();
                 }
-            };
+            });
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (mGlobalLayoutListener != null)
+                this.ViewTreeObserver.AddOnGlobalLayoutListener(mGlobalLayoutListener);
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            if (mGlobalLayoutListener != null)
+                this.ViewTreeObserver.RemoveOnGlobalLayoutListener(mGlobalLayoutListener);
+            base.OnDetachedFromWindow();
+        }
+
+        private sealed class GlobalLayoutListener : Java.Lang.Object, ViewTreeObserver.IOnGlobalLayoutListener
+        {
+            private readonly Action mAction;
+
+            public GlobalLayoutListener(Action action)
+            {
+                mAction = action;
+            }
+
+            public void OnGlobalLayout()
+            {
+                mAction();
+            }
         }
         #endregion
 
