@@ -143,6 +143,9 @@ namespace MeltaVo.Droid.Source.Widgets
             horizontalLayout.AddView(titleTextView);
 
             View fillerView = null;
+            base.Click -= OnNavigateClicked;
+            base.Click -= OnSwitchClicked;
+            base.Click -= OnControlClicked;
             switch (type)
             {
                 case ListItemWidget.ListItemType.Normal:
@@ -164,6 +167,10 @@ namespace MeltaVo.Droid.Source.Widgets
                 case ListItemWidget.ListItemType.CheckBox:
                     break;
                 case ListItemWidget.ListItemType.CheckMark:
+                    if (this.controlClickedAction != null)
+                    {
+                        base.Click += OnControlClicked;
+                    }
                     // The filler takes the remaining weight so the check mark or switch sits at
                     // the right edge.
                     fillerView = GetFillerView();
@@ -474,6 +481,15 @@ namespace MeltaVo.Droid.Source.Widgets
                 }
 
                 this.BuildViewStructure();
+                this.NavigateAction = this.navigateAction;
+                if (this.leftIconDrawable == null && this.leftIconDrawableName != null)
+                {
+                    this.LeftIconDrawableName = this.leftIconDrawableName;
+                }
+                var action = this.controlClickedAction;
+                this.controlClickedAction = null;
+                this.ItemOn = this.itemOn;
+                this.controlClickedAction = action;
                 this.Invalidate();
             }
         }
