@@ -95,7 +95,7 @@ namespace MeltaVo.Droid.Source.Widgets.MaterialDesignInputWidgets
             // DefaultStyle; a subclass can change the last by overriding DefaultStyle.
             TypedArray attrArray = context.ObtainStyledAttributes(attrs, Resource.Styleable.StaticTextInputLayoutWidgetView, defStyle, DefaultStyle);
             mInputTextLayoutStyle = attrArray.GetResourceId(Resource.Styleable.StaticTextInputLayoutWidgetView_InputTextLayoutStyle, Resource.Style.TextInputLayoutStyle);
-            mInputEditTextStyle = attrArray.GetResourceId(Resource.Styleable.StaticTextInputLayoutWidgetView_InputTextLayoutStyle, Resource.Style.TextInputEditTextStyle);
+            mInputEditTextStyle = attrArray.GetResourceId(Resource.Styleable.StaticTextInputLayoutWidgetView_InputEditTextStyle, Resource.Style.TextInputEditTextStyle);
             mTitleTextViewStyle = attrArray.GetResourceId(Resource.Styleable.StaticTextInputLayoutWidgetView_InputTitleTextViewStyle, Resource.Style.InputWrapperInputTitleTextViewStyle);
             _enableFill = attrArray.GetBoolean(Resource.Styleable.StaticTextInputLayoutWidgetView_InputTextLayout_EnableFill, false);
             // The TypedArray must be recycled once the values have been copied out.
