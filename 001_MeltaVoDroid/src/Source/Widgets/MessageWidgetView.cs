@@ -70,7 +70,10 @@ namespace MeltaVo.Droid.Source.Widgets
 			LayoutParameters = new ViewGroup.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, Android.Views.ViewGroup.LayoutParams.WrapContent);
 			BuildViewStructure(context);
 			ApplyAttributes(context, attrs, defStyle);
-			Id = Resource.Id.ui_home_main_page_prompt_view;
+			if (Id == View.NoId)
+			{
+				Id = Resource.Id.ui_home_main_page_prompt_view;
+			}
 
 			// mIsInitialized stays false while ApplyAttributes runs, so the spacing updates
 			// triggered by each attribute setter are skipped; the two calls below apply them once
