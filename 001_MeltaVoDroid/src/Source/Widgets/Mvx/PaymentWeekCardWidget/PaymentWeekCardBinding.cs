@@ -44,7 +44,7 @@ namespace MeltaVo.Droid.Source.Widgets.Mvx.PaymentWeekCardWidget
             FireValueChanged(args.NewPaymentWeek);
         }
 
-        public override Type TargetType => typeof(PaymentWeek);
+        public override Type TargetValueType => typeof(PaymentWeek);
 
         public override MvxBindingMode DefaultMode => MvxBindingMode.TwoWay;
 
@@ -105,7 +105,7 @@ namespace MeltaVo.Droid.Source.Widgets.Mvx.PaymentWeekCardWidget
             mCommand.Execute(e.PaymentWeek);
         }
 
-        public override Type TargetType => typeof(MvvmCross.Commands.IMvxCommand);
+        public override Type TargetValueType => typeof(MvvmCross.Commands.IMvxCommand);
 
         public override MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
 
