@@ -223,9 +223,10 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.Sheet.DataPresenta
                 ViewGroup.LayoutParams indexParams = indexWrapper.LayoutParameters;
                 indexParams.Height = informationWrapper.MeasuredHeight;
                 indexWrapper.LayoutParameters = indexParams;
-                // The same params object is applied to both wrappers, so they always share one
-                // height.
-                hoursWrapper.LayoutParameters = indexParams;
+                // Both wrappers get the same height, while each keeps its own params.
+                ViewGroup.LayoutParams hoursParams = hoursWrapper.LayoutParameters;
+                hoursParams.Height = informationWrapper.MeasuredHeight;
+                hoursWrapper.LayoutParameters = hoursParams;
             }
 
             // Applied last so width, margin and any height correction are sent in one layout
