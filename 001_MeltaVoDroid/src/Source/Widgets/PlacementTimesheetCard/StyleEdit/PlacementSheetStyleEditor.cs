@@ -50,6 +50,7 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit
 			// this styleable array.
 			TypedArray a = context.ObtainStyledAttributes(attributes, Resource.Styleable.PlacementTimesheetCardWidgetView, defStyle, 2131952420);
 			
+            LoadGlobalSpacingSettings(a);
             LoadDimensions(a);
 			LoadTextSizes(a);
 			LoadColors(a);
