@@ -140,7 +140,7 @@ namespace MeltaVo.Droid.Source.Widgets
             ShortcutTextColor = shortcutTextColor ?? CreateStateListForColor(Color.Black);
             ShortcutTextSize = settings.GetDimensionPixelSize(Resource.Styleable.ShortcutsWidgetCardView_swcShortcutTextSize, -1);
             
-            ShortcutIconTint = settings.GetColor(Resource.Styleable.ShortcutsWidgetCardView_swcShortcutIconTint, global::Android.Resource.Color.Black);
+            ShortcutIconTint = settings.GetColor(Resource.Styleable.ShortcutsWidgetCardView_swcShortcutIconTint, (int)Color.Black);
             // The fallbacks 75 and 25 are pixel values and match the field initialisers.
             ShortcutIconSize = settings.GetDimensionPixelSize(Resource.Styleable.ShortcutsWidgetCardView_swcShortcutIconSize, 75);
             ShortcutIconSpacing = settings.GetDimensionPixelSize(Resource.Styleable.ShortcutsWidgetCardView_swcShortcutIconSpacing, 25);
@@ -322,7 +322,7 @@ namespace MeltaVo.Droid.Source.Widgets
                 mShortcutClickHandlers.Add(shortcutLayout, clickHandler);
 
                 // mShortcutLayouts holds these outer wrappers, and the ShortcutBackground setter
-                // applies to them.
+                // reaches each row through them.
                 mShortcutLayouts.Add(wrapperLayout);
                 mItemsWrapperLayout.AddView(wrapperLayout);
 
@@ -444,7 +444,7 @@ namespace MeltaVo.Droid.Source.Widgets
         public Drawable ShortcutBackground
         {
             get { return mShortcutBackground; }
-            // Changing this updates the wrappers that already exist. New rows receive their own
+            // Changing this updates the rows that already exist. New rows receive their own
             // copy when they are created.
             private set
             {
@@ -452,7 +452,7 @@ namespace MeltaVo.Droid.Source.Widgets
 
                 foreach (LinearLayout shortcutLayout in mShortcutLayouts)
                 {
-                    shortcutLayout.SetBackground(value);
+                    shortcutLayout.GetChildAt(0).SetBackground(value?.Mutate().GetConstantState().NewDrawable());
                 }
             }
         }
