@@ -23,8 +23,8 @@ namespace MeltaVo.Droid.Source.Widgets.SliderSettingWidget
             try
             {
                 var input = dest.ToString();
-                // Deleting text yields an empty candidate, which fails to parse and is rejected.
-                input = input.Insert(dstart, source.ToString());
+                // Deleting all of the text yields an empty candidate, which fails to parse and is rejected.
+                input = input.Remove(dstart, dend - dstart).Insert(dstart, source.ToString().Substring(start, end - start));
                 // Leading zeros such as "05" are refused, but a lone "0" is allowed.
                 if (input != "0" && input.StartsWith("0"))
                 {
@@ -33,7 +33,7 @@ namespace MeltaVo.Droid.Source.Widgets.SliderSettingWidget
                 int result = 0;
                 if (int.TryParse(input, out result))
                 {
-                    if (IsInRange(min, max, result))
+                    if (IsInRange(min, max, result) || CanGrowIntoRange(result))
                     {
                         return null;
                     }
@@ -49,6 +49,24 @@ namespace MeltaVo.Droid.Source.Widgets.SliderSettingWidget
             }
             
             return new Java.Lang.String(string.Empty);
+        }
+
+        /// <summary>
+        /// True when appending digits to a positive partial entry could reach the allowed range.
+        /// </summary>
+        private bool CanGrowIntoRange(int value)
+        {
+            long low = value, high = value;
+            while (value > 0 && low <= System.Math.Max(min, max))
+            {
+                if (high >= System.Math.Min(min, max))
+                {
+                    return true;
+                }
+                low = low * 10;
+                high = high * 10 + 9;
+            }
+            return false;
         }
 
         /// <summary>
