@@ -101,6 +101,11 @@ namespace MeltaVo.Droid.Source.Widgets.SpinnerWithHint
 
         public override View GetDropDownView(int position, View convertView, ViewGroup parent)
         {
+            // A recycled collapsed placeholder row is not reused for a real entry.
+            if (!(UseHint && position == 0) && FindDropDownView(convertView)?.Visibility == ViewStates.Gone)
+            {
+                convertView = null;
+            }
             var view = base.GetDropDownView(position, convertView, parent);
 
             var spinnerView = FindSpinnerView(view);
