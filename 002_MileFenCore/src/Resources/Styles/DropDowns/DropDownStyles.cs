@@ -54,7 +54,7 @@ namespace MileFen.Core.Resources.Styles.DropDowns
             public static readonly Color BorderColor = OpcoColors.SolneriaColors.BrandPrimary;
             public static readonly Color BottomLineColor = OpcoColors.SolneriaColors.UIGrey20;
             public static readonly Color ImageTintColor = OpcoColors.SolneriaColors.BrandPrimary;
-            public static readonly Color TextColor = OpcoColors.SolneriaColors.UIWhite;
+            public static readonly Color TextColor = OpcoColors.SolneriaColors.BrandSecondary;
             public static readonly Color HintTextColor = OpcoColors.SolneriaColors.UISecondaryTint60;
             public static readonly Color BackgroundColor = OpcoColors.SolneriaColors.UIWhite;
         }
