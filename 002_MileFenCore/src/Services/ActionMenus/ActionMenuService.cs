@@ -50,10 +50,10 @@ namespace MileFen.Core.Services.ActionMenus
             PositionFor yPositionFor = PositionFor.Start;
             int paddingActionMenu = 20;
 
-            // Width is converted to device-independent units but height stays in raw pixels, so
-            // the horizontal and vertical comparisons below use different units.
+            // Width and height are both converted to device-independent units, so the horizontal
+            // and vertical comparisons below use the same units as the view coordinates.
             var deviceScreenWidth = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
-            var deviceScreenHeight = DeviceDisplay.MainDisplayInfo.Height;
+            var deviceScreenHeight = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
 
             // Trigger coordinates below 20 are raised to 20, keeping the menu at least the padding
             // away from the top and left edges.
