@@ -404,20 +404,22 @@ namespace MileFen.Core.Services.Dialogs
         
         private async Task HandleDialogPositiveAction(bool isChecked)
         {
+            var dontAskAgainKey = _currentDontAskAgainKey;
+            var clickedDialog = _currentVisibleDialog;
             if (_buttonPositiveClickedActionCurrentDialog != null)
             {
                 await _buttonPositiveClickedActionCurrentDialog(isChecked);
             }
 
             // The key is stored only after the caller's action finishes, and only when the toggle
-            // on the current dialog is checked; the isChecked argument is not used for this
-            // decision.
-            if (string.IsNullOrEmpty(_currentDontAskAgainKey) == false && _currentVisibleDialog.Selector.ImageToggleButton.IsChecked)
+            // on the dialog that was clicked is checked; the isChecked argument is not used for
+            // this decision.
+            if (string.IsNullOrEmpty(dontAskAgainKey) == false && clickedDialog.Selector.ImageToggleButton.IsChecked)
             {
                 var repository = DependencyUtils.Resolve<IDontAskAgainRepository>();
                 if (repository != null)
                 {
-                    await repository.SetDontAskAgainForKey(_currentDontAskAgainKey);
+                    await repository.SetDontAskAgainForKey(dontAskAgainKey);
                 }
             }
         }
