@@ -362,18 +362,18 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageButtons
                     ImageTintDisabled = Color.FromArgb(imageTintDisabledArgbValue.A, imageTintDisabledArgbValue.R, imageTintDisabledArgbValue.G, imageTintDisabledArgbValue.B);
                 }
 
-                // The pixel dimension is passed on as dp, the same as in the image-text button.
+                // The pixel dimension is converted to dp before being passed on.
                 var height = attributeArray.GetDimension(Resource.Styleable.BaseImageButton_Height, -1);
                 if (!height.Equals(-1f))
                 {
-                    Height = height;
+                    Height = height / context.Resources.DisplayMetrics.Density;
                     RequestLayout();
                 }
 
                 var width = attributeArray.GetDimension(Resource.Styleable.BaseImageButton_Width, -1);
                 if (!width.Equals(-1f))
                 {
-                    Width = width;
+                    Width = width / context.Resources.DisplayMetrics.Density;
                     RequestLayout();
                 }
             }
