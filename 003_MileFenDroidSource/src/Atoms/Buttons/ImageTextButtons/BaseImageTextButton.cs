@@ -243,11 +243,11 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageTextButtons
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
             if (disposing)
             {
                 Click -= OnButtonClicked;
             }
+            base.Dispose(disposing);
         }
 
         #endregion
@@ -271,19 +271,19 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageTextButtons
                     ImageResource = imageResource;
                 }
 
-                // -1 marks an absent attribute. GetDimension returns pixels, and that value is
-                // then passed to Height, which treats it as dp.
+                // -1 marks an absent attribute. GetDimension returns pixels, so the value is
+                // converted back to dp before it is passed to Height.
                 var height = attributeArray.GetDimension(Resource.Styleable.BaseImageTextButton_Height, -1f);
                 if (!height.Equals(-1f))
                 {
-                    Height = height;
+                    Height = height / context.Resources.DisplayMetrics.Density;
                     RequestLayout();
                 }
 
                 var width = attributeArray.GetDimension(Resource.Styleable.BaseImageTextButton_Width, -1f);
                 if (!width.Equals(-1f))
                 {
-                    Width = width;
+                    Width = width / context.Resources.DisplayMetrics.Density;
                     RequestLayout();
                 }
 
