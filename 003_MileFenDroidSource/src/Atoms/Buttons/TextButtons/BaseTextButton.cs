@@ -282,7 +282,7 @@ namespace MileFen.Droid.Source.Atoms.Buttons.TextButtons
                 var height = attributeArray.GetDimension(Resource.Styleable.BaseTextButton_Height, -1);
                 if (!height.Equals(-1f))
                 {
-                    Height = height;
+                    Height = height / context.Resources.DisplayMetrics.Density;
                     RequestLayout();
                 }
 
