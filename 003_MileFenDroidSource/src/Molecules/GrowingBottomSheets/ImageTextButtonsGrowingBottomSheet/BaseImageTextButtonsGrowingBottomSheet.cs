@@ -131,6 +131,8 @@ namespace MileFen.Droid.Source.Molecules.GrowingBottomSheets.ImageTextButtonsGro
                 if (_currentState == ShowingState.Hiding)
                 {
                     _animator?.StopAllAnimations();
+                    _animationContainer.RemoveAllViews();
+                    _animationContainer.RemoveViewFromParent();
                 }
                 else
                 {
