@@ -152,8 +152,8 @@ namespace MeltaVo.Core.Code.Account
             if (_screenType == PasswordVerificationType.None) return;
 
             SaveStateToBundle(bundle, nameof(Username), Username);
-            // The entered password is written into the saved state along with the other fields.
-            SaveStateToBundle(bundle, nameof(Password), Password);
+            // An empty password is written into the saved state, so the entered one is not kept.
+            SaveStateToBundle(bundle, nameof(Password), string.Empty);
             SaveStateToBundle(bundle, nameof(_screenType), _screenType);
             SaveStateToBundle(bundle, nameof(IsHeaderHidden), IsHeaderHidden);
         }
