@@ -301,7 +301,7 @@ namespace MeltaVo.Core.Code.Account
                     StartAnimationPincodesAreInvalid?.Invoke();
                 }
             });
-            await LoaderTask.Task;
+            await LoaderTask.TaskCompleted;
         }
         
         private void SetPincodeFieldsErrorState()
