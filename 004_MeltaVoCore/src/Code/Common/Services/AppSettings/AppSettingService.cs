@@ -32,6 +32,10 @@ public class AppSettingService : IAppSettingService
     /// Represents whether or not the current logged in person is anonymous.
     /// </summary>
     private const string _anonymousUserKey = "anonymous";
+    /// <summary>
+    /// Records that the iOS LastVerifiedTime conversion has already been done on this device.
+    /// </summary>
+    private const string _lastVerifiedTimeMigratedKey = "Migrated.LastVerifiedTime";
 
     /// <summary>
     /// These keys only record that a permission prompt was shown once. All three default to false,
@@ -216,12 +220,14 @@ public class AppSettingService : IAppSettingService
                     // removed and written back as a long. Removing first makes sure the new Set
                     // does not clash with the old stored type. The cast drops any fraction: 12.9f
                     // becomes 12.
-                    if (Microsoft.Maui.Storage.Preferences.ContainsKey(BackTickKey))
+                    if (!Microsoft.Maui.Storage.Preferences.Get(_lastVerifiedTimeMigratedKey, false)
+                        && Microsoft.Maui.Storage.Preferences.ContainsKey(BackTickKey))
                     {
                         var value = Microsoft.Maui.Storage.Preferences.Get(key: BackTickKey, 0f);
                         Microsoft.Maui.Storage.Preferences.Remove(key: BackTickKey);
                         Microsoft.Maui.Storage.Preferences.Set(key: BackTickKey, (long)value);
                     }
+                    Microsoft.Maui.Storage.Preferences.Set(_lastVerifiedTimeMigratedKey, true);
                     break;
                 default:
                     break;
