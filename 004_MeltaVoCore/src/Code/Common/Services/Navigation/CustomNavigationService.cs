@@ -120,6 +120,7 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
                 if (viewModelType != typeof(PasswordVerificationViewModel))
                 {
                     _queuedViewModelType = viewModelType;
+                    _queuedNavigationParameter = null;
                     _queuedPresentationBundle = presentationBundle;
 
                     // Only opens the password screen when it is not already shown. Otherwise the
