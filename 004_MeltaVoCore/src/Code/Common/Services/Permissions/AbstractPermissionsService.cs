@@ -381,7 +381,16 @@ namespace MeltaVo.Core.Code.Common.Services.Permissions
 				var results = new Dictionary<AppPermission, AppPermissionStatus>();
 				foreach (var permission in permissions)
 				{
-					results.Add(permission, await AskForPermissionAsync(permission));
+					try
+					{
+						results.Add(permission, await AskForPermissionAsync(permission));
+					}
+					catch (Exception ex)
+					{
+						LogTrace.TaggedTrace(_logTag,
+							$"{nameof(AskForPermissionsAsync)} | Permission: {permission}", ex);
+						results[permission] = AppPermissionStatus.Error;
+					}
 				}
 				tcs.TrySetResult(results);
 			});
