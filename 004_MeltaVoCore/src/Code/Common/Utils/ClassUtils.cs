@@ -33,7 +33,7 @@ namespace MeltaVo.Core.Code.Common.Utils
                     continue;
                 }
 
-                if (t.GetInterfaces().Contains(type) || types.Contains(type))
+                if (t.GetInterfaces().Contains(type) || type.IsAssignableFrom(t))
                 {
                     return t;
                 }
