@@ -35,8 +35,8 @@ namespace MeltaVo.Core.Code.Common.Utils
         }
 
         /// <summary>
-        /// Only images larger than the limit are recompressed; a null stream in the result means
-        /// the original file is already small enough or no quality setting got under the limit.
+        /// Only images larger than the limit are recompressed; a null stream with a success result means
+        /// the original file is already small enough, and TooLargeToCompress means no quality setting got under the limit.
         /// </summary>
         public static CompressImageResult CompressImage(string filePath, double maxAllowedSizeInBytes)
         {
@@ -103,14 +103,14 @@ namespace MeltaVo.Core.Code.Common.Utils
                     
                     if (compressedMemoryStream != null && compressedMemoryStream.Length < maxAllowedSizeInBytes) break;
 
-                    // Clearing the stream here means that if every quality fails, the result is
-                    // still the success value but with no stream.
+                    // Clearing the stream here means that if every quality fails, the result
+                    // reports the image as too large to compress.
                     compressedMemoryStream = null;
                 }
 
                 return new CompressImageResult()
                 {
-                    Result = ImageResizeResult.SuccessfullyCompressedIfNeeded,
+                    Result = compressedMemoryStream != null ? ImageResizeResult.SuccessfullyCompressedIfNeeded : ImageResizeResult.TooLargeToCompress,
                     CompressedMemoryStream = compressedMemoryStream
                 };
             }
