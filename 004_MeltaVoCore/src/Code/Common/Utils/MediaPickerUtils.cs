@@ -10,10 +10,10 @@ namespace MeltaVo.Core.Code.Common.Utils
     {
       // save the file into local storage
       var newFile = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
-      // The copy lands in the cache directory under the picked file's own name. File.OpenWrite
-      // does not truncate, so an older, longer file with the same name keeps its trailing bytes.
+      // The copy lands in the cache directory under the picked file's own name. File.Create
+      // truncates, so an older, longer file with the same name leaves no trailing bytes.
       using (var stream = await photo.OpenReadAsync())
-      using (var newStream = File.OpenWrite(newFile))
+      using (var newStream = File.Create(newFile))
         await stream.CopyToAsync(newStream);
 
       return newFile;
