@@ -177,7 +177,8 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesPreview
             {
                 _fileBytesAttachmentToShow = value;
 
-                // Mirrors the bytes onto the attachment for the same reason as the file path.
+                // Mirrors the bytes onto the attachment; SaveStateToBundle leaves them out, so a
+                // restored screen without a file path downloads them again.
                 if (_fileBytesAttachmentToShow != null && ExpensesAttachment != null)
                 {
                     ExpensesAttachment.File = _fileBytesAttachmentToShow;
@@ -213,9 +214,9 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesPreview
         public override string GetAnalyticsComponentName() => AnalyticsComponentName;
 
         /// <summary>
-        /// Re-serializes the current attachment into the navigation parameter, so a download or
-        /// cache path gained after navigation is kept. Nothing is saved when no parameter was ever
-        /// received.
+        /// Re-serializes the current attachment into the navigation parameter, so a cache path
+        /// gained after navigation is kept; the downloaded bytes are left out. Nothing is saved
+        /// when no parameter was ever received.
         /// </summary>
         protected override void SaveStateToBundle(IMvxBundle bundle)
         {
@@ -226,7 +227,10 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesPreview
 
             if (ExpensesAttachment != null)
             {
+                var fileBytes = ExpensesAttachment.File;
+                ExpensesAttachment.File = null;
                 _navigationParameter.ExpensesAttachmentAsJson = _mvxJsonConverter?.SerializeObject(ExpensesAttachment);
+                ExpensesAttachment.File = fileBytes;
             }
 
             bundle.Data["_navigationParameter"] = _mvxJsonConverter?.SerializeObject(_navigationParameter);
@@ -341,9 +345,8 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesPreview
 
         private async Task ExecuteDeleteCommandAsync()
         {
-            // Deleting needs a local file path and a declaration ID. An attachment held only as
-            // bytes, with no path, cannot be deleted here.
-            if (string.IsNullOrEmpty(ExpensesAttachment?.FilePath) || string.IsNullOrEmpty(ExpensesAttachment?.DeclarationId))
+            // Deleting needs a declaration ID.
+            if (ExpensesAttachment == null || string.IsNullOrEmpty(ExpensesAttachment.DeclarationId))
             {
                 await _appToastService.ShowToast(_generalErrorText, AnalyticsComponentName, ToastState.Error);
                 return;
