@@ -94,6 +94,8 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         private readonly IFinanceService _financeService;
         private readonly IServiceErrorHandlingService _serviceErrorHandlingService;
         private bool _shouldInitialize;
+        private bool _isLoadingMore;
+        private int _pagingGeneration;
         #endregion
 
         #region Intializer
@@ -191,6 +193,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
             IsRefreshing = true;
             EnableLoadMore = false;
             EmptyViewEnabled = false;
+            _pagingGeneration++;
 
             // Offset 0 asks for the first page; the result replaces the list rather than extending
             // it.
@@ -228,14 +231,26 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         {
             // With no first page there is no offset to continue from, so load-more does nothing
             // until a refresh succeeds.
-            if (Items.Count == 0)
+            if (Items.Count == 0 || _isLoadingMore || IsRefreshing)
             {
                 return;
             }
 
-            // The current count is the offset of the next page, e.g. 20 items held asks from item
-            // 20.
-            await _financeService.SearchPaymentsAsync(Items.Count, OnLoadMoreSuccess, OnLoadMoreFailure).ConfigureAwait(true);
+            _isLoadingMore = true;
+            var generation = _pagingGeneration;
+            try
+            {
+                // The current count is the offset of the next page, e.g. 20 items held asks from item
+                // 20.
+                await _financeService.SearchPaymentsAsync(
+                    Items.Count,
+                    result => generation == _pagingGeneration ? OnLoadMoreSuccess(result) : Task.CompletedTask,
+                    OnLoadMoreFailure).ConfigureAwait(true);
+            }
+            finally
+            {
+                _isLoadingMore = false;
+            }
         }
 
         private Task OnLoadMoreSuccess(SearchPaymentsResult result)
