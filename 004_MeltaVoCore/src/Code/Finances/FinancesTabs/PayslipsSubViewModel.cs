@@ -108,6 +108,8 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         private readonly IFinanceService _financeService;
         private readonly IServiceErrorHandlingService _serviceErrorHandlingService;
         private bool _shouldInitialize;
+        private bool _isLoadingMore;
+        private int _pagingGeneration;
         #endregion
 
         #region Intializer
@@ -136,8 +138,8 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         #region Cache
 
         /// <summary>
-        /// The payslip that the pending document request belongs to; the success callbacks read it,
-        /// so a newer tap replaces the target of a request that is still running.
+        /// The payslip that the pending document request belongs to; each request's success callback
+        /// sets it to its own payslip before reading it.
         /// </summary>
         private Payslip _payslipToDownload;
         private Payslip _payslipToShare;
@@ -196,6 +198,7 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
             // Unlike the payments tab, EnableLoadMore keeps its old value during the refresh until
             // the result arrives.
             EmptyViewEnabled = false;
+            _pagingGeneration++;
 
             await _financeService.SearchPayslipsAsync(0, GetPayslipsSuccess, GetPayslipsFailure);
         }
@@ -229,13 +232,25 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
         private async Task ExecuteLoadMoreAsync()
         {
             // Without a first page there is no offset to continue from.
-            if (Items.Count == 0)
+            if (Items.Count == 0 || _isLoadingMore || IsRefreshing)
             {
                 return;
             }
 
-            // The current count is the offset of the next page.
-            await _financeService.SearchPayslipsAsync(Items.Count, OnLoadMoreSuccess, OnLoadMoreFailure).ConfigureAwait(true);
+            _isLoadingMore = true;
+            var generation = _pagingGeneration;
+            try
+            {
+                // The current count is the offset of the next page.
+                await _financeService.SearchPayslipsAsync(
+                    Items.Count,
+                    result => generation == _pagingGeneration ? OnLoadMoreSuccess(result) : Task.CompletedTask,
+                    OnLoadMoreFailure).ConfigureAwait(true);
+            }
+            finally
+            {
+                _isLoadingMore = false;
+            }
         }
 
         private Task OnLoadMoreSuccess(SearchPayslipsResult result)
@@ -269,7 +284,11 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
             if (string.IsNullOrEmpty(payslip.DocumentAsBase64String))
             {
                 _payslipToDownload = payslip;
-                DownloadTask = MvxNotifyTask.Create(_financeService.GetPayslipAsync(_payslipToDownload.DocumentId, OnGetPayslipSuccessForDownload, OnGetPayslipFailureForDownload));
+                DownloadTask = MvxNotifyTask.Create(_financeService.GetPayslipAsync(_payslipToDownload.DocumentId, base64string =>
+                {
+                    _payslipToDownload = payslip;
+                    return OnGetPayslipSuccessForDownload(base64string);
+                }, OnGetPayslipFailureForDownload));
             }
             else
             {
