@@ -108,7 +108,7 @@ namespace MeltaVo.Core.Code.Go.Common
             get => _errorText;
             // Changing the error text re-derives the state; the callback runs only when the value
             // actually changes.
-            set => SetProperty(ref _errorText, value, UpdateClusterState);
+            set => SetProperty(ref _errorText, value, () => { UpdateClusterState(); UpdateTitleText(); });
         }
 
         public bool IsEnabled
