@@ -345,8 +345,9 @@ namespace MeltaVo.Core.Code.Go.Common
 		private string GetFormattedTimer()
 		{
 			// The remaining time is measured against the local clock, the same as IsExpired, and
-			// is negative once the publication end date has passed.
+			// is held at zero once the publication end date has passed.
 			TimeSpan timerValue = PublicationEndDate - DateTime.Now;
+			if (timerValue < TimeSpan.Zero) timerValue = TimeSpan.Zero;
 			// Only a span of more than a full day is shown in days; exactly one day or less falls
 			// through to the hh:mm:ss form.
 			if (timerValue > TimeSpan.FromDays(1))
@@ -444,8 +445,8 @@ namespace MeltaVo.Core.Code.Go.Common
 			}
 
 			// startDate stays null when the first week, its first day or that day's first job is
-			// missing, and .Value then throws. An empty end only leaves the range open.
-			return GetFormattedDate(startDate.Value, endDate);
+			// missing, and the job's own StartDate is used then. An empty end only leaves the range open.
+			return GetFormattedDate(startDate ?? StartDate, endDate);
 		}
 
 
