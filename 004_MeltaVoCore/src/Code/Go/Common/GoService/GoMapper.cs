@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using MileFen.Core.Extensions;
 using MeltaVo.Core.Code.Common.Services;
 using MeltaVo.Core.Code.Common.Services.Text;
@@ -347,11 +348,10 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
         public static GoAddressJson CreateAddress(RegistrationData registrationData)
         {
             // Spaces are stripped and one is re-inserted after the fourth character, so "1234AB"
-            // and "1234 AB" both become "1234 AB". Insert throws ArgumentOutOfRangeException when
-            // fewer than four characters remain after stripping, so a short or all-space postal
-            // code fails here. A null postal code stays null.
+            // and "1234 AB" both become "1234 AB". Any other postal code is sent as entered. A
+            // null postal code stays null.
             string zipCode = registrationData.PostalCode?.Replace(" ", "");
-            zipCode = zipCode?.Insert(4, " ");
+            zipCode = (zipCode != null && Regex.IsMatch(zipCode, "^[0-9]{4}[A-Za-z]+$")) ? zipCode.Insert(4, " ") : registrationData.PostalCode;
             var result = new GoAddressJson
             {
                 city = registrationData.City,
