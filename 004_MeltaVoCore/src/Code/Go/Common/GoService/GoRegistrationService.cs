@@ -345,8 +345,8 @@ namespace MeltaVo.Core.Code.Go.Common.GoService
                         }
                     }
 
-                    // Missing data is passed to the caller as Error with a null field list.
-                    await onSucces?.Invoke(GoRegisterResultEnum.Error, null);
+                    // Missing data is passed to the caller as MissingData with the recognised field list.
+                    await onSucces?.Invoke(GoRegisterResultEnum.MissingData, fieldNames);
                     return;
                 }
 
