@@ -622,6 +622,11 @@ namespace MeltaVo.Core.Code.Go.GoDetail
                 // thread.
                 case GoJobType.JobOverview:
                     IsCallDeskButtonHidden = true;
+                    if (_timer != null)
+                    {
+                        _timer.Stop();
+                        _timer.Elapsed -= OnTimerElapsed;
+                    }
                     _timer = new Timer(1000);
                     _timer.Elapsed += OnTimerElapsed;
                     _timer.AutoReset = true;
