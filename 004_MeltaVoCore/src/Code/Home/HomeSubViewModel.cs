@@ -232,6 +232,7 @@ namespace MeltaVo.Core.Code.Home
                 {
                     DontResetHeaderWhileLeavingHome = _deviceInfoService.RuntimePlatform == Code.Common.Services.DeviceInfo.RuntimePlatform.Android;
                     await NavigationService.Navigate<LanguageSelectionModalViewModel>();
+                    return;
                 }
             }
 
