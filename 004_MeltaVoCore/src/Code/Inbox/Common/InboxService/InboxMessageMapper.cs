@@ -94,9 +94,9 @@ public static class InboxMessageMapper
         inboxMessage.Title = dbInboxMessage.Title;
         inboxMessage.MessageId = dbInboxMessage.MessageId;
         inboxMessage.MessageType = messageType;
-        // The group is written as a description but read here with ToEnum, and an unmatched value
-        // becomes All.
-        inboxMessage.InboxMessageGroupType = dbInboxMessage.MessageGroupType.ToEnum(InboxMessageGroupType.All);
+        // The group is written as a description and read back by description, and an unmatched
+        // value becomes All.
+        inboxMessage.InboxMessageGroupType = dbInboxMessage.MessageGroupType.ToEnumFromDescription(InboxMessageGroupType.All);
         inboxMessage.IsRead = dbInboxMessage.IsRead;
         inboxMessage.IsAuditable = dbInboxMessage.IsAuditable;
         // CreationDate is stored as Unix time, written by ToUnixTime below.
