@@ -78,6 +78,7 @@ namespace MeltaVo.Core.Code.Inbox.InboxDetail
                     Task.Run(async () =>
                     {
                         await InboxMessageActionHelper.AddActionToInboxMessage(parameter, await _userService.GetCurrentUserRolesAsync());
+                        DetermineIfActionButtonIsVisible();
                     });
                 }
                 this.InboxMessage = parameter;
