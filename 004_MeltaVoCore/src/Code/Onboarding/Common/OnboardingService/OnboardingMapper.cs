@@ -626,16 +626,15 @@ public static class OnboardingMapper
         {
             // The identification flow comes before the admin flow, so the admin screens only show
             // once identification has reached Succes or is absent. A null flow does not match the
-            // property pattern and is skipped, but a null OnlineOnboardingProcess would throw
-            // here.
-            if (data.OnlineOnboardingProcess.IdentificationFlow is { Status: not IdentificationFlowStatus.Succes })
+            // property pattern and is skipped, and so is a missing OnlineOnboardingProcess.
+            if (data.OnlineOnboardingProcess?.IdentificationFlow is { Status: not IdentificationFlowStatus.Succes })
             {
                 return OnboardingNavigationType.IdentificationFlow;
             }
                 
             // Inside an unfinished admin flow, an active Sign step takes priority over the general
             // admin screen.
-            if (data.OnlineOnboardingProcess.AdminFlow is { Status: not AdminFlowStatus.Succes })
+            if (data.OnlineOnboardingProcess?.AdminFlow is { Status: not AdminFlowStatus.Succes })
             {
                 if (HasActiveSignStep(data.OnlineOnboardingProcess.AdminFlow))
                 {
