@@ -121,8 +121,8 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Coun
             _navigationParameter = parameter;
 
             // With a null parameter or null AllowedCountries, Select is never reached and
-            // ReplaceWith gets null; an empty result then falls back to the default suggestions.
-            this.LocationSuggestions.ReplaceWith(parameter?.AllowedCountries?.Select(p => new CountrySuggestion(p.Name, false)));
+            // ReplaceWith gets an empty sequence; an empty result then falls back to the default suggestions.
+            this.LocationSuggestions.ReplaceWith(parameter?.AllowedCountries?.Select(p => new CountrySuggestion(p.Name, false)) ?? Enumerable.Empty<CountrySuggestion>());
             if (this.LocationSuggestions.Count() == 0)
             {
                 this.LocationSuggestions.ReplaceWith(DefaultLocationSuggestions);
@@ -257,7 +257,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Coun
             // While the field shows an error nothing is stored and the page stays open.
             if (ContentStateInputFieldLocation != InputFieldContentState.Error)
             {
-                _navigationParameter.SelectedCountry = _navigationParameter.AllowedCountries.FirstOrDefault(p => p.Name.ToLower() == LocationUserInput.ToLower());
+                _navigationParameter.SelectedCountry = _navigationParameter.AllowedCountries?.FirstOrDefault(p => p.Name.ToLower() == LocationUserInput?.ToLower());
                 // With a null _temporaryDataService the null-conditional yields a null Task, and
                 // awaiting it throws.
                 await _temporaryDataService?.StoreSelection(StorageKeyCountrySearch, _navigationParameter);
@@ -276,14 +276,14 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Coun
             // default list and clears any error.
             if (!string.IsNullOrEmpty(LocationUserInput) && LocationUserInput?.Length > 1)
             {
-                List<AdminCountry> searchFilterResult = _navigationParameter.AllowedCountries.Where(p => p.Name.ToLower().Contains(LocationUserInput.ToLower())).ToList();
+                List<AdminCountry> searchFilterResult = _navigationParameter.AllowedCountries?.Where(p => p.Name.ToLower().Contains(LocationUserInput.ToLower())).ToList() ?? new List<AdminCountry>();
                 LocationSuggestions.ReplaceWith(searchFilterResult.Select(p => new CountrySuggestion(p.Name, false)));
 
                 if (searchFilterResult == null || searchFilterResult.Count == 0)
                 {
                     // This exact, case-sensitive check only runs once the contains filter has
                     // found nothing, so it can only be true for an empty name.
-                    ContentStateInputFieldLocation = _navigationParameter.AllowedCountries.Any(p => p.Name == LocationUserInput) ? InputFieldContentState.None : InputFieldContentState.Error;
+                    ContentStateInputFieldLocation = _navigationParameter.AllowedCountries?.Any(p => p.Name == LocationUserInput) == true ? InputFieldContentState.None : InputFieldContentState.Error;
 
                     if (ContentStateInputFieldLocation == InputFieldContentState.Error)
                     {
