@@ -500,7 +500,8 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
         private Task OnUpdateAdminAddressSuccess(System.Collections.Generic.List<AdminAddressValidation> result)
         {
             // An empty validation list means the address was accepted, and the flow moves to the
-            // next step. A null list skips this step, and the loop below then throws.
+            // next step. A null list is treated the same as an empty one.
+            result = result ?? new System.Collections.Generic.List<AdminAddressValidation>();
             if (result?.Count == 0)
             {
                 _mvxMessenger.Publish(new OnlineOnboardingTabNavigationMessage(this)
