@@ -143,14 +143,15 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.Sign
 
         /// <summary>
         /// The modal closes after the service call returns whether selection succeeded or failed,
-        /// and it always hands back the tapped item.
+        /// and it hands back the tapped item only when selection succeeded, otherwise null.
         /// </summary>
         private async Task ExecuteChangeBankClickCommandAsync(BankInfo item)
         {
             ShowBlockingLoader = true;
+            var changed = false;
             await _onboardingService
-                .SelectBankAsync(item, OnChangeBankSucces, OnChangeBankFailure);
-            await NavigationService.Close(this, item);
+                .SelectBankAsync(item, () => { changed = true; return OnChangeBankSucces(); }, OnChangeBankFailure);
+            await NavigationService.Close(this, changed ? item : (BankInfo)null);
         }
 
         /// <summary>
