@@ -296,7 +296,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.IDFlow.DocumentVerification.TabBar
 				});
 			}
 			// Items is bound to the view, so the replacement runs on the main thread.
-			InvokeOnMainThread(() => Items.ReplaceWith(result));
+			await InvokeOnMainThreadAsync(() => Items.ReplaceWith(result));
 
 			// Reached only with a non-empty result; depends on ReplaceWith having run before this
 			// check.
