@@ -313,7 +313,7 @@ namespace MeltaVo.Core.Code.Onboarding.Online.Overview
             {
                 _timer.Start();
             }
-            else if (_stepInfoVerifyAdministration.Status == FlowStepStatus.Pending)
+            else if (_stepInfoVerifyAdministration?.Status == FlowStepStatus.Pending)
             {
                 _timer.Start();
             }
