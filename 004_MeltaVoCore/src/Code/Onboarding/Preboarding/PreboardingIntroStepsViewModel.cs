@@ -268,9 +268,9 @@ namespace MeltaVo.Core.Code.Onboarding.Preboarding
 
 
             // Reads the backing field directly; with no navigation parameter and no restored state
-            // it is null and this line throws.
-            if (this._onboardingProcessInfo.Step == UserOnboardingStep.Online ||
-                this._onboardingProcessInfo.Step == UserOnboardingStep.Finished)
+            // it is null and the user goes to the preboarding tab bar.
+            if (this._onboardingProcessInfo?.Step == UserOnboardingStep.Online ||
+                this._onboardingProcessInfo?.Step == UserOnboardingStep.Finished)
             {
                 await NavigationService.Navigate<OnlineOnboardingOverviewViewModel>();
             }
