@@ -411,14 +411,20 @@ public class ScheduleExportStepTwoModalSubViewModal : BaseMultiPageModalSubViewM
             return Task.CompletedTask;
         }
         SendAnalytics(AnalyticsEvents.event_select_calendar_for_export);
-        // Only a calendar with an ExternalID changes the check marks, leaving exactly the matching
-        // entries checked. One without an ExternalID is still stored as selected, but the check
-        // marks stay unchanged.
+        // A calendar with an ExternalID changes the check marks, leaving exactly the matching
+        // entries checked. One without an ExternalID leaves only that same entry checked.
         if (!string.IsNullOrEmpty(exportCalendar.ExternalID))
         {
             foreach (ExportCalendar cal in ExportCalendars)
             {
                 cal.IsChecked = cal.ExternalID == exportCalendar.ExternalID;
+            }
+        }
+        else
+        {
+            foreach (ExportCalendar cal in ExportCalendars)
+            {
+                cal.IsChecked = ReferenceEquals(cal, exportCalendar);
             }
         }
         // Sets the field directly, so no change notification is raised for SelectedExportCalendar
