@@ -228,6 +228,10 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
             _preferredWeeksToRetrieve = await _getNumberOfScheduleWeeksTask;
             await LoadDataFromCache();
         }
+        else
+        {
+            _preferredWeeksToRetrieve = await _userSettingService.GetNumberOfScheduleWeeksAsync();
+        }
     }
 
     public override void TabAppeared()
@@ -745,8 +749,8 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
 
     private async Task ExecuteBottomSheetActionCommandAsync()
     {
-        // Taken once so the dialog body can show the count. It is taken again in ConfirmShifts and
-        // in OnConfirmationSuccess, so the counts reflect the selection at each of those moments.
+        // Taken once so the dialog body can show the count. It is taken again in ConfirmShifts, so
+        // the list sent and reported reflects the selection at that moment.
         _shiftsToConfirm = GetUniqueSelectedShifts();
 
         await _dialogService.ShowDoubleButtonDialog(
@@ -817,10 +821,7 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
 
     private async Task OnConfirmationSuccess(ConfirmShiftsResultType confirmShiftsResultType, List<long> errorShiftIdentifiers)
     {
-        // Taken again after the service replies. This runs before
-        // UpdateConfirmedShiftsInVisibleItems changes anything, so the shifts just sent are still
-        // checked.
-        _shiftsToConfirm = GetUniqueSelectedShifts();
+        // The list taken in ConfirmShifts is kept, so only the shifts just sent are reported.
         _errorShiftIdentifiers = errorShiftIdentifiers;
 
         // Full success needs both a Success result and no failed Ids. A Success with failed Ids is
@@ -1181,19 +1182,22 @@ public class ScheduleOverviewViewModel : BaseTabViewModel,
         }
 
         // 1. If shift it still there with new data - update it in the list
-        for (var i = 0; i < Items.Count; i++)
+        await InvokeOnMainThreadAsync(() =>
         {
-            // Swaps in the fetched instance at every index with the same Id, because one shift can
-            // appear more than once in the list.
-            var itemInList = Items[i];
-            if (itemInList is Shift shiftInList)
+            for (var i = 0; i < Items.Count; i++)
             {
-                if (shiftInList.Id == updatedShift.Id)
+                // Swaps in the fetched instance at every index with the same Id, because one shift can
+                // appear more than once in the list.
+                var itemInList = Items[i];
+                if (itemInList is Shift shiftInList)
                 {
-                    Items[i] = updatedShift;
+                    if (shiftInList.Id == updatedShift.Id)
+                    {
+                        Items[i] = updatedShift;
+                    }
                 }
             }
-        }
+        });
 
         //2. Check if shift in the list has possible more accept / decline changes.
         var hasChangedShifts = false;
