@@ -208,7 +208,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo
 
             if (GoSettingsData != null)
             {
-                SetCorrectTexts(GoSettingsData.Active);
+                SetCorrectTexts(_isActiveGoUser);
             }
         }
 
@@ -236,8 +236,8 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo
                 return Task.CompletedTask;
             }
 
-            // Texts follow the fresh response, while ViewAppeared uses GoSettingsData.Active,
-            // which is set only once, so returning to the screen can show the first load's state.
+            // Texts follow the fresh response, and ViewAppeared uses the active flag set below,
+            // so returning to the screen shows the latest loaded state.
             SetCorrectTexts(goProfileResponse.active);
 
             // The toggle command branches on this field, so until a load succeeds it is false and
