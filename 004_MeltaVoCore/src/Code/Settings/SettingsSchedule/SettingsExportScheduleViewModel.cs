@@ -118,7 +118,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsSchedule
 
             // Offers the create option only when neither the current nor the legacy local calendar
             // name is present.
-            if (calendars.All(x => x.Name != _calendarService.LocalCalendarName) && calendars.All(x => x.Name != _calendarService.LegacyLocalCalendarName))
+            if (calendars == null || (calendars.All(x => x.Name != _calendarService.LocalCalendarName) && calendars.All(x => x.Name != _calendarService.LegacyLocalCalendarName)))
             {
                 appSettingsCategory.Items.Add(new AppSettingItem(_calendarService.NewCalendarOptionText, _calendarService.NewCalendarId, CalendarItemClickCommand, true, false, AppSettingItemType.CheckMark, isfirst, false));
             }
