@@ -504,7 +504,7 @@ namespace MeltaVo.Core.Code.Vacancies.Common.PersonalizedVacanciesHelper
                         {
                             _savedSectionIndex = _sections.Count - 1;
                         }
-                        _sections[_savedSectionIndex] = _savedSection;
+                        _sections.Insert(Math.Clamp(_savedSectionIndex, 0, _sections.Count), _savedSection);
                         InsertOrRemoveSavedSection();
                     }
                     else
