@@ -93,7 +93,7 @@ namespace MeltaVo.Core.Code.Vacancies.Common.VacanciesSavedVacanciesStatusServic
         /// </summary>
         void UpdateSavedStatusForVacancy(VacancyItem vacancyItem)
         {
-            if (vacancyItem == null)
+            if (vacancyItem == null || string.IsNullOrEmpty(vacancyItem.Id))
                 return;
 
             if (_savedVacanciesStatus.TryGetValue(vacancyItem.Id, out bool status))
