@@ -680,11 +680,11 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDetail {
         /// null or empty.
         /// </summary>
         private void UpdateVisibilityFields() {
-            IsLocationHidden = VacancyItem != null && VacancyItem.HasMetadata(VacancyMetadataItemType.Location);
-            IsCompanyNameHidden = VacancyItem != null && VacancyItem.HasMetadata(VacancyMetadataItemType.Company);
-            IsSalaryHidden = VacancyItem != null && VacancyItem.HasMetadata(VacancyMetadataItemType.Salary);
-            IsHoursPerWeekHidden = VacancyItem != null && VacancyItem.HasMetadata(VacancyMetadataItemType.Time);
-            IsEducationHidden = VacancyItem != null && VacancyItem.HasMetadata(VacancyMetadataItemType.Education);
+            IsLocationHidden = VacancyItem == null || !VacancyItem.HasMetadata(VacancyMetadataItemType.Location);
+            IsCompanyNameHidden = VacancyItem == null || !VacancyItem.HasMetadata(VacancyMetadataItemType.Company);
+            IsSalaryHidden = VacancyItem == null || !VacancyItem.HasMetadata(VacancyMetadataItemType.Salary);
+            IsHoursPerWeekHidden = VacancyItem == null || !VacancyItem.HasMetadata(VacancyMetadataItemType.Time);
+            IsEducationHidden = VacancyItem == null || !VacancyItem.HasMetadata(VacancyMetadataItemType.Education);
 
             IsContactDescriptionHidden = string.IsNullOrEmpty(VacancyItem?.ContactContent?.Description);
             IsContactFunctionHidden = string.IsNullOrEmpty(VacancyItem?.ContactContent?.ContactPerson?.Function);
