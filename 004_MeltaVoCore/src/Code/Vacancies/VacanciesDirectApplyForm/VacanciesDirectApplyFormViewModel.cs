@@ -52,6 +52,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
         private InputFieldInteractionState _stateMotivationField = InputFieldInteractionState.Default;
         private bool _isApplyButtonDisabled;
         private bool _isPhoneNumberValid;
+        private bool _isSendingApplication;
         private VacancyItem _vacancyItem;
 
         private RgnGradientColor _headerBackgroundColor = new OpcoOverrideGradientColor(new RgnGradientColor(SolneriaColors.BrandPrimary, SolneriaColors.BrandPrimary, 180d),
@@ -408,14 +409,25 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
         private async Task ExecuteSendApplicationCommandAsync()
         {
             // Without a vacancy there is no id to apply to, so the command silently does nothing.
-            if (VacancyItem == null)
+            // A send that is already running is not started a second time.
+            if (VacancyItem == null || _isSendingApplication)
             {
                 return;
             }
 
-            // The outcome is reported only through the two callbacks, not through the awaited
-            // task.
-            await _vacancyService.DirectApplyAsync(VacancyItem.Id, EmailText, PhoneNumberText, MotivationText, OnSendApplicationSuccessAsync, OnSendApplicationError);
+            _isSendingApplication = true;
+            IsApplyButtonDisabled = true;
+            try
+            {
+                // The outcome is reported only through the two callbacks, not through the awaited
+                // task.
+                await _vacancyService.DirectApplyAsync(VacancyItem.Id, EmailText, PhoneNumberText, MotivationText, OnSendApplicationSuccessAsync, OnSendApplicationError);
+            }
+            finally
+            {
+                _isSendingApplication = false;
+                CheckShouldEnableApplyButton();
+            }
         }
 
         /// <summary>
