@@ -263,6 +263,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesLocationSearch
             // Setting the text also starts a new background suggestion search, which can change
             // the content state while the page is closing.
             LocationUserInput = result.Text;
+            ContentStateInputFieldLocation = InputFieldContentState.Normal;
 
             await StoreLocationAndClosePageAsync();
         }
