@@ -452,6 +452,10 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesRefinedSearch
                 _preventUpdatingButtonCount = false;
                 await UpdateJobCountForFilterAsync();
             }
+            else
+            {
+                _preventUpdatingButtonCount = false;
+            }
         }
 
         public override void ViewAppearing()
@@ -604,6 +608,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesRefinedSearch
                 else
                 {
                     _isValidCityOrPostalCode = true;
+                    ContentStateInputFieldLocation = InputFieldContentState.Normal;
                 }
             }
             catch (Exception ex)
