@@ -55,6 +55,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
         private bool _isRefreshing;
         private bool _emptyViewEnabled;
         private bool _enableLoadMore;
+        private bool _isLoadingMore;
 
         /// <summary>
         /// Ids already reported in a view_item_list event. The list is never cleared, so each
@@ -323,6 +324,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
 
                 // In case we're navigating back from refined search result view, we want to reload the tags filtered from refined search result view.
                 await LoadSearchFilterAndSearchResult();
+                _vacancyNavigationInfo.SearchRequest.From = 0;
 
                 await _vacancyService.SearchVacanciesAsync(_vacancyNavigationInfo.SearchRequest,
                     OnSearchSuccess, OnSearchError);
@@ -390,13 +392,22 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
             // example, with 12 items and a page size of 20, the method returns here.
             if (VacancyItems?.Count < DefaultSearchSize) { return; }
 
-            // The offset is the number of items already shown. For example, after 40 loaded items,
-            // From = 40 and Size = 20 request items 40 to 59.
-            _vacancyNavigationInfo.SearchRequest.From = VacancyItems == null ? 0 : VacancyItems.Count;
-            _vacancyNavigationInfo.SearchRequest.Size = DefaultSearchSize;
+            if (_isLoadingMore) { return; }
+            _isLoadingMore = true;
+            try
+            {
+                // The offset is the number of items already shown. For example, after 40 loaded
+                // items, From = 40 and Size = 20 request items 40 to 59.
+                _vacancyNavigationInfo.SearchRequest.From = VacancyItems == null ? 0 : VacancyItems.Count;
+                _vacancyNavigationInfo.SearchRequest.Size = DefaultSearchSize;
 
-            await _vacancyService.SearchVacanciesAsync(_vacancyNavigationInfo.SearchRequest,
-                (data) =>  OnLoadMoreSuccess(data), status => OnLoadMoreFailure(status));
+                await _vacancyService.SearchVacanciesAsync(_vacancyNavigationInfo.SearchRequest,
+                    (data) =>  OnLoadMoreSuccess(data), status => OnLoadMoreFailure(status));
+            }
+            finally
+            {
+                _isLoadingMore = false;
+            }
         }
 
         private async Task OnSearchSuccess(VacancySearchResult result)
@@ -443,7 +454,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesTabs
             // pages are allowed only while Total still exceeds the item count.
             if (data.Items?.Count > 0)
             {
-                InvokeOnMainThread(() =>
+                return InvokeOnMainThreadAsync(() =>
                 {
                     VacancyItems.AddRange(data.Items);
                     UpdateTotalNumberOfVacancies(data.Total);
