@@ -109,7 +109,7 @@ namespace MeltaVo.Core.Extensions
 
         public static int GetYearOfWeek(this DateTime date)
         {
-            return GetWeekDateTime(date).Year;
+            return date.AddDays(3 - ((int) date.DayOfWeek + 6) % 7).Year;
         }
 
         /// <summary>
