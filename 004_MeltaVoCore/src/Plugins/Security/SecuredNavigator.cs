@@ -145,7 +145,7 @@ namespace MeltaVo.Core.Plugins.Security
 
             //check for vacancy link
             LogTrace.TaggedTrace("SecuredNavigator", "AppWentToForeground: Checking if we should open vacancy link");
-            if (ShouldOpenVacancyLink())
+            if (!mIsStartingApp && !UserService.NeedsToLogon() && ShouldOpenVacancyLink())
             {
                 LogTrace.TaggedTrace("SecuredNavigator", "AppWentToForeground: Opening vacancy link");
                 OpenVacancyDetails();
