@@ -22,7 +22,7 @@ namespace MeltaVo.Core.Repositories.Impl
                 var currentWeek = await GetAvailabilityWeekAsync(conn, availabilityWeek.Year, availabilityWeek.Week);
                 if (currentWeek != null)
                 {
-                    await conn.DeleteAsync(currentWeek);
+                    await conn.DeleteAsync(currentWeek, true);
                 }
 
                 // Stamps the insert time as Unix time on the object the caller passed in.
