@@ -24,7 +24,7 @@ namespace MeltaVo.Core.Repositories.Impl
                     return;
 
                 // Inserts each week with its shifts.
-                await conn.InsertAllWithChildrenAsync(weekEntities);
+                await conn.InsertAllWithChildrenAsync(weekEntities, recursive: true);
             });
         }
 
