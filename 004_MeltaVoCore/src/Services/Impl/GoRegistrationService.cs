@@ -344,7 +344,7 @@ namespace MeltaVo.Core.Services.Impl
                         fieldNames.Add(fieldName);
                     }
 
-                    await onSucces?.Invoke(GoRegisterResultEnum.Error, null);
+                    await onSucces?.Invoke(GoRegisterResultEnum.MissingData, fieldNames);
                     return;
                 }
 
@@ -492,10 +492,10 @@ namespace MeltaVo.Core.Services.Impl
             string postalCode = registrationData.PostalCode.Replace(" ", "");
             // Removing spaces before inserting one makes the result the same whether or not the
             // user typed a space. For example, "1234ab" and "1234 ab" both become "1234 ab". The
-            // space always goes after the fourth character, so the code needs at least four
-            // characters once spaces are removed. Insert throws when the string is shorter than
-            // that.
-            postalCode = postalCode.Insert(4, " ");
+            // space goes after the fourth character, so a code with fewer than four characters
+            // once spaces are removed is sent without a space.
+            if (postalCode.Length >= 4)
+                postalCode = postalCode.Insert(4, " ");
 
             GoAddressJson address = new GoAddressJson
             {
