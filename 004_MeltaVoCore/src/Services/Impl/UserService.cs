@@ -130,9 +130,9 @@ namespace MeltaVo.Core.Services.Impl
         private void UpdateLoggedOutStatus(bool loggedOut)
         {
             AppSettingService.IsLoggedOut = loggedOut;
-            // Logging out also clears the anonymous flag, but logging in sets IsLoggedInAnonymous
-            // to false as well, since the same value is written to both settings.
-            AppSettingService.IsLoggedInAnonymous = loggedOut;
+            // Logging in and locking a registered user clear the anonymous flag; a logout that
+            // leaves no registered user makes the user a guest, as the app's start does.
+            AppSettingService.IsLoggedInAnonymous = loggedOut && !AppSettingService.HasRegisteredUser;
 
             // Only a login refreshes the verified time; a logout leaves it so NeedsToLogon still
             // relies on IsLoggedOut.
