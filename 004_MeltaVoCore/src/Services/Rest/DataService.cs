@@ -167,8 +167,8 @@ namespace MeltaVo.Core.Services.Rest
                 {
                     //Cancel the service after x number of seconds. 
                     cts.CancelAfter(TimeSpan.FromSeconds(TimoutInSeconds));
-                    // A cancel anywhere below surfaces here as OperationCanceledException and
-                    // becomes ServiceTimeout.
+                    // A cancel anywhere below becomes ServiceTimeout, either in the call below or
+                    // here as OperationCanceledException.
                     return await ExecuteAsync<T>(httpMethod, resource, body, parameters, cts.Token);
                 }
             }
@@ -272,6 +272,13 @@ namespace MeltaVo.Core.Services.Rest
                 // HttpRequestException is caught first so its message can be mapped to a specific
                 // status.
                 return HandleRequestException<T>(requestException, restRequest, baseUrl);
+            }
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+            {
+                return new DataServiceResult<T>
+                {
+                    Status = ServiceStatus.ServiceTimeout
+                };
             }
             catch (Exception e)
             {
