@@ -247,6 +247,7 @@ namespace MeltaVo.Core.SubViewModels.Finance.FinanceSubViewModels
             HasItemsToShow = !_serverPayslips.IsNullOrEmpty();
             IsRefreshing = false;
             IsLoading = false;
+            IsFetchingMoreMessages = false;
             // hasMore is passed as true so the listener can offer load more again after a failure.
             RaiseFinishedLoadingMorePayslips(false, FeedbackMessage, true, new List<Payslip>());
         }
