@@ -627,7 +627,7 @@ namespace MeltaVo.Core.SubViewModels.GoJob.Wizard
                 Gender = _formData.Gender,
                 DateOfBirth = _dateOfBirthDate,
                 Phone = _formData.PhoneNumber,
-                CountryCode = _currentCountryModel.Code,
+                CountryCode = _currentCountryModel?.Code,
                 PostalCode = _postalCode,
                 HouseNumber = _houseNumber,
                 HouseNumberSuffix = _houseNumberSuffix,
