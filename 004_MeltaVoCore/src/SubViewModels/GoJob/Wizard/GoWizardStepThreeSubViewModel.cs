@@ -52,8 +52,8 @@ namespace MeltaVo.Core.SubViewModels.GoJob.Wizard
         {
             get
             {
-                // The list is rebuilt from the selected options on every read, so JobItems[i] = x
-                // in UpdateJobOption writes to a throwaway copy, and indexing calls this getter
+                // The list is rebuilt from the selected options on every read, so assigning an
+                // element of it writes to a throwaway copy, and indexing calls this getter
                 // again. With no form data or no options it returns an empty list.
                 _jobItems = GoFormData?.JobOptions?.Where(x => x.Selected == true).ToList();
                 return _jobItems ?? new List<GoJobOption>();
@@ -122,11 +122,12 @@ namespace MeltaVo.Core.SubViewModels.GoJob.Wizard
         public void UpdateJobOption(GoJobOption jobOption)
         {
             // Codes are compared with Equals, so a job option whose Code is null throws here.
-            for (var i = 0; i < JobItems.Count; i++)
+            var jobOptions = GoFormData?.JobOptions;
+            for (var i = 0; jobOptions != null && i < jobOptions.Count; i++)
             {
-                if (JobItems[i].Code.Equals(jobOption.Code))
+                if (jobOptions[i].Selected == true && jobOptions[i].Code.Equals(jobOption.Code))
                 {
-                    JobItems[i] = jobOption;
+                    jobOptions[i] = jobOption;
                 }
             }
             CheckIfNextButtonIsEnabled();
