@@ -736,6 +736,7 @@ namespace MeltaVo.Core.SubViewModels.Navigation
 
         private async void OnRolesUpdated(MvxUserRolesUpdatedMessage mvxRoleMessage)
         {
+            _userRoles = await UserService.GetCurrentUserRolesAsync();
             await ReloadNavigation();
         }
 
