@@ -15,6 +15,7 @@ using MeltaVo.Core.ViewModels.Network;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
@@ -101,6 +102,9 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
         private MvxSubscriptionToken _contactAddedSubscriptionToken;
 
         private MvxSubscriptionToken _languageChangeSubscriptionToken;
+
+        private readonly object _refreshLock = new object();
+        private int _refreshGeneration;
 
         #endregion View model variables
 
@@ -348,8 +352,8 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
                 ShowAlphabeticalIndicators = string.IsNullOrEmpty(value);
                 RaisePropertyChanged(() => SearchText);
                 // Each keystroke starts a refresh on a background thread without waiting for it.
-                // Refreshes may finish out of order, and the last one to finish decides the list
-                // shown.
+                // Refreshes may finish out of order, but only the most recently started one
+                // updates the list shown.
                 Task.Run(async () => await RefreshNetworkContactList());
             }
         }
@@ -617,19 +621,33 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
         /// <returns>Await empty task</returns>
         private async Task RefreshNetworkContactList()
         {
+            var generation = Interlocked.Increment(ref _refreshGeneration);
+
             // Empty search text loads all local contacts directly. Any other text goes to the
-            // service search, whose results come back through SearchContactsSuccess.
+            // service search, whose results come back through ApplyIfCurrent.
             if (string.IsNullOrEmpty(SearchText))
             {
                 var localNetworkContacts = await NetworkContactService.FindLocalContacts(string.Empty);
-                UpdateContactsList(localNetworkContacts);
+                await ApplyIfCurrent(generation, localNetworkContacts);
             }
             else
             {
-                // Results arrive in SearchContactsSuccess and errors in
+                // Results arrive in ApplyIfCurrent and errors in
                 // HandleErrorServiceResponse. This method does not get the list back itself.
-                await NetworkContactService.FindContacts(_searchText, SearchContactsSuccess, HandleErrorServiceResponse);
+                await NetworkContactService.FindContacts(_searchText, result => ApplyIfCurrent(generation, result), HandleErrorServiceResponse);
             }
+        }
+
+        private Task ApplyIfCurrent(int generation, List<NetworkContact> contactsList)
+        {
+            lock (_refreshLock)
+            {
+                if (generation == Volatile.Read(ref _refreshGeneration))
+                {
+                    UpdateContactsList(contactsList);
+                }
+            }
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -642,16 +660,6 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
             // throw when LoadEnhancedContacts iterates it.
             _contacts = contactsList;
             LoadEnhancedContacts(true);
-        }
-
-        /// <summary>
-        /// Search contact action success
-        /// </summary>
-        /// <returns>Empty task</returns>
-        private Task SearchContactsSuccess(List<NetworkContact> result)
-        {
-            UpdateContactsList(result);
-            return Task.CompletedTask;
         }
 
         #endregion Async data loading
