@@ -611,42 +611,43 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
             onComplete?.Invoke();
         }
 
-        private Task OnProfileLoaded(ProfileData profiledata)
+        private async Task OnProfileLoaded(ProfileData profiledata)
         {
+            UnsubscribeProfileUpdateHandlers();
             ProfileData = profiledata;
 
             // Only the first load defers finishing: a pending selection left in temporary storage
             // by the selection screen is applied first, and only then are the lookup and
-            // profile-change subscriptions attached and the loader hidden. Later loads just hide
-            // the loader.
+            // profile-change subscriptions attached and the loader hidden. Later loads attach the
+            // profile-change handlers to the new profile and hide the loader.
             if (!_profileLoadedInitially)
             {
                 _profileLoadedInitially = true;
 
-                // The pending-selection pass runs on a thread-pool task that is not awaited, so
-                // OnProfileLoaded returns before it finishes. IsLoading and the overlay loader
-                // stay up until its callback runs, which may happen off the UI thread.
-                Task.Run(async () =>
+                // The pending-selection pass is awaited, so OnProfileLoaded returns after it
+                // finishes. IsLoading and the overlay loader stay up until it ends, whether it
+                // succeeds or fails.
+                try
                 {
-                    await ApplyPendingProfileUpdatesFromSelectionScreen(() =>
-                    {
-                        // Subscriptions are attached only after the stored selection is applied,
-                        // so that step does not also arrive through the profile-change handlers
-                        // attached here.
-                        SubscribeForExternalLookupDataChanges();
-                        SubscribeForAllLocalProfileUpdates();
-                        IsLoading = false;
-                        LoadingManager.HideOverlayLoader();
-                    });
-                });
+                    await ApplyPendingProfileUpdatesFromSelectionScreen();
+                }
+                finally
+                {
+                    // Subscriptions are attached only after the stored selection is applied,
+                    // so that step does not also arrive through the profile-change handlers
+                    // attached here.
+                    SubscribeForExternalLookupDataChanges();
+                    SubscribeForAllLocalProfileUpdates();
+                    IsLoading = false;
+                    LoadingManager.HideOverlayLoader();
+                }
             }
             else
             {
+                SubscribeForAllLocalProfileUpdates();
                 IsLoading = false;
                 LoadingManager.HideOverlayLoader();
             }
-
-            return Task.CompletedTask;
         }
 
         private void SubscribeForAllLocalProfileUpdates()
