@@ -290,15 +290,19 @@ namespace MeltaVo.Core.ViewModels
         }
 
         /// <summary>
-        /// If ReloadDataAsync throws, the loading state is never switched back off.
+        /// The loading state is switched back off even when ReloadDataAsync throws.
         /// </summary>
         private async Task ExecuteReloadCommand()
         {
             ToggleLoadingState(true);
-
-            await ReloadDataAsync();
-
-            ToggleLoadingState(false);
+            try
+            {
+                await ReloadDataAsync();
+            }
+            finally
+            {
+                ToggleLoadingState(false);
+            }
         }
 
         protected virtual async Task ReloadDataAsync()
