@@ -125,13 +125,21 @@ namespace MeltaVo.Core.ViewModels
                 return;
             }
 
-            // SelectedLanguage is set before the switch finishes and is not reset on failure, so a
-            // later request for the same language is skipped.
+            // SelectedLanguage is set before the switch finishes and is set back on failure, so a
+            // later request for the same language is tried again.
             ToggleLoadingState(true);
+            LanguageType? previousLanguage = SelectedLanguage;
             SelectedLanguage = lang;
             // The loading state is cleared only when the switch returns; an exception here leaves
             // it on.
-            await LanguageService.SwitchLanguageAsync(lang, async () => await OnLanguageChangedSucces(onSuccess), onFailure);
+            await LanguageService.SwitchLanguageAsync(lang, async () => await OnLanguageChangedSucces(onSuccess), async status =>
+            {
+                SelectedLanguage = previousLanguage;
+                if (onFailure != null)
+                {
+                    await onFailure(status);
+                }
+            });
             ToggleLoadingState(false);
         }
 
