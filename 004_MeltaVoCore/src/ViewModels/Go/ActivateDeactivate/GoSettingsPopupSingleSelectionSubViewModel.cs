@@ -45,7 +45,7 @@ namespace MeltaVo.Core.ViewModels.Go.ActivateDeactivate
         public string TextTitle => Text.Get("go.quit.popup.pageone.title");
         public string QuitReasonOne => Text.Get("go.quit.popup.pageone.reason.notifications");
         public string QuitReasonTwo => Text.Get("go.quit.popup.pageone.reason.holiday");
-        public string QuitReasonThree => Text.Get("go.quit.popup.pageone.reason.not.interested\uFEFF");
+        public string QuitReasonThree => Text.Get("go.quit.popup.pageone.reason.not.interested");
         public string QuitReasonFour => Text.Get("go.quit.popup.pageone.reason.other");
 
         public string PlaceholderOtherQuitReason => Text.Get("go.quit.popup.pageone.placeholder.give.reason");
