@@ -571,8 +571,8 @@ namespace MeltaVo.Core.ViewModels.Go
             string analyticsKey = string.Join( ".", AnalyticsComponentName, AnalyticsControlTypeButton, AnalyticsFunctionalityEdit, AnalyticsActionType);
             AnalyticsService.Send(analyticsKey);
 
-            var ok = new Plugins.AppInteraction.MessageOption(Text.Get(TextActionBoxConfirm), OnConfirmActionBox);
-            var cancel = new Plugins.AppInteraction.MessageOption(Text.Get(TextActionBoxCancel), OnCancelEdit);
+            var ok = new Plugins.AppInteraction.MessageOption(TextActionBoxConfirm, OnConfirmActionBox);
+            var cancel = new Plugins.AppInteraction.MessageOption(TextActionBoxCancel, OnCancelEdit);
 
             // The confirm, cancel and close callbacks each log their own event, so the three ways
             // of leaving the action box can be told apart.
