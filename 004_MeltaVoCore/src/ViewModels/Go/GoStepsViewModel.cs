@@ -26,11 +26,10 @@ namespace MeltaVo.Core.ViewModels.Go
         private const string TranslationKeyStepThreeTitleText = "go.steps.stepthree.title";
         private const string TranslationKeyStepThreeSubtitleText = "go.steps.stepthree.subtitle";
         /// <summary>
-        /// The step-four keys are the same strings as the step-three keys, so both steps show the
-        /// same text.
+        /// The step-four keys have their own strings, so step four shows its own text.
         /// </summary>
-        private const string TranslationKeyStepFourTitleText = "go.steps.stepthree.title";
-        private const string TranslationKeyStepFourSubtitleText = "go.steps.stepthree.subtitle";
+        private const string TranslationKeyStepFourTitleText = "go.steps.stepfour.title";
+        private const string TranslationKeyStepFourSubtitleText = "go.steps.stepfour.subtitle";
 
         private const string TranslationKeyButtonExistingAccountText = "go.steps.button.existingaccount";
         private const string TranslationKeyButtonNewAccountText = "go.steps.button.newaccount";
