@@ -36,10 +36,10 @@ namespace MeltaVo.Tests.Host
     public class GoTests
     {
         // Browse Go jobs and my jobs, a job's detail and apply, as sanne.student: the flyout's Go item lists the open
-        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title, the help
-        // desk is called from there, and Subscribe, confirmed in the dialog, applies in the backend and closes the
-        // detail; her jobs now hold it too. Go opens in Home's place, showing the open jobs alone; the top tabs switch the
-        // page shown; back on my jobs shows Home again with its title.
+        // jobs she has not applied to and, on the second tab, the one she has; a job opens in the detail with its title and
+        // no help desk button, and Subscribe, confirmed in the dialog, applies in the backend and closes the
+        // detail; her jobs now hold it too, and the help desk is called from the detail of one of hers. Go opens in Home's
+        // place, showing the open jobs alone; the top tabs switch the page shown; back on my jobs shows Home again with its title.
         [Fact]
         public void BrowseJobsThenDetailAndApply()
         {
@@ -63,9 +63,7 @@ namespace MeltaVo.Tests.Host
             app.Click(JobRow(overview.View, "Garderobemedewerker"));
             var detail = app.WaitFor<GoDetailActivity>();
             app.RunUntil(() => detail.FindViewById<TitleLTextField>(R.Id.go_detail_function).Text == "Garderobemedewerker", "the job's detail");
-            Microsoft.Maui.DeviceLog.Clear();
-            app.Click(detail.FindViewById<View>(R.Id.callButton));
-            Assert.Contains("PhoneDialer: dial 0880002222", Microsoft.Maui.DeviceLog.Entries);
+            Assert.False(detail.FindViewById<View>(R.Id.callButton).IsShown);
 
             app.Click((View)detail.FindViewById<SingleTextButtonBottomSheet>(R.Id.go_detail_bottomsheet).FirstTextButton);
             app.RunUntil(() => HostApp.ViewsOf<BaseDialog>(app.Current).Any(), "the confirmation");
@@ -76,6 +74,14 @@ namespace MeltaVo.Tests.Host
             app.Click(Descendants(main.FindViewById<View>(R.Id.goTabBarFragment_topTabBar)).OfType<TextToggleButton>().ElementAt(1));
             myJobs = app.WaitForFragment<GoMyJobsFragment>();
             app.RunUntil(() => JobTitles(myJobs.View).OrderBy(t => t).SequenceEqual(new[] { "Afwasser", "Garderobemedewerker" }), "my jobs with the new one");
+            app.Click(JobRow(myJobs.View, "Afwasser"));
+            detail = app.WaitFor<GoDetailActivity>();
+            app.RunUntil(() => detail.FindViewById<TitleLTextField>(R.Id.go_detail_function).Text == "Afwasser", "my job's detail");
+            Microsoft.Maui.DeviceLog.Clear();
+            app.Click(detail.FindViewById<View>(R.Id.callButton));
+            Assert.Contains("PhoneDialer: dial 0880002222", Microsoft.Maui.DeviceLog.Entries);
+            app.Click(detail.FindViewById<Header>(R.Id.go_task_detail_header).NavigationLeftImageButton);
+            app.RunUntil(() => !(app.Current is GoDetailActivity), "my job's detail to close");
             app.Back();
             Assert.True(app.WaitForFragment<HomeFragment>().View.IsShown);
             Assert.Equal(homeTitle, main.FindViewById<Header>(R.Id.header).NavigationBarTitle);
