@@ -117,7 +117,11 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tab
 		private void OnInputFieldsGlobalLayoutChange(object sender, EventArgs e)
 		{
 			View currentFocus = GetCurrentFocus();
-			if (currentFocus == null) return;
+			if (currentFocus == null)
+			{
+				_previousKeyboardVisible = false;
+				return;
+			}
 
 			// Reads the IME visibility from the root window insets of the focused view; the
 			// previous state is kept so that only a closed to open change counts.
