@@ -21,6 +21,13 @@ namespace MeltaVo.Droid.Code.Go
         {
             base.OnViewCreated(view, savedInstanceState);
 
+            if (_timer != null)
+            {
+                _timer.Stop();
+                _timer.Elapsed -= OnTimerElapsed;
+                _timer.Dispose();
+            }
+
             _timer = new System.Timers.Timer(1000);
             if (_timer is not null)
             {
