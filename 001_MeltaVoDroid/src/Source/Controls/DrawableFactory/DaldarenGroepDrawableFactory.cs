@@ -100,8 +100,7 @@ namespace MeltaVo.Droid.Source.Controls.DrawableFactory
         }
 
         /// <summary>
-        /// iconSize is never read; the bitmap keeps its own size, so the "scaled" copy is a
-        /// same-size copy that is then tinted and padded.
+        /// The bitmap is scaled to iconSize by iconSize, then tinted and padded.
         /// </summary>
         public Drawable GetSpinnerItemDrawable(Drawable icon, Resources res, int iconSize, Color? iconColor = default, int iconPadding = 0)
         {
@@ -117,7 +116,7 @@ namespace MeltaVo.Droid.Source.Controls.DrawableFactory
 
             // Copying the bitmap means the colour filter below touches only this new drawable, not
             // the bitmap held by the caller's icon.
-            var scaledBitmapDrawable = new BitmapDrawable(res, Bitmap.CreateScaledBitmap(bitmapDrawable.Bitmap, bitmapDrawable.Bitmap.Width, bitmapDrawable.Bitmap.Height, false));
+            var scaledBitmapDrawable = new BitmapDrawable(res, Bitmap.CreateScaledBitmap(bitmapDrawable.Bitmap, iconSize, iconSize, false));
             // Pins the icon to the right edge and centres it vertically within the spinner bounds.
             scaledBitmapDrawable.Gravity = GravityFlags.CenterVertical | GravityFlags.Right;
 
