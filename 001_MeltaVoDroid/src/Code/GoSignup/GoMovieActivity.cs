@@ -121,6 +121,7 @@ namespace MeltaVo.Droid.Code.GoSignup
             // Playback stops whenever the screen leaves the foreground; it does not resume by
             // itself when the screen returns.
             CrossMediaManager.Current.Stop();
+            _togglePauseStart.Checked = false;
             _videoWrapper.Click -= OnVideoOverlayClicked;
             _seekBar.ProgressChanged -= OnProgressChanged;
             _togglePauseStart.Click -= OnPlayPauseButtonClicked;
