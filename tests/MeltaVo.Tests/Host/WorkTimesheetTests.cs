@@ -68,6 +68,7 @@ namespace MeltaVo.Tests.Host
             app.WaitForFragment<HomeFragment>();
             app.Settle();
             Assert.False(PickerShown());
+            Assert.DoesNotContain(HostApp.ViewsOf<WheelVerticalPickerView>(app.Current), p => p.Id == R.Id.vertical_single_selection_picker_picker);
         }
     }
 }
