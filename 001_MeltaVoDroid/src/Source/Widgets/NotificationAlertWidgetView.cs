@@ -80,7 +80,10 @@ namespace MeltaVo.Droid.Source.Widgets
 			AddView(mCompatShadowView);
 
 			// Assign a generic Id to view for finding by new MvvmCross Binding API
-			Id = Resource.Id.ui_home_main_page_prompt_view;
+			if (Id == View.NoId)
+			{
+				Id = Resource.Id.ui_home_main_page_prompt_view;
+			}
 
 			// Applied last, since the setters need the views found above.
 			ApplyAttributes(context, attrs, defStyle);
