@@ -181,8 +181,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
         {
             await base.Initialize();
 
-            // Without a parameter, AllowedCountries stays null and filtering or validating a typed
-            // country will throw.
+            // Without a parameter, AllowedCountries stays null, so no typed country is found.
             if (_navigationParameter == null)
             {
                 _navigationParameter = new OnboardingCountrySearchNavigationParameter();
@@ -283,7 +282,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
             if (ContentStateInputFieldLocation != InputFieldContentState.Error)
             {
                 _navigationParameter.SelectedCountry = _navigationParameter.AllowedCountries
-                   .FirstOrDefault(p => string.Equals(p.Name, LocationUserInput, StringComparison.OrdinalIgnoreCase));
+                   ?.FirstOrDefault(p => string.Equals(p.Name, LocationUserInput, StringComparison.OrdinalIgnoreCase));
 
                 // Storage comes before closing so the caller can read the selection when the page
                 // returns.
@@ -326,8 +325,8 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
             if (!string.IsNullOrEmpty(LocationUserInput) && LocationUserInput?.Length > 1)
             {
                 // Substring match, so "land" lists every allowed name that contains it.
-                var filteredCountries = _navigationParameter.AllowedCountries.Where(p => p.Name.ToLower().Contains(LocationUserInput.ToLower()))
-                    .ToList();
+                var filteredCountries = _navigationParameter.AllowedCountries?.Where(p => p.Name.ToLower().Contains(LocationUserInput.ToLower()))
+                    .ToList() ?? new List<AdminCountry>();
 
                 LocationSuggestions.ReplaceWith(filteredCountries.Select(p => new CountrySuggestion(p.Name)));
 
@@ -335,7 +334,7 @@ namespace MeltaVo.Core.Code.Onboarding.Common.CountrySearch
                 {
                     // With no substring hits an exact match is impossible too, so this always ends
                     // in Error; the invalid-country event is sent on each such keystroke.
-                    ContentStateInputFieldLocation = (_navigationParameter.AllowedCountries.Any(p => p.Name == LocationUserInput))
+                    ContentStateInputFieldLocation = (_navigationParameter.AllowedCountries?.Any(p => p.Name == LocationUserInput) == true)
                         ? InputFieldContentState.Default : InputFieldContentState.Error;
 
                     if (ContentStateInputFieldLocation == InputFieldContentState.Error)
