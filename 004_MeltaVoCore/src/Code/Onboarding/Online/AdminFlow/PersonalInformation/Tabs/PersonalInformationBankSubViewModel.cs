@@ -207,7 +207,8 @@ namespace MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs
         private Task OnUpdateAdminBankSuccess(List<AdminBankValidation> result)
         {
             // An empty validation list means the server accepted the number, and only then does
-            // the flow move to the next step.
+            // the flow move to the next step. A null list is treated the same as an empty one.
+            result = result ?? new List<AdminBankValidation>();
             if (result?.Count == 0)
             {
                 //Navigate to next step
