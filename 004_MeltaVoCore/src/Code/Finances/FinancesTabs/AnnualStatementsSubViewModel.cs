@@ -39,7 +39,8 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
 
         /// <summary>
         /// These fields hold the statement across the callback of the asynchronous document
-        /// request. A second tap before the callback runs replaces it.
+        /// request. A second tap before the callback runs replaces it; the download callback
+        /// sets its own statement back before reading it.
         /// </summary>
         private AnnualStatement? _annualStatementToDownload;
         private AnnualStatement? _annualStatementToShare;
@@ -203,7 +204,11 @@ namespace MeltaVo.Core.Code.Finances.FinancesTabs
             // The request is wrapped in MvxNotifyTask so the view can bind to its progress. The
             // command itself completes at once.
             DownloadTask = MvxNotifyTask.Create(_financeService.GetAnnualStatementDocumentAsync(_annualStatementToDownload.DocumentId,
-                OnGetAnnualStatementSuccessForDownload,
+                base64string =>
+                {
+                    _annualStatementToDownload = annualStatement;
+                    return OnGetAnnualStatementSuccessForDownload(base64string);
+                },
                 OnGetAnnualStatementFailureForDownload));
 
             return Task.CompletedTask;
