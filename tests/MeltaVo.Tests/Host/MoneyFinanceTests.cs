@@ -26,8 +26,8 @@ namespace MeltaVo.Tests.Host
         // button opens the quick support questions (its X and the back key close them); holiday balance opened
         // through the flyout shows no help button, back on finance it shows again (issue 44); the tab bar moves to
         // the other tabs; each tab lists the user's items, a page at a time (scrolled to the end, payments and
-        // payslips show the next page's); a row's download button opens its PDF in the preview, its share
-        // button shares it.
+        // payslips show the next page's, once even when scrolled there twice before it arrives); a row's download
+        // button opens its PDF in the preview, its share button shares it.
         [Fact]
         public void PaymentsPayslipsAndAnnualStatementsFromTheFlyout()
         {
@@ -47,7 +47,11 @@ namespace MeltaVo.Tests.Host
             var payments = app.WaitForFragment<PaymentFragment>();
             var paymentRows = app.RowsOf(payments.View, R.Id.payments_listview, 20);
             Assert.Equal(new[] { "512,40", "498,10", "24,80" }, paymentRows.Take(3).Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText));
+            var paymentList = payments.View.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(R.Id.payments_listview);
+            paymentList.ScrollToPosition(paymentList.ViewHolders.Count - 1);
             paymentRows = app.ScrollToEnd(payments.View, R.Id.payments_listview, 23);
+            app.Settle();
+            Assert.Equal(23, paymentList.ViewHolders.Count);
             Assert.Equal(23, paymentRows.Select(r => r.FindViewById<ExpansionPanel>(R.Id.paymentsExpansionPanel).CollapsedTitleText).Distinct().Count());
 
             app.Click(tabs.View.FindViewById(R.Id.FinanceTab_ExternalPayrollButton));
