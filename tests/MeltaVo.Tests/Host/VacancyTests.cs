@@ -44,7 +44,8 @@ namespace MeltaVo.Tests.Host
         // open vacancies newest first, a page at a time (scrolled to the end, the next page's); the header's filter
         // button opens the refined search, which shows its filter rows by name under their section's title (the
         // panel for more rows below the first ones) and whose reset clears a keyword and a ticked row; a keyword and a
-        // city picked on the location page (an unknown city is marked first) narrow the search, and its result
+        // city picked on the location page (an unknown city is marked first, and so is a partial one, whose suggestion
+        // can still be picked) narrow the search, and its result
         // button brings the narrowed list back.
         [Fact]
         public void SearchResultsRefineAndPickLocation()
@@ -90,6 +91,9 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(InputFieldContentState.HintMessageNegative, city.ContentState);
             app.Type(city, "Utr");
             app.RunUntil(() => HostApp.ViewsOf<ListItem>(location).Any(), "the city suggestions");
+            city.EditText.OnEditorAction(ImeAction.Search);
+            app.Settle();
+            Assert.Equal(InputFieldContentState.HintMessageNegative, city.ContentState);
             app.Click(HostApp.ViewsOf<ListItem>(location).Single(i => i.Text == "Utrecht"));
             Assert.Same(refine, app.WaitFor<VacanciesRefinedSearchActivity>());
             var searchField = refine.FindViewById<ActionInputFieldWithFeedback>(R.Id.searchLocationControlWithFeedbackText);
