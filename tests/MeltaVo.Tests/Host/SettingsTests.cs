@@ -216,7 +216,8 @@ namespace MeltaVo.Tests.Host
         }
 
         // Go: the student's Go settings show her locations and job profiles; deactivating (confirmed in the modal)
-        // stops Go in the backend, the screen then offers to activate and the flyout offers "activate jobs" instead of the Go
+        // stops Go in the backend, the screen then offers to activate (still so after the stop modal is left with back) and
+        // the flyout offers "activate jobs" instead of the Go
         // items; its pop-up turns Go on again and the flyout shows the Go items again. Stopping asks for a reason first
         // (next does nothing without one), then ends the Go registration and returns to Home.
         [Fact]
@@ -243,6 +244,11 @@ namespace MeltaVo.Tests.Host
             app.Click(app.WaitForFragment<SettingsGoDeactivatedModalFragment>().View.FindViewById<View>(Id.fragment_settingsGoBaseSubModal_primarySmallDefaultButton));
             Assert.Same(go, app.WaitFor<SettingsGoActivity>());
             app.RunUntil(() => toggle.Text != deactivateText, "the activate option");
+            app.Click(go.FindViewById<View>(Id.settings_go_stop));
+            app.WaitFor<SettingsGoStopModalActivity>();
+            app.Back();
+            Assert.Same(go, app.WaitFor<SettingsGoActivity>());
+            Assert.NotEqual(deactivateText, toggle.Text);
             app.Back();
             var main = app.WaitFor<MainActivity>();
             bool Shows(string key) => app.FlyoutItem(main, key) != null;
