@@ -206,9 +206,7 @@ namespace MeltaVo.Core.ViewModels.Account.AccountSettings
 
         private void ExecuteEditProfileCommand()
         {
-            // TextActionBoxConfirm has already been passed through Text.Get. Here it is looked up
-            // again as a key.
-            var option1 = new MessageOption(Text.Get(TextActionBoxConfirm), OnConfirmActionBox);
+            var option1 = new MessageOption(TextActionBoxConfirm, OnConfirmActionBox);
             // Cancel has no handler, so dismissing the box does nothing.
             var option2 = new MessageOption(StrCancel, null);
 
