@@ -63,8 +63,6 @@ namespace MeltaVo.Droid.Source.Widgets
 
         private bool startSlideAnimation = false;
         private float lastChatBubblePosition = 0;
-
-        private GlobalLayoutListener mGlobalLayoutListener;
         #endregion
 
         #region Constructors
@@ -93,42 +91,28 @@ namespace MeltaVo.Droid.Source.Widgets
             // frame has no X position and the avatar has no width, so the slide distance would be
             // computed as zero. The flag is cleared before sliding so that later layout passes do
             // not repeat the slide.
-            mGlobalLayoutListener = new GlobalLayoutListener(() =>
-            {
-                if (startSlideAnimation)
-                {
-                    startSlideAnimation = false;
-                    this.DoSlideAnimationToAvatarPosition();
-                }
-            });
+            // The handler is added while the view is attached to a window and removed when it
+            // is detached.
         }
 
         protected override void OnAttachedToWindow()
         {
             base.OnAttachedToWindow();
-            if (mGlobalLayoutListener != null)
-                this.ViewTreeObserver.AddOnGlobalLayoutListener(mGlobalLayoutListener);
+            this.ViewTreeObserver.GlobalLayout += OnGlobalLayout;
         }
 
         protected override void OnDetachedFromWindow()
         {
-            if (mGlobalLayoutListener != null)
-                this.ViewTreeObserver.RemoveOnGlobalLayoutListener(mGlobalLayoutListener);
+            this.ViewTreeObserver.GlobalLayout -= OnGlobalLayout;
             base.OnDetachedFromWindow();
         }
 
-        private sealed class GlobalLayoutListener : Java.Lang.Object, ViewTreeObserver.IOnGlobalLayoutListener
+        private void OnGlobalLayout(object sender, EventArgs e)
         {
-            private readonly Action mAction;
-
-            public GlobalLayoutListener(Action action)
+            if (startSlideAnimation)
             {
-                mAction = action;
-            }
-
-            public void OnGlobalLayout()
-            {
-                mAction();
+                startSlideAnimation = false;
+                this.DoSlideAnimationToAvatarPosition();
             }
         }
         #endregion
