@@ -157,16 +157,22 @@ namespace MeltaVo.Core.ViewModels.Inbox
         #region Methods
 
         /// <summary>
-        /// The overlay loader is not hidden if the lookup throws, since no try/finally surrounds
-        /// it.
+        /// The overlay loader is hidden in a finally block, so it is cleared even if the lookup
+        /// throws.
         /// </summary>
         async Task LoadNetworkContacts()
         {
             LoadingManager.ShowOverlayLoader(Text.Get(TranslationKeyLoadingContacts, TextType.Default));
-            // An empty search string is passed to request the local contacts without a filter.
-            var contacts = await NetworkContactService.FindLocalContacts(string.Empty);
-            UpdateContactsList(contacts);
-            LoadingManager.HideOverlayLoader();
+            try
+            {
+                // An empty search string is passed to request the local contacts without a filter.
+                var contacts = await NetworkContactService.FindLocalContacts(string.Empty);
+                UpdateContactsList(contacts);
+            }
+            finally
+            {
+                LoadingManager.HideOverlayLoader();
+            }
         }
 
         void UpdateContactsList(List<NetworkContact> contactsList)
