@@ -266,11 +266,16 @@ namespace MeltaVo.Core.ViewModels
             {
                 return;
             }
-            // If GetBadgeCountAsync throws, the flag is never reset and every later refresh is
-            // skipped.
+            // The flag is reset even if GetBadgeCountAsync throws, so later refreshes still run.
             isUpdatingBadgeCount = true;
-            BadgeCount = await this.InboxMessageService.GetBadgeCountAsync(InboxMessageGroupType.All);
-            isUpdatingBadgeCount = false;
+            try
+            {
+                BadgeCount = await this.InboxMessageService.GetBadgeCountAsync(InboxMessageGroupType.All);
+            }
+            finally
+            {
+                isUpdatingBadgeCount = false;
+            }
         }
 
         int mBadgeCount;
