@@ -708,7 +708,14 @@ namespace MeltaVo.Core.ViewModels.Network
                 To = new System.Collections.Generic.List<string> {NetworkProfile?.Email}
             };
 
-            await Email.ComposeAsync(message);
+            try
+            {
+                await Email.ComposeAsync(message);
+            }
+            catch (Exception e)
+            {
+                LogTrace.TaggedTrace(nameof(NetworkContactProfileViewModel), "Failed to compose email", e);
+            }
         }
 
         /// <summary>
