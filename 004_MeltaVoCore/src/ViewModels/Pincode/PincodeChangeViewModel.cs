@@ -170,7 +170,7 @@ namespace MeltaVo.Core.ViewModels.Pincode
 
         protected override void OnStepStarted(int step)
         {
-            CanSwipeForNavigation = (step < 2);
+            CanSwipeForNavigation = false;
         }
 
         protected override void SaveStateToBundle(MvvmCross.ViewModels.IMvxBundle bundle)
