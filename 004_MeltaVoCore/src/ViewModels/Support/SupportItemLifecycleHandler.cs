@@ -1281,8 +1281,8 @@ namespace MeltaVo.Core.ViewModels.Support
                 action.ContactItems.Add(info.GoInfo);
             }
 
-            SetActionTimerIfNecessary();
             actionReady = true;
+            SetActionTimerIfNecessary();
 
             return Task.CompletedTask;
         }
@@ -1327,8 +1327,8 @@ namespace MeltaVo.Core.ViewModels.Support
             maybeAction.Buttons.Add(supportItemFactory.CreateContactActionRetryButton(flowId));
             maybeAction.Buttons.Add(supportItemFactory.CreateActionCancelButton());
             maybeAction.SetLoadingContactInfoError(errorMessage);
-            SetActionTimerIfNecessary();
             actionReady = true;
+            SetActionTimerIfNecessary();
         }
 
         /// <summary>
@@ -1410,6 +1410,7 @@ namespace MeltaVo.Core.ViewModels.Support
         {
             if (staggeredActions.Count > 0 && actionIsTyping && actionReady)
             {
+                actionReady = false;
                 timingHandler.SetTimerForAction();
             }
         }
