@@ -560,9 +560,10 @@ namespace MeltaVo.Core.ViewModels.TimeSheet
 
         public void LoadTranslations()
         {
-            // WeekTitle is recomputed from SelectedWeek, so a title set by Prepare(string) or a
-            // restored bundle is replaced, by an empty string when no week is selected.
-            WeekTitle = (SelectedWeek == null) ? string.Empty : SelectedWeek.ToString();
+            // WeekTitle is recomputed from SelectedWeek when a week is selected. Otherwise a title
+            // set by Prepare(string) or a restored bundle is kept.
+            if (SelectedWeek != null)
+                WeekTitle = SelectedWeek.ToString();
             SubmitTimesheetsText = Text.Format(Messages.Messages.timesheet_submit_submittimesheets_message, TextType.Default);
             SaveDraftText = Text.Format(Messages.Messages.timesheet_submit_savedraft_message, TextType.Default);
             SavingDraftMessage = Text.Format(Messages.Messages.timesheet_submit_savedraft_message, TextType.Default);
@@ -958,6 +959,7 @@ namespace MeltaVo.Core.ViewModels.TimeSheet
 
         private async Task HandleSendFailure(ServiceStatus status, bool isWarningSlidingAlert)
         {            
+            IsLoaderVisible = false;
             // A failed submit keeps the edits marked unsaved, as a failed save does.
             HasUnsavedChanges = true;
             await HandleErrorServiceResponse(status);
