@@ -149,9 +149,7 @@ namespace MeltaVo.Core.ViewModels.Pincode
 
         protected override void OnStepStarted(int step)
         {
-            // Swipe navigation is allowed only on steps 0 and 1, which are the only two steps this
-            // wizard creates.
-            CanSwipeForNavigation = step < 2;
+            CanSwipeForNavigation = false;
         }
 
         private void HandleProceed(object sender, EventArgs args)
