@@ -606,13 +606,16 @@ namespace MeltaVo.Core.SubViewModels.Network.NetworkSubViewModels
         /// </summary>
         private async Task LoadNetworkContacts()
         {
-            // HideOverlayLoader runs only if the refresh completes. An exception from the service
-            // would leave the overlay showing.
+            // The overlay is hidden in a finally block, so it is cleared even if the refresh throws.
             LoadingManager.ShowOverlayLoader(Text.Get(TranslationKeyLoadingContacts, Code.Common.Services.Text.TextType.Default));
-
-            await RefreshNetworkContactList();
-
-            LoadingManager.HideOverlayLoader();
+            try
+            {
+                await RefreshNetworkContactList();
+            }
+            finally
+            {
+                LoadingManager.HideOverlayLoader();
+            }
         }
 
         /// <summary>
