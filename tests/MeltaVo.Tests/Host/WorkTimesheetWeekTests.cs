@@ -10,6 +10,8 @@ using MeltaVo.Droid.Source.Fragments.Timesheet.Adapter;
 using MeltaVo.Droid.Source.Views.Timesheet;
 using MeltaVo.Droid.Source.Widgets;
 using MeltaVo.Tests.Support;
+using Microsoft.Maui.Networking;
+using MileFen.Droid.Source.Molecules.Loaders;
 using Xunit;
 using R = MeltaVo.Droid.Resource;
 
@@ -102,6 +104,21 @@ namespace MeltaVo.Tests.Host
             app.Click(editor.FindViewById<View>(R.Id.hourEditValueButtonMonday));
             Assert.Equal(8, editor.FindViewById<WheelVerticalPickerView>(R.Id.working_hours_hour_wheel).CurrentItemIndex);
             Done(app, screen);
+
+            // a submission without a connection fails: the screen says so and is not left blocked by its loader
+            Connectivity.SetNetworkAccess(NetworkAccess.None);
+            try
+            {
+                app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
+                TapShown(app, screen, screen.ViewModel.ConfirmSubmitPositiveOptionText);
+                app.RunUntil(() => Toast.LastShown?.Text == screen.ViewModel.TranslatedNoInternetMessage, "the no-connection message");
+            }
+            finally
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.Internet);
+            }
+            Assert.DoesNotContain(HostApp.ViewsOf<BlockingLoader>(screen), l => l.IsShown);
+            Assert.Equal("DRAFT", (string)StoredHours(app)["status"]);
 
             app.Click(screen.FindViewById<View>(R.Id.timesheet_submit_submit));
             TapShown(app, screen, screen.ViewModel.ConfirmSubmitPositiveOptionText);
