@@ -77,8 +77,6 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ExtraShifts
 
             set.Apply();
 
-            // Ticks every 1000 ms on a thread-pool thread, not on the UI thread, so anything
-            // touching views must be marshalled in the handler.
             if (_timer != null)
             {
                 _timer.Stop();
@@ -86,6 +84,8 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ExtraShifts
                 _timer.Dispose();
             }
 
+            // Ticks every 1000 ms on a thread-pool thread, not on the UI thread, so anything
+            // touching views must be marshalled in the handler.
             _timer = new Timer(1000);
             _timer.Elapsed += OnTimerElapsed;
             _timer.Start();

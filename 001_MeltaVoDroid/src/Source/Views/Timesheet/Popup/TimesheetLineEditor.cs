@@ -266,16 +266,11 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
         // For example: in case of an activity destroy and recreate, the contents of IParcelable are generally copied over into the newly created instance (this is Android Activity behaviour)
         private void StartEdit(SpecificEditor editor, IParcelable restorableHourInputWidgetParcelable, bool useKilometers)
         {
-            // Throws before anything else if Initialize was never called.
-            CheckWhetherInitialized();
-            
+            // The Start methods have already checked Initialize and refused an edit while one is
+            // showing or animating, before anything is stored or the view model is told.
+
             // Alert the VM
             viewModel?.OpenLineCommand?.ExecuteAsync(currentInput.IsNewLine);
-
-            // The Start methods already refuse an edit while one is showing or animating, before
-            // anything is stored or the view model is told; this check only repeats that guard.
-            if (!CanStartEdit())
-                return;
 
             // Reset to false again in StopEdit.
             isWritingKm = useKilometers;
@@ -480,7 +475,7 @@ namespace MeltaVo.Droid.Source.Views.Timesheet.Popup
         {
             if(!initialized)
             {
-                // Thrown by StartEdit and StopEdit, so a missing Initialize call shows up at once.
+                // Thrown by the Start methods and StopEdit, so a missing Initialize call shows up at once.
                 throw new EditorNotInitializedException("Could not start/stop the edit-mode: Initialize() was not called. Please ensure to have called Initialize() before calling StartEdit() or StopEdit()");
             }
         }
