@@ -15,7 +15,7 @@ namespace MeltaVo.Tests.Core
     [Collection(AppCollection.Name)]
     public class AccountTests
     {
-        // Job: log in (issue 10). The login screen's Proceed posts login and gets the profile from the
+        // Job: log in. The login screen's Proceed posts login and gets the profile from the
         // backend, stores the user with its session token and goes on to the PIN setup; a wrong
         // password first shows the general error toast, blocks Proceed and stores nothing.
         [Fact]

@@ -29,7 +29,7 @@ using Id = MeltaVo.Droid.Resource.Id;
 
 namespace MeltaVo.Tests.Host
 {
-    // Home and its start modals (issue 12) from the app's start, through their screens.
+    // Home and its start modals from the app's start, through their screens.
     [Collection(AppCollection.Name)]
     public class AccountHomeTests
     {

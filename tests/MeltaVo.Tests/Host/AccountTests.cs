@@ -31,7 +31,7 @@ using Id = MeltaVo.Droid.Resource.Id;
 
 namespace MeltaVo.Tests.Host
 {
-    // Account jobs (issue 12) from the app's start, through their screens.
+    // Account jobs from the app's start, through their screens.
     [Collection(AppCollection.Name)]
     public class AccountTests
     {

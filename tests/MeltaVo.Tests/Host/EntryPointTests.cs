@@ -14,7 +14,7 @@ using Platform = Microsoft.Maui.ApplicationModel.Platform;
 
 namespace MeltaVo.Tests.Host
 {
-    // The app's ways in from outside (JOBS.md §1, external entry points), each delivered as a phone delivers it: the
+    // The app's ways in from outside (its external entry points), each delivered as a phone delivers it: the
     // intent of a tapped notification to the launcher, a shortcut's intent and a link resolved through the manifest's
     // intent filters, a push message through the push service. jan.jansen has logged in and set his PIN first, so a
     // start shortly after opens without the unlock screen.

@@ -31,7 +31,7 @@ using R = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Tests.Host
 {
-    // Go jobs (issue 15) from the app's start, through their screens on the Android host.
+    // Go jobs from the app's start, through their screens on the Android host.
     [Collection(AppCollection.Name)]
     public class GoTests
     {

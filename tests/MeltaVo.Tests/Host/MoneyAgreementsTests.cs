@@ -18,7 +18,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class MoneyAgreementsTests
     {
-        // Job: my agreements (view, download and share documents, external links), issue 14. The flyout's
+        // Job: my agreements (view, download and share documents, external links). The flyout's
         // agreements item lists the user's documents by group (a group with a document and a group with both a
         // document and a sub-group's document, each block under the group's title) and the external links; a
         // document's download button opens its PDF in the preview under its name, its share button shares the file;

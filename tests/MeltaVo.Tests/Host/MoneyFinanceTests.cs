@@ -21,10 +21,10 @@ namespace MeltaVo.Tests.Host
     public class MoneyFinanceTests
     {
         // Jobs: finance tabs and the external payroll link, payments, payslips (list, open, share) and annual
-        // statements (list, open, share), issue 14. The flyout's payments item opens the finance tabs on
+        // statements (list, open, share). The flyout's payments item opens the finance tabs on
         // payments; the payroll block's button opens the payroll URL the backend hands out; the header's help
         // button opens the quick support questions (its X and the back key close them); holiday balance opened
-        // through the flyout shows no help button, back on finance it shows again (issue 44); the tab bar moves to
+        // through the flyout shows no help button, back on finance it shows again; the tab bar moves to
         // the other tabs; each tab lists the user's items, a page at a time (scrolled to the end, payments and
         // payslips show the next page's, once even when scrolled there twice before it arrives); a row's download
         // button opens its PDF in the preview, its share button shares it.
@@ -94,7 +94,7 @@ namespace MeltaVo.Tests.Host
             Assert.Contains(DeviceLog.Entries.Skip(logged), e => e.StartsWith("Share: file") && e.Contains("2024"));
         }
 
-        // Job: holiday balance, issues 14 and 41. A user without holiday balance sees the list's empty text in the
+        // Job: holiday balance. A user without holiday balance sees the list's empty text in the
         // list's place; pulling to refresh shows the balances the backend has since, per payroll administration.
         [Fact]
         public void HolidayBalanceShowsAndRefreshes()

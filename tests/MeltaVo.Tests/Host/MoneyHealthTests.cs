@@ -24,7 +24,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class MoneyHealthTests
     {
-        // Jobs: health overview, report sick (both steps) and report recovery, issue 14. The flyout's health
+        // Jobs: health overview, report sick (both steps) and report recovery. The flyout's health
         // item lists the user's reports and offers a sickness report; step one, titled per field, keeps Continue off while the
         // expected recovery lies before the first day, then sends the report; step two closes the flow. The
         // overview then offers the recovery: a day before the first sick day is refused by the backend and

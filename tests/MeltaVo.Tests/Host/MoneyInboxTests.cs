@@ -23,7 +23,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class MoneyInboxTests
     {
-        // Jobs: the inbox (General tab) and the message detail with its follow-up action, issue 14. The tab
+        // Jobs: the inbox (General tab) and the message detail with its follow-up action. The tab
         // bar's inbox button lists the user's general messages newest first; opening the unread one shows
         // its detail and marks it read in the backend; a right swipe marks a message unread; a left swipe
         // takes it from the list and the toast's undo brings it back; a long press selects a message for the
@@ -82,9 +82,9 @@ namespace MeltaVo.Tests.Host
             app.RowsOf(app.WaitForFragment<PaymentFragment>().View, R.Id.payments_listview, 3);
         }
 
-        // Job: the inbox's paging and its Planning tab, issue 14. With more general messages than a page holds,
+        // Job: the inbox's paging and its Planning tab. With more general messages than a page holds,
         // scrolling to the end loads the rest; the tab bar's Planning tab shows the planning messages, and
-        // pulling to refresh shows one the backend received since. Issue 51: after each switch of tab, by a tap
+        // pulling to refresh shows one the backend received since. After each switch of tab, by a tap
         // or a swipe, the header's bulk-select button shows and its tap puts the list shown into selection mode;
         // a second tap leaves it.
         [Fact]

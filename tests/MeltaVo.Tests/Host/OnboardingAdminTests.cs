@@ -24,7 +24,7 @@ using MileFen.Droid.Source.Molecules.Headers;
 
 namespace MeltaVo.Tests.Host
 {
-    // Jobs (issue 16): the admin flow of the online onboarding, started from its step on the overview timeline of a
+    // Jobs: the admin flow of the online onboarding, started from its step on the overview timeline of a
     // process in its online phase (seed: jan.jansen, the step set to ONLINE in the backend before the login).
     [Collection(AppCollection.Name)]
     public class OnboardingAdminTests

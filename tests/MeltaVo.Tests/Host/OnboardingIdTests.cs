@@ -17,7 +17,7 @@ using Xunit;
 
 namespace MeltaVo.Tests.Host
 {
-    // Jobs (issue 16): the identification flow of the online onboarding (ID document, selfie), started from its steps on
+    // Jobs: the identification flow of the online onboarding (ID document, selfie), started from its steps on
     // the overview timeline of a process in its online phase (seed: jan.jansen, the step set to ONLINE and the document's
     // country chosen in the backend before the login). The host's camera delivers blank placeholder photos.
     [Collection(AppCollection.Name)]

@@ -32,7 +32,7 @@ using Xunit;
 
 namespace MeltaVo.Tests.Host
 {
-    // Jobs (issue 16): preboarding introduction, steps and checks, the onboarding overview, the offline route and
+    // Jobs: preboarding introduction, steps and checks, the onboarding overview, the offline route and
     // the consultant, the country search; from the Home onboarding card of a logged-in employee with an open
     // onboarding process (seed: jan.jansen, process at the flow selection).
     [Collection(AppCollection.Name)]

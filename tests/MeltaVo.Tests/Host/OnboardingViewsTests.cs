@@ -33,7 +33,7 @@ using static MeltaVo.Tests.Support.HostApp;
 
 namespace MeltaVo.Tests.Host
 {
-    // Jobs (issue 21) whose views were missing: the app tour from Home, the LBV step and signing with an SMS code from
+    // Jobs whose views were missing: the app tour from Home, the LBV step and signing with an SMS code from
     // the onboarding overview.
     [Collection(AppCollection.Name)]
     public class OnboardingViewsTests

@@ -21,7 +21,7 @@ using Id = MeltaVo.Droid.Resource.Id;
 
 namespace MeltaVo.Tests.Host
 {
-    // Support (issue 12) from the app's start: the flyout's support item opens the help and feedback chat.
+    // Support from the app's start: the flyout's support item opens the help and feedback chat.
     [Collection(AppCollection.Name)]
     public class SettingsSupportTests
     {

@@ -46,7 +46,7 @@ using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 
 namespace MeltaVo.Tests.Host
 {
-    // Settings jobs (issue 12) from the app's start, through their screens: the flyout's settings item opens the
+    // Settings jobs from the app's start, through their screens: the flyout's settings item opens the
     // overview, whose rows open each settings screen.
     [Collection(AppCollection.Name)]
     public class SettingsTests

@@ -16,7 +16,7 @@ using R = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Tests.Host
 {
-    // What a tap or the back key does where the screens hand it on (issue 24): list rows' own clicks, the back
+    // What a tap or the back key does where the screens hand it on: list rows' own clicks, the back
     // stack after login, the update modal's button.
     [Collection(AppCollection.Name)]
     public class TapTests

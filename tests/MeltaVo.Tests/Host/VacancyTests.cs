@@ -36,7 +36,7 @@ using R = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Tests.Host
 {
-    // Vacancy jobs (issue 15) from the app's start, through their screens on the Android host.
+    // Vacancy jobs from the app's start, through their screens on the Android host.
     [Collection(AppCollection.Name)]
     public class VacancyTests
     {

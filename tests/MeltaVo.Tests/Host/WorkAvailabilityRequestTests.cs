@@ -21,7 +21,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class WorkAvailabilityRequestTests
     {
-        // Job: request or change availability (issue 22), from the flyout's availability item. "New request" in the options bar:
+        // Job: request or change availability, from the flyout's availability item. "New request" in the options bar:
         // a whole day unavailable without a reason is refused on the screen and nothing is sent (the back key hides that message
         // and the screen stays); with a reason picked from the
         // list it is sent. Then a day's dialog: available from 09:00 to 17:00. The backend holds both and the week shows them.

@@ -16,7 +16,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class WorkAvailabilityTests
     {
-        // Job: availability per week (issue 13), from the flyout's availability item. The week page of a day four
+        // Job: availability per week, from the flyout's availability item. The week page of a day four
         // days on (the next week's page when it falls there) lists its seven days (availability/week); the week's
         // title opens the options (new request, today), which show only then; a tap on
         // the day shows its intervals: the approved unavailability, while a free day shows the base availability.

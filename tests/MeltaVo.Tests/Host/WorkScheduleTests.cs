@@ -34,7 +34,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class WorkScheduleTests
     {
-        // Job: view the schedule; accept, decline and confirm shifts (issue 13), from the flyout's schedule item.
+        // Job: view the schedule; accept, decline and confirm shifts, from the flyout's schedule item.
         // The list shows the shifts/search weeks; a call-up is accepted and another declined with their row
         // buttons and the dialogs; the changed shift, checked, is confirmed with the bottom sheet (which is
         // disabled while nothing is checked); the declined call-up leaves the list and, pulled to refresh, stays gone;
@@ -93,7 +93,7 @@ namespace MeltaVo.Tests.Host
             Assert.DoesNotContain(WorkFlows.Rows<Shift>(list), r => r.Item.Id == 1004);
         }
 
-        // Job: extra shifts, list, detail and accept (issue 13), from the flyout's extra-shifts item. Both offered
+        // Job: extra shifts, list, detail and accept, from the flyout's extra-shifts item. Both offered
         // shifts are listed with their customer, shown in the detail with task, location and the ways to reach them;
         // one on a day already planned is refused (the detail stays open, nothing changes), the other accepted after
         // the dialog becomes a planned shift and is no longer offered.
@@ -127,7 +127,7 @@ namespace MeltaVo.Tests.Host
             app.RunUntil(() => WorkFlows.Rows<ExtraShift>(list).Select(r => r.Item.ShiftId).SequenceEqual(new[] { 3002 }), "the offers left");
         }
 
-        // Job: shift detail and history (issue 13). A tap on a shift in the schedule opens its detail
+        // Job: shift detail and history. A tap on a shift in the schedule opens its detail
         // (shifts/detail) with its date and changed time, company, task and location; the history panel, opened, lists the shift's history entries.
         [Fact]
         public void ShiftDetailWithHistory()
@@ -155,7 +155,7 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(viewModel.ShiftDetail.History.Select(h => h.ToString()), entries.Select(t => t.Text));
         }
 
-        // Job: export the schedule to the phone's calendar (issue 13), from the schedule's export button. Next stays
+        // Job: export the schedule to the phone's calendar, from the schedule's export button. Next stays
         // disabled until a start week and a number of weeks (each drop-down shows its hint) are picked; step two
         // lists the phone's calendar and "new"; exporting into the new one writes the shifts/export events there, and
         // exporting the following weeks, then the same weeks again, into it leaves each shift standing once, the night

@@ -16,7 +16,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class WorkTimesheetTests
     {
-        // Job: timesheet overview (issue 13), from the flyout's timesheet item. The start card shows the week to
+        // Job: timesheet overview, from the flyout's timesheet item. The start card shows the week to
         // start (timesheet/metadata) and, tapped, why weeks may be missing; a card per week with the user's
         // placement follows (timesheet/weeks), newest first; the placement's hours are a draft, so a tap on a
         // card's more-info header opens the draft's description.
@@ -52,7 +52,7 @@ namespace MeltaVo.Tests.Host
             Assert.True(WorkFlows.IsWithin(open.InformationContentTextView, open.InformationDropdown));
             Assert.Equal("timesheet_status_draft_description_message", open.InformationContentTextView.Text);
 
-            // The week picker (issue 40): back closes it and its dark backdrop, the overview staying; back again
+            // The week picker: back closes it and its dark backdrop, the overview staying; back again
             // shows Home with nothing of the picker over it.
             var decor = (ViewGroup)app.Current.Window.DecorView;
             app.Click(header.ItemView.FindViewById<View>(R.Id.item_listitem_select_week));

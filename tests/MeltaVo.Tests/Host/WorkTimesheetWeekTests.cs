@@ -20,7 +20,7 @@ namespace MeltaVo.Tests.Host
     [Collection(AppCollection.Name)]
     public class WorkTimesheetWeekTests
     {
-        // Job: fill in, save and submit a timesheet week (issue 23), from the overview's start card. Hours on a
+        // Job: fill in, save and submit a timesheet week, from the overview's start card. Hours on a
         // day, kilometres as a second line (a tap on Saturday, a day the placement does not offer them, only
         // shows why) and a memo; leaving with unsaved changes asks first (the header's back and the back key; the back key
         // with the line editor open only closes it); a draft (timesheet/save), the week

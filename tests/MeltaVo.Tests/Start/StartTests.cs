@@ -16,7 +16,7 @@ using Xunit;
 
 namespace MeltaVo.Tests.Start
 {
-    // The start (issue 11), as examples/AndroidHost does the host's part: the manifest's application and
+    // The start, as examples/AndroidHost does the host's part: the manifest's application and
     // launcher, then the app's own Setup, App, AppStart, navigation and presenter. The manifest's
     // MobileApiBaseUrl points at the backend on a free loopback port.
     [Collection(AppCollection.Name)]
