@@ -36,7 +36,7 @@ static string FindManifest()
     {
         for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
         {
-            var path = Path.Combine(dir.FullName, "001_MeltaVoDroid", "AndroidManifest.xml");
+            var path = Path.Combine(dir.FullName, "MeltaVo.Droid", "AndroidManifest.xml");
             if (File.Exists(path))
                 return path;
         }
