@@ -86,7 +86,7 @@ namespace MeltaVo.Core.Code.PrivacyStatement
         async Task OnAcceptPrivacyStatementSuccess()
         {
             SendAnalytics(AnalyticsEvents.event_approve_new_privacy_statement);
-            await NavigationService.Close((IMvxViewModel)this);
+            await NavigationService.Close(this);
         }
 
         /// <summary>
