@@ -101,7 +101,7 @@ namespace MeltaVo.Core.Code.Settings.SettingsGo
 
         public string ImageResourceEdit => "basic_edit";
 
-        public System.Drawing.Color NavigationItemLeftImageTintColor => (System.Drawing.Color)MileFen.Core.Resources.ColorSets.ColorSets.BrandColor;
+        public System.Drawing.Color NavigationItemLeftImageTintColor => MileFen.Core.Resources.ColorSets.ColorSets.BrandColor;
 
         public System.Drawing.Color NavigationItemTextTintColor
             => (System.Drawing.Color)new MileFen.Core.Common.Models.OpcoOverrideColor(
