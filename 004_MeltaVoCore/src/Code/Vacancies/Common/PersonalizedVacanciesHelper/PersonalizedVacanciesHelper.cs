@@ -178,7 +178,7 @@ namespace MeltaVo.Core.Code.Vacancies.Common.PersonalizedVacanciesHelper
 
                 if (savedVacancy == null && parameter.Item.Saved)
                 {
-                    _savedSection.Items.Insert(0, (VacancyItem)parameter.Item);
+                    _savedSection.Items.Insert(0, parameter.Item);
                 }
                 else if (savedVacancy != null && !parameter.Item.Saved)
                 {
@@ -258,7 +258,7 @@ namespace MeltaVo.Core.Code.Vacancies.Common.PersonalizedVacanciesHelper
                     {
                         index = 0;
                     }
-                    _savedSection.Items.Insert(index, (VacancyItem)parameter.Item);
+                    _savedSection.Items.Insert(index, parameter.Item);
                     InsertOrRemoveSavedSection();
                 }
                 UpdateSavedStateForVacancyItemsInOtherSections();
