@@ -33,8 +33,7 @@ namespace MeltaVo.Core.Code.Common.Utils
         compressed = outputStream.ToArray();
       }
 
-      string x = Convert.ToBase64String(compressed);
-      return x;
+      return Convert.ToBase64String(compressed);
     }
 
     /// <summary>
