@@ -25,9 +25,9 @@ namespace MeltaVo.Core.Code.Common.Utils
         using var outputStream = new MemoryStream();
         // leaveOpen is true so outputStream survives disposing the DeflateStream. The deflate
         // stream has to be disposed first to flush its final block before ToArray.
-        using (var gzip = new DeflateStream(outputStream, CompressionLevel.Fastest, true))
+        using (var deflateStream = new DeflateStream(outputStream, CompressionLevel.Fastest, true))
         {
-          inputStream.CopyTo(gzip);
+          inputStream.CopyTo(deflateStream);
         }
 
         compressed = outputStream.ToArray();
