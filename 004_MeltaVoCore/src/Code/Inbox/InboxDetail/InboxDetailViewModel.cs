@@ -9,7 +9,7 @@ using MeltaVo.Core.Code.Common;
 using MeltaVo.Core.Code.Common.Services.Navigation.Attributes;
 using MeltaVo.Core.Code.Inbox.Common;
 using MeltaVo.Core.Code.Inbox.Common.InboxService;
-using RRR = MileFen.Core.Resources;
+using MileFenResources = MileFen.Core.Resources;
 using ColorSets = MileFen.Core.Resources.ColorSets.ColorSets;
 using RgnColors = MileFen.Core.Resources.OpcoColors;
 using MeltaVo.Core.Services;
@@ -30,9 +30,9 @@ namespace MeltaVo.Core.Code.Inbox.InboxDetail
         public Color DateTextColor => ColorSets.SubtleBodyText;
         public Color TitleTextColor => new MileFen.Core.Common.Models.OpcoOverrideColor(ColorSets.BrandColor, ColorSets.BrandColor, RgnColors.PrinoraColors.BrandPrimary4Shade20);
         public Color DescriptionTextColor => ColorSets.TitleText;
-        public Color RightImageTintColor => new MileFen.Core.Common.Models.OpcoOverrideColor(RRR.OpcoColors.SolneriaColors.UIGrey20, RRR.OpcoColors.RalrenorColors.UIGrey50, RRR.OpcoColors.PrinoraColors.Grey80);
+        public Color RightImageTintColor => new MileFen.Core.Common.Models.OpcoOverrideColor(MileFenResources.OpcoColors.SolneriaColors.UIGrey20, MileFenResources.OpcoColors.RalrenorColors.UIGrey50, MileFenResources.OpcoColors.PrinoraColors.Grey80);
         public Color LeftImageTintColor => new MileFen.Core.Common.Models.OpcoOverrideColor(ColorSets.BrandColor, ColorSets.BrandColor, RgnColors.PrinoraColors.BrandPrimary4Shade20);
-        public override Color PageBackgroundColor => new MileFen.Core.Common.Models.OpcoOverrideColor(ColorSets.Background, RRR.OpcoColors.RalrenorColors.UIWhite, ColorSets.Background);
+        public override Color PageBackgroundColor => new MileFen.Core.Common.Models.OpcoOverrideColor(ColorSets.Background, MileFenResources.OpcoColors.RalrenorColors.UIWhite, ColorSets.Background);
         public InboxMessage InboxMessage
         {
             get => _inboxMessage;
