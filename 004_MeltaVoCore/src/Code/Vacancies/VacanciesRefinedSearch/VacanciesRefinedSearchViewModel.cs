@@ -794,7 +794,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesRefinedSearch
             _vacancySearch.MinHours = (int)HoursPerWeekMinUserInput;
             _vacancySearch.MaxHours = (int)HoursPerWeekMaxUserInput;
             // The request always asks for the first page of 20 results.
-            _vacancySearch.Size = 20;
+            _vacancySearch.Size = VacanciesResultSubViewModel.DefaultSearchSize;
             _vacancySearch.From = 0;
             _vacancySearch.IsInvalidCity = ContentStateInputFieldLocation == InputFieldContentState.Invalid;
 
