@@ -913,7 +913,7 @@ namespace MeltaVo.Core.Code.Expenses.ExpensesSubmit
                 await ShowToastWhenVisibleAsync(_generalErrorText, ToastState.Error);
             }
         }
-        private Task OnDeleteAttachmentFailure(ServiceStatus serviceStatus, string arg2)
+        private Task OnDeleteAttachmentFailure(ServiceStatus serviceStatus, string documentId)
         {
             _serviceErrorHandlingService.HandleErrorServiceResponse(serviceStatus);
             return Task.CompletedTask;
