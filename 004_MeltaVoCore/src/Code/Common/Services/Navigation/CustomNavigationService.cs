@@ -397,8 +397,8 @@ namespace MeltaVo.Core.Code.Common.Services.Navigation
             // screen is shown instead.
             if (CustomViewPresenter.IsRootPageVisible || viewModelType == typeof(MainViewModel))
             {
-                var unlockNavigationBundle2 = new MvxBundle().AddKeyToPresentationBundle("NavigateToOrPopToPageInStack");
-                await base.Navigate(typeof(HomeSubViewModel), unlockNavigationBundle2);
+                var homeNavigationBundle = new MvxBundle().AddKeyToPresentationBundle("NavigateToOrPopToPageInStack");
+                await base.Navigate(typeof(HomeSubViewModel), homeNavigationBundle);
                 return true;
             }
 
