@@ -126,7 +126,7 @@ namespace MeltaVo.Core.Code.Main
             // are both null for that brand, and the header switches to its alternative layout.
             var isYacht = CompanyUtils.Current == OperationCompany.YACHT;
 
-            var title2 = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_title, TextType.Title);
+            var guestTitle = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_title, TextType.Title);
             var body = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_body, TextType.Body);
             var createAccountButtonText = isYacht ? null : _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_accountcreation_action, TextType.Action);
             var loginButtonText = _textService.Format(Core.Messages.Messages.main_flyoutmenu_anonymous_login_action, TextType.Action);
@@ -134,7 +134,7 @@ namespace MeltaVo.Core.Code.Main
 
             // The create-account command is dropped for YACHT together with its text, so the
             // header never gets a button text without a command.
-            return new FlyoutMenuHeaderModel(title2, body, createAccountButtonText, loginButtonText, isAlternative, _contentColor, _subTitleColor, isYacht ? null : createAccountButtonCommand, loginButtonCommand);
+            return new FlyoutMenuHeaderModel(guestTitle, body, createAccountButtonText, loginButtonText, isAlternative, _contentColor, _subTitleColor, isYacht ? null : createAccountButtonCommand, loginButtonCommand);
         }
 
         /// <summary>
