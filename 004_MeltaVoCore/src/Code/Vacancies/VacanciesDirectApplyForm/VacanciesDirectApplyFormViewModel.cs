@@ -348,7 +348,7 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
         {
             // The load runs on a worker thread. MotivationText is set through InvokeOnMainThread
             // because its setter raises PropertyChanged for the bound view.
-            Task clinicClosed = Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 // This key must match the one the selection was stored under, or nothing is
                 // loaded.
@@ -366,8 +366,6 @@ namespace MeltaVo.Core.Code.Vacancies.VacanciesDirectApplyForm
                     }
                 }
             });
-
-            return clinicClosed;
         }
 
         /// <summary>
