@@ -74,13 +74,13 @@ namespace MeltaVo.Core.Code.LeaveDORVIMEX
             await LoaderTask.Task;
         }
 
-        private async Task GetExternalUrlSuccessAsync(string externalLeaveBMClUrl)
+        private async Task GetExternalUrlSuccessAsync(string externalLeaveUrl)
         {
             // An empty or null link counts as a failure and shows the same general error toast as
             // a browser that would not open.
-            if (!string.IsNullOrEmpty(externalLeaveBMClUrl))
+            if (!string.IsNullOrEmpty(externalLeaveUrl))
             {
-                var success = await BrowserUtils.OpenAsync(externalLeaveBMClUrl, ButtonText);
+                var success = await BrowserUtils.OpenAsync(externalLeaveUrl, ButtonText);
                 if (!success)
                 {
                     await AppToastService.ShowToastForGeneralError(AnalyticsComponentName, nameof(GetExternalUrlSuccessAsync));
