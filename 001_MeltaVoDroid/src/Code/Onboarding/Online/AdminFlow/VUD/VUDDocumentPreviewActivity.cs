@@ -126,9 +126,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD
                 var file = new File(FilePathPreviewFile);
                 var fileUri = file.ToURI();
                 var url = fileUri.ToURL();
-                var guiBuilderProject = 
+                var viewerUrl = 
                     $"file:///android_asset/pdfjs/web/viewer.html?file={url}";
-                _webView.LoadUrl(guiBuilderProject);
+                _webView.LoadUrl(viewerUrl);
             }
             catch
             {
