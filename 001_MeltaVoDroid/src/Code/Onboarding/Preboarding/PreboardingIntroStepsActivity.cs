@@ -60,7 +60,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
         /// Shared layout for the three step containers: no padding, and spacing built from three
         /// values passed to OpcoOverrideDimension.
         /// </summary>
-        internal static void sw(Container container)
+        internal static void ApplyStepContainerLayout(Container container)
         {
             container.Padding = 0;
             container.Spacing = new OpcoOverrideDimension(0, 5, 0);
@@ -200,9 +200,9 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding
             _containerTextFieldSignBody.Padding = 0;
             _containerTextFieldSignBody.PaddingLeft = 30;
 
-            sw(_containerTerms);
-            sw(_containerSign);
-            sw(_containerCheckId);
+            ApplyStepContainerLayout(_containerTerms);
+            ApplyStepContainerLayout(_containerSign);
+            ApplyStepContainerLayout(_containerCheckId);
 
 
             // Only this operating company gets the medium font weight on the step titles. All
