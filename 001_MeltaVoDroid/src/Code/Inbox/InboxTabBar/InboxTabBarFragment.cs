@@ -221,8 +221,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabBar
                 Android.Graphics.Rect rectangle = new Android.Graphics.Rect();
 
                 Activity.Window.DecorView.GetWindowVisibleDisplayFrame(rectangle);
-                int top = rectangle.Top;
-                return top;
+                return rectangle.Top;
             }
             return 0;
         }
