@@ -156,7 +156,7 @@ namespace MeltaVo.Droid.Code.Account
 
         private void SetDataBinding()
         {
-            var buttonLeft = (ImageButton)_header.NavigationBar.LeftImageButton;
+            var buttonLeft = _header.NavigationBar.LeftImageButton;
 
             var set = this.CreateBindingSet<LoginActivity, LoginViewModel>();
 

@@ -150,7 +150,7 @@ namespace MeltaVo.Droid.Code.Account
         #region Databinding
         private void SetDataBinding()
         {
-            var onBackImageButton = (ImageButton) _header.NavigationBar.LeftImageButton;
+            var onBackImageButton = _header.NavigationBar.LeftImageButton;
 
             var set = this.CreateBindingSet<PasswordVerificationActivity, PasswordVerificationViewModel>();
 

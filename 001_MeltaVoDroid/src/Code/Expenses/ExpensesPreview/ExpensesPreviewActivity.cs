@@ -68,7 +68,7 @@ namespace MeltaVo.Droid.Code.Expenses.ExpensesPreview
 
         private void SetBehaviour()
         {
-            ((View)_header.NavigationBar.FirstRightImageButton).Visibility = ViewStates.Gone;
+            _header.NavigationBar.FirstRightImageButton.Visibility = ViewStates.Gone;
 
             _webView.SetWebViewClient(new Common.WebView.FileWebViewClient(_attachmentLoadedCorrectCommand, _errorOccuredCommand));
             // The PDF viewer is a JavaScript page and cannot render with scripts off.

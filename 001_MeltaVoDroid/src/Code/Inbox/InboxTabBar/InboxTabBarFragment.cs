@@ -56,7 +56,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabBar
             }
 
             _header = Activity.FindViewById<Header>(2131362829);
-            _secondRightImageButton = _header?.NavigationSecondRightImageButton as View;
+            _secondRightImageButton = _header?.NavigationSecondRightImageButton;
 
             ConstructTopTabBar();
 

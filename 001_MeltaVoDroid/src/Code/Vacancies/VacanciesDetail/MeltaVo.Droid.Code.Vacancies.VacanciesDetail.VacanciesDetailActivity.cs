@@ -234,7 +234,7 @@ public class VacanciesDetailActivity : BaseActivity<VacanciesDetailViewModel>
         bindingSet.Bind(_header).For(v => v.LeftImageButtonResource).To(vm => vm.ImageResourceBack);
         bindingSet.Bind(_header.NavigationSecondRightImageButton).For(v => v.ClickCommand).To(vm => vm.ShareCommand);
         bindingSet.Bind(_header).For(v => v.SecondRightImageButtonResource).To(vm => vm.ImageResourceShare);
-        bindingSet.Bind(_header.NavigationBar.SecondRightImageButton as MileFen.Droid.Source.Molecules.Buttons.ImageButtons.ImageButton).For(v => v.IsHidden).To(vm => vm.ShareButtonIsHidden);
+        bindingSet.Bind(_header.NavigationBar.SecondRightImageButton).For(v => v.IsHidden).To(vm => vm.ShareButtonIsHidden);
         bindingSet.Bind(_bottomSheet.FirstTextButton).For(x => x.Text).To(vm => vm.ApplyButtonText);
         bindingSet.Bind(_bottomSheet.FirstTextButton).For(v => v.IsDisabled).To(vm => vm.IsApplyButtonDisabled);
         bindingSet.Bind(_bottomSheet.FirstTextButton).For(v => v.ClickCommand).To(vm => vm.ApplyCommand);
