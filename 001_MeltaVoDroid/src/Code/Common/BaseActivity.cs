@@ -511,7 +511,7 @@ namespace MeltaVo.Droid.Code.Common
             var controller = new WindowInsetsControllerCompat(Window, _rootContentView);
 
             // Light status bar icons are used when the page background is light.
-            controller.AppearanceLightStatusBars = ColorUtils.IsLightColor(((BaseViewModel)ViewModel).PageBackgroundColor);
+            controller.AppearanceLightStatusBars = ColorUtils.IsLightColor(ViewModel.PageBackgroundColor);
 
             ViewCompat.SetOnApplyWindowInsetsListener(_rootContentView, new NavigationBarOnApplyWindowInsetsListener());
         }

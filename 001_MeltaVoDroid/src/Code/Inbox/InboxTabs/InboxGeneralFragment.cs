@@ -137,7 +137,7 @@ public class InboxGeneralFragment : BaseTabFragment<InboxGeneralViewModel>, IBac
         // screen are handled only while this tab is active.
         if(ViewModel != null)
         {
-            ((InboxBaseViewModel)ViewModel).InboxMessageDeletedFromDetails += OnMessageDeletedFromDetails;
+            ViewModel.InboxMessageDeletedFromDetails += OnMessageDeletedFromDetails;
         }
     }
 
@@ -147,7 +147,7 @@ public class InboxGeneralFragment : BaseTabFragment<InboxGeneralViewModel>, IBac
 
         if (ViewModel != null)
         {
-            ((InboxBaseViewModel)ViewModel).InboxMessageDeletedFromDetails -= OnMessageDeletedFromDetails;
+            ViewModel.InboxMessageDeletedFromDetails -= OnMessageDeletedFromDetails;
         }
     }
 

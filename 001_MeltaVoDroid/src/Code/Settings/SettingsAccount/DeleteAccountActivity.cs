@@ -209,7 +209,7 @@ namespace MeltaVo.Droid.Code.Settings.SettingsAccount
             }
             else
             {
-                ((IMvxCommand)ViewModel.BackCommand).Execute();
+                ViewModel.BackCommand.Execute();
             }
         }
     }
