@@ -246,7 +246,7 @@ public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, 
                 // The rectangle is in the field's own coordinates; the extra 10 pixels below its
                 // height keep a small margin under the field when the system scrolls it into view
                 // above the keyboard.
-                var rect = new Rect(0, 0, (int)active.Width, (int)(active.Height + 10));
+                var rect = new Rect(0, 0, (int)active.Width, active.Height + 10);
 
                 active.RequestRectangleOnScreen(rect);
             }

@@ -152,7 +152,7 @@ public class ContactInfoTabFragment : BaseTabFragment<ContactInfoTabViewModel>, 
         // The rectangle is in the field's own coordinates; 10 extra pixels leave a margin under it
         // when scrolled into view.
         var rect = new Rect(0, 0, (int)_inputFieldWithFeedbackPhoneNumber.Width,
-            (int)(_inputFieldWithFeedbackPhoneNumber.Height + 10));
+            _inputFieldWithFeedbackPhoneNumber.Height + 10);
 
         _inputFieldWithFeedbackPhoneNumber.RequestRectangleOnScreen(rect);
     }

@@ -187,7 +187,7 @@ namespace MeltaVo.Droid.Code.GoSignup.Tabs
 
             // The rectangle is the field's own size plus 10 pixels of height, so the field and a
             // little space below it are scrolled into view above the keyboard.
-            var rect = new Rect(0, 0, (int)_inputFieldWithFeedbackPostalCode.Width, (int)(_inputFieldWithFeedbackPostalCode.Height + 10));
+            var rect = new Rect(0, 0, (int)_inputFieldWithFeedbackPostalCode.Width, _inputFieldWithFeedbackPostalCode.Height + 10);
             _inputFieldWithFeedbackPostalCode.RequestRectangleOnScreen(rect);
         }
 

@@ -253,7 +253,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabBar
                     TutorialOverlayView.GetLocationOnScreen(navigationBarTextField);
                 var infoHintParameters = new TutorialOverlayParameters(
                     locationOnScreenInfoHintButton[0] + infoHintViewSize,
-                    (int)(locationOnScreenInfoHintButton[1] - notchOffset + 2 * infoHintViewSize),
+                    locationOnScreenInfoHintButton[1] - notchOffset + 2 * infoHintViewSize,
                     infoHintViewSize
                 );
                 

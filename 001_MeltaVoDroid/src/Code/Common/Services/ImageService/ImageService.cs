@@ -100,7 +100,7 @@ namespace MeltaVo.Droid.Code.Common.Services.ImageService
                 using (var bitmap = await BitmapFactory.DecodeFileAsync(pathToOriginalUncroppedImage))
                 {
                     var newWidth = bitmap.Width / 2;
-                    var croppedBitmap = Bitmap.CreateBitmap(bitmap, 0, 0, (int)newWidth, bitmap.Height);
+                    var croppedBitmap = Bitmap.CreateBitmap(bitmap, 0, 0, newWidth, bitmap.Height);
 
                     using (var stream = new MemoryStream())
                     {
@@ -136,7 +136,7 @@ namespace MeltaVo.Droid.Code.Common.Services.ImageService
                     if (rotation != 0)
                     {
                         var matrix = new Matrix();
-                        matrix.PostRotate((int)rotation);
+                        matrix.PostRotate(rotation);
                         using (var bitmapWithOriginalOrientation =
                                await BitmapFactory.DecodeFileAsync(pathToOriginalUncroppedImage))
                         {
@@ -200,7 +200,7 @@ namespace MeltaVo.Droid.Code.Common.Services.ImageService
             if (rotation != 0)
             {
                 var matrix = new Matrix();
-                matrix.PostRotate((int)rotation);
+                matrix.PostRotate(rotation);
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
             }
             

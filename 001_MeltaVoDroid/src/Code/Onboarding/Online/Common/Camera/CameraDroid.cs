@@ -733,7 +733,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Online.Common.Camera
             {
                 image = reader.AcquireNextImage();
                 var buffer = image.GetPlanes()[0].Buffer;
-                var capacity = (int)buffer.Capacity();
+                var capacity = buffer.Capacity();
                 var data = new byte[capacity];
                 buffer.Get(data);
 
