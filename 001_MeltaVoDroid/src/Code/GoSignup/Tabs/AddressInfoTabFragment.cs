@@ -16,13 +16,11 @@ using MeltaVo.Core.Code.GoSignup.Tabs;
 using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.GoSignup.TabBar;
-using _ = MeltaVo.Droid.Resource.Id;
-using _res = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Code.GoSignup.Tabs;
 
 [Register("meltavo.droid.code.gosignup.tabs.AddressInfoTabFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.goSignupTabBarActivityLockableviewPager,
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager,
     ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
 public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, ViewTreeObserver.IOnGlobalLayoutListener,
     View.IOnTouchListener
@@ -60,18 +58,18 @@ public class AddressInfoTabFragment : BaseTabFragment<AddressInfoTabViewModel>, 
         this.EnsureBindingContextIsSet();
 
         // Inflated with no parent; the view pager attaches the returned view itself.
-        _rootView = this.BindingInflate(_res.Layout.fragment_signup_address, null);
+        _rootView = this.BindingInflate(Resource.Layout.fragment_signup_address, null);
 
-        _containerContent = _rootView.FindViewById<Container>(_.container_content);
+        _containerContent = _rootView.FindViewById<Container>(Resource.Id.container_content);
 
-        _actionInputFieldWithFeedbackCountry = _rootView.FindViewById<ActionInputFieldWithFeedback>(_.input_field_with_feedback_country_selector);
+        _actionInputFieldWithFeedbackCountry = _rootView.FindViewById<ActionInputFieldWithFeedback>(Resource.Id.input_field_with_feedback_country_selector);
 
-        _inputFieldWithFeedbackPostalCode = _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_postal_code);
-        _inputFieldWithFeedbackHouseNumber = _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_house_number);
-        _inputFieldWithFeedbackSuffix = _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_suffix);
+        _inputFieldWithFeedbackPostalCode = _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_postal_code);
+        _inputFieldWithFeedbackHouseNumber = _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_house_number);
+        _inputFieldWithFeedbackSuffix = _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_suffix);
 
-        _inputFieldWithFeedbackStreetName = _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_street);
-        _inputFieldWithFeedbackCity = _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_city);
+        _inputFieldWithFeedbackStreetName = _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_street);
+        _inputFieldWithFeedbackCity = _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_city);
 
         SetBehaviour();
         SetDataBinding();

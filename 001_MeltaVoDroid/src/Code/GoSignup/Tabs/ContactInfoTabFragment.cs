@@ -15,13 +15,11 @@ using MeltaVo.Core.Code.GoSignup.Tabs;
 using MeltaVo.Core.Code.GoSignup.TabBar;
 using MeltaVo.Droid.Code.Common.TabBar;
 using MeltaVo.Droid.Code.GoSignup.TabBar;
-using _ = MeltaVo.Droid.Resource.Id;
-using _res = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Code.GoSignup.Tabs;
 
 [Register("meltavo.droid.code.gosignup.tabs.ContactInfoTabFragment")]
-[MvxViewPagerFragmentPresentation(ViewPagerResourceId = _.goSignupTabBarActivityLockableviewPager,
+[MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.goSignupTabBarActivityLockableviewPager,
     ActivityHostViewModelType = typeof(GoSignupTabBarViewModel))]
 public class ContactInfoTabFragment : BaseTabFragment<ContactInfoTabViewModel>, View.IOnTouchListener
 {
@@ -48,11 +46,11 @@ public class ContactInfoTabFragment : BaseTabFragment<ContactInfoTabViewModel>, 
 
         this.EnsureBindingContextIsSet();
 
-        _rootView = this.BindingInflate(_res.Layout.fragment_signup_contact, null);
+        _rootView = this.BindingInflate(Resource.Layout.fragment_signup_contact, null);
 
-        _containerContent = _rootView.FindViewById<Container>(_.container_content);
+        _containerContent = _rootView.FindViewById<Container>(Resource.Id.container_content);
         _inputFieldWithFeedbackPhoneNumber =
-            _rootView.FindViewById<InputFieldWithFeedback>(_.input_field_with_feedback_phone_number);
+            _rootView.FindViewById<InputFieldWithFeedback>(Resource.Id.input_field_with_feedback_phone_number);
 
         SetBehaviour();
         SetDataBinding();

@@ -7,8 +7,6 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 using MileFen.Core.Enums;
 using MileFen.Droid.Source.Molecules.ListViews;
 using MeltaVo.Core.Code.GoSignup.Tabs;
-using _ = MeltaVo.Droid.Resource.Id;
-using _res = MeltaVo.Droid.Resource;
 
 namespace MeltaVo.Droid.Code.GoSignup.Tabs;
 
@@ -27,10 +25,10 @@ public class JobTypesSelectionListViewAdapter : ListViewAdapter
         // inflater holder, so rows bind independently.
         MvxAndroidBindingContext bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
 
-        View view = bindingContext.BindingInflate(_res.Layout.item_workarrangement_jobtype, parent, false);
+        View view = bindingContext.BindingInflate(Resource.Layout.item_workarrangement_jobtype, parent, false);
 
         // The layout id is stored on the holder, and every row shares the command given to the
         // adapter.
-        return new JobTypesSelectionViewHolder(view, bindingContext, _selectorClickedCommand) { Id = _res.Layout.item_workarrangement_jobtype };
+        return new JobTypesSelectionViewHolder(view, bindingContext, _selectorClickedCommand) { Id = Resource.Layout.item_workarrangement_jobtype };
     }
 }
