@@ -56,7 +56,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabBar
             }
 
             _header = Activity.FindViewById<Header>(2131362829);
-            _secondRightImageButton = _header?.NavigationSecondRightImageButton as View;
+            _secondRightImageButton = _header?.NavigationSecondRightImageButton;
 
             ConstructTopTabBar();
 
@@ -221,8 +221,7 @@ namespace MeltaVo.Droid.Code.Inbox.InboxTabBar
                 Android.Graphics.Rect rectangle = new Android.Graphics.Rect();
 
                 Activity.Window.DecorView.GetWindowVisibleDisplayFrame(rectangle);
-                int top = rectangle.Top;
-                return top;
+                return rectangle.Top;
             }
             return 0;
         }
