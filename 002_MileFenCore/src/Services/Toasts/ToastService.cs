@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MileFen.Core.Definitions.Molecules.Toasts;
 using MileFen.Core.Enums;
+using MileFen.Core.Resources.Styles.Toasts;
 using MileFen.Core.Services.NativeViewCreation;
 using MileFen.Core.Utils;
 
@@ -77,7 +78,7 @@ namespace MileFen.Core.Services.Toasts
                 return;
             }
 
-            await Task.Delay(350);
+            await Task.Delay(ToastStyles.ToastDuration.MillisecondsForAnimation);
 
             if (_visibleToasts.Count > 1)
             {
@@ -105,7 +106,9 @@ namespace MileFen.Core.Services.Toasts
             }
 
             // Short shows for 2 seconds; every other duration, including Long, shows for 7.
-            var millisecondsToShowToast = toastDurationNewToast == ToastDuration.Short ? 2000 : 7000;
+            var millisecondsToShowToast = toastDurationNewToast == ToastDuration.Short
+                ? ToastStyles.ToastDuration.MillisecondsShortDuration
+                : ToastStyles.ToastDuration.MillisecondsLongDuration;
 
             await Task.Delay(millisecondsToShowToast);
 
