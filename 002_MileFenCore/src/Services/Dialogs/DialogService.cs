@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MileFen.Core.Definitions.Molecules.Dialogs;
 using MileFen.Core.Definitions.Molecules.Selectors;
 using MileFen.Core.Repositories.DontAskAgain;
+using MileFen.Core.Resources.Styles.Dialogs;
 using MileFen.Core.Services.NativeViewCreation;
 using MileFen.Core.Utils;
 
@@ -371,7 +372,7 @@ namespace MileFen.Core.Services.Dialogs
         {
             // The 350 ms wait lets the new dialog finish appearing before the older ones fade, so
             // the screen never goes empty between them.
-            await Task.Delay(350);
+            await Task.Delay(DialogStyles.DialogDuration.MillisecondsForAnimation);
 
             if (_visibleDialogs == null ||
                 _visibleDialogs?.Count == 0 ||
@@ -435,7 +436,7 @@ namespace MileFen.Core.Services.Dialogs
             // without showing, so a dialog opened from the callback during the close animation is
             // dropped.
             _isCurrentlyHidingDialog = true;
-            await Task.Delay(350);
+            await Task.Delay(DialogStyles.DialogDuration.MillisecondsForAnimation);
             _isCurrentlyHidingDialog = false;
         }
 
@@ -447,7 +448,7 @@ namespace MileFen.Core.Services.Dialogs
             }
 
             _isCurrentlyHidingDialog = true;
-            await Task.Delay(350);
+            await Task.Delay(DialogStyles.DialogDuration.MillisecondsForAnimation);
             _isCurrentlyHidingDialog = false;
         }
 
@@ -459,7 +460,7 @@ namespace MileFen.Core.Services.Dialogs
             }
 
             _isCurrentlyHidingDialog = true;
-            await Task.Delay(350);
+            await Task.Delay(DialogStyles.DialogDuration.MillisecondsForAnimation);
             _isCurrentlyHidingDialog = false;
         }
     }
