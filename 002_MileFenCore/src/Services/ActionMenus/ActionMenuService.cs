@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Devices;
 using MileFen.Core.Definitions.Molecules.ActionMenus;
 using MileFen.Core.Models.Molecules.ActionMenus;
+using MileFen.Core.Resources.Styles.ActionMenus;
 using MileFen.Core.Services.NativeViewCreation;
 using MileFen.Core.Utils;
 
@@ -182,7 +183,7 @@ namespace MileFen.Core.Services.ActionMenus
         /// <returns>Task</returns>
         private async Task FadeAwayPreviousVisibleActionMenus()
         {
-            await Task.Delay(350);
+            await Task.Delay(ActionMenuStyles.ActionMenuDuration.MillisecondsForAnimation);
 
             if (_visibleActionMenu == null ||
                 _visibleActionMenu?.Count == 0 ||
@@ -218,7 +219,7 @@ namespace MileFen.Core.Services.ActionMenus
             }
 
             _isCurrentlyHidingActionMenu = true;
-            await Task.Delay(350);
+            await Task.Delay(ActionMenuStyles.ActionMenuDuration.MillisecondsForAnimation);
             _isCurrentlyHidingActionMenu = false;
         }
     }
