@@ -40,7 +40,7 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageButtons
 
         private bool _isAlternative;
 
-        private bool _privateEnabled;
+        private bool _isDisabled;
 
         private Color _imageTintIdle;
         private Color _imageTintDisabled;
@@ -189,10 +189,10 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageButtons
         /// </summary>
         public bool IsDisabled
         {
-            get => _privateEnabled;
+            get => _isDisabled;
             set
             {
-                _privateEnabled = value;
+                _isDisabled = value;
                 base.Enabled = true;
                 SetIconTintForState();
             }
