@@ -10,6 +10,7 @@ using MileFen.Core.Definitions.Molecules.ActionMenus;
 using MileFen.Core.Definitions.Molecules.Cards;
 using MileFen.Core.Enums;
 using MileFen.Core.Models.Molecules.ActionMenus;
+using MileFen.Core.Resources;
 using MileFen.Core.Resources.Styles.ActionMenus;
 using MileFen.Droid.Source.Atoms.TextFields;
 using MileFen.Droid.Source.Common.Enums;
@@ -26,7 +27,7 @@ namespace MileFen.Droid.Source.Molecules.ActionMenus
     /// </summary>
     public class ActionMenu : Java.Lang.Object, IActionMenu
     {
-        public const int ActionMenuDepth = 96;
+        public const int ActionMenuDepth = DepthResourceConstants.ActionMenu;
 
         private readonly Context _context;
         private readonly Card _card;

@@ -9,6 +9,7 @@ using Android.Widget;
 using MileFen.Core.Definitions.Molecules.Buttons;
 using MileFen.Core.Definitions.Molecules.GrowingBottomSheets;
 using MileFen.Core.Enums;
+using MileFen.Core.Resources;
 using MileFen.Core.Resources.Styles.GrowingBottomSheets;
 using MileFen.Droid.Source.Common.Enums;
 using MileFen.Droid.Source.Extentions;
@@ -29,7 +30,7 @@ namespace MileFen.Droid.Source.Molecules.GrowingBottomSheets
         protected GrowingBottomSheet(IntPtr intpr, JniHandleOwnership handle) : base(intpr, handle) { }
         public GrowingBottomSheet(Context context, IAttributeSet attributes) : base(context, attributes) { }
 
-        public int Depth => 97;
+        public int Depth => DepthResourceConstants.GrowingBottomSheet;
 
         public bool IsShown { get; private set; }
 

@@ -11,6 +11,7 @@ using System.Linq;
 using MileFen.Core.Definitions.Atoms.Buttons;
 using MileFen.Core.Definitions.Molecules.Common;
 using MileFen.Core.Definitions.Molecules.GrowingBottomSheets;
+using MileFen.Core.Resources;
 using MileFen.Core.Resources.Styles.GrowingBottomSheets;
 using MileFen.Core.Resources.Utils;
 using MileFen.Droid.Source.Animation;
@@ -85,7 +86,7 @@ namespace MileFen.Droid.Source.Molecules.GrowingBottomSheets.ImageTextButtonsGro
         /// <summary>
         /// Depth used to order this panel among overlays in the main activity.
         /// </summary>
-        public int Depth => 97;
+        public int Depth => DepthResourceConstants.GrowingBottomSheet;
 
         private void Initialize()
         {
