@@ -8,8 +8,8 @@ namespace MileFen.Core.Resources.Utils
         {
             // Perceived brightness from weights 299/587/114 per thousand, giving 0 to 255.
             // Example: pure red gives 76, so it counts as dark; white gives 255.
-            int counter = (color.R * 299 + color.G * 587 + color.B * 114) / 1000;
-            return counter > 125;
+            int brightness = (color.R * 299 + color.G * 587 + color.B * 114) / 1000;
+            return brightness > 125;
         }
 
         public static Color UndefinedColor => Color.FromArgb(100, 255, 100);
