@@ -106,8 +106,7 @@ public static class FinanceInputFieldUtils
 
         if (TryConvertToDecimal(amount, out var result))
         {
-            var resultString = FormatAmount(result);
-            return resultString;
+            return FormatAmount(result);
         }
 
         return string.Empty;
