@@ -98,7 +98,7 @@ namespace MileFen.Droid.Source.Molecules.Cards.SmallCards
             };
 
             // The title area covers the top 67 percent of the card: 630 px tall gives 422 px.
-            var containerHeight = (double) (CardHeight * 0.67);
+            var containerHeight = CardHeight * 0.67;
             contentContainer.LayoutParameters = new ViewGroup.LayoutParams(CardWidth, (int) containerHeight);
             contentContainer.SetGravity(GravityFlags.Top);
 
