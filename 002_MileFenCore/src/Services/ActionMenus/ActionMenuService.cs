@@ -139,7 +139,7 @@ namespace MileFen.Core.Services.ActionMenus
                 }
 
                 _closeActionCurrentActionMenu = closeAction;
-                newActionMenu.CloseClickedAction = HandleDialogCloseAction;
+                newActionMenu.CloseClickedAction = HandleActionMenuCloseAction;
                 newActionMenu.MaxHeight = maxHeightActionMenu;
                 newActionMenu.XPosition = xPositionForActionMenu;
                 newActionMenu.YPosition = yPositionForActionMenu;
@@ -169,9 +169,9 @@ namespace MileFen.Core.Services.ActionMenus
             {
                 for (var i = _visibleActionMenu.Count - 1; i >= 0; i--)
                 {
-                    var visibleDialog = _visibleActionMenu[i];
-                    visibleDialog.Hide();
-                    _visibleActionMenu.Remove(visibleDialog);
+                    var visibleActionMenu = _visibleActionMenu[i];
+                    visibleActionMenu.Hide();
+                    _visibleActionMenu.Remove(visibleActionMenu);
                 }
             });
         }
@@ -197,11 +197,11 @@ namespace MileFen.Core.Services.ActionMenus
                 // Backwards iteration allows removal inside the loop; Hide is not awaited.
                 for (var i = _visibleActionMenu.Count - 1; i >= 0; i--)
                 {
-                    var visibleDialog = _visibleActionMenu[i];
-                    if (visibleDialog != _currentVisibleActionMenu)
+                    var visibleActionMenu = _visibleActionMenu[i];
+                    if (visibleActionMenu != _currentVisibleActionMenu)
                     {
-                        visibleDialog.Hide();
-                        _visibleActionMenu.Remove(visibleDialog);
+                        visibleActionMenu.Hide();
+                        _visibleActionMenu.Remove(visibleActionMenu);
                     }
                 }
             });
@@ -211,7 +211,7 @@ namespace MileFen.Core.Services.ActionMenus
         /// For 350 ms after a menu is closed, new menus are refused so that the close animation
         /// finishes first.
         /// </summary>
-        private async Task HandleDialogCloseAction()
+        private async Task HandleActionMenuCloseAction()
         {
             if (_closeActionCurrentActionMenu != null)
             {

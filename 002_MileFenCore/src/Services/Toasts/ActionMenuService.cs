@@ -125,7 +125,7 @@ namespace MileFen.Core.Services.Toasts
                 // Only one close action is kept, so each new menu replaces the previous menu's
                 // action.
                 _closeActionCurrentActionMenu = closeAction;
-                newActionMenu.CloseClickedAction = HandleDialogCloseAction;
+                newActionMenu.CloseClickedAction = HandleActionMenuCloseAction;
 
                 newActionMenu.MaxHeight = maxHeightActionMenu; 
                 newActionMenu.XPosition = xPositionForActionMenu;
@@ -140,7 +140,7 @@ namespace MileFen.Core.Services.Toasts
                 _currentVisibleActionMenu = newActionMenu;
                 _visibleActionMenu.Add(newActionMenu);
 
-                await FadeAwayPreviousVisibleDialogs();
+                await FadeAwayPreviousVisibleActionMenus();
             });
 
         }
@@ -160,7 +160,7 @@ namespace MileFen.Core.Services.Toasts
             });
         }
 
-        async Task FadeAwayPreviousVisibleDialogs()
+        async Task FadeAwayPreviousVisibleActionMenus()
         {
             // Waits one animation length, so older menus hide after the new one has appeared.
             await Task.Delay(DialogStyles.DialogDuration.MillisecondsForAnimation);
@@ -169,11 +169,11 @@ namespace MileFen.Core.Services.Toasts
              
             for (int i = 0; i < _visibleActionMenu.Count; i++)
             {
-                IActionMenu visibleDialog = _visibleActionMenu[i];
-                if (visibleDialog != _currentVisibleActionMenu)
+                IActionMenu visibleActionMenu = _visibleActionMenu[i];
+                if (visibleActionMenu != _currentVisibleActionMenu)
                 {
-                    await visibleDialog.Hide();
-                    _visibleActionMenu.Remove(visibleDialog);
+                    await visibleActionMenu.Hide();
+                    _visibleActionMenu.Remove(visibleActionMenu);
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace MileFen.Core.Services.Toasts
         bool _isCurrentlyHidingActionMenu;
         Func<Task> _closeActionCurrentActionMenu;
 
-        async Task HandleDialogCloseAction()
+        async Task HandleActionMenuCloseAction()
         {
             if (_closeActionCurrentActionMenu != null)
                 await _closeActionCurrentActionMenu.Invoke();
