@@ -102,9 +102,9 @@ namespace MileFen.Core.Definitions.Molecules.Loaders
 
                 // The loader is hidden only when no token has a positive count. A hide for an
                 // unknown token still runs this scan.
-                foreach (var hs in _requestsPerToken)
+                foreach (var tokenRequests in _requestsPerToken)
                 {
-                    if (hs.Value > 0)
+                    if (tokenRequests.Value > 0)
                     {
                         UpdateLoaderActiveState(true);
                         return;
