@@ -50,8 +50,8 @@ namespace MeltaVo.Core.Services.Impl
             // Starts six weeks (42 days) back and snaps to that week's Monday. Twelve weeks then
             // cover six past weeks, the current week and five future weeks, matching MaxPastWeeks
             // and MaxFutureWeeks.
-            var tomorrow = today.AddDays(-42);
-            var intialDate = tomorrow.StartOfWeek(DayOfWeek.Monday);
+            var sixWeeksAgo = today.AddDays(-42);
+            var intialDate = sixWeeksAgo.StartOfWeek(DayOfWeek.Monday);
 
             // Example: if today is Wednesday 15 May, 42 days back is Wednesday 3 April. Its
             // Monday, 1 April, is the first start date, and the twelfth week starts 17 June.
