@@ -1057,7 +1057,7 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
             // UpdateInlineFeedbackVisibility, which reads it.
             HasLoadedOnce = true;
 
-            var inlineFeedbackVisible = UpdateInlineFeedbackVisibility();
+            UpdateInlineFeedbackVisibility();
         }
 
         bool UpdateInlineFeedbackVisibility()
