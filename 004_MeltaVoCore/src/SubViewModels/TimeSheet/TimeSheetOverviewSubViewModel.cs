@@ -973,7 +973,7 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
             IsLoaderVisible = false;
 
             TimeSheetWeeks = timesheets;
-            LoadMoreEnabled = timesheets?.Count == 5;
+            LoadMoreEnabled = timesheets?.Count == Services.Impl.TimesheetService.MaxResult;
 
             await UpdateFetchFeedback(ServiceStatus.Success, popupIfNeeded: true);
         }
