@@ -1028,7 +1028,6 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
         async Task UpdateFetchFeedback(ServiceStatus serviceStatus, bool popupIfNeeded)
         {
             LastServiceStatus = serviceStatus;
-            var wasFirstDataFetch = !HasLoadedOnce;
 
             IsRefreshing = false;
             IsRefreshingInline = false;
