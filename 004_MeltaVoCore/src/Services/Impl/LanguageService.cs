@@ -272,7 +272,7 @@ namespace MeltaVo.Core.Services.Impl
                 
                 // Reads the repository only when nothing is cached yet; the lock prevents
                 // concurrent callers from both loading.
-                var cachedResult = _currentLanguage ?? (_currentLanguage = await LanguageRepository.GetLanguageAsync());
+                _currentLanguage ??= await LanguageRepository.GetLanguageAsync();
                 return _currentLanguage;
             }
         }
