@@ -63,8 +63,7 @@ namespace MeltaVo.Core.Repositories.Impl
 
         private async Task<UserSetting> GetSettingAsync(SQLiteAsyncConnection conn, string key)
         {
-            var setting = await conn.Table<UserSetting>().Where(x => x.Key == key).FirstOrDefaultAsync();
-            return setting;
+            return await conn.Table<UserSetting>().Where(x => x.Key == key).FirstOrDefaultAsync();
         }
 
         /// <summary>

@@ -305,8 +305,7 @@ namespace MeltaVo.Core.Services.Impl
             {
                 MvxIoCProvider.Instance.RegisterSingleton<ILanguageService>(() =>
                 {
-                    var langs = MvvmCross.Mvx.IoCProvider.IoCConstruct<LanguageService>();
-                    return langs;
+                    return MvvmCross.Mvx.IoCProvider.IoCConstruct<LanguageService>();
                 });
 
                 LanguageService = DependencyUtils.Resolve<ILanguageService>();

@@ -469,9 +469,7 @@ namespace MeltaVo.Core.ViewModels.Account
 
         private PasswordValidationResult ValidatePassword(string password)
         {
-            var result = AccountService.ValidatePassword(password);
-
-            return result;
+            return AccountService.ValidatePassword(password);
         }
 
         private async Task TermsOfUseClicked()

@@ -270,9 +270,7 @@ namespace MeltaVo.Core.SubViewModels.Security.Authentication.Account
 
         protected override async Task<ServiceStatus> DoValidate()
         {
-            var result = await AccountService.VerifyAccountAsync(Username, Password);
-
-            return result;
+            return await AccountService.VerifyAccountAsync(Username, Password);
         }
 
         public override void LoadTranslations()
