@@ -159,11 +159,11 @@ namespace MeltaVo.Core.Extensions
 
             var shift = (int) DayOfWeek.Thursday - (int) refDate.DayOfWeek;
 
-            var jan1 = refDate.AddDays(shift);
+            var thursdayNearJan1 = refDate.AddDays(shift);
 
             var cal = CultureInfo.InvariantCulture.Calendar;
 
-            var weekNum = cal.GetWeekOfYear(jan1, CalendarWeekRule.FirstFourDayWeek,
+            var weekNum = cal.GetWeekOfYear(thursdayNearJan1, CalendarWeekRule.FirstFourDayWeek,
                 DayOfWeek.Monday);
 
             var weekOffset = week;
@@ -172,7 +172,7 @@ namespace MeltaVo.Core.Extensions
             // counting starts from week 1 itself.
             if (weekNum <= 1) weekOffset--;
 
-            return jan1.AddDays(weekOffset * 7).AddDays(-3);
+            return thursdayNearJan1.AddDays(weekOffset * 7).AddDays(-3);
         }
 
         /// <summary>
