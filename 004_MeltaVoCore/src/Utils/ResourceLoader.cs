@@ -14,22 +14,22 @@ namespace MeltaVo.Core.Utils
         public static Stream GetEmbeddedResourceStream(Assembly assembly, string resourceFileName)
         {
             var names = assembly.GetManifestResourceNames();
-            var resourceName = names.Where(x => x.EndsWith(resourceFileName, StringComparison.CurrentCultureIgnoreCase))
+            var matchingNames = names.Where(x => x.EndsWith(resourceFileName, StringComparison.CurrentCultureIgnoreCase))
                 .ToArray();
 
-            if (!resourceName.Any())
+            if (!matchingNames.Any())
             {
                 return null;
             }
 
-            if (resourceName.Count() > 1)
+            if (matchingNames.Count() > 1)
             {
                 throw new Exception(string.Format("Multiple resources ending with {0} found: {1}{2}", resourceFileName,
-                    Environment.NewLine, string.Join(Environment.NewLine, resourceName)));
+                    Environment.NewLine, string.Join(Environment.NewLine, matchingNames)));
             }
 
 
-            return assembly.GetManifestResourceStream(resourceName.Single());
+            return assembly.GetManifestResourceStream(matchingNames.Single());
         }
 
         /// <summary>
