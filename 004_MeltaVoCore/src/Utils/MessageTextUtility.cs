@@ -377,9 +377,9 @@ namespace MeltaVo.Core.Utils
             // Next week is worked out as the week containing today plus 7 days. For example, on a
             // Friday the following Friday's week is used.
             var nextWeek = DateTime.Now.AddDays(7);
-            var currentWeek = nextWeek.GetWeekOfYear();
-            var currentYear = nextWeek.Year;
-            return date.GetWeekOfYear() == currentWeek && date.Year == currentYear;
+            var nextWeekNumber = nextWeek.GetWeekOfYear();
+            var nextWeekYear = nextWeek.Year;
+            return date.GetWeekOfYear() == nextWeekNumber && date.Year == nextWeekYear;
         }
 
         /// <summary>
