@@ -973,7 +973,7 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
             IsLoaderVisible = false;
 
             TimeSheetWeeks = timesheets;
-            LoadMoreEnabled = timesheets?.Count == 5;
+            LoadMoreEnabled = timesheets?.Count == Services.Impl.TimesheetService.MaxResult;
 
             await UpdateFetchFeedback(ServiceStatus.Success, popupIfNeeded: true);
         }
@@ -1028,7 +1028,6 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
         async Task UpdateFetchFeedback(ServiceStatus serviceStatus, bool popupIfNeeded)
         {
             LastServiceStatus = serviceStatus;
-            var wasFirstDataFetch = !HasLoadedOnce;
 
             IsRefreshing = false;
             IsRefreshingInline = false;
@@ -1057,7 +1056,7 @@ namespace MeltaVo.Core.SubViewModels.TimeSheet
             // UpdateInlineFeedbackVisibility, which reads it.
             HasLoadedOnce = true;
 
-            var inlineFeedbackVisible = UpdateInlineFeedbackVisibility();
+            UpdateInlineFeedbackVisibility();
         }
 
         bool UpdateInlineFeedbackVisibility()
