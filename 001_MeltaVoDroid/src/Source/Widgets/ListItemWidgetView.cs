@@ -78,9 +78,9 @@ namespace MeltaVo.Droid.Source.Widgets
             this.padding = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 8, Resources.DisplayMetrics);
             this.lineHeight = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, Resources.DisplayMetrics);
             this.brandColor = ThemeUtilities.ObtainThemeColor(context, Resource.Attribute.colorBrand);
-            this.lineColor = new Color(ContextCompat.GetColor(context, 2131099704));
-            this.subtitleColor =  new Color(ContextCompat.GetColor(context, 2131099705));
-            this.disabledColor = new Color(ContextCompat.GetColor(context, 2131099796));
+            this.lineColor = new Color(ContextCompat.GetColor(context, Resource.Color.list_item_widget_line));
+            this.subtitleColor =  new Color(ContextCompat.GetColor(context, Resource.Color.list_item_widget_subtitle));
+            this.disabledColor = new Color(ContextCompat.GetColor(context, Resource.Color.list_item_widget_disabled));
 
             this.ApplyAttributes(context, attrs, defStyle);
             this.BuildViewStructure();

@@ -87,7 +87,7 @@ namespace MeltaVo.Droid.Source.Widgets
         {
             var px = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 10, context.Resources.DisplayMetrics);
             this.progressBar = new BrandedProgressBar(context);
-            this.progressBar.ProgressColor = new Color(ContextCompat.GetColor(context, 2131100341));
+            this.progressBar.ProgressColor = new Color(ContextCompat.GetColor(context, Resource.Color.load_more_widget_progress));
             var lp = new LinearLayout.LayoutParams(px, px);
             lp.SetMargins(lp.LeftMargin, lp.TopMargin, px, lp.BottomMargin);
             this.progressBar.LayoutParameters = lp;

@@ -65,7 +65,7 @@ namespace MeltaVo.Droid.Source.Widgets
         {
             // A fixed view id is assigned to every instance, so two cards in one hierarchy share
             // it.
-            Id = 2131363585;
+            Id = Resource.Id.placement_timesheet_card;
 
             StyleEditor = new PlacementSheetStyleEditor(this, context, attrs, defstyle);
 

@@ -309,7 +309,7 @@ namespace MeltaVo.Droid.Source.Widgets
         {
             // The style attributes are read before any child view exists; the views get these
             // values later, when LoadViewElements calls ApplyInitialStyles.
-            var settings = context.ObtainStyledAttributes(attrs, Resource.Styleable.WorkingHoursEditWidgetView, defStyle, 2131952405);
+            var settings = context.ObtainStyledAttributes(attrs, Resource.Styleable.WorkingHoursEditWidgetView, defStyle, Resource.Style.Widget_WorkingHoursEditWidgetView);
 
             // Resolve Title vars
             title = settings.GetString(16);
@@ -395,10 +395,10 @@ namespace MeltaVo.Droid.Source.Widgets
         private void LoadViewElements(Context context)
         {
             // Inflate our layout XML file into this.
-            LayoutInflater.From(context).Inflate(2131558816, this, true);
+            LayoutInflater.From(context).Inflate(Resource.Layout.working_hours_edit_widget_view, this, true);
 
             // Load the title
-            titleTextView = FindViewById<AppCompatTextView>(2131362713);
+            titleTextView = FindViewById<AppCompatTextView>(Resource.Id.working_hours_title);
             titleTextView.Text = Title;
 
             // Load the labels
@@ -408,9 +408,9 @@ namespace MeltaVo.Droid.Source.Widgets
             dayViewsHolder = new DayLineViewHolder(this, OnDayClick, DisabledDayInfoClicked);
 
             // Setup Disabled Menu
-            disabledInfoWrapper = FindViewById<LinearLayout>(2131362670);
-            disabledInfoTextView = FindViewById<AppCompatTextView>(2131362672);
-            disabledIconImageView = FindViewById<ImageView>(2131362671);
+            disabledInfoWrapper = FindViewById<LinearLayout>(Resource.Id.working_hours_disabled_info_wrapper);
+            disabledInfoTextView = FindViewById<AppCompatTextView>(Resource.Id.working_hours_disabled_info_text);
+            disabledIconImageView = FindViewById<ImageView>(Resource.Id.working_hours_disabled_icon);
 
             // Setup Time picker
             LoadTimePickerElements();
@@ -428,42 +428,42 @@ namespace MeltaVo.Droid.Source.Widgets
         private void LoadTimePickerElements()
         {
             // Setup picker
-            timePickWrapper = FindViewById<LinearLayout>(2131362708);
-            hourWheelView = FindViewById<WheelVerticalPickerView>(2131362674);
-            minuteWheelView = FindViewById<WheelVerticalPickerView>(2131362678);
+            timePickWrapper = FindViewById<LinearLayout>(Resource.Id.working_hours_time_pick_wrapper);
+            hourWheelView = FindViewById<WheelVerticalPickerView>(Resource.Id.working_hours_hour_wheel);
+            minuteWheelView = FindViewById<WheelVerticalPickerView>(Resource.Id.working_hours_minute_wheel);
 
             if (hourWheelView != null)
             {
                 // The hour wheel keeps one adapter for its lifetime, while the minute adapter is
                 // replaced whenever the hour changes, in OnHourPickerSelectionChanged.
-                hourWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetHourValues(), 2131558761, 2131363497));
+                hourWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetHourValues(), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
                 hourWheelView.SelectionChanged += OnHourPickerSelectionChanged;
             }
 
             if (minuteWheelView != null)
             {
-                minuteWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetDefaultMinuteValues(), 2131558761, 2131363497));
+                minuteWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetDefaultMinuteValues(), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
                 minuteWheelView.SelectionChanged += OnMinutePickerSelectionChanged;
             }
 
-            kilometerPickWrapper = FindViewById<LinearLayout>(2131362673);
-            kilometerHunderdWheelView = FindViewById<WheelVerticalPickerView>(2131362675);
-            kilometerTenWheelView = FindViewById<WheelVerticalPickerView>(2131362677);
-            kilometerOneWheelView = FindViewById<WheelVerticalPickerView>(2131362676);
+            kilometerPickWrapper = FindViewById<LinearLayout>(Resource.Id.working_hours_kilometer_pick_wrapper);
+            kilometerHunderdWheelView = FindViewById<WheelVerticalPickerView>(Resource.Id.working_hours_kilometer_hundred_wheel);
+            kilometerTenWheelView = FindViewById<WheelVerticalPickerView>(Resource.Id.working_hours_kilometer_ten_wheel);
+            kilometerOneWheelView = FindViewById<WheelVerticalPickerView>(Resource.Id.working_hours_kilometer_one_wheel);
 
             if (kilometerHunderdWheelView != null)
             {
-                kilometerHunderdWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), 2131558761, 2131363497));
+                kilometerHunderdWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
                 kilometerHunderdWheelView.SelectionChanged += OnHundredKilometerPickerSelectionChanged;
             }
             if (kilometerTenWheelView != null)
             {
-                kilometerTenWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), 2131558761, 2131363497));
+                kilometerTenWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
                 kilometerTenWheelView.SelectionChanged += OnTenKilometerPickerSelectionChanged;
             }
             if (kilometerOneWheelView != null)
             {
-                kilometerOneWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), 2131558761, 2131363497));
+                kilometerOneWheelView.SetAdapter(new ListWheelAdapter<KilometerPickerValue>(Context, pickerValueFactory.GetKilometerValues(), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
                 kilometerOneWheelView.SelectionChanged += OnOneKilometerPickerSelectionChanged;
             }
         }
@@ -1246,7 +1246,7 @@ namespace MeltaVo.Droid.Source.Widgets
             var hour = pickerValueFactory.GetHourValueAt(args.NewValue);
             // Each hour has its own set of minute values, so the minute adapter is rebuilt for the
             // chosen hour. When only one minute value is left, it is selected directly.
-            minuteWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetMinuteValuesForSelectedHour(hour), 2131558761, 2131363497));
+            minuteWheelView.SetAdapter(new ListWheelAdapter<TimePickerValue>(Context, pickerValueFactory.GetMinuteValuesForSelectedHour(hour), Resource.Layout.wheel_picker_item, Resource.Id.wheel_picker_item_text));
             if (minuteWheelView.Adapter.ItemCount == 1)
             {
                 minuteWheelView.SetCurrentItem(0, true);

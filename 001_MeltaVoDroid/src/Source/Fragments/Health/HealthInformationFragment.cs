@@ -55,9 +55,9 @@ namespace MeltaVo.Droid.Source.Fragments.Health
                 this.Context,
                 this.ViewModel.Types,
                 Resource.Layout.spinner_item_dashboard_editor,
-                2131231485,
-                2131231468,
-                2131231466 );
+                Resource.Drawable.health_type_spinner_label,
+                Resource.Drawable.health_type_spinner_hint_label,
+                Resource.Drawable.health_type_spinner_hint_indicator );
             adapter.UseHint = true;
             adapter.HintText = this.ViewModel.TypeHintText;
             this.mTypeSpinner.Spinner.Adapter = adapter;

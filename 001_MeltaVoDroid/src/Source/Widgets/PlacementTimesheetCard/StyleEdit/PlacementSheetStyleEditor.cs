@@ -48,7 +48,7 @@ namespace MeltaVo.Droid.Source.Widgets.PlacementTimesheetCard.StyleEdit
 			// The last argument is the fallback style resource, used when neither the attributes
 			// nor defStyle supply a value. The loaders below read attributes by their index in
 			// this styleable array.
-			TypedArray a = context.ObtainStyledAttributes(attributes, Resource.Styleable.PlacementTimesheetCardWidgetView, defStyle, 2131952420);
+			TypedArray a = context.ObtainStyledAttributes(attributes, Resource.Styleable.PlacementTimesheetCardWidgetView, defStyle, Resource.Style.Widget_PlacementTimesheetCardWidgetView);
 			
             LoadGlobalSpacingSettings(a);
             LoadDimensions(a);
