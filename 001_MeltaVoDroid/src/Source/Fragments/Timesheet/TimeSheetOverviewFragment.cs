@@ -433,9 +433,9 @@ public class TimeSheetOverviewFragment : MvxBaseFragment<TimeSheetOverviewSubVie
     private int GetIndexForTimeSheetWeek(TimesheetWeek week)
     {
         int index = 0;
-        foreach (TimesheetWeek ingredient in ViewModel.TimeSheetStartWeeks)
+        foreach (TimesheetWeek startWeek in ViewModel.TimeSheetStartWeeks)
         {
-            if (week.Key.Equals(ingredient.Key))
+            if (week.Key.Equals(startWeek.Key))
             {
                 return index;
             }
