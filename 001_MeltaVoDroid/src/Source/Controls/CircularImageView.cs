@@ -9,7 +9,7 @@ using Android.Widget;
 namespace MeltaVo.Droid.Source.Controls
 {
     /// <summary>
-    /// Image view shown as a circle, optionally with a border and a shadow. MYMAP keeps the bytes
+    /// Image view shown as a circle, optionally with a border and a shadow. ImageBytes keeps the bytes
     /// of the image last shown.
     /// </summary>
     public class CircularImageView : ImageView
@@ -31,7 +31,7 @@ namespace MeltaVo.Droid.Source.Controls
 
         public bool HasShadow { get; set; }
 
-        public byte[] MYMAP { get; set; }
+        public byte[] ImageBytes { get; set; }
 
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
         {

@@ -239,7 +239,7 @@ namespace MeltaVo.Droid.Source.Fragments.Navigation
                 if (imageBitmap != null)
                 {
                     personalisationHolder.PhotoImageView.SetImageBitmap(imageBitmap);
-                    personalisationHolder.PhotoImageView.MYMAP = personalisationDetails.PhotoImageSource;
+                    personalisationHolder.PhotoImageView.ImageBytes = personalisationDetails.PhotoImageSource;
                 }
             }
         }
