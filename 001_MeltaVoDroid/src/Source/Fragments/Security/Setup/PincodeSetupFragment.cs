@@ -118,8 +118,8 @@ namespace MeltaVo.Droid.Source.Fragments.Security.Setup
 
             // Sometimes beyond half way, so check the child (actual content of scrollview)
             int divergeFromHalf = contentScrollView.GetChildAt(0).Height - contentScrollView.Height;
-            var score = locationOnScreen[1] - divergeFromHalf;
-            RaiseOnBodyPositionChanged(score);
+            var bodyPosition = locationOnScreen[1] - divergeFromHalf;
+            RaiseOnBodyPositionChanged(bodyPosition);
         }
 
         /// <summary>
