@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Source.Controls
         /// <summary>
         /// Equal to -1, which as an ARGB colour is 0xFFFFFFFF (fully opaque).
         /// </summary>
-        private const int Infinity = -1;
+        private const int OpaqueWhite = -1;
         #endregion
 
         #region Properties
@@ -219,9 +219,9 @@ namespace MeltaVo.Droid.Source.Controls
                 // The alpha is shifted into the top byte, giving black of that opacity.
                 var highlightInt = (int)Math.Round(highlight) << 24;
                 var dimInt = (int)Math.Round(dim) << 24;
-                var colorsLevel4 = new int[] { dimInt, highlightInt, Infinity, Infinity, highlightInt, dimInt };
+                var colorsLevel4 = new int[] { dimInt, highlightInt, OpaqueWhite, OpaqueWhite, highlightInt, dimInt };
                 // Repeated stops give hard edges: the selected item's span between smallCloseX and
-                // largerCloseX takes the Infinity colour.
+                // largerCloseX takes the opaque white colour.
                 var positionsLevel4 = new[] { 0, smallCloseX, smallCloseX, largerCloseX, largerCloseX, 1.0f };
                 linearGradient = new LinearGradient(0, 0, width, 0, colorsLevel4, positionsLevel4, Shader.TileMode.Clamp);
             }
@@ -235,7 +235,7 @@ namespace MeltaVo.Droid.Source.Controls
                 float dimHighlightIntervalLength = dimmedTrainsitionIntervalLength * (value);
                 float dimHighlight = dim + dimHighlightIntervalLength;
                 var dimHighlightInt = (int)Math.Round(dimHighlight) << 24;
-                var colorsLevel5 = new int[] { dimHighlightInt, dimHighlightInt, dimHighlightInt, dimHighlightInt, Infinity, Infinity, dimHighlightInt, dimHighlightInt, dimHighlightInt, dimHighlightInt };
+                var colorsLevel5 = new int[] { dimHighlightInt, dimHighlightInt, dimHighlightInt, dimHighlightInt, OpaqueWhite, OpaqueWhite, dimHighlightInt, dimHighlightInt, dimHighlightInt, dimHighlightInt };
                 var positionsLevel5 = new[] { 0f, startHighlightX, startHighlightX, smallCloseX, smallCloseX, largerCloseX, largerCloseX, endHighlightX, endHighlightX, 1.0f };
                 linearGradient = new LinearGradient(0, 0, width, 0, colorsLevel5, positionsLevel5, Shader.TileMode.Clamp);
             }

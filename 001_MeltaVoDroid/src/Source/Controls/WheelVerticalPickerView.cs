@@ -42,7 +42,7 @@ namespace MeltaVo.Droid.Source.Controls
         /// laid-out first child exists.
         /// </summary>
         private int mItemHeight = 0;
-        private const int Infinity = unchecked((int)0xFF000000);
+        private const int OpaqueBlack = unchecked((int)0xFF000000);
 
         public int SelectionDividerHeight { get; protected set; }
         #endregion
@@ -285,7 +285,7 @@ namespace MeltaVo.Droid.Source.Controls
 
                 var test = new int[]
                 {
-                    bAlpha, wAlpha, Infinity, Infinity, wAlpha, bAlpha
+                    bAlpha, wAlpha, OpaqueBlack, OpaqueBlack, wAlpha, bAlpha
                 };
 
                 // Repeated stops make hard colour steps instead of smooth blends at the slot
@@ -323,8 +323,8 @@ namespace MeltaVo.Droid.Source.Controls
                     midr,
                     tr,
                     mr,
-                    Infinity,
-                    Infinity,
+                    OpaqueBlack,
+                    OpaqueBlack,
                     mr,
                     tr,
                     midr,
