@@ -45,11 +45,11 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
             InitiateBindings();
             // Runs after the bindings are applied, so the refresher is bound to IsRefreshing
             // before the reload command is attached.
-            SetupThemedRefresher(mRefresher, ((AnnualStatementsSubViewModel)ViewModel).ReloadCommand);
+            SetupThemedRefresher(mRefresher, ViewModel.ReloadCommand);
 
-            ((AnnualStatementsSubViewModel)ViewModel).OnDocumentDownloaded += OnDocumentDownloaded;
-            ((AnnualStatementsSubViewModel)ViewModel).OnDocumentDownloadFailed += OnDocumentDownloadFailed;
-            ((AnnualStatementsSubViewModel)ViewModel).OnDownloadingStateChanged += OnDocumentDownloadingStateChange;
+            ViewModel.OnDocumentDownloaded += OnDocumentDownloaded;
+            ViewModel.OnDocumentDownloadFailed += OnDocumentDownloadFailed;
+            ViewModel.OnDownloadingStateChanged += OnDocumentDownloadingStateChange;
 
             return RootView;
         }
@@ -83,11 +83,11 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
             {
                 // The downloading text is the default and is replaced when the document is still
                 // being prepared. Only one toast is shown per state change.
-                string text = ((AnnualStatementsSubViewModel)ViewModel).DownloadingDocumentText;
+                string text = ViewModel.DownloadingDocumentText;
 
                 if (args.IsPreparingDocument)
                 {
-                    text = ((AnnualStatementsSubViewModel)ViewModel).PreparingDocumentText;
+                    text = ViewModel.PreparingDocumentText;
                 }
 
                 Toast.MakeText(Activity, text, ToastLength.Short).Show();
@@ -113,7 +113,7 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
                 // Every statement is written under the same file name, so each download replaces
                 // the previous file. Whether it is opened or shared is read from the view model at
                 // the moment the document arrives.
-                StoreAndHandleDocument(DownloadedFileName, args.DocumentBase64, ((AnnualStatementsSubViewModel)ViewModel).ShouldOpenDocument);
+                StoreAndHandleDocument(DownloadedFileName, args.DocumentBase64, ViewModel.ShouldOpenDocument);
             }
         }
 
@@ -157,9 +157,9 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
         {
             if (ViewModel != null)
             {
-                ((AnnualStatementsSubViewModel)ViewModel).OnDownloadingStateChanged -= OnDocumentDownloadingStateChange;
-                ((AnnualStatementsSubViewModel)ViewModel).OnDocumentDownloaded -= OnDocumentDownloaded;
-                ((AnnualStatementsSubViewModel)ViewModel).OnDocumentDownloadFailed -= OnDocumentDownloadFailed;
+                ViewModel.OnDownloadingStateChanged -= OnDocumentDownloadingStateChange;
+                ViewModel.OnDocumentDownloaded -= OnDocumentDownloaded;
+                ViewModel.OnDocumentDownloadFailed -= OnDocumentDownloadFailed;
             }
 
             if (mRecyclerView != null)
@@ -180,9 +180,9 @@ namespace MeltaVo.Droid.Source.Fragments.Finance.TabFragments
         /// </summary>
         public void LoadInitialDataWhenNecessary()
         {
-            if (ViewModel != null && !((AnnualStatementsSubViewModel)ViewModel).LoadedDataOnce)
+            if (ViewModel != null && !ViewModel.LoadedDataOnce)
             {
-                ((AnnualStatementsSubViewModel)ViewModel).InitialLoadCommand.Execute();
+                ViewModel.InitialLoadCommand.Execute();
             }
         }
 
