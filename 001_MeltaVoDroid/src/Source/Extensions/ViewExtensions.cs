@@ -146,7 +146,7 @@ namespace MeltaVo.Droid.Source.Extensions
             // the callback runs.
             if (resourceIdentifier != 0)
             {
-                view.Id = (int)resourceIdentifier;
+                view.Id = resourceIdentifier;
             }
             else
             {
