@@ -38,14 +38,14 @@ namespace MeltaVo.Droid.Source.Widgets.Mvx.NewsWidget
         protected override void SetValueImpl(object target, object value)
         {
             var message = (string)value;
-            var plan = (NewsWidgetView)target;
+            var newsWidget = (NewsWidgetView)target;
 
             // A null message is ignored, so the view keeps its previous text instead of being
             // cleared.
-            if (message != null && plan != null)
+            if (message != null && newsWidget != null)
             {
                 mCurrentMessage = message;
-                plan.Message = message;
+                newsWidget.Message = message;
             }
         }
 

@@ -37,14 +37,14 @@ namespace MeltaVo.Droid.Source.Widgets.Mvx.NewsWidget
         protected override void SetValueImpl(object target, object value)
         {
             var timestamp = (string)value;
-            var plan = (NewsWidgetView)target;
+            var newsWidget = (NewsWidgetView)target;
 
             // A null timestamp is ignored, so the displayed timestamp is never cleared through
             // this binding.
-            if (timestamp != null && plan != null)
+            if (timestamp != null && newsWidget != null)
             {
                 mCurrentTimeStamp = timestamp;
-                plan.TimeStamp = timestamp;
+                newsWidget.TimeStamp = timestamp;
             }
         }
 

@@ -35,13 +35,13 @@ namespace MeltaVo.Droid.Source.Widgets.Mvx.NewsWidget
         protected override void SetValueImpl(object target, object value)
         {
             var title = (string)value;
-            var plan = (NewsWidgetView)target;
+            var newsWidget = (NewsWidgetView)target;
 
             // A null title is ignored, leaving the old title on screen.
-            if (title != null && plan != null)
+            if (title != null && newsWidget != null)
             {
                 mCurrentTitle = title;
-                plan.Title = title;
+                newsWidget.Title = title;
             }
         }
 
