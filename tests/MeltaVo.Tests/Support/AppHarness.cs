@@ -42,9 +42,9 @@ namespace MeltaVo.Tests.Support
     }
 
     /// <summary>
-    /// Starts the replacement backend on a free loopback port and the app core the way 001's Setup does
+    /// Starts the replacement backend on a free loopback port and the app core the way MeltaVo.Droid's Setup does
     /// (MvxInject property injection, the platform registrations, App.Initialize, the app start), in a
-    /// fresh data folder. Only what 001 registers and cannot yet is stood in for, below.
+    /// fresh data folder. Only what MeltaVo.Droid registers and cannot yet is stood in for, below.
     /// </summary>
     public sealed class AppHarness : IAsyncDisposable
     {
@@ -105,7 +105,7 @@ namespace MeltaVo.Tests.Support
             setup.InitializePrimary();
             setup.InitializeSecondary();
             await Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync();
-            // 001's DroidAppStateManager reports the app in the foreground once its first screen shows.
+            // MeltaVo.Droid's DroidAppStateManager reports the app in the foreground once its first screen shows.
             await Mvx.IoCProvider.Resolve<ICustomNavigationService>().AppWentToForegroundAsync();
         }
 
@@ -190,7 +190,7 @@ namespace MeltaVo.Tests.Support
         }
     }
 
-    /// <summary>Stands in for 001's AndroidEnvironmentService: answers from the &lt;meta-data&gt; of 001's AndroidManifest.xml, with the backend's address.</summary>
+    /// <summary>Stands in for MeltaVo.Droid's AndroidEnvironmentService: answers from the &lt;meta-data&gt; of MeltaVo.Droid's AndroidManifest.xml, with the backend's address.</summary>
     public sealed class ManifestEnvironmentService : AbstractEnvironmentService
     {
         private static readonly XNamespace Android = "http://schemas.android.com/apk/res/android";
@@ -230,7 +230,7 @@ namespace MeltaVo.Tests.Support
     }
 
     /// <summary>
-    /// Stands in for the MileFen dialogs 001 creates (NativeViewCreationService): each dialog is a view
+    /// Stands in for the MileFen dialogs MeltaVo.Droid creates (NativeViewCreationService): each dialog is a view
     /// that keeps what is set on it; the test clicks its buttons. Toasts and action menus are not made here.
     /// </summary>
     public sealed class RecordingDialogs : INativeViewCreationService
@@ -273,7 +273,7 @@ namespace MeltaVo.Tests.Support
         }
     }
 
-    /// <summary>Stands in for 001's AppInteraction (the older screens' message boxes): records title and text; the test clicks the box's button.</summary>
+    /// <summary>Stands in for MeltaVo.Droid's AppInteraction (the older screens' message boxes): records title and text; the test clicks the box's button.</summary>
     public sealed class RecordingAppInteraction : IAppInteraction
     {
         public List<(string Title, string Message)> Shown { get; } = new List<(string, string)>();
@@ -295,30 +295,30 @@ namespace MeltaVo.Tests.Support
         public void ShowNotificationAlert(string iconName, string title, string message, Action action) => Record(title, message);
     }
 
-    /// <summary>As 001's PermissionsService: the core's base (asks through the permissions stand-in), no location settings.</summary>
+    /// <summary>As MeltaVo.Droid's PermissionsService: the core's base (asks through the permissions stand-in), no location settings.</summary>
     public sealed class TestPermissionsService : AbstractPermissionsService
     {
         protected override bool CanOpenLocationSettings => false;
         protected override Task<bool> TryOpenLocationSettingsAsync() => Task.FromResult(false);
     }
 
-    /// <summary>As 001's LocationService: the core's base, without the blocking loader it draws.</summary>
+    /// <summary>As MeltaVo.Droid's LocationService: the core's base, without the blocking loader it draws.</summary>
     public sealed class TestLocationService : MeltaVo.Core.Code.Common.Services.Location.AbstractLocationService
     {
         protected override MileFen.Core.Definitions.Molecules.Loaders.IBlockingLoader GetBlockingLoader() => null;
     }
 
-    /// <summary>Stands in for 001's TutorialOverlay (a view drawn over the screen): nothing is drawn, so it is never closed.</summary>
+    /// <summary>Stands in for MeltaVo.Droid's TutorialOverlay (a view drawn over the screen): nothing is drawn, so it is never closed.</summary>
     public sealed class NoTutorialOverlay : MeltaVo.Core.Plugins.TutorialOverlay.ITutorialOverlay
     {
         public void Show(string buttonTitle, string text, int x, int y, int height, Action onClosed) { }
         public void Hide() { }
     }
 
-    /// <summary>001's DroidScreenTracker adds only Android details to this base.</summary>
+    /// <summary>MeltaVo.Droid's DroidScreenTracker adds only Android details to this base.</summary>
     public sealed class TestScreenTracker : ScreenTracker { }
 
-    /// <summary>Stands in for the toasts 001 draws: records their text and state.</summary>
+    /// <summary>Stands in for the toasts MeltaVo.Droid draws: records their text and state.</summary>
     public sealed class RecordingToasts : IToastService
     {
         public List<(string Text, ToastState State)> Shown { get; } = new List<(string, ToastState)>();
@@ -340,7 +340,7 @@ namespace MeltaVo.Tests.Support
     }
 
     /// <summary>
-    /// Stands in for 001's presenter: keeps a stack of the view models shown (a "Clearbackstack" request
+    /// Stands in for MeltaVo.Droid's presenter: keeps a stack of the view models shown (a "Clearbackstack" request
     /// clears it), runs the view lifecycle a view would, and records what was shown and closed.
     /// </summary>
     public sealed class RecordingPresenter : MvxViewPresenter, ICustomViewPresenter
