@@ -146,7 +146,7 @@ namespace MeltaVo.Droid.Source.Base.MvxAppStateManagement
             if (state == null || RestoredData == null) return;
             mIsBeingRecreated = RestoredData.GetBoolean(KeyRectration);
             // Only a configuration change keeps the old registration alive in the app state manager.
-            mIsRegistered = RestoredData.GetBoolean(KeyRectration) && RestoredData.GetBoolean(KeyInstanceRegistered);
+            mIsRegistered = mIsBeingRecreated && RestoredData.GetBoolean(KeyInstanceRegistered);
             // A new instance has no receiver registered yet, so it always starts listening.
             mListeningForStopBroadcasts = false;
         }
