@@ -114,17 +114,16 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             position -= InternalMessages.Count;
 
-            // After taking away the internal messages, position 0 is the shortcuts slot. This is
-            // so even when Shortcuts is null, in which case the first home message is mapped here
-            // instead.
-            if (position < 1)
+            // After taking away the internal messages, position 0 is the shortcuts slot, if there
+            // is one; with Shortcuts null it is the first home message.
+            if (position < (Shortcuts == null ? 0 : 1))
             {
                 return viewTypeShortcuts;
             }
 
-            // Skips the shortcuts row. Example: with 2 internal messages, position 3 becomes home
-            // message index 0.
-            position--;
+            // Skips the shortcuts row, if there is one. Example: with 2 internal messages and
+            // shortcuts, position 3 becomes home message index 0.
+            position -= Shortcuts == null ? 0 : 1;
 
             return GetViewTypeForHomeMessage(position);
         }
@@ -266,15 +265,15 @@ namespace MeltaVo.Droid.Source.Fragments.Home
                 internalMessage = InternalMessages[position];
             }
 
-            // Strictly greater, so the shortcuts position (equal to the count) gets neither
+            // The shortcuts position (equal to the count, if there are shortcuts) gets neither
             // message.
-            if (position > InternalMessages.Count)
+            if (position >= InternalMessages.Count + (Shortcuts == null ? 0 : 1))
             {
                 // substract internal messages
                 position -= InternalMessages.Count;
 
                 // substract shortcuts count
-                position--;
+                position -= Shortcuts == null ? 0 : 1;
 
                 homeMessage = HomeMessages[position];
             }
