@@ -37,7 +37,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
         protected override void OnItemViewClick(object sender, EventArgs e)
         {
             _onLoadMoreShiftClick.ExecuteAsync();
-            // Only the wrapper is hidden; the adapter makes the item view visible again on every
+            // Only the wrapper is hidden; the adapter makes the wrapper visible again on every
             // rebind.
             _loadMoreWrapper.Visibility = ViewStates.Gone;
         }

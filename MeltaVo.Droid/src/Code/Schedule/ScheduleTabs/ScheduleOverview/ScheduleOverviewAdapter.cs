@@ -84,7 +84,7 @@ namespace MeltaVo.Droid.Code.Schedule.ScheduleTabs.ScheduleOverview
             // Undoes a hide from an earlier tap when a recycled load-more holder is shown again.
             if (holder is LoadMoreSchedulesViewHolder scheduleLoadMoreViewHolder)
             {
-                scheduleLoadMoreViewHolder.ItemView.Visibility = ViewStates.Visible;
+                scheduleLoadMoreViewHolder.ItemView.FindViewById<View>(Resource.Id.schedule_load_more_wrapper).Visibility = ViewStates.Visible;
             }
         }
 
