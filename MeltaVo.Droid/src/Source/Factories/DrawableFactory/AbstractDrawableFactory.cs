@@ -21,11 +21,11 @@ namespace MeltaVo.Droid.Source.Factories.DrawableFactory
         {
             var metrics = context.Resources.DisplayMetrics;
 
-            Color fillColor = new Color(0, 0, 0);
-            Color borderColor = new Color(0, 0, 0);
+            Color fillColor = new Color(0, 0, 0, 0);
+            Color borderColor = new Color(0, 0, 0, 0);
 
-            // GetColor returns 0 for fully transparent black too, so a transparent resource falls
-            // back to opaque black.
+            // GetColor returns 0 for fully transparent black, so the fallback is transparent too
+            // and a transparent resource stays transparent.
             int bgColor = ContextCompat.GetColor(context, fillColorResourceInt);
 
             if (bgColor != 0)
@@ -67,7 +67,7 @@ namespace MeltaVo.Droid.Source.Factories.DrawableFactory
         {
             var metrics = context.Resources.DisplayMetrics;
 
-            Color fillColor = new Color(0, 0, 0);
+            Color fillColor = new Color(0, 0, 0, 0);
 
             int bgColor = ContextCompat.GetColor(context, colorResourceInt);
 
