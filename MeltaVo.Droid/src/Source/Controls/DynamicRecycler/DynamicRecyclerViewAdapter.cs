@@ -298,12 +298,12 @@ namespace MeltaVo.Droid.Source.Controls.DynamicRecycler
 		{
 			switch (animationType)
 			{
-				case DynamicRecyclerAdapterAnimationType.AlphaIn:
+				case DynamicRecyclerAdapterAnimationType.ScaleIn:
 					var scaleXAnimator = ObjectAnimator.OfFloat(view, "scaleX", 0.5f, 1f);
 					var scaleYAnimator = ObjectAnimator.OfFloat(view, "scaleY", 0.5f, 1f);
-					Animator[] animatorsForFading = { scaleXAnimator, scaleYAnimator };
-					return animatorsForFading;
-				case DynamicRecyclerAdapterAnimationType.ScaleIn:
+					Animator[] animatorsForScaling = { scaleXAnimator, scaleYAnimator };
+					return animatorsForScaling;
+				case DynamicRecyclerAdapterAnimationType.AlphaIn:
 					var alphaAnimator = ObjectAnimator.OfFloat(view, "alpha", 0.5f, 1);
                     return new Animator[] { alphaAnimator };
 

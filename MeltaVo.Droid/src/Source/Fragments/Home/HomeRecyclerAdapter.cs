@@ -349,15 +349,15 @@ namespace MeltaVo.Droid.Source.Fragments.Home
         {
             switch (animationType)
             {
-                case DynamicRecyclerAdapterAnimationType.AlphaIn:
+                case DynamicRecyclerAdapterAnimationType.ScaleIn:
                     var animatorScaleX = Android.Animation.ObjectAnimator.OfFloat(view, "scaleX", 0.5f, 1f);
                     var animatorScaleY = Android.Animation.ObjectAnimator.OfFloat(view, "scaleY", 0.5f, 1f);
                     Android.Animation.Animator[] scalex = { animatorScaleX, animatorScaleY };
                     return scalex;
-                case DynamicRecyclerAdapterAnimationType.ScaleIn:
-                    var animatorScale = Android.Animation.ObjectAnimator.OfFloat(view, "alpha", 0.5f, 1f);
-                    Android.Animation.Animator[] scale = { animatorScale };
-                    return scale;
+                case DynamicRecyclerAdapterAnimationType.AlphaIn:
+                    var animatorAlpha = Android.Animation.ObjectAnimator.OfFloat(view, "alpha", 0.5f, 1f);
+                    Android.Animation.Animator[] alpha = { animatorAlpha };
+                    return alpha;
                 case DynamicRecyclerAdapterAnimationType.SlideInBottom:
                     // Starts one row height below the final place. This is 0 if the view has not
                     // been measured yet.
