@@ -37,9 +37,9 @@ namespace MeltaVo.Droid.Source.Extensions
         public static Int32 ToDpi(this View view, Context context, Int32 pixels)
         {
             Single displayDensity = context.Resources.DisplayMetrics.Density;
-            // Multiplies by display density and adds 0.5 so the cast rounds rather than truncates;
-            // for example, 10 px at density 2.625 gives 26.75 and becomes 26.
-            return (Int32)(pixels * displayDensity + 0.5f);
+            // Divides by display density and adds 0.5 so the cast rounds rather than truncates;
+            // for example, 10 px at density 2.625 gives 4.31 and becomes 4.
+            return (Int32)(pixels / displayDensity + 0.5f);
         }
 
         /// <summary>
