@@ -17,7 +17,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// Fixed Java name so the tab can be rebuilt by the view pager after restore.
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingBankLoginPossibilityFragment")]
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager,
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.preboardingTabbarController,
                                       ActivityHostViewModelType = typeof(PreboardingTabBarViewModel))]
     public class PreboardingBankLoginPossibilityFragment : BaseTabFragment<PreboardingBankLoginPossibilityViewModel> {
 

@@ -22,7 +22,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs {
     /// and a blocking loader while data loads.
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingBankSelectionFragment")]
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager,
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.preboardingTabbarController,
                                       ActivityHostViewModelType = typeof(PreboardingTabBarViewModel))]
     public class PreboardingBankSelectionFragment : BaseTabFragment<PreboardingBankSelectionViewModel> {
 

@@ -18,7 +18,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// name after process death.
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingIdentityOwnershipCheckFragment")]
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager,
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.preboardingTabbarController,
                                       ActivityHostViewModelType = typeof(PreboardingTabBarViewModel))]
     public class PreboardingIdentityOwnershipCheckFragment : BaseTabFragment<PreboardingIdentityOwnershipCheckViewModel>
     {

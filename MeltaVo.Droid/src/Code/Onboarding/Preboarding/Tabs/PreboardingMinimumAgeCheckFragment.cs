@@ -17,7 +17,7 @@ namespace MeltaVo.Droid.Code.Onboarding.Preboarding.Tabs
     /// Registered under a fixed Java name so the view pager can restore this tab by name.
     /// </summary>
     [Register("meltavo.droid.code.onboarding.preboarding.tabs.PreboardingMinimumAgeCheckFragment")]
-    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.view_pager,
+    [MvxViewPagerFragmentPresentation(ViewPagerResourceId = Resource.Id.preboardingTabbarController,
                                   ActivityHostViewModelType = typeof(PreboardingTabBarViewModel))]
     public class PreboardingMinimumAgeCheckFragment : BaseTabFragment<PreboardingMinimumAgeCheckViewModel>
     {
