@@ -270,12 +270,12 @@ namespace MeltaVo.Core.ViewModels.ExportScheduleSettings
         {
             var analyticsKey = string.Join(".", new List<string> { AnalyticsComponentName, AnalyticsControlTypeSlidingAlert, AnalyticsFunctionalitySelectCalendar, AnalyticsActionType, "newcalendar" });
             AnalyticsService.Send(analyticsKey);
-            // The list is reloaded before selecting, so the new calendar's row exists; the lookup
-            // below is by name, not by ID.
+            // The new calendar is stored as the selection before the list is reloaded, so the
+            // reload reads it back; the lookup below is by name, not by ID.
             Calendar calendar = await CalendarService.CreateLocalCalendarAsync();
-            await LoadDataAsync();
-
             await CalendarService.SetSelectedCalendarAsync(calendar);
+
+            await LoadDataAsync();
 
             var availableCalendarItem = SettingItems?.First().Items.FirstOrDefault(x => x.Name == CalendarService.LocalCalendarName);
             SetSelectedCalendarItem(availableCalendarItem);
