@@ -79,6 +79,7 @@ namespace MeltaVo.Core.ViewModels
             }
             _isListeningToUpdates = true;
             SubscribeToBadgeCountUpdates();
+            NavigationViewModel?.SubscribeForGoRoleNavigationUpdates();
         }
 
         public override void ViewDestroy(bool viewFinishing = true)

@@ -709,7 +709,7 @@ namespace MeltaVo.Core.SubViewModels.Navigation
         /// from Prepare and ViewCreated from subscribing twice. Without a registered messenger, no
         /// role or Go updates are received.
         /// </summary>
-        private void SubscribeForGoRoleNavigationUpdates()
+        public void SubscribeForGoRoleNavigationUpdates()
         {
             var messenger = DependencyUtils.Resolve<IMvxMessenger>();
 
