@@ -223,7 +223,7 @@ namespace MeltaVo.Tests.Host
         }
 
         // The sign-up outcome for a region Go does not serve yet, as jan.jansen: after the job type the wizard turns to
-        // the mailing list, which shows its text and its checkbox's label; a malformed e-mail keeps Next disabled, a good one is subscribed in the backend and the mailing list
+        // the mailing list, which shows its text and its checkbox's label; a malformed e-mail keeps Next disabled, an opt-out with an e-mail outlives a state reload, a good one is subscribed in the backend and the mailing list
         // result page shows with only its button home (the vacancies button is for those who decline), which leads home.
         [Fact]
         public void SignupOutsideRegionJoinsMailingList()
@@ -254,6 +254,12 @@ namespace MeltaVo.Tests.Host
             app.Type(email, "jan.jansen@");
             Assert.True(next.IsDisabled);
             app.Type(email, "jan.jansen@example.nl");
+            app.Click(allow);
+            var state = new MvvmCross.ViewModels.MvxBundle();
+            mailing.ViewModel.SaveState(state);
+            mailing.ViewModel.ReloadState(state);
+            Assert.False(allow.IsChecked);
+            app.Click(allow);
             Next();
             var result = app.WaitFor<MailingListResultActivity>();
             var entry = Assert.Single(app.Store.Root["goMailList"].AsArray());

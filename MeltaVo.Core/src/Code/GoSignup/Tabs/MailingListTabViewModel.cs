@@ -192,10 +192,10 @@ namespace MeltaVo.Core.Code.GoSignup.Tabs
         {
             base.ReloadFromBundle(state);
 
-            // Mailing is restored before the e-mail because a non-empty restored e-mail forces
-            // AllowMailing back to true.
-            AllowMailing = ReloadFromBundle(state, nameof(AllowMailing), AllowMailing);
+            // The e-mail is restored before mailing because a non-empty restored e-mail forces
+            // AllowMailing back to true, which would otherwise undo a saved opt-out.
             CurrentEmail = ReloadFromBundle(state, nameof(CurrentEmail), CurrentEmail);
+            AllowMailing = ReloadFromBundle(state, nameof(AllowMailing), AllowMailing);
         }
 
         private async void OnNextButtonClickedMessageReceived(NextButtonClickedMessage message)
