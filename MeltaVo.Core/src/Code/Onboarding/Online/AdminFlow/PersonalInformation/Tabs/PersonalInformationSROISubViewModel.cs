@@ -184,7 +184,12 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
     public override void Prepare()
     {
         base.Prepare();
-        PopulateIncomeTypes();
+
+        // A state reload runs before Prepare and has then filled the options already.
+        if (_options.Count == 0)
+        {
+            PopulateIncomeTypes();
+        }
     }
 
     private Task OnGetAdminSROISucces(AdminSroi? adminSroi)
@@ -218,7 +223,7 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
             {
                 // Add throws if two enum values resolve to the same text. Calling this again on a
                 // filled _options also throws at the first non-NoAnswer text, which is why
-                // ReloadFromBundle only calls it when _options is empty.
+                // ReloadFromBundle and Prepare only call it when _options is empty.
                 _options.Add(text, incomeType);
                 incomeTypes.Add(text);
             }
