@@ -21,6 +21,8 @@ using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.TabBar;
 using MeltaVo.Droid.Code.Onboarding.Online.AdminFlow.VUD.Tabs;
 using Microsoft.Maui;
 using MileFen.Droid.Source.Molecules.Headers;
+using MeltaVo.Core.Code.Onboarding.Online.AdminFlow.PersonalInformation.Tabs;
+using MvvmCross.ViewModels;
 
 namespace MeltaVo.Tests.Host
 {
@@ -39,6 +41,7 @@ namespace MeltaVo.Tests.Host
             using var app = OnboardingFlow.Start();
             var onboarding = app.Store.FindUser("jan.jansen")["onboarding"];
             onboarding["step"] = "ONLINE";
+            var sroiState = new MvxBundle();
             var overview = OnboardingFlow.LogInToOverview(app);
             OnboardingFlow.ReturnsToOverview(app, overview, () =>
             {
@@ -92,6 +95,7 @@ namespace MeltaVo.Tests.Host
                 var options = sroi.FindViewById<RadioGroup>(Resource.Id.PersonalInformationIncomeRadioBtnGroup);
                 app.RunUntil(() => options.ChildCount > 1, "the income positions");
                 app.Click(options.GetChildAt(options.ChildCount - 1));
+                app.WaitForFragment<PersonalInformationSROIFragment>().ViewModel.SaveState(sroiState);
                 app.Click(sroi.FindViewById<View>(Resource.Id.personal_information_sroi_next_button));
 
                 var confirmation = app.WaitForFragment<PersonalInformationConfirmationFragment>().View;
@@ -106,8 +110,14 @@ namespace MeltaVo.Tests.Host
             var admin = onboarding["admin"];
             Assert.Equal("111222333", (string)admin["profile"]["socialSecurityNumber"]);
             Assert.Equal("NL91ABNA0417164300", (string)admin["bank"]["bankAccountNumber"]);
-            Assert.NotNull((string)admin["sroi"]["incomePosition"]);
+            Assert.Equal("NO_BENEFIT", (string)admin["sroi"]["incomePosition"]);
             Assert.True((bool)onboarding["doneSteps"]["PERSONAL_INFORMATION"]);
+
+            // The income position screen restored from its saved state (before Prepare, as a recreated view loads it) saves the same choice.
+            var restored = (PersonalInformationSROISubViewModel)app.Resolve<IMvxViewModelLoader>()
+                .LoadViewModel(new MvxViewModelRequest(typeof(PersonalInformationSROISubViewModel)), sroiState);
+            app.Await(restored.ButtonContinueClickedCommand.ExecuteAsync());
+            Assert.Equal("NO_BENEFIT", (string)admin["sroi"]["incomePosition"]);
         }
 
         // The VUD: the introduction, the chapters of the terms (continue only once they are accepted), the confirmation

@@ -169,16 +169,18 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
     {
         base.ReloadFromBundle(state);
 
+        // The options are filled first (a reload runs before Prepare), so the SelectedOption
+        // setter's write-back finds the restored option instead of writing the enum default.
+        if (_options.Count == 0)
+        {
+            PopulateIncomeTypes();
+        }
+
         // _adminSroi is restored before SelectedOption so the SelectedOption setter's write-back
         // reaches the restored object.
         _adminSroi = ReloadFromBundle(state, nameof(_adminSroi), _adminSroi);
         SelectedOption = ReloadFromBundle(state, nameof(SelectedOption), SelectedOption);
         IsDisabled = ReloadFromBundle(state, nameof(IsDisabled), IsDisabled);
-
-        if (_options.Count == 0)
-        {
-            PopulateIncomeTypes();
-        }
     }
 
     public override void Prepare()
