@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Views;
+using MeltaVo.Core.Model.Timesheet;
+using MeltaVo.Core.Model.Timesheet.Templates;
 using MeltaVo.Core.SubViewModels.TimeSheet;
 using MeltaVo.Droid.Code.Home;
 using MeltaVo.Droid.Source.Controls;
@@ -69,6 +72,19 @@ namespace MeltaVo.Tests.Host
             app.Settle();
             Assert.False(PickerShown());
             Assert.DoesNotContain(HostApp.ViewsOf<WheelVerticalPickerView>(app.Current), p => p.Id == R.Id.vertical_single_selection_picker_picker);
+        }
+
+        // The days a line may be filled in: a department that a kilometres template does not offer has no day there,
+        // and keeps its own days on the working-hours template that offers it.
+        [Fact]
+        public void DepartmentMissingFromOneTemplateKeepsItsDaysOnAnother()
+        {
+            var department = new InvoiceDepartment { Id = 1, ValidDays = new List<ValidDay> { ValidDay.Monday, ValidDay.Tuesday } };
+            var hours = new WorkingHoursLineTemplate { Monday = new HoursDayEntry(), Tuesday = new HoursDayEntry(), Departments = new List<InvoiceDepartment> { department }, Projects = new List<InvoiceProject>() };
+            var kilometers = new KilometersLineTemplate { Monday = new KilometersDayEntry(), Departments = new List<InvoiceDepartment>(), Projects = new List<InvoiceProject>() };
+            var placement = new Placement();
+            Assert.Empty(placement.GetValidDays(kilometers, department, null));
+            Assert.Equal(new[] { ValidDay.Monday, ValidDay.Tuesday }, placement.GetValidDays(hours, department, null));
         }
     }
 }

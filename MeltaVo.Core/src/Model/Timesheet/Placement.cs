@@ -805,17 +805,17 @@ namespace MeltaVo.Core.Model.Timesheet
             List<ValidDay> projectValidDays = project == null ? new List<ValidDay>((ValidDay[])Enum.GetValues(typeof(ValidDay))) : project.ValidDays;
             
             // A choice missing from the template's option list leaves that side with no valid
-            // days, so no day passes. Clear() empties the ValidDays list held by the passed
-            // project or department object itself, not a copy.
+            // days, so no day passes. A new empty list is taken, so the ValidDays list held by the
+            // passed project or department object, which other templates share, stays as it is.
             if (choicedProjectNotAvailable)
             {
                 LogTrace.TaggedTrace(LogTag, "Warning: A project was selected which is not present in the project-option-list of a working-hour-template! Marking day as disabled by default.");
-                projectValidDays.Clear();
+                projectValidDays = new List<ValidDay>();
             }
             if (choicedDepartmentNotAvailable)
             {
                 LogTrace.TaggedTrace(LogTag, "Warning: A department was selected which is not present in the department-option-list of a working-hour-template! Marking day as disabled by default.");
-                departmentValidDays.Clear();
+                departmentValidDays = new List<ValidDay>();
             }
 
             return ValidDayPresentInAllLists(day, departmentValidDays, projectValidDays);
