@@ -202,6 +202,8 @@ namespace MeltaVo.Core.ViewModels.ContactNetwork
         /// <summary>
         /// Order matters here: the selection is stored first, then published, and the base back
         /// navigation runs last, so listeners see the final picks before this screen closes.
+        /// Without navigation info there is no selection to store or publish, and only the back
+        /// navigation runs.
         /// </summary>
         protected override async Task ExecuteBackCommand()
         {
@@ -213,13 +215,12 @@ namespace MeltaVo.Core.ViewModels.ContactNetwork
                 // Stores the same list instance that is published below, not a copy.
                 selection.Selection = SelectedData ?? new List<NetworkLookupData>();
                 await TemporaryDataService.StoreSelection(SelectionStorageKey, selection);
+
+                // Deliver id's back wend subview is closed.
+                var message = new NetworkLookupDataSelectionMessage(this, navigationObject.NetworkLookupDataType, SelectedData);
+                // Publishing is skipped quietly when no messenger resolves.
+                DependencyUtils.Resolve<IMvxMessenger>()?.Publish(message);
             }
-
-
-            // Deliver id's back wend subview is closed.
-            var message = new NetworkLookupDataSelectionMessage(this, navigationObject.NetworkLookupDataType, SelectedData);
-            // Publishing is skipped quietly when no messenger resolves.
-            DependencyUtils.Resolve<IMvxMessenger>()?.Publish(message);
 
             await base.ExecuteBackCommand();
         }
