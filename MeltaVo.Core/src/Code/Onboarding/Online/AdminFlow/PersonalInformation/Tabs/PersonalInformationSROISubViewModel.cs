@@ -169,22 +169,29 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
     {
         base.ReloadFromBundle(state);
 
+        // The options are filled first (a reload runs before Prepare), so the SelectedOption
+        // setter's write-back finds the restored option instead of writing the enum default.
+        if (_options.Count == 0)
+        {
+            PopulateIncomeTypes();
+        }
+
         // _adminSroi is restored before SelectedOption so the SelectedOption setter's write-back
         // reaches the restored object.
         _adminSroi = ReloadFromBundle(state, nameof(_adminSroi), _adminSroi);
         SelectedOption = ReloadFromBundle(state, nameof(SelectedOption), SelectedOption);
         IsDisabled = ReloadFromBundle(state, nameof(IsDisabled), IsDisabled);
-
-        if (_options.Count == 0)
-        {
-            PopulateIncomeTypes();
-        }
     }
 
     public override void Prepare()
     {
         base.Prepare();
-        PopulateIncomeTypes();
+
+        // A state reload runs before Prepare and has then filled the options already.
+        if (_options.Count == 0)
+        {
+            PopulateIncomeTypes();
+        }
     }
 
     private Task OnGetAdminSROISucces(AdminSroi? adminSroi)
@@ -218,7 +225,7 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
             {
                 // Add throws if two enum values resolve to the same text. Calling this again on a
                 // filled _options also throws at the first non-NoAnswer text, which is why
-                // ReloadFromBundle only calls it when _options is empty.
+                // ReloadFromBundle and Prepare only call it when _options is empty.
                 _options.Add(text, incomeType);
                 incomeTypes.Add(text);
             }
