@@ -23,7 +23,7 @@ namespace MeltaVo.Tests.Host
     {
         // Job: request or change availability, from the flyout's availability item. "New request" in the options bar:
         // a whole day unavailable without a reason is refused on the screen and nothing is sent (the back key hides that message
-        // and the screen stays); with a reason picked from the
+        // and the screen stays, also once the screen was paused and resumed); with a reason picked from the
         // list it is sent. Then a day's dialog: available from 09:00 to 17:00. The backend holds both and the week shows them.
         [Fact]
         public void UnavailableDayAndAvailableTimes()
@@ -43,6 +43,10 @@ namespace MeltaVo.Tests.Host
             app.Click(request.FindViewById<View>(R.Id.availability_request_allday));
             Pick(app, request, R.Id.availability_request_start, unavailableDay);
             Pick(app, request, R.Id.availability_request_end, unavailableDay);
+            // the screen paused and resumed (the launcher's start over it finishes at once)
+            Android.AndroidHost.StartLauncherActivity();
+            app.Settle();
+            Assert.Same(request, app.Current);
             app.Click(request.FindViewById<View>(R.Id.availability_request_save));
             Assert.Contains("reasonmandatory", HostApp.ViewsOf<MessageWidgetView>(request).Single(m => m.Visibility == ViewStates.Visible).Message);
             Assert.Equal(held, availability.Count);

@@ -633,11 +633,10 @@ namespace MeltaVo.Droid.Code.Common
                 {
                     _notificationAlertBroadcastReceiver =
                         new NotificationAlertReceiver(this);
-                    // Handlers are attached only when the receiver is created; unregistering
-                    // removes them, so they are not attached again on later resumes.
-                    _notificationAlertBroadcastReceiver.MessageShown += OnNotificationAlertShown;
-                    _notificationAlertBroadcastReceiver.MessageHidden += OnNotificationAlertHidden;
                 }
+                // Handlers are attached on every register, as unregistering removes them.
+                _notificationAlertBroadcastReceiver.MessageShown += OnNotificationAlertShown;
+                _notificationAlertBroadcastReceiver.MessageHidden += OnNotificationAlertHidden;
 
                 AndroidX.LocalBroadcastManager.Content.LocalBroadcastManager.GetInstance(this)
                     .RegisterReceiver(_notificationAlertBroadcastReceiver,

@@ -285,9 +285,9 @@ namespace MeltaVo.Droid.Source.Views
                 if (mMessageBroadcastReceiver == null)
                 {
                     mMessageBroadcastReceiver = new InteractionMessageReceiver(this);
-                    mMessageBroadcastReceiver.MessageShown += OnMessageShown;
-                    mMessageBroadcastReceiver.MessageHidden += OnMessageHidden;
                 }
+                mMessageBroadcastReceiver.MessageShown += OnMessageShown;
+                mMessageBroadcastReceiver.MessageHidden += OnMessageHidden;
 
                 LocalBroadcastManager.GetInstance(this).RegisterReceiver(mMessageBroadcastReceiver, new IntentFilter(InteractionMessageReceiver.BroadCastIdentifier));
                 mMessageBroadcastListenerRegistered = true;
@@ -317,9 +317,9 @@ namespace MeltaVo.Droid.Source.Views
                 if (mNotificationAlertBroadcastReceiver == null)
                 {
                     mNotificationAlertBroadcastReceiver = new NotificationAlertReceiver(this);
-                    mNotificationAlertBroadcastReceiver.MessageShown += OnNotificationAlertShown;
-                    mNotificationAlertBroadcastReceiver.MessageHidden += OnNotificationAlertHidden;
                 }
+                mNotificationAlertBroadcastReceiver.MessageShown += OnNotificationAlertShown;
+                mNotificationAlertBroadcastReceiver.MessageHidden += OnNotificationAlertHidden;
 
                 LocalBroadcastManager.GetInstance(this).RegisterReceiver(mNotificationAlertBroadcastReceiver, new IntentFilter(NotificationAlertReceiver.BroadCastIdentifier));
                 mNotificationAlertBroadcastListenerRegistered = true;
@@ -383,7 +383,7 @@ namespace MeltaVo.Droid.Source.Views
             {
                 LocalBroadcastManager.GetInstance(this).UnregisterReceiver(mMessageBroadcastReceiver);
                 // The event handlers are removed, but the receiver object is kept, so a later
-                // register only reattaches it, without the event handlers.
+                // register reattaches it together with the event handlers.
                 mMessageBroadcastReceiver.MessageShown -= OnMessageShown;
                 mMessageBroadcastReceiver.MessageHidden -= OnMessageHidden;
             }
