@@ -25,6 +25,7 @@ namespace MeltaVo.Tests.Host
         // a whole day unavailable without a reason is refused on the screen and nothing is sent (the back key hides that message
         // and the screen stays, also once the screen was paused and resumed); with a reason picked from the
         // list it is sent. Then a day's dialog: available from 09:00 to 17:00. The backend holds both and the week shows them.
+        // A third request's accepted message, on a screen paused and resumed, hides on the back key too.
         [Fact]
         public void UnavailableDayAndAvailableTimes()
         {
@@ -80,6 +81,19 @@ namespace MeltaVo.Tests.Host
             Assert.Equal(availableDay.AddHours(17), DateTime.Parse((string)sent["end"]));
             var available = Interval(app, screen, availableDay, "availability_states_available");
             Assert.Equal(("09:00", "17:00"), (available.StartTimeTextView.Text, available.EndTimeTextView.Text));
+
+            // the accepted request's message, on a screen paused and resumed, hides on the back key; the screen stays
+            app.Click(Dialog.Showing.OfType<AvailabilityDayDialog>().Last().FindViewById<View>(R.Id.newRequestClickLayout));
+            request = app.WaitFor<AvailabilityRequestView>();
+            Android.AndroidHost.StartLauncherActivity();
+            app.Settle();
+            app.Click(request.FindViewById<View>(R.Id.availability_request_available));
+            Pick(app, request, R.Id.availability_request_start, availableDay.AddHours(18));
+            Pick(app, request, R.Id.availability_request_end, availableDay.AddHours(20));
+            app.Click(request.FindViewById<View>(R.Id.availability_request_save));
+            app.RunUntil(() => HostApp.ViewsOf<ActionMessageWidgetView>(request).Any(m => m.Visibility == ViewStates.Visible && m.TranslationY >= 0), "the accepted request");
+            app.Back();
+            Assert.Same(request, app.Current);
         }
 
         /// <summary>Taps an input field of the screen (the field's clickable cover).</summary>

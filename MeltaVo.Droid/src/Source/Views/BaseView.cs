@@ -301,9 +301,9 @@ namespace MeltaVo.Droid.Source.Views
                 if (mActionMessageBroadcastReceiver == null)
                 {
                     mActionMessageBroadcastReceiver = new InteractionActionMessageReceiver(this);
-                    mActionMessageBroadcastReceiver.MessageShown += OnActionMessageShown;
-                    mActionMessageBroadcastReceiver.MessageHidden += OnActionMessageHidden;
                 }
+                mActionMessageBroadcastReceiver.MessageShown += OnActionMessageShown;
+                mActionMessageBroadcastReceiver.MessageHidden += OnActionMessageHidden;
 
                 LocalBroadcastManager.GetInstance(this).RegisterReceiver(mActionMessageBroadcastReceiver, new IntentFilter(InteractionActionMessageReceiver.BroadCastIdentifier));
                 mActionMessageBroadcastListenerRegistered = true;
