@@ -58,14 +58,18 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                 return;
             }
 
+            bool startWorker;
             lock (_changes)
             {
                 _changes.Add(notifyCollectionChangedEventArgs);
+
+                // Only one worker runs at a time; while one is busy it picks up changes added to the
+                // queue. The flag is read and set under the lock the worker clears it in.
+                startWorker = !_busyWithChanges;
+                _busyWithChanges = true;
             }
 
-            // Only one worker runs at a time; while one is busy it picks up changes added to the
-            // queue. The flag is checked outside the lock.
-            if (!_busyWithChanges)
+            if (startWorker)
             {
                 Task.Run(async () =>
                 {
@@ -257,10 +261,22 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                 await HandleNextChangeInQueue(depth + 1);
             }
 
-            // Only the outermost call clears the busy flag, so nested calls cannot end it early.
+            // Only the outermost call clears the busy flag, so nested calls cannot end it early. It
+            // is cleared under the queue's lock and only with the queue empty, so a change added
+            // after the check above is handled here instead of being left without a worker.
             if (depth == 0)
             {
-                _busyWithChanges = false;
+                bool moreChanges;
+                lock (_changes)
+                {
+                    moreChanges = _changes.Count > 0;
+                    _busyWithChanges = moreChanges;
+                }
+
+                if (moreChanges)
+                {
+                    await HandleNextChangeInQueue();
+                }
             }
         }
 
