@@ -51,16 +51,17 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
 
         public void OnItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
-            // A change that cancels the last queued change for the same section is dropped, and
-            // that queued change is removed too.
-            if (IsActionRedundant(notifyCollectionChangedEventArgs))
-            {
-                return;
-            }
-
             bool startWorker;
             lock (_changes)
             {
+                // A change that cancels the last queued change for the same section is dropped, and
+                // that queued change is removed too. The check runs under the lock, as the worker
+                // takes changes from the queue meanwhile.
+                if (IsActionRedundant(notifyCollectionChangedEventArgs))
+                {
+                    return;
+                }
+
                 _changes.Add(notifyCollectionChangedEventArgs);
 
                 // Only one worker runs at a time; while one is busy it picks up changes added to the
