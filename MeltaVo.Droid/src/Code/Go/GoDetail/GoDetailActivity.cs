@@ -150,22 +150,15 @@ namespace MeltaVo.Droid.Code.Go.GoDetail
                 .To((GoDetailViewModel vm) => vm.GoJob)
                 .WithConversion<NullOrEmptyToTrueValueConverter>();
 
-            // All three bindings target the same Active property; the loader shows whichever task
-            // last reported, so a later update from one task can override another.
+            // The three tasks are combined into one binding on the Active property, so the loader
+            // shows while any of them is still running.
             set
                 .Bind(_blockingLoader)
                 .For(p => p.Active)
-                .To(vm => vm.LoaderTaskGoJob.IsNotCompleted);
-
-            set
-                .Bind(_blockingLoader)
-                .For(p => p.Active)
-                .To(vm => vm.InitializeTask.IsNotCompleted);
-
-            set
-                .Bind(_blockingLoader)
-                .For(p => p.Active)
-                .To(vm => vm.LoaderTaskContinueOnboarding.IsNotCompleted);
+                .ByCombining("Or",
+                    vm => vm.LoaderTaskGoJob.IsNotCompleted,
+                    vm => vm.InitializeTask.IsNotCompleted,
+                    vm => vm.LoaderTaskContinueOnboarding.IsNotCompleted);
 
             set
                 .Bind(_listItemSingleTextButtonBottomSheet)
