@@ -86,12 +86,13 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         }
 
         /// <summary>
-        /// onClosed is not passed on. The box is closable and has no duration (-1), so it stays
-        /// until the user closes it.
+        /// The box is closable and has no duration (-1), so it stays until the user closes it;
+        /// onClosed runs then.
         /// </summary>
         public void ShowMessage(string title, string message, Action onClosed)
         {
             var messageInfo = new MessageModel.SimpleMessageInfo(title, message, true, -1);
+            MessageActionHolder.Instance.MessageClosedAction = onClosed;
             ShowMessageBox(messageInfo);
         }
 
@@ -107,6 +108,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         public void ShowMessageWithDuration(string title, string message, bool closable, int duration, Action onClosed)
         {
             var messageInfo = new MessageModel.SimpleMessageInfo(title, message, closable, duration);
+            MessageActionHolder.Instance.MessageClosedAction = onClosed;
             ShowMessageBox(messageInfo);
         }
 

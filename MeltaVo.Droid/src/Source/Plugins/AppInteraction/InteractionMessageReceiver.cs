@@ -27,6 +27,7 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         private MessageWidgetView mMessageView;
 
         private AnimationAction showAnimEnded;
+        private Action mOnClosed;
 
         private bool mOverlayAddedToDecor = false;
         private bool mOverlayShown = false;
@@ -151,6 +152,9 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
             mMessageView.Message = messageInfo.Message;
             mMessageView.Title = messageInfo.Title;
             mMessageView.HasCloseToggle = messageInfo.Closable;
+            // The closed callback comes from the shared holder at receive time, not from the
+            // broadcast.
+            mOnClosed = MessageActionHolder.Instance.MessageClosedAction;
             this.mMessageView.Visibility = ViewStates.Visible;
 
             // A message without a duration passes -1, which disables the auto-hide timer; a
@@ -229,6 +233,11 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
 
             this.mMessageShown = false;
             MessageHidden?.Invoke(this, new EventArgs());
+
+            // Taken before it runs, so a second hide of the same message does not run it again.
+            var onClosed = mOnClosed;
+            mOnClosed = null;
+            onClosed?.Invoke();
         }
 
         private void HideOverlay()

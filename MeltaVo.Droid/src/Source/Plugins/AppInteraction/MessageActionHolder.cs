@@ -4,8 +4,9 @@ using System.Threading.Tasks;
 namespace MeltaVo.Droid.Source.Plugins.AppInteraction
 {
     /// <summary>
-    /// Holds the callbacks for the action box currently shown, shared between AppInteraction, which
-    /// sets them, and the receiver, which runs them. Only one set exists at a time.
+    /// Holds the callbacks for the action box (and the message box) currently shown, shared between
+    /// AppInteraction, which sets them, and the receivers, which run them. Only one set exists at a
+    /// time.
     /// </summary>
     public sealed class MessageActionHolder
     {
@@ -27,6 +28,11 @@ namespace MeltaVo.Droid.Source.Plugins.AppInteraction
         /// An internal action that is not shown to the user AND not exposed to the service API.
         /// </summary>
         public Action NotificationAction { get; set; }
+
+        /// <summary>
+        /// Run once the message box it was set with has been closed.
+        /// </summary>
+        public Action MessageClosedAction { get; set; }
 
         /// <summary>
         /// The static constructor keeps the field from being set up before the holder is first
