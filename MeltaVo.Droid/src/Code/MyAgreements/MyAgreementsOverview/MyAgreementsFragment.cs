@@ -73,7 +73,7 @@ namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview
                 {
                     // The empty view fills two thirds of the measured height, e.g. 900 px gives
                     // 603 px. If the flag turns on before the first layout, the height is still
-                    // zero and the view gets zero height.
+                    // zero and the view gets zero height until the first layout sets it again.
                     Android.Widget.LinearLayout.LayoutParams layoutParams = new Android.Widget.LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(_fragmentHeight * 0.67));
                     _emptyView.LayoutParameters = layoutParams;
                 }
@@ -202,6 +202,8 @@ namespace MeltaVo.Droid.Code.MyAgreements.MyAgreementsOverview
             if (_fragmentHeight == 0)
             {
                 _fragmentHeight = _viewContainer.Height;
+                // An empty view enabled before this measurement got zero height, so it is sized again.
+                EmptyViewEnabled = _emptyViewEnabled;
             }
         }
 
