@@ -78,9 +78,8 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                     {
                         await HandleNextChangeInQueue();
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        LogTrace.TaggedTrace(nameof(VacanciesPersonalizedViewHelper), nameof(HandleNextChangeInQueue), ex);
                         // A failed change ends this worker, so the flag is cleared for the next
                         // change to start a new one.
                         lock (_changes)
