@@ -51,21 +51,26 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
 
         public void OnItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
-            // A change that cancels the last queued change for the same section is dropped, and
-            // that queued change is removed too.
-            if (IsActionRedundant(notifyCollectionChangedEventArgs))
-            {
-                return;
-            }
-
+            bool startWorker;
             lock (_changes)
             {
+                // A change that cancels the last queued change for the same section is dropped, and
+                // that queued change is removed too. The check runs under the lock, as the worker
+                // takes changes from the queue meanwhile.
+                if (IsActionRedundant(notifyCollectionChangedEventArgs))
+                {
+                    return;
+                }
+
                 _changes.Add(notifyCollectionChangedEventArgs);
+
+                // Only one worker runs at a time; while one is busy it picks up changes added to the
+                // queue. The flag is read and set under the lock the worker clears it in.
+                startWorker = !_busyWithChanges;
+                _busyWithChanges = true;
             }
 
-            // Only one worker runs at a time; while one is busy it picks up changes added to the
-            // queue. The flag is checked outside the lock.
-            if (!_busyWithChanges)
+            if (startWorker)
             {
                 Task.Run(async () =>
                 {
@@ -75,6 +80,12 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                     }
                     catch (Exception)
                     {
+                        // A failed change ends this worker, so the flag is cleared for the next
+                        // change to start a new one.
+                        lock (_changes)
+                        {
+                            _busyWithChanges = false;
+                        }
                     }
                 });
             }
@@ -257,10 +268,22 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                 await HandleNextChangeInQueue(depth + 1);
             }
 
-            // Only the outermost call clears the busy flag, so nested calls cannot end it early.
+            // Only the outermost call clears the busy flag, so nested calls cannot end it early. It
+            // is cleared under the queue's lock and only with the queue empty, so a change added
+            // after the check above is handled here instead of being left without a worker.
             if (depth == 0)
             {
-                _busyWithChanges = false;
+                bool moreChanges;
+                lock (_changes)
+                {
+                    moreChanges = _changes.Count > 0;
+                    _busyWithChanges = moreChanges;
+                }
+
+                if (moreChanges)
+                {
+                    await HandleNextChangeInQueue();
+                }
             }
         }
 
