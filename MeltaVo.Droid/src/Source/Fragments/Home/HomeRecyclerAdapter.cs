@@ -103,7 +103,12 @@ namespace MeltaVo.Droid.Source.Fragments.Home
         /// Example: 2 internal messages, shortcuts set and 3 home messages give 6 rows. With
         /// shortcuts null the count drops by one.
         /// </summary>
-        public override int ItemCount => InternalMessages.Count + (Shortcuts == null ? 0 : 1) + HomeMessages.Count;
+        /// <summary>
+        /// The shortcuts row follows the internal messages only when Shortcuts is set.
+        /// </summary>
+        private int ShortcutsRowCount => Shortcuts == null ? 0 : 1;
+
+        public override int ItemCount => InternalMessages.Count + ShortcutsRowCount + HomeMessages.Count;
 
         public override int GetItemViewType(int position)
         {
@@ -116,14 +121,14 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             // After taking away the internal messages, position 0 is the shortcuts slot, if there
             // is one; with Shortcuts null it is the first home message.
-            if (position < (Shortcuts == null ? 0 : 1))
+            if (position < ShortcutsRowCount)
             {
                 return viewTypeShortcuts;
             }
 
             // Skips the shortcuts row, if there is one. Example: with 2 internal messages and
             // shortcuts, position 3 becomes home message index 0.
-            position -= Shortcuts == null ? 0 : 1;
+            position -= ShortcutsRowCount;
 
             return GetViewTypeForHomeMessage(position);
         }
@@ -241,7 +246,7 @@ namespace MeltaVo.Droid.Source.Fragments.Home
             var index = HomeMessages.FindIndex(x => x.MessageId == messageId);
             // Turns the home message index into an adapter position by skipping the internal
             // messages and the shortcuts row, if there is one.
-            index += InternalMessages.Count + (Shortcuts == null ? 0 : 1);
+            index += InternalMessages.Count + ShortcutsRowCount;
             var itemToRemove = HomeMessages.FirstOrDefault(x => x.MessageId == messageId);
 
             _homeMessages.Remove(itemToRemove);
@@ -267,13 +272,13 @@ namespace MeltaVo.Droid.Source.Fragments.Home
 
             // The shortcuts position (equal to the count, if there are shortcuts) gets neither
             // message.
-            if (position >= InternalMessages.Count + (Shortcuts == null ? 0 : 1))
+            if (position >= InternalMessages.Count + ShortcutsRowCount)
             {
                 // substract internal messages
                 position -= InternalMessages.Count;
 
                 // substract shortcuts count
-                position -= Shortcuts == null ? 0 : 1;
+                position -= ShortcutsRowCount;
 
                 homeMessage = HomeMessages[position];
             }
