@@ -171,10 +171,7 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
 
         // The options are filled first (a reload runs before Prepare), so the SelectedOption
         // setter's write-back finds the restored option instead of writing the enum default.
-        if (_options.Count == 0)
-        {
-            PopulateIncomeTypes();
-        }
+        PopulateIncomeTypes();
 
         // _adminSroi is restored before SelectedOption so the SelectedOption setter's write-back
         // reaches the restored object.
@@ -186,12 +183,7 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
     public override void Prepare()
     {
         base.Prepare();
-
-        // A state reload runs before Prepare and has then filled the options already.
-        if (_options.Count == 0)
-        {
-            PopulateIncomeTypes();
-        }
+        PopulateIncomeTypes();
     }
 
     private Task OnGetAdminSROISucces(AdminSroi? adminSroi)
@@ -214,6 +206,12 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
 
     private void PopulateIncomeTypes()
     {
+        // A state reload runs before Prepare and has then filled the options already.
+        if (_options.Count > 0)
+        {
+            return;
+        }
+
         // NoAnswer is written first with the indexer, so it stays in _options for lookups but is
         // kept out of IncomeTypes. The view offers it as a separate action instead.
         _options[NoAnswer] = IncomePositionType.NoAnswer;
@@ -224,8 +222,8 @@ public class PersonalInformationSROISubViewModel : BaseTabViewModel
             if (incomeType != IncomePositionType.NoAnswer)
             {
                 // Add throws if two enum values resolve to the same text. Calling this again on a
-                // filled _options also throws at the first non-NoAnswer text, which is why
-                // ReloadFromBundle and Prepare only call it when _options is empty.
+                // filled _options would also throw at the first non-NoAnswer text, which is why
+                // this method returns early when _options is filled.
                 _options.Add(text, incomeType);
                 incomeTypes.Add(text);
             }
