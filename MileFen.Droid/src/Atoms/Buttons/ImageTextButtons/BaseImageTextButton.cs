@@ -287,9 +287,7 @@ namespace MileFen.Droid.Source.Atoms.Buttons.ImageTextButtons
                     RequestLayout();
                 }
 
-                // The disabled flag is read from the BaseImageButton styleable index, not from
-                // BaseImageTextButton's.
-                IsDisabled = attributeArray.GetBoolean(Resource.Styleable.BaseImageButton_IsDisabled, false);
+                IsDisabled = attributeArray.GetBoolean(Resource.Styleable.BaseImageTextButton_IsDisabled, false);
             }
             catch (Exception e)
             {
