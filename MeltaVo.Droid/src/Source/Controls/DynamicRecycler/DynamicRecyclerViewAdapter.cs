@@ -66,8 +66,8 @@ namespace MeltaVo.Droid.Source.Controls.DynamicRecycler
                 // enabling raises no insert notification.
                 if (mLoadMoreSettingsWatch > 0 && mEnabledLoadMore && !value && mCustomLoadMoreView != null)
                 {
-                    // The load-more view is no longer a child of this adapter, so we have to notify that the last child is removed.
-                    NotifyItemRemoved(ItemCount - 1);
+                    // The load-more view is no longer a child of this adapter, so we have to notify that its row, the last one or the one before the footer, is removed.
+                    NotifyItemRemoved(HasFooterView ? ItemCount - 2 : ItemCount - 1);
                 }
 
                 this.mEnabledLoadMore = value;
@@ -327,7 +327,7 @@ namespace MeltaVo.Droid.Source.Controls.DynamicRecycler
 
 		public void Insert<T>(List<T> list, T obj, int position)
 		{
-			list.Add(obj);
+			list.Insert(position, obj);
 
 			// If there is a custom header view the adapter position shifts by one
 			if (CustomHeaderView != null)
@@ -353,7 +353,7 @@ namespace MeltaVo.Droid.Source.Controls.DynamicRecycler
 		{
 			int itemCount = list.Count;
 			list.Clear();
-			NotifyItemRangeRemoved(0, itemCount);
+			NotifyItemRangeRemoved(HasHeaderView ? 1 : 0, itemCount);
 		}
 
 		/// <summary>
