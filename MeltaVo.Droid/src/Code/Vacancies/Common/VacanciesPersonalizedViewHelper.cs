@@ -93,7 +93,8 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
 
         /// <summary>
         /// Returns the section a change is about: the first new item not also among the old items
-        /// for Add, the first position whose type changed for Replace, and the first old item not
+        /// for Add, the first position whose section was replaced (with another type or only new
+        /// data) for Replace, and the first old item not
         /// among the new items for Remove. Reset and other actions give null.
         /// </summary>
         private PersonalizedVacancySection GetSectionForNotifiyCollectionChangedEvent(NotifyCollectionChangedEventArgs notifyCollectionChanged)
@@ -138,7 +139,7 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                     var oldItem = oldVacanciesPersonalized[i] as PersonalizedVacancySection;
                     var newItem = newVacanciesPersonalized[i] as PersonalizedVacancySection;
 
-                    if (oldItem.PersonalizedVacancyType != newItem.PersonalizedVacancyType)
+                    if (oldItem != newItem)
                     {
                         section = newItem;
                         break;
@@ -330,12 +331,19 @@ namespace MeltaVo.Droid.Code.Vacancies.Common
                 return;
             }
 
-            // Section types are expected to be unique, so the first holder of the removed type is
-            // the one to remove.
-            var correctViewHolder = _viewHolders.FirstOrDefault(x => x.PersonalizedVacancyResult.PersonalizedVacancyType == removedResult.PersonalizedVacancyType);
-            var index = _viewHolders.FindIndex(x => x.PersonalizedVacancyResult.PersonalizedVacancyType == removedResult.PersonalizedVacancyType);
-            // Holder index and container child index are expected to line up.
-            var viewToBeRemoved = _contentContainer.GetChildAt(index);
+            // The holders are looked up on the main thread, which adds and removes them.
+            VacanciesPersonalizedViewHolder correctViewHolder = null;
+            View viewToBeRemoved = null;
+            await ThreadHelper.InvokeOnMainThreadAsync(() =>
+            {
+                // Section types are expected to be unique, so the first holder of the removed type is
+                // the one to remove.
+                correctViewHolder = _viewHolders.FirstOrDefault(x => x.PersonalizedVacancyResult.PersonalizedVacancyType == removedResult.PersonalizedVacancyType);
+                var index = _viewHolders.FindIndex(x => x.PersonalizedVacancyResult.PersonalizedVacancyType == removedResult.PersonalizedVacancyType);
+                // Holder index and container child index are expected to line up.
+                viewToBeRemoved = _contentContainer.GetChildAt(index);
+                return Task.CompletedTask;
+            });
 
             var taskCompletionSourceForAddressDetermining = new TaskCompletionSource<bool>();
             if (correctViewHolder != null && viewToBeRemoved != null)
