@@ -100,14 +100,14 @@ namespace MeltaVo.Droid.Source.Fragments.Home
         public event EventHandler OnFragmentResume;
 
         /// <summary>
-        /// Example: 2 internal messages, shortcuts set and 3 home messages give 6 rows. With
-        /// shortcuts null the count drops by one.
-        /// </summary>
-        /// <summary>
         /// The shortcuts row follows the internal messages only when Shortcuts is set.
         /// </summary>
         private int ShortcutsRowCount => Shortcuts == null ? 0 : 1;
 
+        /// <summary>
+        /// Example: 2 internal messages, shortcuts set and 3 home messages give 6 rows. With
+        /// shortcuts null the count drops by one.
+        /// </summary>
         public override int ItemCount => InternalMessages.Count + ShortcutsRowCount + HomeMessages.Count;
 
         public override int GetItemViewType(int position)
